@@ -1,0 +1,18 @@
+namespace AlneNo.SmartBatch.Data
+{
+	public enum NotifyOption
+	{
+		/// <summary>
+		/// Powers of two, so several options can be combined in one value.
+		/// </summary>
+		NotifyOnStart	= 1,
+		NotifyOnSuccess	= 2,
+		NotifyOnFailure	= 4
+	}
+
+	public enum EmailMessageFormat
+	{
+		Text = 0,
+		Html = 1
+	}
+}

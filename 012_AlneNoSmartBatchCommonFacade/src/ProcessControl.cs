@@ -1,0 +1,42 @@
+using System;
+using System.Diagnostics;
+using AlneNo.SmartBatch.Util;
+
+namespace AlneNo.SmartBatch.CommonFacade
+{
+  public class ProcessControl
+  {
+    public string Terminate(int pid)
+    {
+      try
+      {
+        // Asks the process to close through its main window first; one without a window ignores
+        // this and is killed after the wait.
+        Process.GetProcessById(pid).CloseMainWindow();
+        // give the application about 20 seconds to respond.
+        for(int i = 0; !Process.GetProcessById(pid).HasExited && i < 20; i++)
+        {
+          System.Threading.Thread.Sleep(1000);
+        }
+        if(!Process.GetProcessById(pid).HasExited)
+          Process.GetProcessById(pid).Kill();
+      }
+      catch(Exception ex)
+      {
+        // Failures come back as the exception message instead of being thrown.
+        MyTrace.WriteLineErrorEx("Unable to terminate process (" + pid.ToString() + "). " + ex.Message, ex);
+        return ex.Message;
+      }
+      if(!Process.GetProcessById(pid).HasExited)
+        return "";
+      else
+        return "Could not terminate process (" + pid.ToString() + ").";
+    }
+    public void Suspend(Int32 threadId)
+    {
+    }
+    public void Resume(Int32 threadId)
+    {
+    }
+  }
+}
