@@ -1508,7 +1508,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
 		private void btnHelp_Click(object sender, System.EventArgs e)
 		{
-			AdminHelp.MyHelp(this, HelpTypes.Content, HelpTopics.DbMigration.ToString());
+			AdminHelp.MyHelp(this, HelpTypes.Contents, HelpTopics.DbMigration.ToString());
 		}
 
 		private void FrmDCP_Load(object sender, System.EventArgs e)

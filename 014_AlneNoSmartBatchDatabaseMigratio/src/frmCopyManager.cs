@@ -2676,7 +2676,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
 		private void btnHelp_Click(object sender, System.EventArgs e)
 		{
-			AdminHelp.MyHelp(this, HelpTypes.Html, Enum.GetName(typeof(AlneNo.SmartBatch.Util.HelpTopics), AlneNo.SmartBatch.Util.HelpTopics.Copy_Manager));
+			AdminHelp.MyHelp(this, HelpTypes.Topic, Enum.GetName(typeof(AlneNo.SmartBatch.Util.HelpTopics), AlneNo.SmartBatch.Util.HelpTopics.Copy_Manager));
 		}
 
 		private void btnCopyAll_Click(object sender, System.EventArgs e)

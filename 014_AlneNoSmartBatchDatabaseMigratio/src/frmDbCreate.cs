@@ -1152,7 +1152,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
         private void btnHelp_Click(object sender, EventArgs e)
         {
-            AdminHelp.MyHelp(this, HelpTypes.Html, Enum.GetName(typeof(HelpTopics), HelpTopics.FrmDbCreate));
+            AdminHelp.MyHelp(this, HelpTypes.Topic, Enum.GetName(typeof(HelpTopics), HelpTopics.FrmDbCreate));
         }
 
         /// <summary>

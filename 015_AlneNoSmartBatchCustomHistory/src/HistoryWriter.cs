@@ -19,13 +19,12 @@ namespace AlneNo.SmartBatch.CustomHistory
         private static string dir;
 
         /// <summary>
-        /// The path is fixed once per process from the main module's file name, so every instance
+        /// The path is fixed once per process from the install folder, so every instance
         /// writes to the same file.
         /// </summary>
         static HistoryWriter()
         {
-            path = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
-            path = path.Substring(0, path.LastIndexOf("\\") + 1) + @"CustomHistory\CustomHistory.log";
+            path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CustomHistory", "CustomHistory.log");
         }
 
         public void Write(Guid eventId, string operationName, string stepName, string jobName, HistoryEvents historyEvents, string message)
@@ -33,10 +32,10 @@ namespace AlneNo.SmartBatch.CustomHistory
             try
             {
                 // The folder is derived lazily from the log path by cutting after its last
-                // backslash.
+                // separator.
                 if (dir == null || dir == string.Empty)
                 {
-                    dir = path.Substring(0, path.LastIndexOf("\\") + 1);
+                    dir = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 }
 
                 if (!Directory.Exists(dir))

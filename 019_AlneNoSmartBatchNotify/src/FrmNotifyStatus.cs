@@ -496,7 +496,7 @@ namespace AlneNo.SmartBatch.Notify
 		/// <param name="e">Event information.</param>
 		private void btnHelp_Click(object sender, System.EventArgs e)
 		{
-			AdminHelp.MyHelp(this, HelpTypes.HTML, Enum.GetName(typeof(HelpTopics), HelpTopics.NotifyServerAdm));
+			AdminHelp.MyHelp(this, HelpTypes.Topic, Enum.GetName(typeof(HelpTopics), HelpTopics.NotifyServerAdm));
 		}
 	}
 }

@@ -417,8 +417,8 @@ namespace AlneNo.SmartBatch.RemoteAgent
                         IntPtr token = IntPtr.Zero;
 
                         ok = WinProcess.LogonUser(uname, dname, pwd,
-                            WinProcess.LogonType.Interactive,
-                            WinProcess.LogonProvider.Default, ref token);
+                            WinProcess.LogonType.LOGON32_LOGON_INTERACTIVE,
+                            WinProcess.LogonProvider.LOGON32_PROVIDER_DEFAULT, out token);
 
                         if (ok)
                         {

@@ -35,8 +35,8 @@ namespace AlneNo.SmartBatch.Util
     private static string GetHelpFileBase() {
       if (helpFileBase == null) {
         // The help file is looked up in the folder of the running executable, with no trailing
-        // backslash.
-        helpFileBase = Application.ExecutablePath.Substring(0,Application.ExecutablePath.LastIndexOf(@"\"));
+        // separator.
+        helpFileBase = Path.GetDirectoryName(Application.ExecutablePath);
       }
       return helpFileBase;
     }

@@ -109,10 +109,10 @@ public class MyTrace {
 		// The extension is stripped, so fileName must contain a dot; backups and the size check
 		// use the base name plus ".log".
 		fileName = fileName.Substring(0, fileName.LastIndexOf("."));
-		if (logDir.EndsWith("\\")) {
+		if (logDir.EndsWith(Path.DirectorySeparatorChar.ToString())) {
 			fileName = logDir + fileName;
 		} else {
-			fileName = logDir + @"\" + fileName;
+			fileName = logDir + Path.DirectorySeparatorChar + fileName;
 		}
 		if (File.Exists(fileName + ".log")) {
 				FileInfo info = new FileInfo(fileName + ".log");
@@ -129,9 +129,7 @@ public class MyTrace {
 		}
 		// Trace listeners are closed first so the open log file can be moved.
 		Close();
-		// This uses ".Log" while the size check uses ".log"; Windows file names ignore case, so
-		// both name the same file.
-		RenameFile(fileName + ".Log", fileName + ".1");
+		RenameFile(fileName + ".log", fileName + ".1");
 	}
 
 	/// <summary>
@@ -172,8 +170,8 @@ public class MyTrace {
 	public static void SetDefaultListnerES(string logDir, string fileName, int maxSize, string name) {
 		generalSwitch = new TraceSwitch("generalSwitch", name);
 
-		if (!logDir.EndsWith("\\")) {
-			logDir += @"\";
+		if (!logDir.EndsWith(Path.DirectorySeparatorChar.ToString())) {
+			logDir += Path.DirectorySeparatorChar;
 		}
 		// Rotation must happen before the listener opens the file, or the move would hit an open
 		// handle.
@@ -188,8 +186,8 @@ public class MyTrace {
 	public static void SetDefaultListner(string logDir, string fileName, int maxSize) {
 		generalSwitch = new TraceSwitch("generalSwitch", "SmartBatch Logging");
 
-		if (!logDir.EndsWith("\\")) {
-			logDir += @"\";
+		if (!logDir.EndsWith(Path.DirectorySeparatorChar.ToString())) {
+			logDir += Path.DirectorySeparatorChar;
 		}
 		RotateLog(logDir, fileName, maxSize);
 		Trace.Listeners.Add(new TextWriterTraceListener(logDir + fileName, "generalSwitch"));
@@ -198,8 +196,8 @@ public class MyTrace {
 	public static void SetDefaultListner(string logDir, string fileName, int maxSize, string name) {
 		generalSwitch = new TraceSwitch("generalSwitch", name);
 
-		if (!logDir.EndsWith("\\")) {
-			logDir += @"\";
+		if (!logDir.EndsWith(Path.DirectorySeparatorChar.ToString())) {
+			logDir += Path.DirectorySeparatorChar;
 		}
 		RotateLog(logDir, fileName, maxSize);
 		Trace.Listeners.Add(new TextWriterTraceListener(logDir + fileName, name));

@@ -139,9 +139,8 @@ namespace AlneNo.SmartBatch.Util
                 try
                 {
                     string displayName = Configuration.GetStringAppSetting("NotificationServerDisplayName", "Notification Server");
-                    string filename = Process.GetCurrentProcess().MainModule.FileName;
-                    // Keeps the trailing backslash, so "C:\App\x.exe" gives "C:\App\".
-                    string path = filename.Substring(0, filename.LastIndexOf("\\") + 1);
+                    // The install folder, with its trailing separator.
+                    string path = System.AppDomain.CurrentDomain.BaseDirectory;
 
                     string processName = Configuration.GetStringAppSetting("NotificationServerName", "NS");
                     MyTrace.WriteLineError("GetProcessesByName - started.");

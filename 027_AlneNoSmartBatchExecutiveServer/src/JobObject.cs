@@ -227,7 +227,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		private Facade.Schedules schedules = null;
 
 		protected System.Timers.Timer fileWatchTimer = null;
-		private DateTime lastTime = Util.DateTimeValue.DateTimeMinValue;
+		private DateTime lastTime = Data.DateTimeValue.DateTimeMinValue;
 
 		//*************************
 		//  P U B L I C   O B J E C T
@@ -328,7 +328,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
 			this.onHold = false;
 			this.dependsContinue = true;
-			this.dependencyTime = Util.DateTimeValue.DateTimeMinValue;
+			this.dependencyTime = Data.DateTimeValue.DateTimeMinValue;
 
 			jobData.StatusCode = (int)Data.StatusCodeValue.OnDemand;
 			LogIt(ref od, ref stepData, jobData, currentComputer, Data.LogOption.ForcedLogging,
@@ -346,7 +346,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			this.onDemand = true;
 			this.dependsContinue = true;	// job has on dependencies - so set to true
 			this.ignoreDependencies = false;
-			this.dependencyTime = Util.DateTimeValue.DateTimeMinValue;
+			this.dependencyTime = Data.DateTimeValue.DateTimeMinValue;
 
 			string detail = "Executed on demand request";
 
@@ -700,7 +700,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				//******************************************
 				//  R E - P R O C E S S   C H E C K I N G
 				//******************************************
-				if (lastTime.CompareTo(Util.DateTimeValue.DateTimeMinValue) != 0)
+				if (lastTime.CompareTo(Data.DateTimeValue.DateTimeMinValue) != 0)
 				{
 					// ignore reprocess of elapsed time if job was started in the last 30 secs
 					TimeSpan ts = System.DateTime.Now.Subtract(lastTime);
@@ -1015,7 +1015,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					if (sd.FreqMinutes == 0)
 					{
 						// include this or you'll never get back in - since the fsw is disabled and timing will be off
-						lastTime = Util.DateTimeValue.DateTimeMinValue;
+						lastTime = Data.DateTimeValue.DateTimeMinValue;
 						return 100;
 					}
 				}
@@ -1046,7 +1046,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					if (sd.FreqMinutes == 0)
 					{
 						// include this or you'll never get back in - since the fsw is disabled and timing will be off
-						lastTime = Util.DateTimeValue.DateTimeMinValue;
+						lastTime = Data.DateTimeValue.DateTimeMinValue;
 						return 100;
 					}
 				}

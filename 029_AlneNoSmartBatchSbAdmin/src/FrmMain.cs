@@ -1306,7 +1306,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 
         private void mnuSearchHelp_Click(object sender, System.EventArgs e)
         {
-            AdminHelp.MyHelp(this, HelpTypes.Search, "");
+            AdminHelp.MyHelp(this, HelpTypes.Find, "");
         }
 
         private bool ShowLogin()
@@ -2580,7 +2580,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 
         private void mnuTutorial_Click(object sender, System.EventArgs e)
         {
-            AdminHelp.MyHelp(this, HelpTypes.Tutorial, Enum.GetName(typeof(HelpTopics), (int)HelpTopics.AdministratorTutorial));
+            AdminHelp.MyHelp(this, HelpTypes.Topic, Enum.GetName(typeof(HelpTopics), (int)HelpTopics.AdministratorTutorial));
         }
 
         private void mnuHelpIndex_Click(object sender, System.EventArgs e)
@@ -2868,7 +2868,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 
         private void tbHelp_Click(object sender, EventArgs e)
         {
-            AdminHelp.MyHelp(this, HelpTypes.Tutorial, Enum.GetName(typeof(HelpTopics), (int)HelpTopics.MonitorStatus)); 
+            AdminHelp.MyHelp(this, HelpTypes.Topic, Enum.GetName(typeof(HelpTopics), (int)HelpTopics.MonitorStatus)); 
         }
 
         private void tbNotifySetup_Click(object sender, EventArgs e)
