@@ -70,7 +70,7 @@ namespace AlneNo.SmartBatch.Facade
 					// replaces them instead of adding to them.
 					AlertOperatorWriter.Delete(alertData.AppName, alertData.Name);
 					AlertOperatorWriter.Write(alertData.AlertOperators);
-					Audit.WriteToAudit(HistoryEvents.ALERT_ADDED,
+					Audit.WriteToAudit(HistoryEvents.AuditAdd,
 						alertData.AppName,
 						alertData.Name, "Alert",
 						alertData.ModUser);
@@ -94,7 +94,7 @@ namespace AlneNo.SmartBatch.Facade
 				{
 					AlertWriter.Delete(alertData);
 					AlertOperatorWriter.Delete(alertData.AppName, alertData.Name);
-					Audit.WriteToAudit(HistoryEvents.ALERT_DELETED,
+					Audit.WriteToAudit(HistoryEvents.AuditDelete,
 						alertData.AppName, alertData.Name, "Alert",
 						alertData.ModUser);
 				}

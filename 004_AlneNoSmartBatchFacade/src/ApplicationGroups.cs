@@ -71,7 +71,7 @@ namespace AlneNo.SmartBatch.Facade
 				CheckUser((ApplicationData)applicationData);
 				Validate((ApplicationData)applicationData);
 				ApplicationWriter.Write((ApplicationData)applicationData);
-				Audit.WriteToAudit(HistoryEvents.ALERT_ADDED,
+				Audit.WriteToAudit(HistoryEvents.AuditAdd,
 					((ApplicationData)applicationData).AppName,
 					((ApplicationData)applicationData).AppName,
 					"Application",
@@ -87,7 +87,7 @@ namespace AlneNo.SmartBatch.Facade
 				DeleteValidate((ApplicationData)applicationData);
 				ApplicationWriter.Delete((ApplicationData)applicationData);
 
-				Audit.WriteToAudit(HistoryEvents.ALERT_DELETED,
+				Audit.WriteToAudit(HistoryEvents.AuditDelete,
 					((ApplicationData)applicationData).AppName,
 					((ApplicationData)applicationData).AppName,
 					"Application",

@@ -98,15 +98,15 @@ namespace AlneNo.SmartBatch.Facade
 				string eventname;
 
 				// Every event other than DeleteAudit is recorded as CreateAudit.
-				if(eventType == HistoryEvents.DeleteAudit)
+				if(eventType == HistoryEvents.AuditDelete)
 				{
-					historyData.LogEventCd = (int)HistoryEvents.DeleteAudit;
-					eventname = HistoryEvents.DeleteAudit.ToString();		
+					historyData.LogEventCd = (int)HistoryEvents.AuditDelete;
+					eventname = HistoryEvents.AuditDelete.ToString();		
 				}
 				else
 				{
-					historyData.LogEventCd = (int)HistoryEvents.CreateAudit;
-					eventname = HistoryEvents.CreateAudit.ToString();	
+					historyData.LogEventCd = (int)HistoryEvents.AuditAdd;
+					eventname = HistoryEvents.AuditAdd.ToString();	
 				}
 
                 // For example, objectType "Job" and name "Nightly" give "Job Nightly".
@@ -437,7 +437,7 @@ namespace AlneNo.SmartBatch.Facade
 			diffList = new Results().GetResultsList(list1, list2, diffList);
 
 			HistoryData historyData = new HistoryData();
-			historyData.LogEventCd = (int)HistoryEvents.ChangeAudit;
+			historyData.LogEventCd = (int)HistoryEvents.AuditChange;
 
 			// For example, a Job named "Nightly" gives a first line "Job Nightly:", followed by
 			// one line per diff result entry.
@@ -450,14 +450,14 @@ namespace AlneNo.SmartBatch.Facade
 
             historyData.AppName = appName;
 			historyData.EntryDate = DateTime.Now;
-			historyData.LogEventCd = (int)HistoryEvents.ChangeAudit;
+			historyData.LogEventCd = (int)HistoryEvents.AuditChange;
 			historyData.UserName = user;
 			historyData.ObjectName = name;
 			historyData.ObjectType = "AuditInfo";
 			// There is no catch here. A failure propagates to the catch in WriteAuditChange, and
 			// the notification is then not sent.
 			HistoryWriter.Write(historyData);
-			Notify(name, HistoryEvents.ChangeAudit.ToString(), user, historyData);
+			Notify(name, HistoryEvents.AuditChange.ToString(), user, historyData);
         }
     }
 }

@@ -129,7 +129,7 @@ namespace AlneNo.SmartBatch.Facade
 			}
 
 			// write audit message
-			Audit.WriteToAudit(HistoryEvents.ComputerGroupCreated, cgData.AppName,
+			Audit.WriteToAudit(HistoryEvents.AuditAdd, cgData.AppName,
 				cgData.Name, "Application", cgData.ModUser);
 
 			Notify(cgData, EventChangedTypes.Add);
@@ -159,7 +159,7 @@ namespace AlneNo.SmartBatch.Facade
 			}
 
 			// write audit message
-			Audit.WriteToAudit(HistoryEvents.ComputerGroupDeleted, cgData.AppName,
+			Audit.WriteToAudit(HistoryEvents.AuditDelete, cgData.AppName,
 				cgData.Name, "Application", cgData.ModUser);
 
 			Notify(cgData, EventChangedTypes.Delete);

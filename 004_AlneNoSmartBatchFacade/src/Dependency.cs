@@ -163,7 +163,7 @@ namespace AlneNo.SmartBatch.Facade
 				DependencyWriter.Write(dd, true);
 
 			    // write audit message
-			    Audit.WriteToAudit(HistoryEvents.DependencyCreated, dd.AppName,
+			    Audit.WriteToAudit(HistoryEvents.AuditAdd, dd.AppName,
 			    	dd.Name, "Dependency", dd.ModUser);
 			}
 
@@ -201,7 +201,7 @@ namespace AlneNo.SmartBatch.Facade
 			    runbooks.Delete(runbookData);
 
                 // write audit message
-                Audit.WriteToAudit(HistoryEvents.DependencyDeleted, dd.AppName,
+                Audit.WriteToAudit(HistoryEvents.AuditDelete, dd.AppName,
                     dd.Name, "Dependency", dd.ModUser);
 			}
 
@@ -236,7 +236,7 @@ namespace AlneNo.SmartBatch.Facade
 			// write audit message
 			Audit.WriteAuditChange(FacadeUrl.Dependency, oldDependencyData, dd);
 
-			if (oldDependencyData.DependencyType == DependencyTypes.File)
+			if (oldDependencyData.DependencyType == DependencyTypes.FileWatch)
 			{
 				Notify(oldDependencyData, EventChangedTypes.Delete);
 				Thread.Sleep(1000);

@@ -81,7 +81,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckChangeInDirectoryFields(DependencyData dd)
 		{
-			if(dd.DependencyType == DependencyTypes.File)
+			if(dd.DependencyType == DependencyTypes.FileWatch)
 			{
 				if( (dd.DirName.Trim().Length > 0 && CheckFilters(dd) == 0) ||
 					(CheckFilters(dd) != 0 && dd.DirName.Trim().Length == 0))
@@ -91,7 +91,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckFileName(DependencyData dd)
 		{
-			if( dd.DependencyType != DependencyTypes.Job )
+			if( dd.DependencyType != DependencyTypes.FileExistence )
 				return;
 
 			if( dd.FileName != null && dd.FileName.Trim().Length != 0)
@@ -161,7 +161,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckFswDuplicate(DependencyData dd, bool add)
 		{
-			if( dd.DependencyType != DependencyTypes.File)
+			if( dd.DependencyType != DependencyTypes.FileWatch)
 				return;
 
 			Facade.Dependency fswList = new Facade.Dependency();
@@ -172,7 +172,7 @@ namespace AlneNo.SmartBatch.Facade
 			{
 				foreach (DictionaryEntry dictionaryEntry in sl)
 					if( ((DependencyData)dictionaryEntry.Value).DependencyType == 
-						DependencyTypes.File )//conflict
+						DependencyTypes.FileWatch )//conflict
 						errors.Add(msg.GetMsg(180, dd.ObjectType, dd.ObjectName));
 			}
 			else
@@ -206,7 +206,7 @@ namespace AlneNo.SmartBatch.Facade
 				)
 				errors.Add(msg.GetMsg(1013));
 
-            if (dd.DependencyType == DependencyTypes.File)
+            if (dd.DependencyType == DependencyTypes.FileWatch)
             {
                 if (dd.ObjectType == ObjectTypes.Job.ToString())
                 {

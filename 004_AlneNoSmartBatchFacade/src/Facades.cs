@@ -119,7 +119,7 @@ namespace AlneNo.SmartBatch.Facade
 				Dependency depend = new Dependency();
 
 				string appName = od.AppName;
-				DependencyTypes depType = DependencyTypes.File;
+				DependencyTypes depType = DependencyTypes.FileWatch;
 				AlneNo.SmartBatch.Data.ObjectTypes objType = AlneNo.SmartBatch.Data.ObjectTypes.Schedule;
 				SortedList dependencies = depend.DependencyByType(appName,depType,objType.ToString());
 				DependencyData dependData;
@@ -366,7 +366,7 @@ namespace AlneNo.SmartBatch.Facade
 			od.OriginalName = od.Name;
 			this.Validate(od);
 			OperatorWriter.Write(od,true);
-			Audit.WriteToAudit(HistoryEvents.OperatorCreated, od.AppName, od.Name, "Operator", od.ModUser);
+			Audit.WriteToAudit(HistoryEvents.AuditAdd, od.AppName, od.Name, "Operator", od.ModUser);
 		}
 
 		public void Delete(IData operatorData)
@@ -388,7 +388,7 @@ namespace AlneNo.SmartBatch.Facade
 			rd.AppName = od.AppName;
 
 			runbooks.Delete(rd);
-			Audit.WriteToAudit(HistoryEvents.OperatorDeleted, od.AppName, od.Name, "Operator", od.ModUser);
+			Audit.WriteToAudit(HistoryEvents.AuditDelete, od.AppName, od.Name, "Operator", od.ModUser);
 		}
 
 		public void Update(IData operatorData) 
@@ -660,7 +660,7 @@ namespace AlneNo.SmartBatch.Facade
 			ParamWriter.Write(param,true);
 			// Flags cached parameter lists for rebuild once the row is written.
 			ParameterGroups.RefreshParameters = true;
-			Audit.WriteToAudit(HistoryEvents.OperatorCreated, param.AppName, param.Name, "Parameter", param.ModUser);
+			Audit.WriteToAudit(HistoryEvents.AuditAdd, param.AppName, param.Name, "Parameter", param.ModUser);
 		}
 
 		public void Delete(IData paramData)
@@ -681,7 +681,7 @@ namespace AlneNo.SmartBatch.Facade
 
 			runbooks.Delete(rd);
 			ParameterGroups.RefreshParameters = true;
-			Audit.WriteToAudit(HistoryEvents.OperatorDeleted, param.AppName, param.Name, "Parameter", param.ModUser);
+			Audit.WriteToAudit(HistoryEvents.AuditDelete, param.AppName, param.Name, "Parameter", param.ModUser);
 		}
 
 		public void Update(IData paramData) 

@@ -112,7 +112,7 @@ namespace AlneNo.SmartBatch.Facade
 				JobWriter.Write(jd, true);
 				JobStepWriter.Delete(jd);
 				JobStepWriter.Write(jd.JobSteps);
-				Audit.WriteToAudit(HistoryEvents.JobAdded, jd.AppName, jd.Name, "Job", jd.ModUser);
+				Audit.WriteToAudit(HistoryEvents.AuditAdd, jd.AppName, jd.Name, "Job", jd.ModUser);
 			}
 			Notify(jd, EventChangedTypes.Add);
 		}
@@ -144,7 +144,7 @@ namespace AlneNo.SmartBatch.Facade
 				runbookData.ObjectType = "Job";
 				runbookData.AppName = jd.AppName;
 				runbook.Delete(runbookData);
-				Audit.WriteToAudit (HistoryEvents.JobDeleted, jd.AppName, jd.Name, "Job", jd.ModUser);
+				Audit.WriteToAudit (HistoryEvents.AuditDelete, jd.AppName, jd.Name, "Job", jd.ModUser);
 
 				if(jd.RunOnce)
 				{
@@ -544,7 +544,7 @@ namespace AlneNo.SmartBatch.Facade
 			{
 				Dependency myDependencies = new Dependency();
 				foreach (DictionaryEntry de in myDependencies.DependencyByType(jd.AppName,
-					DependencyTypes.FileSystemWatcher, ObjectTypes.Job.ToString()))
+					DependencyTypes.FileWatch, ObjectTypes.Job.ToString()))
 				{
 					DependencyData myData = (DependencyData) de.Value;
 					if(myData.ObjectName == jd.Name)

@@ -89,7 +89,7 @@ namespace AlneNo.SmartBatch.Facade
 
 			NotifyConfigWriter notifyConfigWriter = new NotifyConfigWriter(notifyConfigData);
 
-            Audit.WriteToAudit(HistoryEvents.ConfigurationAdd, notifyConfigData.AppName, "NotifyConfig",
+            Audit.WriteToAudit(HistoryEvents.AuditAdd, notifyConfigData.AppName, "NotifyConfig",
                                 "NotifyConfig", notifyConfigData.ModUser);
 
 			notifyConfigWriter.Write();
@@ -109,7 +109,7 @@ namespace AlneNo.SmartBatch.Facade
 
 			NotifyConfigWriter notifyConfigWriter = new NotifyConfigWriter(notifyConfigData);
 
-            Audit.WriteToAudit(HistoryEvents.ConfigurationDelete, notifyConfigData.AppName, "NotifyConfig",
+            Audit.WriteToAudit(HistoryEvents.AuditDelete, notifyConfigData.AppName, "NotifyConfig",
                                 "NotifyConfig", notifyConfigData.ModUser);
 
 			notifyConfigWriter.Delete();

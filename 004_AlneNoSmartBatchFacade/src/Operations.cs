@@ -161,7 +161,7 @@ namespace AlneNo.SmartBatch.Facade
 			{
 				OperationWriter.Write(opData, true);
 
-				Audit.WriteToAudit(HistoryEvents.ConfigurationAdd, opData.AppName, opData.Name,
+				Audit.WriteToAudit(HistoryEvents.AuditAdd, opData.AppName, opData.Name,
 					"Operation", opData.ModUser);
 			}
 			// notify
@@ -217,7 +217,7 @@ namespace AlneNo.SmartBatch.Facade
 				rbData.AppName = opData.AppName;
 				rb.Delete(rbData);
 
-				Audit.WriteToAudit(HistoryEvents.ConfigurationDelete, opData.AppName, opData.Name,
+				Audit.WriteToAudit(HistoryEvents.AuditDelete, opData.AppName, opData.Name,
 					"Operation", opData.ModUser);
 
 				// The access row is matched by ModUser, which is the caller stamped above, not the
@@ -240,7 +240,7 @@ namespace AlneNo.SmartBatch.Facade
 					ScheduleData schedData = (ScheduleData) scheds.Item(opData.AppName, opData.SchedName);
 					if (schedData != null)
 					{
-						if (schedData.RunBetween == ScheduleRecurringOptions.RunInDateRange)
+						if (schedData.RunBetween == ScheduleRecurringOptions.RunOnce)
 						{
 							scheds.Delete(schedData);
 						}

@@ -148,7 +148,7 @@ namespace AlneNo.SmartBatch.Facade
 			// Audit
 			//
 			Audit.WriteToAudit(
-				HistoryEvents.ParameterGroupAdd,
+				HistoryEvents.AuditAdd,
 				paramGroup.AppName,
 				paramGroup.Name,
 				"ParameterGroup",
@@ -192,7 +192,7 @@ namespace AlneNo.SmartBatch.Facade
 			// Audit
 			//
 			Audit.WriteToAudit(
-				HistoryEvents.ParameterGroupDelete,
+				HistoryEvents.AuditDelete,
 				paramGroup.AppName,
 				paramGroup.Name,
 				"ParameterGroup",

@@ -104,7 +104,7 @@ namespace AlneNo.SmartBatch.Facade
 			// Audit
 			//
 			Audit.WriteToAudit(
-				HistoryEvents.RunbookAdd,
+				HistoryEvents.AuditAdd,
 				runbookData.AppName,
 				runbookData.ObjectName,
 				"Runbook",
@@ -134,7 +134,7 @@ namespace AlneNo.SmartBatch.Facade
 			// Audit
 			//
 			Audit.WriteToAudit(
-				HistoryEvents.RunbookDelete,
+				HistoryEvents.AuditDelete,
 				runbookData.AppName,
 				runbookData.ObjectName,
 				"Runbook",

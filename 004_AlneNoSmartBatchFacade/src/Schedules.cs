@@ -108,7 +108,7 @@ namespace AlneNo.SmartBatch.Facade
             ScheduleData sd = (ScheduleData)scheduleData;
             this.Validate(sd);
             AddSched(sd);
-            Audit.WriteToAudit(HistoryEvents.ScheduleAdded, sd.AppName, sd.SchedName, "Schedule", sd.ModUser);
+            Audit.WriteToAudit(HistoryEvents.AuditAdd, sd.AppName, sd.SchedName, "Schedule", sd.ModUser);
 
 		}
 
@@ -119,7 +119,7 @@ namespace AlneNo.SmartBatch.Facade
             ScheduleData sd = (ScheduleData)scheduleData;
             this.Validate(sd);
             AddSched(sd);
-            Audit.WriteToAudit(HistoryEvents.ScheduleAdded, sd.AppName, sd.SchedName, "Schedule", sd.ModUser);
+            Audit.WriteToAudit(HistoryEvents.AuditAdd, sd.AppName, sd.SchedName, "Schedule", sd.ModUser);
 
             return sd.NextRunDate;
         }
@@ -146,7 +146,7 @@ namespace AlneNo.SmartBatch.Facade
                 rbData.AppName = sd.AppName;
                 rb.Delete(rbData);
 
-                Audit.WriteToAudit(HistoryEvents.ScheduleDeleted, sd.AppName, sd.SchedName, "Schedule", sd.ModUser);
+                Audit.WriteToAudit(HistoryEvents.AuditDelete, sd.AppName, sd.SchedName, "Schedule", sd.ModUser);
 			}
 		}
 		#endregion
@@ -205,7 +205,7 @@ namespace AlneNo.SmartBatch.Facade
             using (LockTokenOn lockToken = new SyncLockOn(ScheduleListManager.Instance(), "Schedule", Database.DefaultLockObjectTimeout).Lock())
             {
                 DateTime today = DateTime.MinValue;
-                if (scheduleData.FrequencyType == ScheduleTypes.On_Specified_Dates)
+                if (scheduleData.FrequencyType == ScheduleTypes.SpecificDate)
                 {
                     scheduleData = (ScheduleData)Item(scheduleData.AppName, scheduleData.SchedName);
                     if (scheduleData.SpecificDates != null)
@@ -513,36 +513,36 @@ namespace AlneNo.SmartBatch.Facade
             { errors.Add(message); }
 
             // check at least 1 day of week is true
-            if (sd.FrequencyType == ScheduleTypes.On_Weekly && sd.DayOfWeek == ScheduleOnDayOfWeek.None)
+            if (sd.FrequencyType == ScheduleTypes.Weekly && sd.DayOfWeek == ScheduleOnDayOfWeek.None)
             {
                 errors.Add(Msg.GetMsg(1016));
             }
 
             // check a day number is given
-            if (sd.FrequencyType == ScheduleTypes.On_Monthly_SpecificDay && sd.DayOfMonth <= 0)
+            if (sd.FrequencyType == ScheduleTypes.MonthlyDOM && sd.DayOfMonth <= 0)
             {
                 errors.Add(Msg.GetMsg(185));
             }
 
-            if (sd.FrequencyType == ScheduleTypes.On_Specified_Dates && sd.SpecificDates == null)
+            if (sd.FrequencyType == ScheduleTypes.SpecificDate && sd.SpecificDates == null)
             {
                 errors.Add(Msg.GetMsg(1017));
                 return;
             }
-            else if (sd.FrequencyType == ScheduleTypes.On_Specified_Dates && sd.SpecificDates.Count == 0)
+            else if (sd.FrequencyType == ScheduleTypes.SpecificDate && sd.SpecificDates.Count == 0)
             {
                 errors.Add(Msg.GetMsg(1017));
             }
 
-            if (sd.RunBetween == ScheduleRecurringOptions.Recurring_Never)
+            if (sd.RunBetween == ScheduleRecurringOptions.RunOnce)
             {
-                sd.FromTime = ScheduleRecurringTime.Not_Applicable;
+                sd.FromTime = ScheduleRecurringTime.None;
             }
             else
             {
-                if (sd.FromTime == ScheduleRecurringTime.Not_Applicable)
+                if (sd.FromTime == ScheduleRecurringTime.None)
                 {
-                    sd.FromTime = ScheduleRecurringTime.At_Specified_Time_Intervals;
+                    sd.FromTime = ScheduleRecurringTime.StartTime;
                 }
             }
 
@@ -552,7 +552,7 @@ namespace AlneNo.SmartBatch.Facade
                 foreach (DictionaryEntry de in sd.SpecificDates)
                 {
                     SpecificDateData sdd = (SpecificDateData)de.Value;
-                    if (sdd.Type == RunOnDateType.Run_On)
+                    if (sdd.Type == RunOnDateType.RunOnDate)
                     {
                         t = "1";
                     }
@@ -588,7 +588,7 @@ namespace AlneNo.SmartBatch.Facade
                 errors.Add(Msg.GetMsg(65, sd.DurStartDate.ToShortDateString(), sd.DurEndDate.ToShortDateString()));
             }
 
-            if (sd.FrequencyType == ScheduleTypes.On_Weekly && sd.RunBetween == ScheduleRecurringOptions.Recurring_Between_Specified_Times)
+            if (sd.FrequencyType == ScheduleTypes.Weekly && sd.RunBetween == ScheduleRecurringOptions.RunSpecificTimes)
             {
                 if (sd.SpecificTimes.Count == 0)
                 {

@@ -222,11 +222,11 @@ namespace AlneNo.SmartBatch.Facade
 					{
 						if (appComputer == Environment.MachineName)
 						{
-							stat.ScmStatus = GetServiceController(appComputer, ServerType.ESServer).Status.ToString();
+							stat.ScmStatus = GetServiceController(appComputer, ServerType.ExecutiveServer).Status.ToString();
 						}
 						else
 						{
-							stat.ScmStatus = GetServiceController(appComputer, ServerType.RAServer).Status.ToString();
+							stat.ScmStatus = GetServiceController(appComputer, ServerType.RemoteAgent).Status.ToString();
 						}
 					}
 				}
@@ -290,7 +290,7 @@ namespace AlneNo.SmartBatch.Facade
 		private string GetServiceName (ServerType serverType)
 		{
 			ServerData data = Item();
-			if (serverType == ServerType.ESServer)
+			if (serverType == ServerType.ExecutiveServer)
 				return data.ESServiceName;
 			else
 				return data.RAServiceName;
@@ -398,26 +398,26 @@ namespace AlneNo.SmartBatch.Facade
 		{
 			Authorize.CheckSecurity(new string[]{Roles.Administrators, Roles.Operators});
 
-			return ServiceAction (ActionType.Start, ServerType.RAServer , ServiceControllerStatus.Stopped, name, ref message);
+			return ServiceAction (ActionType.Start, ServerType.RemoteAgent , ServiceControllerStatus.Stopped, name, ref message);
 		}
 
 		public bool StopService (string name, ref string message)
 		{
 			Authorize.CheckSecurity(new string[]{Roles.Administrators, Roles.Operators});
 
-			return ServiceAction (ActionType.Stop, ServerType.RAServer, ServiceControllerStatus.Running, name, ref message);
+			return ServiceAction (ActionType.Stop, ServerType.RemoteAgent, ServiceControllerStatus.Running, name, ref message);
 		}
 		public bool PauseService(string name, ref string message)
 		{
 			Authorize.CheckSecurity(new string[]{Roles.Administrators, Roles.Operators});
 
-			return ServiceAction (ActionType.Pause, ServerType.RAServer, ServiceControllerStatus.Running, name, ref message);
+			return ServiceAction (ActionType.Pause, ServerType.RemoteAgent, ServiceControllerStatus.Running, name, ref message);
 		}
 		public bool ContinueService(string name, ref string message)
 		{
 			Authorize.CheckSecurity(new string[]{Roles.Administrators, Roles.Operators});
 
-			return ServiceAction (ActionType.Continue, ServerType.RAServer, ServiceControllerStatus.Paused, name, ref message);
+			return ServiceAction (ActionType.Continue, ServerType.RemoteAgent, ServiceControllerStatus.Paused, name, ref message);
 		}
 
 		public DateTime GetServerDateTime()

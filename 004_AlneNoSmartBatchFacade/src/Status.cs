@@ -193,8 +193,8 @@ namespace AlneNo.SmartBatch.Facade
 
 			switch (sd.StatusCode)
 			{
-				case StatusCodeValue.ActiveRunning: throw new ApplicationException("The object (" + statusData.ObjectName + ") type (" + statusData.ObjectType + ") is already running and cannot be restarted.");
-				case StatusCodeValue.DependencyHold: throw new ApplicationException("The object (" + statusData.ObjectName + ") type (" + statusData.ObjectType + ") is waiting on a dependency.  Use the Execute Override Dependency capability from the Status window if you want this object to execute without adhearing to any dependencies.");
+				case StatusCodeValue.Running: throw new ApplicationException("The object (" + statusData.ObjectName + ") type (" + statusData.ObjectType + ") is already running and cannot be restarted.");
+				case StatusCodeValue.WaitingOnDependency: throw new ApplicationException("The object (" + statusData.ObjectName + ") type (" + statusData.ObjectType + ") is waiting on a dependency.  Use the Execute Override Dependency capability from the Status window if you want this object to execute without adhearing to any dependencies.");
 			}
 
 			IData data = SetupAction(statusData);

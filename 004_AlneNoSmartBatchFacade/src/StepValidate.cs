@@ -156,7 +156,7 @@ namespace AlneNo.SmartBatch.Facade
                 Dependency   dependency = new Dependency();
                 DependencyData dependencyData;
 
-                SortedList dependencies = dependency.DependencyByType( sd.AppName, DependencyTypes.FileSystemWidget, ObjectTypes.Step.ToString() );
+                SortedList dependencies = dependency.DependencyByType( sd.AppName, DependencyTypes.FileWatch, ObjectTypes.Step.ToString() );
                 dependencyData = null;
 
                 foreach ( DictionaryEntry item in dependencies )

@@ -176,7 +176,7 @@ namespace AlneNo.SmartBatch.Facade
                 StepWriter.Write(sd, true);
                 StepOperationWriter.Delete(sd);
                 StepOperationWriter.Write(sd.StepOperations);
-                Audit.WriteToAudit(HistoryEvents.Step_Added, sd.AppName, sd.Name, "Step", sd.ModUser);
+                Audit.WriteToAudit(HistoryEvents.AuditAdd, sd.AppName, sd.Name, "Step", sd.ModUser);
 
             }
 		    Notify(sd, EventChangedTypes.Add);
@@ -209,7 +209,7 @@ namespace AlneNo.SmartBatch.Facade
                 rb.AppName = sd.AppName;
                 runbooks.Delete(rb);
 
-		        Audit.WriteToAudit(HistoryEvents.Step_Deleted, sd.AppName, sd.Name, "Step", sd.ModUser);
+		        Audit.WriteToAudit(HistoryEvents.AuditDelete, sd.AppName, sd.Name, "Step", sd.ModUser);
                 if (sd.RunOnce)
                 {
                     Operations operations = new Operations();
@@ -238,7 +238,7 @@ namespace AlneNo.SmartBatch.Facade
                     {
                         Schedules schedules = new Schedules();
                         ScheduleData scheduleData = (ScheduleData) schedules.Item(sd.AppName, sd.SchedName);
-                        if ((scheduleData != null) && (scheduleData.RunBetween == ScheduleRecurringOptions.Per_Step))
+                        if ((scheduleData != null) && (scheduleData.RunBetween == ScheduleRecurringOptions.RunOnce))
                         {
                             schedules.Delete(scheduleData);
                         }

@@ -91,7 +91,7 @@ namespace AlneNo.SmartBatch.Facade
             this.CheckUser( (UserProfileData) userProfileData );
             UserProfileData up = (UserProfileData)userProfileData;
             UserProfileWriter.Write( up, true );
-            Audit.WriteToAudit( HistoryEvents.Add, up.AppName, up.Account, "UserProfile", up.ModUser );
+            Audit.WriteToAudit( HistoryEvents.AuditAdd, up.AppName, up.Account, "UserProfile", up.ModUser );
         }
         public void Delete( IData userProfileData )
         {
@@ -100,7 +100,7 @@ namespace AlneNo.SmartBatch.Facade
             UserProfileData up = (UserProfileData)userProfileData;
             this.DeleteValidate( up );
             UserProfileWriter.Delete( up );
-            Audit.WriteToAudit( HistoryEvents.Delete, up.AppName, up.Account, "UserProfile", up.ModUser );
+            Audit.WriteToAudit( HistoryEvents.AuditDelete, up.AppName, up.Account, "UserProfile", up.ModUser );
         }
         public void Update( IData userProfileData )
         {

@@ -77,7 +77,7 @@ namespace AlneNo.SmartBatch.Facade
             this.CheckUser( userRole );
             UserRoleWriter.Write( userRole, true );
 			Authorize.RefreshAppUsers();
-            Audit.WriteToAudit( HistoryEvents.Add, "Default", userRole.UserName, "UserRole " + userRole.RoleName, userRole.ModUser );
+            Audit.WriteToAudit( HistoryEvents.AuditAdd, "Default", userRole.UserName, "UserRole " + userRole.RoleName, userRole.ModUser );
 		}
 		public void Delete( IData userRoleData )
 		{
@@ -86,7 +86,7 @@ namespace AlneNo.SmartBatch.Facade
             this.DeleteValidate( userRole );
             UserRoleWriter.Delete( userRole );
 			Authorize.RefreshAppUsers();
-            Audit.WriteToAudit( HistoryEvents.Delete, "Default", userRole.UserName, "UserRole " + userRole.RoleName, userRole.ModUser );
+            Audit.WriteToAudit( HistoryEvents.AuditDelete, "Default", userRole.UserName, "UserRole " + userRole.RoleName, userRole.ModUser );
         }
         private void CheckUser( UserRoleData ud )
         {

@@ -81,7 +81,8 @@ namespace AlneNo.SmartBatch.Data
 		/// </summary>
 		Test						= 0,
 		AuditInfo					= 4,
-		Unknown						= 99
+		Unknown						= 99,
+		OperatorMessage				= 5		// free text sent to an alert list (SmartNotify)
 	}
 
     public enum FlagOption
@@ -106,13 +107,15 @@ namespace AlneNo.SmartBatch.Data
 		LessThan					= 2,
 		GreaterOrEqual				= 3,
 		LessOrEqual					= 4,
-		NotEqual					= 5						
+		NotEqual					= 5,
+		None						= 6		// no condition given
 	}
 
 	public enum FileSetting
 	{
 		SizeEof					=	1,
-		DateTime				=	2
+		DateTime				=	2,
+		None					=	0		// no attribute selected
 	}
 
 	/// <summary>

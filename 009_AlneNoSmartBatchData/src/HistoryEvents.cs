@@ -38,6 +38,7 @@ namespace AlneNo.SmartBatch.Data
 		SpecificJob				= 7,
 		NotificationStatus		= 8,
 		AuditInfo				= 9,
+		Invalid					= 0		// the value of an unset list type
 	}
 
 	public enum HistoryDateSpecifier

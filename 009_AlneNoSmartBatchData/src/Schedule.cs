@@ -40,7 +40,8 @@ namespace AlneNo.SmartBatch.Data
 		DOWSat					= 64,
 		DOWDay					= 128,
 		DOWWeekday				= 256,
-		DOWWeekendDay			= 512
+		DOWWeekendDay			= 512,
+		None					= 0		// no day selected
 	}
 
 	public enum ScheduleOnDayOfMonth

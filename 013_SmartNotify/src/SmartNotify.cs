@@ -48,7 +48,7 @@ namespace SmartNotify
 			notifyData.JobName = "";
 			notifyData.StepName = "";
 			notifyData.OperationName = "";
-			notifyData.Type = NotificationType.Generic;
+			notifyData.Type = NotificationType.OperatorMessage;
 
 			GetNotify().Add(notifyData);
 		}

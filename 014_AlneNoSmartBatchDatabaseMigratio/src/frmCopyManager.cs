@@ -532,9 +532,9 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			lbStatus.Items.Add("Processing Application Groups...");
 
 			// Perform remote call to retrieve data IListObject
-			IFacade appGroupFrom = RemoteRequest.Instance().GetFacadeObject(AlneNo.SmartBatch.Facade.FacadeUrl.ApplicationGroup.ToString(), txtComputerFrom.Text);
+			IFacade appGroupFrom = RemoteRequest.Instance().GetFacadeObject(AlneNo.SmartBatch.Facade.FacadeUrl.ApplicationGroups.ToString(), txtComputerFrom.Text);
 
-			IFacade appGroupTo = RemoteRequest.Instance().GetFacadeObject(AlneNo.SmartBatch.Facade.FacadeUrl.ApplicationGroup.ToString(), txtComputerTo.Text);
+			IFacade appGroupTo = RemoteRequest.Instance().GetFacadeObject(AlneNo.SmartBatch.Facade.FacadeUrl.ApplicationGroups.ToString(), txtComputerTo.Text);
 
 			// Perform remote call to retrieve data IListObject
 			System.Collections.SortedList appGroups = appGroupFrom.Items("Default");
@@ -832,7 +832,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			// local objects for the remote objects
 			IFacade source = null;
 
-			source = (IFacade) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Dependencies.ToString(), txtComputerFrom.Text);
+			source = (IFacade) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Dependency.ToString(), txtComputerFrom.Text);
 
 			// Perform remote call to retrieve data IListObject
 			list = source.Items(cbAppGroupFrom.Text);
@@ -924,7 +924,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					count++;
 
 					// Attempt to copy the runbook
-					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.OperationData.ToString(), lbCopy.Items[i].Text.ToString());
+					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.Operation.ToString(), lbCopy.Items[i].Text.ToString());
 				}
 			}
 		}
@@ -979,7 +979,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					count++;
 
 					// Attempt to copy the runbook
-					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.OperationData.ToString(), od.Name);
+					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.Operation.ToString(), od.Name);
 				}
 				catch(Exception ex)
 				{
@@ -1105,7 +1105,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					count++;
 
 					// Attempt to copy the runbook
-					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.StepData.ToString(), lbCopy.Items[i].Text.ToString());
+					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.Step.ToString(), lbCopy.Items[i].Text.ToString());
 				}
 			}
 		}
@@ -1168,7 +1168,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					count++;
 
 					// Attempt to copy the runbook
-					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.StepData.ToString(), sd.Name);
+					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.Step.ToString(), sd.Name);
 				}
 				catch(Exception ex)
 				{
@@ -1292,7 +1292,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					count++;
 
 					// Attempt to copy the runbook
-					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.JobData.ToString(), lbCopy.Items[i].Text.ToString());
+					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.Job.ToString(), lbCopy.Items[i].Text.ToString());
 				}
 			}
 		}
@@ -2161,22 +2161,22 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
 			// Only postwait dependencies are checked. Any other dependency type is copied without
 			// looking at its object.
-			if(dd.DependencyType != DependencyTypes.Postwait)
+			if(dd.DependencyType != DependencyTypes.ObjectToObject)
 			{
 				return true;
 			}
 
 			// ObjectType is compared with the ObjectTypes names as strings. Any other value shows
 			// an error and stops the copy of dependencies.
-			if(dd.ObjectType == ObjectTypes.OperationData.ToString())
+			if(dd.ObjectType == ObjectTypes.Operation.ToString())
 			{
 				localTarget = (IFacade) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Operations.ToString(), txtComputerTo.Text);
 			}
-			else if(dd.ObjectType == ObjectTypes.StepData.ToString())
+			else if(dd.ObjectType == ObjectTypes.Step.ToString())
 			{
 				localTarget = (IFacade) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString(), txtComputerTo.Text);
 			}
-			else if(dd.ObjectType == ObjectTypes.JobData.ToString())
+			else if(dd.ObjectType == ObjectTypes.Job.ToString())
 			{
 				localTarget = (IFacade) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Jobs.ToString(), txtComputerTo.Text);
 			}
@@ -2194,15 +2194,15 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			// Validate the post wait object exists
 			if(null != obj)
 			{
-				if(dd.ObjectType == AlneNo.SmartBatch.Data.ObjectTypes.OperationData.ToString())
+				if(dd.ObjectType == AlneNo.SmartBatch.Data.ObjectTypes.Operation.ToString())
 				{
 					name = ((OperationData) obj).Name;
 				}
-				else if(dd.ObjectType == AlneNo.SmartBatch.Data.ObjectTypes.StepData.ToString())
+				else if(dd.ObjectType == AlneNo.SmartBatch.Data.ObjectTypes.Step.ToString())
 				{
 					name = ((StepData) obj).Name;
 				}
-				else if(dd.ObjectType == AlneNo.SmartBatch.Data.ObjectTypes.JobData.ToString())
+				else if(dd.ObjectType == AlneNo.SmartBatch.Data.ObjectTypes.Job.ToString())
 				{
 					name = ((JobData) obj).Name;
 				}
@@ -2223,7 +2223,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 		private void CopyDependencies()
 		{
 			// local objects for the remote objects
-			IFacade localTarget = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Dependencies.ToString(), txtComputerTo.Text);
+			IFacade localTarget = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Dependency.ToString(), txtComputerTo.Text);
 
 			// Loop through all object
 			for(int i = 0; i < lbCopy.Items.Count; i++)
@@ -2279,8 +2279,8 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			lbStatus.Items.Add("Processing Depenedencies...");
 
 			// local objects for the remote objects
-			IFacade localSource = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Dependencies.ToString(), this.txtComputerFrom.Text);
-			IFacade localTarget = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Dependencies.ToString(), this.txtComputerTo.Text);
+			IFacade localSource = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Dependency.ToString(), this.txtComputerFrom.Text);
+			IFacade localTarget = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Dependency.ToString(), this.txtComputerTo.Text);
 
 			// Perform remote call to retrieve data IListObject
 			System.Collections.SortedList dependencies = localSource.Items(this.cbAppGroupFrom.Text);

@@ -122,12 +122,12 @@ namespace AlneNo.SmartBatch.Notify
 		    // A local machine uses the default facade URL; any other host is reached on the remote
 		    // agent port.
 		    iFileData = (IFileData)Activator.GetObject(typeof(IFileData),
-		      Remote.Url(FacadeUrl.IFileData.ToString()));
+		      Remote.Url(FacadeUrl.FileData.ToString()));
 		  }
 		  else
 		  {
 		    iFileData = (IFileData)Activator.GetObject(typeof(IFileData),
-		      Remote.Url(FacadeUrl.IFileData.ToString(), 
+		      Remote.Url(FacadeUrl.FileData.ToString(), 
 			    nd.ComputerName, GetRaPort().ToString()));
 		  }
 
@@ -257,7 +257,7 @@ namespace AlneNo.SmartBatch.Notify
 			//(iv) Job Name
 			//(v) Message and
 			//(vi) Additional messages
-			if (nd.Type == NotificationType.OperationFailure)
+			if (nd.Type == NotificationType.Failed)
 			{
 				// Values are HTML-encoded so message text cannot change the template's markup.
 				result = new StringBuilder().AppendFormat(
@@ -304,12 +304,12 @@ namespace AlneNo.SmartBatch.Notify
 		    // and later steps for this notification show the real host.
 		    nd.ComputerName = Environment.MachineName;
 		    iFileData = (IFileData)Activator.GetObject(typeof(IFileData),
-		      Remote.Url(FacadeUrl.IFileData.ToString()));
+		      Remote.Url(FacadeUrl.FileData.ToString()));
 		  }
 		  else
 		  {
 		    iFileData = (IFileData)Activator.GetObject(typeof(IFileData),
-		      Remote.Url(FacadeUrl.IFileData.ToString(), 
+		      Remote.Url(FacadeUrl.FileData.ToString(), 
 			    nd.ComputerName, GetRaPort().ToString()));
 		  }
 

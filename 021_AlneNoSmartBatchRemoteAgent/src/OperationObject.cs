@@ -976,7 +976,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
 
             // A condition other than Equal, LessThan or GreaterThan never returns true, and it
             // falls through to the failure message with an empty symbol.
-            if (od.KeywordCondition == ExitCondition.Equal)
+            if (od.KeywordCondition == ExitCondition.EqualTo)
             {
                 symb = "=";
                 if (matchCount == od.KeywordMatchCount)
@@ -1029,7 +1029,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
 
             string symb = "";
 
-            if (od.ExitCodeCondition == ExitCondition.Equal)
+            if (od.ExitCodeCondition == ExitCondition.EqualTo)
             {
                 symb = "=";
                 if (matchCount == od.ExitCodeMatchCount)

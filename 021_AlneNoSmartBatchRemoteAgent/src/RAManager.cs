@@ -228,7 +228,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
       // Entries are keyed by GetKey, so at most one operation per application, job, step and
       // operation name is tracked. A second start for the same key is handled by the fallback
       // branch.
-      if (rd.Action == ActionType.StartProcess && !currentObjects.ContainsKey(GetKey(rd)))
+      if (rd.Action == ActionType.Start && !currentObjects.ContainsKey(GetKey(rd)))
       {
         oper = new OperationObject(rd);
         if (oper != null)
@@ -238,7 +238,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
           return;
         }
       }
-      else if (rd.Action == ActionType.PutOnHold && currentObjects.ContainsKey(GetKey(rd)))
+      else if (rd.Action == ActionType.Hold && currentObjects.ContainsKey(GetKey(rd)))
       {
         oper = (OperationObject)currentObjects[GetKey(rd)];
         if (oper != null)
@@ -247,7 +247,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
           return;
         }
       }
-      else if (rd.Action == ActionType.ResumeFromHold && currentObjects.ContainsKey(GetKey(rd)))
+      else if (rd.Action == ActionType.Resume && currentObjects.ContainsKey(GetKey(rd)))
       {
         oper = (OperationObject)currentObjects[GetKey(rd)];
         if (oper != null)
@@ -256,7 +256,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
           return;
         }
       }
-      else if (rd.Action == ActionType.RemoveOperation && currentObjects.ContainsKey(GetKey(rd)))
+      else if (rd.Action == ActionType.Stop && currentObjects.ContainsKey(GetKey(rd)))
       {
         oper = (OperationObject)currentObjects[GetKey(rd)];
         if (oper != null)

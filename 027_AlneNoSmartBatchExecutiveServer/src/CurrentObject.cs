@@ -197,16 +197,16 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			{
                 if (stepData != null && stepData.ParallelMode)
                 {
-                    CurrentObject.UpdateParallel(od, stepData, jobData, StatusCodeValue.Failed, statusData.StatusDetail, this.stepSequence);
+                    CurrentObject.UpdateParallel(od, stepData, jobData, StatusCodeValue.Error, statusData.StatusDetail, this.stepSequence);
                 }
                 else
                 {
-                    CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, StatusCodeValue.Failed, message, statusData);
+                    CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, StatusCodeValue.Error, message, statusData);
                 }
 			}
 			if(logIt)
 			{
-				LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.Error, message, HistoryEvents.Other, 0, objectId);
+				LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnFailure, message, HistoryEvents.Error, 0, objectId);
 			}
 
 			NotifySystemLists(message, od, stepData, jobData, (stepData != null), (jobData != null));
@@ -235,12 +235,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 {
                     myTimer.Start();
                 }
-                else if (statusData.StatusCode == StatusCodeValue.Available ||
+                else if (statusData.StatusCode == StatusCodeValue.Waiting ||
                     (int)statusData.StatusCode == -99 ||
-                    statusData.StatusCode == StatusCodeValue.Dependency ||
-                    statusData.StatusCode == StatusCodeValue.Held ||
-                    statusData.StatusCode == StatusCodeValue.RestartPend ||
-                    (statusData.StatusCode == StatusCodeValue.InProcess && statusData.ObjectType.ToLower() == ObjectTypes.Step.ToString().ToLower()))
+                    statusData.StatusCode == StatusCodeValue.WaitingOnDependency ||
+                    statusData.StatusCode == StatusCodeValue.Hold ||
+                    statusData.StatusCode == StatusCodeValue.Retry ||
+                    (statusData.StatusCode == StatusCodeValue.Running && statusData.ObjectType.ToLower() == ObjectTypes.Step.ToString().ToLower()))
                 {
                     myTimer.Start();
                 }
@@ -268,7 +268,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 {
                     returnValue = false;
                 }
-                else if (statusData.StatusCode == StatusCodeValue.Dependency)
+                else if (statusData.StatusCode == StatusCodeValue.WaitingOnDependency)
                 {
                     returnValue = false;
                 }
@@ -276,13 +276,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 {
                     returnValue = false;
                 }
-                else if (sd.RunBetween == ScheduleRecurringOptions.Between)
+                else if (sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes)
                 {
                     DateTime present = System.DateTime.Now;
                     TimeSpan time = present.TimeOfDay;
                     returnValue = time.CompareTo(sd.StartTime.TimeOfDay) < 0;
                 }
-                else if (sd.RunBetween == ScheduleRecurringOptions.On && sd.FromTime == ScheduleRecurringTime.Every)
+                else if (sd.RunBetween == ScheduleRecurringOptions.RunAllTime && sd.FromTime == ScheduleRecurringTime.StartTime)
                 {
                     DateTime present = System.DateTime.Now;
                     if (present.CompareTo(statusData.NextDateTime) < 0 && 
@@ -295,7 +295,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         returnValue = false;
                     }
                 }
-                else if (sd.RunBetween == ScheduleRecurringOptions.XTimes)
+                else if (sd.RunBetween == ScheduleRecurringOptions.RunSpecificTimes)
                 {
                     foreach (DictionaryEntry de in sd.SpecificTimes)
                     {
@@ -404,7 +404,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 return false;   //Schedule will not be updated.
             }
 
-            if (scheduleData.RunBetween == ScheduleRecurringOptions.XTimes)
+            if (scheduleData.RunBetween == ScheduleRecurringOptions.RunSpecificTimes)
             {
                 sd = scheduleData;
                 lastSpecificTime = DateTime.MinValue;
@@ -423,8 +423,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 timeChanged)
             {
                 sd = scheduleData;
-                if ((sd.FromTime == ScheduleRecurringTime.Every && sd.RunBetween == ScheduleRecurringOptions.On) ||
-                    sd.RunBetween == ScheduleRecurringOptions.EveryOccurance)
+                if ((sd.FromTime == ScheduleRecurringTime.StartTime && sd.RunBetween == ScheduleRecurringOptions.RunAllTime) ||
+                    sd.RunBetween == ScheduleRecurringOptions.RunUserDefinedOnce)
                 {
                     return true;
                 }
@@ -726,7 +726,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
         {
             try
             {
-                if (statusCodeValue == StatusCodeValue.Completed && statusData.StatusCode == StatusCodeValue.Started)
+                if (statusCodeValue == StatusCodeValue.Completed && statusData.StatusCode == StatusCodeValue.Running)
                 {
                     return;
                 }
@@ -737,7 +737,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 statusData.ObjectType = objectType;
                 statusData.OperationName = operationName;
                 statusData.StepName = stepName;
-                if (statusCodeValue == StatusCodeValue.Started)
+                if (statusCodeValue == StatusCodeValue.Running)
                 {
                     statusData.OriginalDateTime = System.DateTime.Now;
                 }
@@ -750,7 +750,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 {
                     CurrentObject.GetStatus().RemoveStatusEntry(statusData);
                 }
-                else if (statusCodeValue != StatusCodeValue.Available)
+                else if (statusCodeValue != StatusCodeValue.Waiting)
                 {
                     CurrentObject.GetStatus().Update(statusData);
                 }
@@ -810,7 +810,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
         /// <param name="eventId">The event ID to reference.</param>
         private static void LogToEventLog(Guid eventId, OperationData od, StepData sd, JobData jd, LogOption logOption, HistoryEvents historyEvents, string eventText)
         {
-            if ((od.Logging & logOption) == logOption && (od.LogTo & LogToOptions.EventLog) == LogToOptions.EventLog)
+            if ((od.Logging & logOption) == logOption && (od.LogTo & LogLocation.WindowsEventLog) == LogLocation.WindowsEventLog)
             {
                 string message = new StringBuilder().Append("History Event ID (").Append(eventId.ToString()).Append(") Operation (").Append(od.Name).Append(") Step (").Append(sd == null ? "<none>" : sd.Name).Append(") Job (").Append(jd == null ? "<none>" : jd.Name).Append(") - History event (").Append(Enum.GetName(typeof(HistoryEvents), historyEvents)).Append(") Message:  ").Append(eventText).ToString();
                 AlneNo.SmartBatch.Util.MyTrace.WriteEventLog(AlneNo.SmartBatch.Util.MyTrace.ESEventLogSource, message);
@@ -838,7 +838,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
         /// <param name="eventId">The event ID to reference.</param>
         private static void LogToCustomLog(Guid eventId, OperationData od, StepData sd, JobData jd, LogOption logOption, HistoryEvents historyEvents, string eventText)
         {
-            if ((od.Logging & logOption) == logOption && (od.LogTo & LogToOptions.Custom) == LogToOptions.Custom)
+            if ((od.Logging & logOption) == logOption && (od.LogTo & LogLocation.CustomLog) == LogLocation.CustomLog)
             {
                 CurrentObject.GetCustomHistory().Write(eventId, od.Name, sd == null ? "<none>" : sd.Name, jd == null ? "<none>" : jd.Name, historyEvents, eventText);
             }
@@ -912,7 +912,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 StringBuilder sb = new StringBuilder();
                 String message = String.Empty;
 
-                if ((od.Logging & logOption) == logOption && (od.LogTo & LogToOptions.Table) == LogToOptions.Table)
+                if ((od.Logging & logOption) == logOption && (od.LogTo & LogLocation.SmartBatchLog) == LogLocation.SmartBatchLog)
                 {
                     hd = new HistoryData(); 
                     hd.ObjectId = objectId;
@@ -927,7 +927,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         hd.OperationName = od.Name;
                         hd.OutputFile = EsManager.ApplyParameters(od, sd, jd, od.OutputLogFile);
 
-                        if (eventCode == HistoryEvents.ProcessExit)
+                        if (eventCode == HistoryEvents.CompletedOperation)
                         {
                             message = GetAdditionalDetail(od.AppName, od.Name, hd.LogEvent);
                             if (message.Length > 0)
@@ -936,7 +936,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                             }
                         }
 
-                        if (eventCode == HistoryEvents.Start && logOperationText == true)
+                        if (eventCode == HistoryEvents.StartedOperation && logOperationText == true)
                             hd.LogEvent = hd.LogEvent + " " + od.OperationText;
                     }
 
@@ -1214,20 +1214,20 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			  System.ComponentModel.Win32Exception pwEx = new System.ComponentModel.Win32Exception();
 			  msg = new StringBuilder().Append("Unable to start operation (").Append(od.Name).Append("). ").Append("CreateProcess failed (").Append(errorCode.ToString()).Append(" - ").Append(pwEx.Message).Append(")").ToString();
 
-			  LogIt(ref od, ref stepData, jobData, System.Environment.MachineName, LogOption.Error, msg, HistoryEvents.Other, 0, objectId);
+			  LogIt(ref od, ref stepData, jobData, System.Environment.MachineName, LogOption.LogOnFailure, msg, HistoryEvents.Error, 0, objectId);
 			  MyTrace.WriteLineError(Msg.GetMsg(92, "CreateProcess failed", errorCode.ToString(), pwEx.Message));
 #endif
               return 0;
            }
             catch (System.ComponentModel.Win32Exception w32Ex)
             {
-                LogIt(ref od, ref stepData, jobData, "", LogOption.Error, w32Ex.Message, HistoryEvents.Other, 0, objectId);
+                LogIt(ref od, ref stepData, jobData, "", LogOption.LogOnFailure, w32Ex.Message, HistoryEvents.Error, 0, objectId);
                 MyTrace.WriteLineError(Msg.GetMsg(92, w32Ex.Message, w32Ex.NativeErrorCode.ToString()));
                 msg = new StringBuilder().Append("Unable to start operation (").Append(od.Name).Append("). ").Append(w32Ex.Message).ToString();
             }
 			catch(Exception ex)
 			{
-				LogIt(ref od, ref stepData, jobData, "", LogOption.Error, ex.Message, HistoryEvents.Other, 0, objectId);
+				LogIt(ref od, ref stepData, jobData, "", LogOption.LogOnFailure, ex.Message, HistoryEvents.Error, 0, objectId);
 				MyTrace.WriteLineError(Msg.GetMsg(128, ex.ToString(), "your software vendor"));
 				msg = new StringBuilder().Append("Unable to start operation (").Append(od.Name).Append("). ").Append(ex.Message).ToString();
 			}
@@ -1292,7 +1292,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             if (ts.TotalMinutes >= currentDepends.TimeoutMinutes
                 && !this.dependencyNotifyTimeout)
             {
-                LogIt( ref od, ref stepData, jobData, currentComputer, LogOption.Error, new StringBuilder().Append("Dependency (").Append(currentDepends.Name).Append(") timeout").ToString(), HistoryEvents.DependencyTimeout, 0, this.objectId);
+                LogIt( ref od, ref stepData, jobData, currentComputer, LogOption.LogOnFailure, new StringBuilder().Append("Dependency (").Append(currentDepends.Name).Append(") timeout").ToString(), HistoryEvents.DependencyTimeout, 0, this.objectId);
                 return true;
             }
             return false;
@@ -1315,19 +1315,19 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         return true;
                     }
                     break;
-                case DependencyFileCondition.Inequal: 
+                case DependencyFileCondition.NotEqual: 
                     if(dt1.CompareTo(dt2) != 0)
                     {
                         return true;
                     }
                     break;
-                case DependencyFileCondition.Less: 
+                case DependencyFileCondition.LessThan: 
                     if(dt1.CompareTo(dt2) < 0)
                     {
                         return true;
                     }
                     break;
-                case DependencyFileCondition.Greater: 
+                case DependencyFileCondition.GreaterThan: 
                     if(dt1.CompareTo(dt2) > 0)
                     {
                         return true;
@@ -1361,19 +1361,19 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         return true;
                     }
                     break;
-                case DependencyFileCondition.Inequal: 
+                case DependencyFileCondition.NotEqual: 
                     if(value1 != value2)
                     {
                         return true;
                     }
                     break;
-                case DependencyFileCondition.Less: 
+                case DependencyFileCondition.LessThan: 
                     if(value1 < value2)
                     {
                         return true;
                     }
                     break;
-                case DependencyFileCondition.Greater: 
+                case DependencyFileCondition.GreaterThan: 
                     if(value1 > value2)
                     {
                         return true;
@@ -1407,19 +1407,19 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         return true;
                     }
                     break;
-                case DependencyFileCondition.Inequal:
+                case DependencyFileCondition.NotEqual:
                     if(value1.CompareTo(value2) != 0)
                     {
                         return true;
                     }
                     break;
-                case DependencyFileCondition.Less: 
+                case DependencyFileCondition.LessThan: 
                     if(value1.CompareTo(value2) < 0)
                     {
                         return true;
                     }
                     break;
-                case DependencyFileCondition.Greater: 
+                case DependencyFileCondition.GreaterThan: 
                     if(value1.CompareTo(value2) > 0)
                     {
                         return true;
@@ -1548,12 +1548,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             string paramName = EsManager.ApplyParameters(od, stepData, jobData, dd.ParamName);
             if (FileExists(dd, ref fileName))
             {
-                if (dd.FileAttribute == FileSetting.Length)
+                if (dd.FileAttribute == FileSetting.SizeEof)
                 {
                     System.IO.FileInfo fi = new System.IO.FileInfo(fileName);
                     bModified = CheckCondition(dd, System.Convert.ToInt32(fi.Length), System.Convert.ToInt32(paramName));
                 }
-                else if (dd.FileAttribute == FileSetting.AccessTime)
+                else if (dd.FileAttribute == FileSetting.DateTime)
                 {
                     DateTime dtLastAccessTime = System.IO.File.GetLastWriteTime(fileName);
                     DateTime ddAccessDate = System.Convert.ToDateTime(EsManager.ApplyParameters(od, stepData, jobData, paramName));
@@ -1562,8 +1562,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             }
             else
             {
-                if (dd.Condition == DependencyFileCondition.Less &&
-                    dd.FileAttribute == FileSetting.Length &&
+                if (dd.Condition == DependencyFileCondition.LessThan &&
+                    dd.FileAttribute == FileSetting.SizeEof &&
                     EsManager.ApplyParameters(od, stepData, jobData, paramName).Trim() == "0")
                 {
                     return false;
@@ -1619,7 +1619,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             }
             else
             {
-                UpdateStatus(currentComputer, od, stepData, jobData, (StatusCodeValue)StatusCodeValue.Dependency, msg, statusData);
+                UpdateStatus(currentComputer, od, stepData, jobData, (StatusCodeValue)StatusCodeValue.WaitingOnDependency, msg, statusData);
             }
         }
 
@@ -1641,20 +1641,20 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     foreach (DictionaryEntry de in dependList)
                     {
                         currentDepends = (DependencyData)de.Value;
-                        if (currentDepends.Enabled == true && currentDepends.DependencyType != DependencyTypes.Wait)
+                        if (currentDepends.Enabled == true && currentDepends.DependencyType != DependencyTypes.FileWatch)
                         {
                             dependsName = currentDepends.Name;
-                            if (currentDepends.DependencyType == DependencyTypes.Object && IsObjectToObjectDependent(currentDepends))
+                            if (currentDepends.DependencyType == DependencyTypes.ObjectToObject && IsObjectToObjectDependent(currentDepends))
                             {
                                 isDependent = true;
                                 break;
                             }
-                            else if (isDependent != true && currentDepends.DependencyType == DependencyTypes.File && currentDepends.FileName != null && currentDepends.FileName.Length > 0 && IsFileDependent(currentDepends))
+                            else if (isDependent != true && currentDepends.DependencyType == DependencyTypes.FileExistence && currentDepends.FileName != null && currentDepends.FileName.Length > 0 && IsFileDependent(currentDepends))
                             {
                                 isDependent = true;
                                 break;
                             }
-                            else if (isDependent != true && currentDepends.DependencyType == DependencyTypes.DotNetAssembly && currentDepends.DotNetAssembly != null && currentDepends.DotNetAssembly.Length > 0 && IsCustomDependent(currentDepends))
+                            else if (isDependent != true && currentDepends.DependencyType == DependencyTypes.Custom && currentDepends.DotNetAssembly != null && currentDepends.DotNetAssembly.Length > 0 && IsCustomDependent(currentDepends))
                             {
                                 isDependent = true;
                                 break;
@@ -1701,17 +1701,17 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                             this.dependsContinue = true;
                             msg = "Dependency timeout occurred on dependency (" + currentDepends.Name + ").  Continuing to wait for dependency. " + waitDependencyText;
                             statusData.DependencyName = currentDepends.Name;
-                            UpdateStatusForDepends(currentComputer, od, stepData, jobData, StatusCodeValue.Dependency, msg, statusData);
+                            UpdateStatusForDepends(currentComputer, od, stepData, jobData, StatusCodeValue.WaitingOnDependency, msg, statusData);
                         }
                         else
                         {
                             this.dependsContinue = false;
                             msg = "Dependency timeout occurred on dependency (" + currentDepends.Name + "). " + waitDependencyText;
-                            UpdateStatusForDepends(currentComputer, od, stepData, jobData, StatusCodeValue.Failed, msg, statusData);
+                            UpdateStatusForDepends(currentComputer, od, stepData, jobData, StatusCodeValue.Error, msg, statusData);
                         }
                         if (this.dependencyNotifyTimeout == false)
                         {
-                            LogIt( ref od, ref stepData, jobData, currentComputer, LogOption.Warning, msg, HistoryEvents.DependencyTimeout, 0, objectId);
+                            LogIt( ref od, ref stepData, jobData, currentComputer, LogOption.LogOnFailure, msg, HistoryEvents.DependencyTimeout, 0, objectId);
                             NotifyFailure(od, stepData, jobData, runInStep, runInJob, msg, currentComputer);
                         }
                         this.dependencyNotifyTimeout = true;
@@ -1719,7 +1719,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     else
                     {
                         this.statusData.DependencyName = currentDepends.Name;
-                        UpdateStatusForDepends(currentComputer, od, stepData, jobData, StatusCodeValue.Dependency, new StringBuilder().Append("Waiting on dependency (").Append(currentDepends.Name).Append("). ").Append(waitDependencyText).ToString(), statusData);
+                        UpdateStatusForDepends(currentComputer, od, stepData, jobData, StatusCodeValue.WaitingOnDependency, new StringBuilder().Append("Waiting on dependency (").Append(currentDepends.Name).Append("). ").Append(waitDependencyText).ToString(), statusData);
                     }
                 }
                 return isDependent;
@@ -1782,7 +1782,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         {
                             return;
                         }
-                        nd.Type = NotificationType.Failure;
+                        nd.Type = NotificationType.Failed;
                         msg = msg.Replace("'", "");
                         if (msg.Length > 1024)
                         {
@@ -1846,7 +1846,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 return;
             }
 
-            if ((od.NotifyOn & NotifyOption.Start) != NotifyOption.Start)
+            if ((od.NotifyOn & NotifyOption.NotifyOnStart) != NotifyOption.NotifyOnStart)
             {
                 return;
             }
@@ -1861,7 +1861,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
                 _nd.AlertListName = od.AlertNameStart;
                                               
-                _nd.Type = NotificationType.Start;
+                _nd.Type = NotificationType.Started;
 
                 if (od.AttachLogFileStart)
                 {
@@ -1875,7 +1875,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 _nd.AttachFileName = od.AttachFileStart;
                 _nd.ComputerName = computer;
 
-                if (od.AlertNameStart != null && od.AlertNameStart != "<none>" && (od.NotifyOn & NotifyOption.Start) == NotifyOption.Start)
+                if (od.AlertNameStart != null && od.AlertNameStart != "<none>" && (od.NotifyOn & NotifyOption.NotifyOnStart) == NotifyOption.NotifyOnStart)
                 {
                     Notifications notifications = new Notifications();
                     _nd.MessageAlpha = Msg.GetMsg(113, System.DateTime.Now.ToString("G"), CurrentObject.GetComputer(od, computer));
@@ -1901,7 +1901,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 return;
             }
 
-            if ((od.NotifyOn & NotifyOption.Success) != NotifyOption.Success)
+            if ((od.NotifyOn & NotifyOption.NotifyOnSuccess) != NotifyOption.NotifyOnSuccess)
             {
                 return;
             }
@@ -1916,7 +1916,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
                 _nd.AlertListName = od.AlertNameSuccess;
 
-                _nd.Type = NotificationType.Success;
+                _nd.Type = NotificationType.Completed;
 
                 if (od.AttachLogFileSuccess)
                 {
@@ -1930,7 +1930,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 _nd.AttachFileName = od.AttachFileSuccess;
                 _nd.ComputerName = computer;
 
-                if (od.AlertNameSuccess != null && od.AlertNameSuccess != "<none>" && (od.NotifyOn & NotifyOption.Success) == NotifyOption.Success)
+                if (od.AlertNameSuccess != null && od.AlertNameSuccess != "<none>" && (od.NotifyOn & NotifyOption.NotifyOnSuccess) == NotifyOption.NotifyOnSuccess)
                 {
                     Notifications notifications = new Notifications();
                     _nd.MessageAlpha = Msg.GetMsg(77, System.DateTime.Now.ToString("G"), CurrentObject.GetComputer(od, computer));
@@ -1955,7 +1955,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 return;
             }
 
-            if ((od.NotifyOn & NotifyOption.Failure) != NotifyOption.Failure)
+            if ((od.NotifyOn & NotifyOption.NotifyOnFailure) != NotifyOption.NotifyOnFailure)
             {
                 return;
             }
@@ -1969,7 +1969,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
                  _nd.AlertListName = od.AlertNameFailure;
 
-                _nd.Type = NotificationType.Failure;
+                _nd.Type = NotificationType.Failed;
 
                 if (od.AttachLogFileFailure)
                 {
@@ -1983,7 +1983,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 _nd.AttachFileName = od.AttachFileFailure;
                 _nd.ComputerName = computer;
  
-                if (od.AlertNameFailure != null && od.AlertNameFailure.Length != 0 && od.AlertName != "<none>" && (od.NotifyOn & NotifyOption.Failure) == NotifyOption.Failure)
+                if (od.AlertNameFailure != null && od.AlertNameFailure.Length != 0 && od.AlertName != "<none>" && (od.NotifyOn & NotifyOption.NotifyOnFailure) == NotifyOption.NotifyOnFailure)
                 {
                     _nd.MessageAlpha = Msg.GetMsg(78, System.DateTime.Now.ToString("G"), failureReason, CurrentObject.GetComputer(od, computer));
                     if (od.MsgFailure != null)
@@ -2011,8 +2011,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
                 if (sd.StartTime.TimeOfDay.CompareTo(System.DateTime.Now.TimeOfDay) < 0)
                 {
-                    if (sd.RunBetween == ScheduleRecurringOptions.On &&
-                        sd.FromTime == ScheduleRecurringTime.Every)
+                    if (sd.RunBetween == ScheduleRecurringOptions.RunAllTime &&
+                        sd.FromTime == ScheduleRecurringTime.StartTime)
                     {
                         dtBest = (startTime.CompareTo(DateTime.MinValue) == 0) ? GetDateTimeNowNoSeconds(System.DateTime.Now) : GetDateTimeNowNoSeconds(startTime);
                     }
@@ -2064,7 +2064,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
             TimeSpan tsReturn = new System.TimeSpan(0, 0, sd.FreqMinutes, 0, 0);
             Int32 delayMin = 0;
-            if (sd.FromTime == ScheduleRecurringTime.From)
+            if (sd.FromTime == ScheduleRecurringTime.CompletionTime)
             {
                 if (sd.FreqMinutes != 0)
                 {
@@ -2076,7 +2076,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 }
                 ret = (Int64)tsReturn.TotalMilliseconds;
             }
-            if (sd.FromTime == ScheduleRecurringTime.Every)
+            if (sd.FromTime == ScheduleRecurringTime.StartTime)
             {
                 DateTime end;
                 Int32 howMuchMin = (sd.FreqInterval == 0) ? 1 : sd.FreqMinutes;
@@ -2151,18 +2151,18 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             String message = "Waiting for scheduled time.";
             if (stepData != null && stepData.ParallelMode)
             {
-                CurrentObject.UpdateParallel(od, stepData, jobData, (StatusCodeValue)StatusCodeValue.Available, message, this.stepSequence);
+                CurrentObject.UpdateParallel(od, stepData, jobData, (StatusCodeValue)StatusCodeValue.Waiting, message, this.stepSequence);
             }
             else
             {
-                CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, (StatusCodeValue)StatusCodeValue.Available, message, statusData);
+                CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, (StatusCodeValue)StatusCodeValue.Waiting, message, statusData);
             }
             return ts;
         }
 
         internal string GetTimeMsg(DateTime dtNext)
         {
-            if (sd.RunBetween == ScheduleRecurringOptions.XTimes)
+            if (sd.RunBetween == ScheduleRecurringOptions.RunSpecificTimes)
             {
                 statusData.NextDateTime = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day, dtNext.Hour, dtNext.Minute, 0);
                 return "Waiting for next time.";

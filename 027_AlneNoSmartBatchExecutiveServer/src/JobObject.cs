@@ -64,7 +64,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				statusData.NextDateTime = jobData.NextRunDate;
 				Data.JobStepData jobStepData = (Data.JobStepData)jobData.JobSteps.GetByIndex(jobData.RestartStepSeqNbr);
 
-				UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.FileWatch, "File watch on " + Path.Combine(dd.DirName, dd.FileName), statusData);
+				UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.WaitingOnDependency, "File watch on " + Path.Combine(dd.DirName, dd.FileName), statusData);
 				// The restart index is moved back one place, because ExecuteNextStep increments it
 				// before picking the step.
 				jobData.RestartStepSeqNbr--;
@@ -110,12 +110,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				jobData.RestartOperationSeqNbr--;
 
 				Data.OperationData operationData = new Data.OperationData();
-				operationData.Logging = Data.LogOption.ForcedLogging;
-				operationData.LogTo = Data.LogLocation.JobStepHistoryOnly;
+				operationData.Logging = Data.LogOption.LogOnInfo;
+				operationData.LogTo = Data.LogLocation.SmartBatchLog;
 
-				LogIt(ref operationData, ref this.stepData, jobData, currentComputer, Data.LogOption.ForcedLogging,
+				LogIt(ref operationData, ref this.stepData, jobData, currentComputer, Data.LogOption.LogOnInfo,
 					  "Execute on demand by user (" + user + ")",
-					  Data.HistoryEvents.General, 0, this.objectId);
+					  Data.HistoryEvents.OperatorAction, 0, this.objectId);
 
 
 				statusData.NextDateTime = DateTime.Now;
@@ -293,7 +293,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				myTimer.Enabled = false;
 			}
 
-			UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.Remove, "", statusData);
+			UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.Deleted, "", statusData);
 
 			// The schedule is updated only on the first removal, so a repeated RemoveJob does not
 			// write it again.
@@ -331,9 +331,9 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			this.dependencyTime = Data.DateTimeValue.DateTimeMinValue;
 
 			jobData.StatusCode = (int)Data.StatusCodeValue.OnDemand;
-			LogIt(ref od, ref stepData, jobData, currentComputer, Data.LogOption.ForcedLogging,
+			LogIt(ref od, ref stepData, jobData, currentComputer, Data.LogOption.LogOnInfo,
 				  "Executed on demand by user (" + user + ")",
-				  Data.HistoryEvents.General, 0, objectId);
+				  Data.HistoryEvents.OperatorAction, 0, objectId);
 
 			this.SetTimeToRun(new TimeSpan(0, 0, 0, 0, 100));
 		
@@ -350,9 +350,9 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
 			string detail = "Executed on demand request";
 
-			LogIt(ref od, ref stepData, jobData, currentComputer, Data.LogOption.ForcedLogging,
+			LogIt(ref od, ref stepData, jobData, currentComputer, Data.LogOption.LogOnInfo,
 				  "Execute File Watch Dependency on demand by user (" + user + ")",
-				  Data.HistoryEvents.General, 0, objectId);
+				  Data.HistoryEvents.OperatorAction, 0, objectId);
 
 			jobData.RestartOperationSeqNbr = restartOperationSeqNbr;
 			jobData.RestartStepSeqNbr      = restartStepSeqNbr;
@@ -390,9 +390,9 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				operationData  = currentStepObject.CurrentOperationObject.Operation;
 			}
 
-			LogIt(ref operationData, ref stepDataPassed, jobData, currentComputer, Data.LogOption.ForcedLogging,
+			LogIt(ref operationData, ref stepDataPassed, jobData, currentComputer, Data.LogOption.LogOnInfo,
 				  "Placed on hold by user (" + user + ")",
-				  Data.HistoryEvents.General, 0, objectId);
+				  Data.HistoryEvents.OperatorAction, 0, objectId);
 			onHold = true;
 
 			if (currentStepObject != null)
@@ -400,7 +400,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				currentStepObject.PlaceOnHold(user);
 			}
 
-			jobData.StatusCode = (int)Data.StatusCodeValue.OnHold;
+			jobData.StatusCode = (int)Data.StatusCodeValue.Hold;
 			Data.JobStepData jobStepData;
 
 			// A RestartStepSeqNbr of -1 means no step has started yet, so step 0 is used.
@@ -413,7 +413,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				jobStepData = (Data.JobStepData)jobData.JobSteps.GetByIndex(jobData.RestartStepSeqNbr);
 			}
 
-			UpdateStatus(currentComputer, operationData, stepDataPassed, jobData, Data.StatusCodeValue.OnHold, "Placed on hold by user " + user, statusData);
+			UpdateStatus(currentComputer, operationData, stepDataPassed, jobData, Data.StatusCodeValue.Hold, "Placed on hold by user " + user, statusData);
 		}
 
 		internal void ResumeFromHold(String user)
@@ -426,7 +426,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				this.onHold = false;
 				bool updateStatus = true;
 
-				jobData.StatusCode = (int)Data.StatusCodeValue.OnHold;
+				jobData.StatusCode = (int)Data.StatusCodeValue.Hold;
 				Data.JobStepData jobStepData;
 
 				if (jobData.RestartStepSeqNbr == -1)
@@ -438,9 +438,9 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					jobStepData = (Data.JobStepData)jobData.JobSteps.GetByIndex(jobData.RestartStepSeqNbr);
 				}
 
-				LogIt(ref od, ref stepData, jobData, currentComputer, Data.LogOption.ForcedLogging,
+				LogIt(ref od, ref stepData, jobData, currentComputer, Data.LogOption.LogOnInfo,
 					  "Resumed from hold by user (" + user + ")",
-					  Data.HistoryEvents.General, 0, objectId);
+					  Data.HistoryEvents.OperatorAction, 0, objectId);
 
 				// ExecuteNextStep set this flag when a step finished during the hold. The job now
 				// moves on to the next step instead of rearming its timer.
@@ -531,7 +531,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			// and time has already elasped
 			if (!ResetSchedule(scheduleData, timeChanged))
 			{
-				if (sd.RunBetween == Data.ScheduleRecurringOptions.Specific)
+				if (sd.RunBetween == Data.ScheduleRecurringOptions.RunSpecificTimes)
 				{
 					// If this was a one time run, remove the object
 					// from the dispatcher list and mark it as remove
@@ -561,9 +561,9 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			bool classicProcessMode = false;
 			// Classic mode applies once today's start time has passed, for schedules other than
 			// Every. For Between schedules it applies only when the end time has also passed.
-			if ((sd.StartTime.TimeOfDay.CompareTo(System.DateTime.Now.TimeOfDay) <= 0) && sd.RunBetween != Data.ScheduleRecurringOptions.Every)
+			if ((sd.StartTime.TimeOfDay.CompareTo(System.DateTime.Now.TimeOfDay) <= 0) && sd.RunBetween != Data.ScheduleRecurringOptions.RunAllTime)
 			{
-				if (sd.RunBetween != Data.ScheduleRecurringOptions.Between)
+				if (sd.RunBetween != Data.ScheduleRecurringOptions.RunBetweenTimes)
 				{
 					classicProcessMode = true;
 				}
@@ -581,7 +581,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				// For a Between schedule that runs every N minutes, the delay is counted from now.
 				// The next date and time take their date from NextRunDate and their hour and
 				// minute from now + delay, with the seconds cut to zero.
-				if ((sd.RunBetween == Data.ScheduleRecurringOptions.Between) && (sd.FromTime == Data.ScheduleRecurringTime.RunNumberMinutes))
+				if ((sd.RunBetween == Data.ScheduleRecurringOptions.RunBetweenTimes) && (sd.FromTime == Data.ScheduleRecurringTime.StartTime))
 				{
 					// this time is always based on the time now		
 					ts = NextStartTime(System.DateTime.Now);
@@ -597,7 +597,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				}
 				else
 				{
-					if (sd.RunBetween == Data.ScheduleRecurringOptions.Daily || sd.RunBetween == Data.ScheduleRecurringOptions.Specific)
+					if (sd.RunBetween == Data.ScheduleRecurringOptions.RunOnce || sd.RunBetween == Data.ScheduleRecurringOptions.RunSpecificTimes)
 					{
 						if (!sd.Enabled)
 						{
@@ -620,15 +620,15 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				// this will overwrite the last run status but if they are polling - then it should be
 				// the latest information
 				if (statusData.StatusCode != Data.StatusCodeValue.Running &&
-					statusData.StatusCode != Data.StatusCodeValue.FileWatch &&
-					statusData.StatusCode != Data.StatusCodeValue.Abort)
+					statusData.StatusCode != Data.StatusCodeValue.WaitingOnDependency &&
+					statusData.StatusCode != Data.StatusCodeValue.Error)
 				{
 					UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.Waiting, "Waiting for scheduled time.", statusData);
 				}
 
 				// While the job is in FileWatch status, the computed delay is replaced by a
 				// one-minute poll.
-				if (statusData.StatusCode == Data.StatusCodeValue.FileWatch)
+				if (statusData.StatusCode == Data.StatusCodeValue.WaitingOnDependency)
 				{
 					// if the job is in a file watch status - check again in a minute
 					ts = new TimeSpan(0, 0, 1, 0, 0);
@@ -646,7 +646,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			}
 
 			// specific times
-			if (sd.RunBetween == Data.ScheduleRecurringOptions.Specific)
+			if (sd.RunBetween == Data.ScheduleRecurringOptions.RunSpecificTimes)
 			{
 				// no need to process anything but this one time specific time
 
@@ -667,7 +667,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				string limitMessage = String.Format(CurrentObject.TimePassedMsg, jobData.AppName, Data.ObjectTypes.Job.ToString(), jobData.Name);
 				Util.MyTrace.WriteLineError(limitMessage);
 				// Log an overdue status
-				UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.Overdue, limitMessage, statusData);
+				UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.Error, limitMessage, statusData);
 			}
 		}
 
@@ -782,7 +782,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
 			if (onHold)
 			{
-				CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.OnHold, "", statusData);
+				CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.Hold, "", statusData);
 				return;
 			}
 			Data.JobStepData jobStepData = (Data.JobStepData)jobData.JobSteps.GetByIndex(jobData.RestartStepSeqNbr);
@@ -855,7 +855,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 								{
 									eventText = "Completed Successfully";
 								}
-								UpdateStatus("", od, stepData, jobData, Data.StatusCodeValue.FileWatch, eventText + ".  File watch on " + Path.Combine(dd.DirName, dd.FileName), new Data.StatusData());
+								UpdateStatus("", od, stepData, jobData, Data.StatusCodeValue.WaitingOnDependency, eventText + ".  File watch on " + Path.Combine(dd.DirName, dd.FileName), new Data.StatusData());
 
 								if (!dd.Enabled)
 								{
@@ -905,13 +905,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 							if (sd != null)
 							{
 								if (sd.NextRunDate.Date == DateTime.Now.Date &&
-									sd.RunBetween == Data.ScheduleRecurringOptions.Daily)
+									sd.RunBetween == Data.ScheduleRecurringOptions.RunOnce)
 								{
 									TimeSpan tsStartTime = sd.StartTime.TimeOfDay;
 									if (tsStartTime.CompareTo(System.DateTime.Now.TimeOfDay) > 0)
 									{
 										// if it is later today - remove it and move the schedule to tomorrow
-										UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.Remove, "", statusData);
+										UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.Deleted, "", statusData);
 
 										// set the schedule to true
 										EsManager.UpdateSchedule(sd, true, System.DateTime.Today.Date.AddDays(1.0));
@@ -978,7 +978,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
 			// Daily and Through schedules return before base.CalcNextTime is called, so they have
 			// at most one timed run per pass.
-			if (sd.RunBetween == Data.ScheduleRecurringOptions.Daily || sd.RunBetween == Data.ScheduleRecurringOptions.Through)
+			if (sd.RunBetween == Data.ScheduleRecurringOptions.RunOnce || sd.RunBetween == Data.ScheduleRecurringOptions.RunUserDefinedOnce)
 			{
 				// for daily/through times - never process next time - there is not another one
 				return -1;
@@ -988,7 +988,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			DateTime newNextTime = now.AddMilliseconds(ms);
 
 			// every processing
-			if (sd != null && sd.RunBetween == Data.ScheduleRecurringOptions.Every)
+			if (sd != null && sd.RunBetween == Data.ScheduleRecurringOptions.RunAllTime)
 			{
 				// next run date is not today - recalculate it
 				if (sd.NextRunDate.Date != System.DateTime.Now.Date)
@@ -1021,7 +1021,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				}
 			}
 			// until processing
-			if (sd != null && sd.RunBetween == Data.ScheduleRecurringOptions.Between)
+			if (sd != null && sd.RunBetween == Data.ScheduleRecurringOptions.RunBetweenTimes)
 			{
 				// look for a stop period regardless of processing mode: end time has been exceeded or equal to
 
@@ -1059,7 +1059,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			}
 
 			// specific time - never set for another run - but we need an initial time
-			if (sd != null && sd.RunBetween == Data.ScheduleRecurringOptions.Specific)
+			if (sd != null && sd.RunBetween == Data.ScheduleRecurringOptions.RunSpecificTimes)
 			{
 				// if the regular time check thinks this is okay - then by happenstance the date is correct
 				ms = GetNextSpecificTime();
@@ -1120,17 +1120,17 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				if ((int)status == -1)
 				{
 					// job is still processing
-					if (onExitAction == Data.OnExit.Continue || onExitAction == Data.OnExit.GoTo)
+					if (onExitAction == Data.OnExit.Continue || onExitAction == Data.OnExit.NextStep)
 					{
 						jobData.RestartOperationSeqNbr = -1;
 						ExecuteNextStep(status, statusText);
 					}
-					else if (onExitAction == Data.OnExit.NextRun || onExitAction == Data.OnExit.Continue)
+					else if (onExitAction == Data.OnExit.StopAndReschedule || onExitAction == Data.OnExit.Continue)
 					{
 						ProcessForNextRun();
 						UpdateCompletedTime(jobData.AppName, null, null, jobData.Name);
 					}
-					else if (onExitAction == Data.OnExit.Pause)
+					else if (onExitAction == Data.OnExit.Stop)
 					{
 						if (stepData == null)
 						{
@@ -1356,12 +1356,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			DisableTimers();
 
 			Data.OperationData od = new Data.OperationData();
-			od.Logging = Data.LogOption.ForcedLogging;
-			od.LogTo   = Data.LogLocation.AppGroupHistoryOnly;
+			od.Logging = Data.LogOption.LogOnInfo;
+			od.LogTo   = Data.LogLocation.SmartBatchLog;
 
-			LogIt(ref od, ref stepData, jobData, currentComputer, Data.LogOption.ForcedLogging,
+			LogIt(ref od, ref stepData, jobData, currentComputer, Data.LogOption.LogOnInfo,
 				  "Removed by user (" + user + ")",
-				  Data.HistoryEvents.General, 0, this.objectId);
+				  Data.HistoryEvents.OperatorAction, 0, this.objectId);
 
 			if (currentStepObject != null)
 			{
@@ -1376,7 +1376,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		{
 			DisableTimers();
 
-			UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.Remove, "", statusData);
+			UpdateStatus(currentComputer, od, stepData, jobData, Data.StatusCodeValue.Deleted, "", statusData);
 			UpdateSchedule(true);
 		}
 
@@ -1476,19 +1476,19 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				{
 					// log the event
 					Data.OperationData operationData           = new Data.OperationData();
-					operationData.Logging                      = Data.LogOption.ForcedLogging;
-					operationData.LogTo                        = Data.LogLocation.AppGroupHistoryOnly;
+					operationData.Logging                      = Data.LogOption.LogOnInfo;
+					operationData.LogTo                        = Data.LogLocation.SmartBatchLog;
 					Data.StepData stepData                     = new Data.StepData();
 
-					LogIt(ref operationData, ref stepData, jobData, currentComputer, Data.LogOption.ForcedLogging,
+					LogIt(ref operationData, ref stepData, jobData, currentComputer, Data.LogOption.LogOnInfo,
 						 "Dependencies are being ignored",
-						 Data.HistoryEvents.BypassDependency, 0, this.objectId);
+						 Data.HistoryEvents.DependencyIgnored, 0, this.objectId);
 					return false;
 				}
 
 				if (dd != null)
 				{
-					if (dd.DependencyType == Data.DependencyTypes.Job)
+					if (dd.DependencyType == Data.DependencyTypes.ObjectToObject)
 					{
 						// This job has a dependency on another job
 						// go to this method and return a decision

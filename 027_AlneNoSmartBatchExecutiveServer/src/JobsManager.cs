@@ -87,7 +87,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					// if we are a dependant
 					if (job.DependencyData != null)
 					{
-						if (job.DependencyData.DependencyType == DependencyTypes.FileSystem)
+						if (job.DependencyData.DependencyType == DependencyTypes.FileWatch)
 						{
 							// and we match
 							if (appName == job.Job.AppName && jobName == job.Job.Name)
@@ -122,7 +122,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				if (currentJobs.ContainsKey(e.AppName + e.JobName))
 				{
 					jo = currentJobs[e.AppName + e.JobName] as JobObject;
-					if (e.Action == ObjectAction.ExecuteOnDemandIgnoreDependencies)
+					if (e.Action == ObjectAction.ExecuteOverrideDependenies)
 					{
 						jo.IgnoreDependencies = true;
 					}
@@ -143,7 +143,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					// above.
 					submitJobData.RestartOperationSeqNbr = e.OperationSeqNbr--;
 					submitJobData.RestartStepSeqNbr = e.StepSeqNbr--;
-					jo = new JobObject(submitJobData,StatusCodeValue._NotSpecified,e.User);
+					jo = new JobObject(submitJobData,StatusCodeValue.OnDemand,e.User);
 					currentJobs.Add(e.AppName + e.JobName,jo);
 				}
 			}
@@ -227,16 +227,16 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				{
 					switch (e.Action)
 					{
-						case ObjectAction.ExecuteOnDemand:
+						case ObjectAction.Execute:
 							ExecuteOnDemand(e,jo);
 							break;
 						case ObjectAction.Remove:
 							Remove(e,jo);
 							break;
-						case ObjectAction.ExecuteOnDemandIgnoreDependencies:
+						case ObjectAction.ExecuteOverrideDependenies:
 							ExecuteOnDemand(e,jo);
 							break;
-						case ObjectAction.PlaceOnHold:
+						case ObjectAction.Hold:
 							PlaceOnHold(e,jo);
 							break;
 						case ObjectAction.ResumeFromHold:
@@ -293,7 +293,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			{
 				DependencyData dd = CheckFileWatchDependency(jd.AppName,jd.Name);
 
-				if (dd != null && dd.DependencyType == DependencyTypes.FileSystem)
+				if (dd != null && dd.DependencyType == DependencyTypes.FileWatch)
 				{
 					jo = currentJobs[GetKeyDepends(dd)] as JobObject;
 					if (jo != null)
@@ -318,7 +318,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			if (sd.NextRunDate.Date.CompareTo(DateTime.Now.Date)==0 &&
 				sd.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay)>=0) {}
 			// else it is not for today
-			else if(sd.NextRunDate.Date.CompareTo(DateTime.Now.Date)==0 && sd.RunBetween != ScheduleRecurringOptions.Interval15Minute)
+			else if(sd.NextRunDate.Date.CompareTo(DateTime.Now.Date)==0 && sd.RunBetween != ScheduleRecurringOptions.RunAllTime)
 			{
 				if (currentJobs.ContainsKey(GetKey(jd)))
 				{
@@ -327,7 +327,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					if (jo!=null) jo.Job = jd;
 
 				}
-				else if (sd.RunBetween == ScheduleRecurringOptions.Interval30Minutes &&
+				else if (sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes &&
 					sd.EndTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay)>0)
 				{
 					// A 30-minute interval job whose window has not yet closed is added here and
@@ -346,7 +346,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			// JobObject
 
 			// Put the object on hold to wait
-			if (e.EventChangedType == EventChangedTypes.Insert)
+			if (e.EventChangedType == EventChangedTypes.Add)
 			{
 				// Insert never replaces an existing entry; a job already listed keeps its current
 				// object.
@@ -410,13 +410,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					{
 						// if changed schedule starts after current time
 						if (e.ScheduleData.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay)>=0 &&
-							e.ScheduleData.RunBetween != ScheduleRecurringOptions.IntervalHourly)
+							e.ScheduleData.RunBetween != ScheduleRecurringOptions.RunSpecificTimes)
 						{
 							jo.ScheduleReset(e.ScheduleData,false);
 						}
 						// if changed schedule starts on Today's schedule
 						else if(EsManager.ScheduleRunsLaterToday(e.ScheduleData) &&
-							e.ScheduleData.RunBetween == ScheduleRecurringOptions.IntervalHourly)
+							e.ScheduleData.RunBetween == ScheduleRecurringOptions.RunSpecificTimes)
 						{
 							jo.ScheduleReset(e.ScheduleData,false);
 						}
@@ -455,7 +455,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			if (e.EventChangedType == EventChangedTypes.Delete)
 			{
 				if (currentJobs.ContainsKey(GetKeyDepends(dtData))
-					&& dtData.DependencyType == DependencyTypes.FileSystem)
+					&& dtData.DependencyType == DependencyTypes.FileWatch)
 				{
 					jo  = currentJobs[GetKeyDepends(dtData)] as JobObject;
 					jo.Remove();
@@ -479,7 +479,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			if(e.EventChangedType == EventChangedTypes.Update)
 			{
 				// if the new JobData an FSW?
-				if (dtData.DependencyType == DependencyTypes.FileSystem)
+				if (dtData.DependencyType == DependencyTypes.FileWatch)
 				{
 					jd = (JobData)(GetJobs().Item(dtData.AppName,dtData.ObjectName));
 					// Are we changing an existing dependency?
@@ -520,10 +520,10 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
 				}
 			}
-			if(e.EventChangedType == EventChangedTypes.Insert)
+			if(e.EventChangedType == EventChangedTypes.Add)
 			{
 				// if the new JobData an FSW?
-				if (dtData.DependencyType == DependencyTypes.FileSystem)
+				if (dtData.DependencyType == DependencyTypes.FileWatch)
 				{
 					jd = (JobData)(GetJobs().Item(dtData.AppName,dtData.ObjectName));
 					jo = new JobObject(jd,dtData,0);
@@ -545,13 +545,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				}
 			}
 			// Placed on hold for dependency
-			if(e.EventChangedType == EventChangedTypes.Hold)
+			if(e.EventChangedType == EventChangedTypes.Reset)
 			{
 				// Disabled -- don't care if it is on hold
 				if (!dtData.Enabled) return; // Nothing to do
 				// A hold on a dependency can only reset a file-watch dependency; any other type
 				// throws after logging.
-				if (dtData.DependencyType != DependencyTypes.FileSystem)
+				if (dtData.DependencyType != DependencyTypes.FileWatch)
 				{
 					string message = "A reset can only be preformed on File System watch dependencies.";
 					MyTrace.WriteLineError(message);
@@ -712,7 +712,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			if (apps == null || reloadAppGroups) 
 			{
 				apps = (IFacade)Activator.GetObject(typeof(IFacade),
-					Remote.Url(FacadeUrl.AppGroups.ToString()));
+					Remote.Url(FacadeUrl.ApplicationGroups.ToString()));
 			}
 			
 			int iteration = 0;
@@ -790,16 +790,16 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 										// Missed runs are replayed at startup only when the
 										// schedule asks to check missed jobs and it is not a
 										// 15-minute interval.
-										if (sd.ScheduleStartup == ScheduleStartupOptions.CheckMissedJobs 
-											&& sd.RunBetween != ScheduleRecurringOptions.Interval15Minute)
+										if (sd.ScheduleStartup == ScheduleStartupOptions.ProcessLeaveInPending 
+											&& sd.RunBetween != ScheduleRecurringOptions.RunAllTime)
 										{
 											// Many of the Job Objects use one Schedule Data object per application
 											// So we update the next run date one time here at the end -- this is
 											// not used in processing of jobs, so the last one will pick up all
 											// updates that are needed
-											if (sd.RunBetween == ScheduleRecurringOptions.RunOnceOnly
+											if (sd.RunBetween == ScheduleRecurringOptions.RunOnce
 												||
-												(sd.RunBetween == ScheduleRecurringOptions.Interval30Minutes
+												(sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes
 												&& sd.EndTime.TimeOfDay.CompareTo(today.TimeOfDay)<=0)
 												)
 											{
@@ -815,17 +815,17 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 											}
 										}
 
-										if (sd.ScheduleStartup == ScheduleStartupOptions.SkipMissedJobs 
-											|| sd.RunBetween == ScheduleRecurringOptions.Interval15Minute)
+										if (sd.ScheduleStartup == ScheduleStartupOptions.ProcessStartNow 
+											|| sd.RunBetween == ScheduleRecurringOptions.RunAllTime)
 										{
 											// The "Run" command starts the jobs, we need to
 											// find out if it is a one time schedule
-											if (sd.RunBetween == ScheduleRecurringOptions.RunOnceOnly)
+											if (sd.RunBetween == ScheduleRecurringOptions.RunOnce)
 											{
-												JobObject jo = new JobObject(jd,StatusCodeValue._NotSpecified,WindowsIdentity.GetCurrent().Name);
+												JobObject jo = new JobObject(jd,StatusCodeValue.OnDemand,WindowsIdentity.GetCurrent().Name);
 												currentJobs.Add(GetKey(jd),jo);
 											}
-											else if (sd.RunBetween == ScheduleRecurringOptions.Interval15Minute)
+											else if (sd.RunBetween == ScheduleRecurringOptions.RunAllTime)
 											{
 												try
 												{
@@ -845,7 +845,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 													currentJobs.Add(GetKey(jd),jo);
 												}
 											}
-											else if(sd.RunBetween == ScheduleRecurringOptions.Interval30Minutes)
+											else if(sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes)
 											{
 												// A 30-minute interval job still inside its window
 												// is added; one past its end time only has its next
@@ -875,7 +875,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 												}
 											}
 										}
-										else if (sd.ScheduleStartup == ScheduleStartupOptions.RunWithoutSchedule)
+										else if (sd.ScheduleStartup == ScheduleStartupOptions.ProcessRemoveAndReschedule)
 										{
 											// On startup, if Job was set to restart without schedule, 
 											// remove from status table
@@ -922,7 +922,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					{
 						ApplicationData ag = (ApplicationData)de.Value;
 						// Get the list of enabled FSW Dependencies
-						foreach(DictionaryEntry dictEntry in new AlneNo.SmartBatch.Facade.Dependency().DependencyByType(ag.AppName,DependencyTypes.FileSystem, ObjectTypes.Job.ToString()))
+						foreach(DictionaryEntry dictEntry in new AlneNo.SmartBatch.Facade.Dependency().DependencyByType(ag.AppName,DependencyTypes.FileWatch, ObjectTypes.Job.ToString()))
 						{
 							DependencyData dtData = (DependencyData)dictEntry.Value;
 							// Only enabled dependencies whose job is also enabled get a watcher at
@@ -1007,7 +1007,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			if (e.DependencyName != null && e.DependencyName.Length != 0)
 			{
 				DependencyData dd = (DependencyData)new Dependency().Item(e.AppName,e.DependencyName);
-				if (dd != null && dd.DependencyType == DependencyTypes.FileSystem)
+				if (dd != null && dd.DependencyType == DependencyTypes.FileWatch)
 				{
 					return e.AppName + e.JobName + e.DependencyName;
 				}

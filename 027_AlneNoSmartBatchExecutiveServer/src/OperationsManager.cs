@@ -297,7 +297,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 // the remote run.
                 if (oo != null) {
                     if (rd.Status == StatusCodeValue.Running ||
-                        rd.Status == StatusCodeValue.SendingToRemoteAgentError) {
+                        rd.Status == StatusCodeValue.Incomplete) {
                         MyTrace.WriteLineInfo("UpdateStatusFromRA " +
                             rd.Status + " " + rd.OperationData.Name);
                         oo.UpdateStatusFromRA(rd.Status, rd.Message, rd.Computer);
@@ -415,13 +415,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                             // Marks the message as handled so the second pass skips it. The change
                             // is made only to the in-memory copy, after the queue entry is
                             // deleted.
-                            m.Status = StatusCodeValue.Finished;
+                            m.Status = StatusCodeValue.Deleted;
                         }
                     }
                     for (idx = 0; idx < qitems.Count; idx++) {
                         QueueData q = (QueueData)qitems[idx];
                         ResponseData m = (ResponseData)q.Data;
-                        if (m.Status != StatusCodeValue.Finished) {
+                        if (m.Status != StatusCodeValue.Deleted) {
                             ProcessReceived(m);
                             QueueWriter.Delete(q);
                         }
@@ -528,7 +528,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 DependencyData dd = (DependencyData)(
                     new Dependency()).Item(e.AppName, e.DependencyName);
                 if (dd != null && dd.DependencyType == 
-                    DependencyTypes.DependencyFileSystemWatcher) {
+                    DependencyTypes.FileWatch) {
                     return e.AppName + e.OperationName + e.DependencyName;
                 } else {
                     return e.AppName + e.OperationName;
@@ -551,7 +551,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 "currentOps", EsManager.DefaultLockObjectTimeout).Lock()) {
                 foreach (OperationObject oo in currentOps.Values) {
                     if (oo.DependencyData != null && oo.DependencyData.DependencyType ==
-                        DependencyTypes.DependencyFileSystemWatcher) {
+                        DependencyTypes.FileWatch) {
                         if (appName == oo.Operation.AppName && 
                             operationName == oo.Operation.Name) {
                             return oo.DependencyData;
@@ -581,7 +581,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
 
             if (currentOps.ContainsKey(key)) {
                 oo = (OperationObject)currentOps[key];
-                if (e.Action == ObjectAction.ExecuteOnDemandIgnoreDependencies) {
+                if (e.Action == ObjectAction.ExecuteOverrideDependenies) {
                     oo.IgnoreDependencies = true;
                 } else {
                     oo.IgnoreDependencies = false;
@@ -632,16 +632,16 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 OperationObject oo = null;
                 try {
                     switch (e.Action) {
-                        case ObjectAction.ExecuteOnDemand:
+                        case ObjectAction.Execute:
                             ExecuteOnDemand(e, oo);
                             break;
-                        case ObjectAction.ExecuteOnDemandIgnoreDependencies:
+                        case ObjectAction.ExecuteOverrideDependenies:
                             ExecuteOnDemand(e, oo);
                             break;
-                        case ObjectAction.RemoveFromStatus:
+                        case ObjectAction.Remove:
                             Remove(e, oo);
                             break;
-                        case ObjectAction.PlaceOnHold:
+                        case ObjectAction.Hold:
                             PlaceOnHold(e, oo);
                             break;
                         case ObjectAction.ResumeFromHold:
@@ -662,7 +662,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
         public void operation_changedOperation(object sender, OperationChangedEventArgs e) {
             OperationData od = e.OperationData;
             OperationObject oo = null;
-            if (e.EventChangedType == EventChangedTypes.DeleteEvent) {
+            if (e.EventChangedType == EventChangedTypes.Delete) {
                 // Dispose comes before Remove, then the entry leaves the table, so the timers stop
                 // before the status row is removed.
                 if (currentOps.ContainsKey(GetKey(od))) {
@@ -675,7 +675,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 }
                 return;
             }
-            if (e.EventChangedType == EventChangedTypes.InsertEvent) {
+            if (e.EventChangedType == EventChangedTypes.Add) {
                 // A new operation may belong to a group not yet listed, so all three managers
                 // refresh their app group lists on next use.
                 reloadAppGroups = true;
@@ -686,7 +686,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 od.SchedName.Length == 0 || od.SchedName == "<none>") {
                 DependencyData dd = CheckFileWatchDependency(od.AppName, od.Name);
                 if (dd != null &&
-                    dd.DependencyType == DependencyTypes.DependencyFileSystemWatcher) {
+                    dd.DependencyType == DependencyTypes.FileWatch) {
                     oo = (OperationObject)currentOps[GetKeyDepends(dd)];
                     if (oo != null) {
                         oo.Dispose();
@@ -717,7 +717,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 newDate = sd.NextRunDate;
                 newDate = newDate.Date;
                 if (newDate.CompareTo(System.DateTime.Now.Date) == 0 &&
-                    sd.RunBetween != ScheduleRecurringOptions.RunSchedulePeriodically) {
+                    sd.RunBetween != ScheduleRecurringOptions.RunAllTime) {
                     if (currentOps.ContainsKey(GetKey(od))) {
                         oo = (OperationObject)currentOps[GetKey(od)];
                         oo.Operation = od;
@@ -725,7 +725,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                     }
                     // Once the start time has passed, only a start-to-end window schedule still
                     // gets a new entry, and only if its end time is still ahead.
-                    if (sd.RunBetween == ScheduleRecurringOptions.RunBetweenStartEndTimes) {
+                    if (sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes) {
                         if (sd.EndTime.TimeOfDay.CompareTo(System.DateTime.Now.TimeOfDay) > 0) {
                             bool addToList = true;
                             // The constructor can clear addToList to refuse the entry, so the add
@@ -739,7 +739,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                     return;
                 }
             }
-            if (e.EventChangedType == EventChangedTypes.InsertEvent) {
+            if (e.EventChangedType == EventChangedTypes.Add) {
                 try {
                     bool addToList = true;
                     if (!currentOps.Contains(GetKey(od))) {
@@ -755,7 +755,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 }
                 return;
             }
-            if (e.EventChangedType == EventChangedTypes.UpdateEvent) {
+            if (e.EventChangedType == EventChangedTypes.Update) {
                 bool addToList = true;
                 // An update rebuilds the entry from scratch, so the new schedule and settings take
                 // effect. The old timers are disposed first.
@@ -832,9 +832,9 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 return;
             }
             OperationObject oo = null;
-            if (e.EventChangedType == EventChangedTypes.DeleteEvent) {
+            if (e.EventChangedType == EventChangedTypes.Delete) {
                 if (currentOps.ContainsKey(GetKeyDepends(dd)) &&
-                    dd.DependencyType == DependencyTypes.DependencyFileSystemWatcher) {
+                    dd.DependencyType == DependencyTypes.FileWatch) {
                     oo = (OperationObject)currentOps[GetKeyDepends(dd)];
                     oo.Dispose();
                     oo.Remove();
@@ -849,10 +849,10 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 }
             }
             OperationData od = null;
-            if (e.EventChangedType == EventChangedTypes.UpdateEvent) {
+            if (e.EventChangedType == EventChangedTypes.Update) {
                 // A file watcher update always rebuilds its entry so the new watch settings apply.
                 // If the dependency is now disabled, the entry is left out.
-                if (dd.DependencyType == DependencyTypes.DependencyFileSystemWatcher) {
+                if (dd.DependencyType == DependencyTypes.FileWatch) {
                     od = (OperationData)GetOperations().Item(dd.AppName, dd.ObjectName);
                     if (currentOps.ContainsKey(GetKeyDepends(dd))) {
                         oo = (OperationObject)currentOps[GetKeyDepends(dd)];
@@ -878,8 +878,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                     return;
                 }
             }
-            if (e.EventChangedType == EventChangedTypes.InsertEvent) {
-                if (dd.DependencyType == DependencyTypes.DependencyFileSystemWatcher) {
+            if (e.EventChangedType == EventChangedTypes.Add) {
+                if (dd.DependencyType == DependencyTypes.FileWatch) {
                     od = (OperationData)GetOperations().Item(dd.AppName, dd.ObjectName);
                     oo = new OperationObject(null, od, dd);
                     // Add throws on a duplicate key if a watcher entry already exists for this
@@ -900,7 +900,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 if (dd.Enabled == false) {
                     return;
                 }
-                if (dd.DependencyType != DependencyTypes.DependencyFileSystemWatcher) {
+                if (dd.DependencyType != DependencyTypes.FileWatch) {
                     string errMsg = "A reset can only be preformed on File System watch dependencies.";
                     MyTrace.WriteLineError(errMsg);
                     throw new ApplicationException(errMsg);
@@ -1036,7 +1036,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
             if (apps == null || reloadAppGroups == true) {
                 apps = (IFacade)Activator.GetObject(
                     typeof(IFacade), Remote.Url(
-                    FacadeUrl.ApplicationGroup.ToString()));
+                    FacadeUrl.ApplicationGroups.ToString()));
             }
             // This result is not stored in appGroupList. ResetRoundRobinMaxCounter therefore
             // iterates whatever list an earlier pass left there.
@@ -1081,9 +1081,9 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                                 if (schDate.CompareTo(sysNow.Date) == 0) {
                                     if (sd.StartTime.TimeOfDay.CompareTo(sysNow.TimeOfDay) < 0) {
                                         bool endTimePassed = false;
-                                        if (sd.ScheduleStartup == ScheduleStartupOptions.RunIfEnabled && 
-                                            sd.RunBetween != ScheduleRecurringOptions.RunSchedulePeriodically && 
-                                            sd.RunBetween == ScheduleRecurringOptions.RunBetweenStartEndTimes) {
+                                        if (sd.ScheduleStartup == ScheduleStartupOptions.ProcessLeaveInPending && 
+                                            sd.RunBetween != ScheduleRecurringOptions.RunAllTime && 
+                                            sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes) {
                                             if (sd.EndTime.TimeOfDay.CompareTo(sysNow.TimeOfDay) <= 0) {
                                                 endTimePassed = true;
                                             }
@@ -1093,8 +1093,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                                         // have been lost during the restart, and an operator has
                                         // to decide.
                                         if (endTimePassed ||
-                                            (sd.ScheduleStartup == ScheduleStartupOptions.RunIfEnabled && 
-                                            sd.RunBetween == ScheduleRecurringOptions.RunNoneSelected)) {
+                                            (sd.ScheduleStartup == ScheduleStartupOptions.ProcessLeaveInPending && 
+                                            sd.RunBetween == ScheduleRecurringOptions.RunOnce)) {
                                             bool addToList = true;
                                             OperationObject oo = new OperationObject(null, od, false, ref addToList);
                                             if (addToList) {
@@ -1107,13 +1107,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                                         // For restart-remove-expired or periodic schedules, the
                                         // next run date is moved forward. An entry is added only
                                         // if that date still falls today.
-                                        if (sd.ScheduleStartup == ScheduleStartupOptions.RestartRemoveExpired ||
-                                            sd.RunBetween == ScheduleRecurringOptions.RunSchedulePeriodically) {
-                                            if (sd.RunBetween == ScheduleRecurringOptions.RunNoneSelected) {
+                                        if (sd.ScheduleStartup == ScheduleStartupOptions.ProcessStartNow ||
+                                            sd.RunBetween == ScheduleRecurringOptions.RunAllTime) {
+                                            if (sd.RunBetween == ScheduleRecurringOptions.RunOnce) {
                                                 OperationObject oo = new OperationObject(null, od, StatusCodeValue.Waiting,
                                                     System.Security.Principal.WindowsIdentity.GetCurrent().Name);
                                                 currentOps.Add(GetKey(od), oo);
-                                            } else if (sd.RunBetween == ScheduleRecurringOptions.RunSchedulePeriodically) {
+                                            } else if (sd.RunBetween == ScheduleRecurringOptions.RunAllTime) {
                                                 try {
                                                     testDate = schedules.UpdateNextRunDate(sd, true);
                                                 } catch (ApplicationException ae) {
@@ -1130,7 +1130,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                                                         currentOps.Add(GetKey(od), oo);
                                                     }
                                                 }
-                                            } else if (sd.RunBetween == ScheduleRecurringOptions.RunBetweenStartEndTimes) {
+                                            } else if (sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes) {
                                                 if (System.DateTime.Now.TimeOfDay.CompareTo(sd.EndTime.TimeOfDay) <= 0) {
                                                     bool addToList = true;
                                                     OperationObject oo = new OperationObject(null, od, true, ref addToList);
@@ -1146,8 +1146,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                                                 }
                                             }
                                         } else {
-                                            if (sd.ScheduleStartup == ScheduleStartupOptions.DisableExpired) {
-                                                CurrentObject.UpdateStatus("", od, null, null, StatusCodeValue.UserSpecified,
+                                            if (sd.ScheduleStartup == ScheduleStartupOptions.ProcessRemoveAndReschedule) {
+                                                CurrentObject.UpdateStatus("", od, null, null, StatusCodeValue.Deleted,
                                                     "Removed from status on restart and determination of expired schedule.  The schedule has been updated.", new StatusData());
                                                 schedules.Update(sd);
                                             }
@@ -1178,7 +1178,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                     foreach (DictionaryEntry deAg in appGroupList) {
                         ApplicationData ap = (ApplicationData)deAg.Value;
                         SortedList dependencys = new Dependency().DependencyByType(
-                            ap.AppName, DependencyTypes.DependencyFileSystemWatcher, 
+                            ap.AppName, DependencyTypes.FileWatch, 
                             ObjectTypes.Operation.ToString());
                         using (LockTokenOn lt2 = new SyncLockOn(
                         dependencys.SyncRoot, "OperationsManager",
@@ -1186,7 +1186,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                             foreach (DictionaryEntry deOp in dependencys) {
                                 DependencyData dd = (DependencyData)deOp.Value;
                                 if (dd.Enabled && dd.DependencyType ==
-                                    DependencyTypes.DependencyFileSystemWatcher) {
+                                    DependencyTypes.FileWatch) {
                                     OperationData od = (OperationData)GetOperations().Item(
                                         dd.AppName, dd.ObjectName);
                                     if (od.Enabled) {
@@ -1296,8 +1296,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
             using (LockToken lt = new SyncLock("OperationObject", 
                 EsManager.DefaultLockObjectTimeout).Lock()) {
                 ComputerGroupData cgd = e.ComputerGroupData;
-                if (e.EventChangedType == EventChangedTypes.DeleteEvent) {
-                    if (cgd.Type == ComputerGroupType.AppGrid) {
+                if (e.EventChangedType == EventChangedTypes.Delete) {
+                    if (cgd.Type == ComputerGroupType.ApplicationGrid) {
                         if (appGrid != null && appGrid.Contains(cgd.AppName + cgd.Name)) {
                             appGrid.Remove(cgd.AppName + cgd.Name);
                         }
@@ -1308,8 +1308,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                         }
                     }
                 } else {
-                    if (e.EventChangedType == EventChangedTypes.InsertEvent) {
-                        if (cgd.Type == ComputerGroupType.AppGrid) {
+                    if (e.EventChangedType == EventChangedTypes.Add) {
+                        if (cgd.Type == ComputerGroupType.ApplicationGrid) {
                             if (appGrid != null && !appGrid.Contains(cgd.AppName + cgd.Name)) {
                                 // Here the key is the lower-cased group key and the value is a
                                 // name string. Groups already loaded hold ComputerGroup objects.
@@ -1322,8 +1322,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                             }
                         }
                     } else {
-                        if (e.EventChangedType == EventChangedTypes.UpdateEvent) {
-                            if (cgd.Type == ComputerGroupType.AppGrid) {
+                        if (e.EventChangedType == EventChangedTypes.Update) {
+                            if (cgd.Type == ComputerGroupType.ApplicationGrid) {
                                 if (appGrid != null && !appGrid.Contains(cgd.AppName + cgd.Name)) {
                                     appGrid.Remove(cgd.AppName + cgd.Name);
                                     cgd = (ComputerGroupData)GetComputerGroups().Item(
@@ -1421,7 +1421,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 } else {
                     serverInfo = (RemoteAgentFacade.IServerInfo)Activator.GetObject(
                         typeof(RemoteAgentFacade.IServerInfo), Remote.Url(
-                        AlneNo.SmartBatch.Facade.FacadeUrl.RemoteAgentServer.ToString(),
+                        AlneNo.SmartBatch.Facade.FacadeUrl.RemoteAgentServerInfo.ToString(),
                         ci.name, GetRaPort()));
                     sd = serverInfo.Item();
                     WriteSd(ci, sd);
@@ -1431,7 +1431,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 sd.NumProcessors = 0;
                 sd.ProcessorLevel = 0;
                 sd.TotalCpu = System.Decimal.Zero;
-                ci.status = ComputerStatus.Down;
+                ci.status = ComputerStatus.Error;
                 MyTrace.WriteLineErrorEx(e.Message, e);
             }
             ci.raServerData = sd;
@@ -1458,7 +1458,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                         ci.AppName = cgd.AppName;
                         ci.name = cgcd.ComputerName;
                         ci.last = false;
-                        if (cgd.Type == ComputerGroupType.AppGrid) {
+                        if (cgd.Type == ComputerGroupType.ApplicationGrid) {
                             GetComputerStatus(ci);
                         }
                         cg.computerInfo.Add(ci);
@@ -1780,7 +1780,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                         (GetComputerGroups()).Item(appName, name)).Type) {
                         case ComputerGroupType.RoundRobin:
                             return GetNextRoundRobinComputer(appName, name);
-                        case ComputerGroupType.AppGrid:
+                        case ComputerGroupType.ApplicationGrid:
                             appGridExists = true;
                             return GetNextAppGridComputer(appName, name);
                     }

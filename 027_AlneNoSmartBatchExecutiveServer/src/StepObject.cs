@@ -36,7 +36,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
         internal SortedList parallelList;
         static string parallelStatusText = @"{0} {1} Computer: {2}, Operation: {3}. Status: {4}" + Environment.NewLine;
         static string parallelListKey = "{0}{1}{2}";
-        private StatusCodeValue saveParallelStatus = StatusCodeValue.Complete;
+        private StatusCodeValue saveParallelStatus = StatusCodeValue.Completed;
         private OnExit saveParallelOnExit;
         private int isBusy;
         private int isBusyParallel;
@@ -79,12 +79,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 sd = (ScheduleData)new Schedules().Item(stepData.AppName, stepData.SchedName);
 
                 //Load Status Information
-                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Stp.ToString(), stepData.Name);
+                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name);
 
                 base.onHold = false;
 
                 //Load Dependent List
-                dependList = (SortedList)new Dependency().ObjectList(stepData.AppName, stepData.Name, ObjectTypes.Stp.ToString());
+                dependList = (SortedList)new Dependency().ObjectList(stepData.AppName, stepData.Name, ObjectTypes.Step.ToString());
 
                 // The next run time shown in status comes from the step's stored next run date
                 // until SetTimeToRun recalculates it.
@@ -126,7 +126,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 this.dd = dd;
 
                 //Load Status Information
-                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Stp.ToString(), stepData.Name);
+                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name);
 
                 base.onHold = false;
 
@@ -136,7 +136,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 // on a timer.
                 StepOperationData sod = (StepOperationData)stepData.StepOperations.GetByIndex((stepData.RestartOperationSeqNbr == -1) ? 0 : stepData.RestartOperationSeqNbr);
 
-                CurrentObject.UpdateStatus("", od, stepData, jobData, StatusCodeValue.Dependent, "File watch on " + Path.Combine(dd.DirName , dd.FileName), new StatusData());
+                CurrentObject.UpdateStatus("", od, stepData, jobData, StatusCodeValue.WaitingOnDependency, "File watch on " + Path.Combine(dd.DirName , dd.FileName), new StatusData());
 
                 SetFileWatch();
             }
@@ -181,13 +181,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 sd = (ScheduleData)new Schedules().Item(stepData.AppName, stepData.SchedName);
 
                 //Load Status Information
-                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Stp.ToString(), stepData.Name);
+                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name);
 
                 base.onHold = false;
 
                 OperationData od = new OperationData();
-                od.Logging = LogOption.Log_State;
-                od.LogTo = LogLocation.LogData_File;
+                od.Logging = LogOption.LogOnInfo;
+                od.LogTo = LogLocation.SmartBatchLog;
 
                 statusData.NextDateTime = System.DateTime.Now;
                 SetTimeToRun(new TimeSpan(0, 0, 0, 0, 100), false);
@@ -256,12 +256,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 // step.
                 if (!stepData.Enabled)
                 {
-                    LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.Log_Event, "Skipping Step since it is not enabled", HistoryEvents.Information, 0, objectId);
-                    stepComplete(StatusCodeValue.Complete, "", OnExit.Never);
+                    LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnInfo, "Skipping Step since it is not enabled", HistoryEvents.OperatorAction, 0, objectId);
+                    stepComplete(StatusCodeValue.Completed, "", OnExit.NextStep);
                     return;
                 }
 
-                if (IsDependent(stepData.AppName, ObjectTypes.Stp.ToString(), jobStepData.StepName, stepData.ParamList, true, runInJob, ref dependsOnName))
+                if (IsDependent(stepData.AppName, ObjectTypes.Step.ToString(), jobStepData.StepName, stepData.ParamList, true, runInJob, ref dependsOnName))
                 {
 
                     if (dependsContinue)
@@ -270,12 +270,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         // it cannot continue, it reports failure to the job. updateStatus is
                         // cleared in both cases, because the status was already handled here.
                         SetTimeToRun(new TimeSpan(0, 0, Configuration.GetIntAppSetting("DependencyDelay", 1), 0, 0));
-                        StepUpdateStatus(StatusCodeValue.Dependent, "Waiting on dependency (" + dependsOnName + ").");
+                        StepUpdateStatus(StatusCodeValue.WaitingOnDependency, "Waiting on dependency (" + dependsOnName + ").");
                     }
                     else if (runInJob)
                     {
 
-                        stepComplete(StatusCodeValue.Error, String.Empty, OnExit.Failure);
+                        stepComplete(StatusCodeValue.Error, String.Empty, OnExit.Stop);
 
                     }
 
@@ -475,7 +475,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             }
 
             // Checked after the timer is disabled, so a rejected request leaves the timer off.
-            if (statusData.StatusCode == StatusCodeValue.Active)
+            if (statusData.StatusCode == StatusCodeValue.Running)
             {
                 throw new InvalidOperationException("The step " + stepData.Name + " in app group " + sd.AppName + " cannot be executed on demand. It is currently in the running status.");
             }
@@ -486,7 +486,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             // The step is marked OnDemand so the completion path in ExecuteNextOperation can tell
             // on-demand runs from scheduled runs.
             this.stepData.StatusCode = (int)StatusCodeValue.OnDemand;
-            LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.Log_State, "Executed on demand by user (" + user + ")", HistoryEvents.Information, 0, objectId);
+            LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnInfo, "Executed on demand by user (" + user + ")", HistoryEvents.OperatorAction, 0, objectId);
 
             SetTimeToRun(new TimeSpan(0, 0, 0, 0, 100), false);
             ignoreDependencies = false;
@@ -548,16 +548,16 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     currentOperationObject.PlaceOnHold(user);
                 }
 
-                stepData.StatusCode = (int)StatusCodeValue.OnHold;
+                stepData.StatusCode = (int)StatusCodeValue.Hold;
                 StepOperationData sod = (StepOperationData)stepData.StepOperations.GetByIndex((stepData.RestartOperationSeqNbr == -1) ? 0 : stepData.RestartOperationSeqNbr);
                 string statusMsg = String.Format(CurrentObject.OnHoldObjMsg, user);
 
                 if (!runInJob)
                 {
-                    LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.Log_State, statusMsg, HistoryEvents.Information, 0, objectId);
+                    LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnInfo, statusMsg, HistoryEvents.OperatorAction, 0, objectId);
                 }
 
-                CurrentObject.UpdateStatus("", od, stepData, jobData, StatusCodeValue.OnHold, statusMsg, statusData);
+                CurrentObject.UpdateStatus("", od, stepData, jobData, StatusCodeValue.Hold, statusMsg, statusData);
             }
             else
             {
@@ -569,21 +569,21 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     Parallel par = (Parallel)dish.Value;
                     if (par.Completed == false)
                     {
-                        if (par.StatusCode == StatusCodeValue.Active)
+                        if (par.StatusCode == StatusCodeValue.Running)
                         {
                             par.Operation.PlaceOnHold(user);
                             par.StatusText = String.Format(OnHoldStatusInfo, par.Operation.Operation.Name, user);
-                            par.StatusCode = StatusCodeValue.OnHold;
+                            par.StatusCode = StatusCodeValue.Hold;
                         }
 
                         if (!runInJob)
                         {
-                            LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.Log_State, par.StatusText, HistoryEvents.Information, 0, objectId);
+                            LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnInfo, par.StatusText, HistoryEvents.OperatorAction, 0, objectId);
                         }
                     }
                 }
 
-                UpdateParallelStatus(StatusCodeValue.OnHold, string.Empty);
+                UpdateParallelStatus(StatusCodeValue.Hold, string.Empty);
             }
         }
 
@@ -597,20 +597,20 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             foreach (DictionaryEntry dish in parallelList)
             {
                 Parallel par = (Parallel)dish.Value;
-                if (par.StatusCode == StatusCodeValue.OnHold)
+                if (par.StatusCode == StatusCodeValue.Hold)
                 {
                     par.Operation.ResumeFromHold(user);
 
                     par.StatusText = String.Format(OnHoldResumeInfo, par.Operation.Operation.Name, user);
-                    par.StatusCode = StatusCodeValue.Active;
+                    par.StatusCode = StatusCodeValue.Running;
                     if (!runInJob)
                     {
-                        LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.Log_State, String.Format(OnHoldResumeInfo, par.Operation.Operation.Name, user), HistoryEvents.Information, 0, objectId);
+                        LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnInfo, String.Format(OnHoldResumeInfo, par.Operation.Operation.Name, user), HistoryEvents.OperatorAction, 0, objectId);
                     }
                 }
             }
 
-            UpdateParallelStatus(StatusCodeValue.Active, string.Empty);
+            UpdateParallelStatus(StatusCodeValue.Running, string.Empty);
 
             if (holdTimerEnabled)
             {
@@ -636,11 +636,11 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 onHold = false;
                 // Status is set to OnHold again here; the Active status is reported further down,
                 // only after work has actually restarted.
-                stepData.StatusCode = (int)StatusCodeValue.OnHold;
+                stepData.StatusCode = (int)StatusCodeValue.Hold;
                 StepOperationData sod = (StepOperationData)stepData.StepOperations.GetByIndex((stepData.RestartOperationSeqNbr == -1) ? 0 : stepData.RestartOperationSeqNbr);
                 if (!runInJob)
                 {
-                    LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.Log_State, String.Format(CurrentObject.ResumeFromHoldMsg, user), HistoryEvents.Information, 0, objectId);
+                    LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnInfo, String.Format(CurrentObject.ResumeFromHoldMsg, user), HistoryEvents.OperatorAction, 0, objectId);
                 }
                 // An operation that finished during the hold did not start its successor, so the
                 // successor is started now.
@@ -673,7 +673,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     }
                 }
 
-                CurrentObject.UpdateStatus("", od, stepData, jobData, StatusCodeValue.Active, "", statusData);
+                CurrentObject.UpdateStatus("", od, stepData, jobData, StatusCodeValue.Running, "", statusData);
 
                 if (holdTimerEnabled)
                 {
@@ -693,7 +693,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             // For a dependency that is not of type DF, no timer is set until dependencies are
             // ignored. A DF (file-watch) dependency, or having no dependency at all, lets the
             // timer be set.
-            if (ignoreDependencies == false && (dd != null && dd.DependencyType != DependencyTypes.DF))
+            if (ignoreDependencies == false && (dd != null && dd.DependencyType != DependencyTypes.FileWatch))
             {
                 //Don't set timer for FW until no dependency exists.
                 return;
@@ -709,7 +709,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
         internal void ScheduleReset(ScheduleData scheduleData, bool timeChanged)
         {
             // A running step is never rescheduled; the change takes effect on its next scheduling.
-            if (statusData.StatusCode == StatusCodeValue.Active)
+            if (statusData.StatusCode == StatusCodeValue.Running)
             {
                 return;
             }
@@ -723,7 +723,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             {
                 // If the reset fails on a Specific-times schedule, the step is removed, because it
                 // has no time left to wait for.
-                if (sd.RunBetween == ScheduleRecurringOptions.Specific)
+                if (sd.RunBetween == ScheduleRecurringOptions.RunSpecificTimes)
                 {
                     Remove();
                 }
@@ -743,13 +743,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
             // Duration schedules never count as past their start time, so they always take the
             // wait-for-start branch.
-            bool startTimePassed = sd.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) <= 0 && sd.RunBetween != ScheduleRecurringOptions.Duration;
+            bool startTimePassed = sd.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) <= 0 && sd.RunBetween != ScheduleRecurringOptions.RunAllTime;
 
             // SpecificTimes schedules still take the wait branch after their start time, as long
             // as the end time has not passed.
-            if (!startTimePassed || (sd.RunBetween == ScheduleRecurringOptions.SpecificTimes && sd.EndTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) >= 0))
+            if (!startTimePassed || (sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes && sd.EndTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) >= 0))
             {
-                if (sd.RunBetween == ScheduleRecurringOptions.SpecificTimes && sd.FromTime == ScheduleRecurringTime.CurrentTime)
+                if (sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes && sd.FromTime == ScheduleRecurringTime.StartTime)
                 {
                     //Building time for next start time
                     ts = NextStartTime(DateTime.Now);
@@ -770,7 +770,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             }
             else
             {
-                if (sd.RunBetween == ScheduleRecurringOptions.Specific)
+                if (sd.RunBetween == ScheduleRecurringOptions.RunSpecificTimes)
                 {
                     TimeSpan tsSpec = GetSpecificTime();
                     SetTimer((long)tsSpec.TotalMilliseconds);
@@ -781,7 +781,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     // marked Waiting; for any other status it is left alone.
                     if (statusData.StatusCode == StatusCodeValue.Waiting)
                     {
-                        string s = String.Format(TimePassedMsg, stepData.AppName, ObjectTypes.Stp.ToString(), stepData.Name);
+                        string s = String.Format(TimePassedMsg, stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name);
                         MyTrace.WriteLineError(s);
                         CurrentObject.UpdateStatus("", od, stepData, jobData, StatusCodeValue.Error, s, statusData);
                     }
@@ -834,7 +834,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     {
                         MyTrace.WriteLineError(String.Format("StepObject.MyTimter_Elapsed:  Could not process request since the Step {0} {1} was processed in the last 30 seconds.", stepData.AppName, stepData.Name));
 
-                        if (statusData.StatusCode == StatusCodeValue.Active)
+                        if (statusData.StatusCode == StatusCodeValue.Running)
                         {
                             return;
                         }
@@ -871,7 +871,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
                 string dependsOnName = "";
 
-                if (IsDependent(stepData.AppName, ObjectTypes.Stp.ToString(), stepData.Name, stepData.ParamList, true, runInJob, ref dependsOnName))
+                if (IsDependent(stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name, stepData.ParamList, true, runInJob, ref dependsOnName))
                 {
                     if (dependsContinue)
                     {
@@ -895,7 +895,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 keepSequence = false;
 
                 //For historical tracking
-                ExecuteNextOperation(null, null, StatusCodeValue.Runnable, "", OnExit.Never);
+                ExecuteNextOperation(null, null, StatusCodeValue.Pending, "", OnExit.NextStep);
             }
             catch (Exception er)
             {
@@ -965,7 +965,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
             if (updateStatus)
             {
-                CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, StatusCodeValue.Active, "", statusData);
+                CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, StatusCodeValue.Running, "", statusData);
             }
         }
 
@@ -1015,7 +1015,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                             // A file-watch step is not rescheduled by time. It goes back to
                             // watching, unless either the dependency or the step has been
                             // disabled, in which case it is removed.
-                            if ((dd != null && dd.DependencyType == DependencyTypes.DF))
+                            if ((dd != null && dd.DependencyType == DependencyTypes.FileWatch))
                             {
                                 if (!dd.Enabled || !this.stepData.Enabled)
                                 {
@@ -1027,7 +1027,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
                                 CurrentObject.UpdateStatus(currentComputer
                                     , od
-                                    , stepData, jobData, StatusCodeValue.Dependent
+                                    , stepData, jobData, StatusCodeValue.WaitingOnDependency
                                     , result + ".  File watch on " + Path.Combine(dd.DirName,dd.FileName), new StatusData());
                                 fsw.EnableRaisingEvents = true; //start it again.
 
@@ -1049,7 +1049,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                                 }
                             }
 
-                            if (od != null && od.OnExitAction == OnExit.Failure && stepIsRunOnce)
+                            if (od != null && od.OnExitAction == OnExit.Stop && stepIsRunOnce)
                             {
                                 EsManager.UpdateSchedule(sd, true, DateTime.Today.Date.AddDays(1));
                                 UpdateParallelStatus(StatusCodeValue.Error, string.Empty);
@@ -1104,7 +1104,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     }
 
                     MyTrace.WriteLineInfo("Update status to running. " + od.Name);
-                    UpdateParallelStatus(StatusCodeValue.Active, string.Empty);
+                    UpdateParallelStatus(StatusCodeValue.Running, string.Empty);
 
                     return;
                 }
@@ -1118,7 +1118,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 {
                     bool updateStatus = false;
 
-                    UpdateParallelStatus(StatusCodeValue.Runnable, string.Empty);
+                    UpdateParallelStatus(StatusCodeValue.Pending, string.Empty);
 
                     using (LockTokenOn stOn = new SyncLockOn(stepData.StepOperations.SyncRoot, "StepsManager", EsManager.DefaultLockObjectTimeout).Lock())
                     {
@@ -1156,8 +1156,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                                 //Skip execution if the operation is not enabled.
                                 if (!par.Operation.Operation.Enabled)
                                 {
-                                    par.StatusText = StatusCodeValue.Disabled.ToString() + "  The Operation is not enabled.";
-                                    par.StatusCode = StatusCodeValue.Disabled;
+                                    par.StatusText = StatusCodeValue.Incomplete.ToString() + "  The Operation is not enabled.";
+                                    par.StatusCode = StatusCodeValue.Incomplete;
 
                                     // Disabled operations never call back, so they are counted as
                                     // completed here; otherwise the batch would never reach the
@@ -1166,7 +1166,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                                     continue;
                                 }
 
-                                if (par.StatusCode != StatusCodeValue.Active && par.StatusCode != StatusCodeValue.Error)
+                                if (par.StatusCode != StatusCodeValue.Running && par.StatusCode != StatusCodeValue.Error)
                                 {
                                     par.StatusText = StatusCodeValue.Pending.ToString();
                                     par.StatusCode = StatusCodeValue.Pending;
@@ -1178,7 +1178,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
                     if (updateStatus)
                     {
-                        UpdateParallelStatus(StatusCodeValue.Active, string.Empty);
+                        UpdateParallelStatus(StatusCodeValue.Running, string.Empty);
                     }
 
                 }
@@ -1222,7 +1222,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 if (stepData.ParallelMode == true)
                 {
                     //No text entered in parallel mode.
-                    if (status == StatusCodeValue.Complete)
+                    if (status == StatusCodeValue.Completed)
                     {
                         //empty out text so Success is not dup in UpdateParallelStatus method
                         eventText = string.Empty;
@@ -1258,19 +1258,19 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     // start today, or is removed.
                     if (nextTime < 0)
                     {
-                        if (status == StatusCodeValue.Complete || onExitAction == OnExit.Never)
+                        if (status == StatusCodeValue.Completed || onExitAction == OnExit.NextStep)
                         {
                             CurrentObject.UpdateCompletedTime(stepData.AppName, null, stepData.Name, null);
                         }
 
-                        if (dd != null && dd.DependencyType == DependencyTypes.DF)
+                        if (dd != null && dd.DependencyType == DependencyTypes.FileWatch)
                         {
-                            if (status == StatusCodeValue.Complete)
+                            if (status == StatusCodeValue.Completed)
                             {
                                 eventText = "Completed Successfully";
                             }
 
-                            CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, StatusCodeValue.Dependent, eventText + ".  File watch on " + Path.Combine(dd.DirName, dd.FileName), new StatusData());
+                            CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, StatusCodeValue.WaitingOnDependency, eventText + ".  File watch on " + Path.Combine(dd.DirName, dd.FileName), new StatusData());
 
                             fsw.EnableRaisingEvents = true; //start it again.
 
@@ -1324,12 +1324,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             Int64 nextTime = -1;
 
             //FW will govern the timer from now on
-            if (dd != null && dd.DependencyType == DependencyTypes.DF)
+            if (dd != null && dd.DependencyType == DependencyTypes.FileWatch)
             {
                 return nextTime;
             }
 
-            if (sd != null && (sd.RunBetween == ScheduleRecurringOptions.RunOnce || sd.RunBetween == ScheduleRecurringOptions.FileWatch))
+            if (sd != null && (sd.RunBetween == ScheduleRecurringOptions.RunOnce || sd.RunBetween == ScheduleRecurringOptions.RunUserDefinedOnce))
             {
                 return nextTime;
             }
@@ -1338,7 +1338,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
             DateTime calcTime = now.AddMilliseconds(nextTime);
 
-            if (sd != null && sd.RunBetween == ScheduleRecurringOptions.Duration)
+            if (sd != null && sd.RunBetween == ScheduleRecurringOptions.RunAllTime)
             {
                 // When a Duration schedule's date is not today, its next run date is recalculated;
                 // if that still does not fall on today, there is no run.
@@ -1363,7 +1363,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 }
             }
 
-            if (sd != null && sd.RunBetween == ScheduleRecurringOptions.SpecificTimes)
+            if (sd != null && sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes)
             {
                 // For SpecificTimes, the step is dropped from the manager once now or the next
                 // computed run reaches the end time, before the start time, or past midnight. For
@@ -1397,7 +1397,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             }
 
             //--------------------------SPECIFIC RUN TIMES-------------------
-            if (sd != null && sd.RunBetween == ScheduleRecurringOptions.Specific)
+            if (sd != null && sd.RunBetween == ScheduleRecurringOptions.RunSpecificTimes)
             {
                 nextTime = GetNextSpecificTime();
 
@@ -1420,7 +1420,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             // start keep the current sequence instead of resetting it to -1.
             if (onHold)
             {
-                CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, StatusCodeValue.OnHold, "On hold", statusData);
+                CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, StatusCodeValue.Hold, "On hold", statusData);
 
                 keepSequence = true;
                 return;
@@ -1468,7 +1468,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             // the next operation, and Failure stops the run in its current status.
             if (status == StatusCodeValue.Error)
             {
-                if (onExitAction == OnExit.Continue || onExitAction == OnExit.ContinueExit)
+                if (onExitAction == OnExit.Continue || onExitAction == OnExit.StopAndReschedule)
                 {
                     if (runInJob)
                     {
@@ -1476,7 +1476,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         stepComplete(status, statusText, onExitAction);
                     }
 
-                    if (onExitAction == OnExit.ContinueExit)
+                    if (onExitAction == OnExit.StopAndReschedule)
                     {
                         // An on-demand ContinueExit run removes the step only when today's
                         // scheduled start has already passed, so a later regular run today is
@@ -1495,12 +1495,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
                     return;
                 }
-                else if (onExitAction == OnExit.Never)
+                else if (onExitAction == OnExit.NextStep)
                 {
                     ExecuteNextOperation(od, sod, status, statusText, onExitAction);
                     return;
                 }
-                else if (onExitAction == OnExit.Failure)
+                else if (onExitAction == OnExit.Stop)
                 {
                     if (runInJob)
                     {
@@ -1513,12 +1513,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     return;
                 }
             }
-            else if (status == StatusCodeValue.Complete)
+            else if (status == StatusCodeValue.Completed)
             {
                 ExecuteNextOperation(od, sod, status, statusText, onExitAction);
                 return;
             }
-            else if (status != StatusCodeValue.Skipped)
+            else if (status != StatusCodeValue.Incomplete)
             {
                 CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, status, "Unable to continue processing in current status", statusData);
             }
@@ -1539,7 +1539,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
         {
             string dependsOnName = null;
 
-            if (IsDependent(stepData.AppName, ObjectTypes.Stp.ToString(), stepData.Name, stepData.ParamList, true, runInJob, ref dependsOnName))
+            if (IsDependent(stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name, stepData.ParamList, true, runInJob, ref dependsOnName))
             {
                 if (dependsContinue)
                 {
@@ -1556,7 +1556,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             }
 
             CurrentObject.UpdateStartedTime(stepData.AppName, null, stepData.Name, null);
-            ExecuteNextOperation(null, null, StatusCodeValue.Active, detail, OnExit.Never);
+            ExecuteNextOperation(null, null, StatusCodeValue.Running, detail, OnExit.NextStep);
 
         }
 
@@ -1733,14 +1733,14 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             DisableTimers();
 
             OperationData od = new OperationData();
-            od.Logging = LogOption.Log_State;
-            od.LogTo = LogLocation.LogData_Log_File;
+            od.Logging = LogOption.LogOnInfo;
+            od.LogTo = LogLocation.SmartBatchLog;
 
             if (stepData.ParallelMode == false)
             {
                 if (!runInJob)
                 {
-                    LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.Log_State, "Removed by user (" + user + ")", HistoryEvents.Information, 0, objectId);
+                    LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnInfo, "Removed by user (" + user + ")", HistoryEvents.OperatorAction, 0, objectId);
                 }
 
                 if (currentOperationObject != null)
@@ -1764,7 +1764,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         if (!runInJob)
                         {
                             OperationData param = par.Operation.Operation;
-                            LogIt(ref param, ref stepData, jobData, currentComputer, LogOption.Log_State, "Removed by user (" + user + ")", HistoryEvents.Information, 0, objectId);
+                            LogIt(ref param, ref stepData, jobData, currentComputer, LogOption.LogOnInfo, "Removed by user (" + user + ")", HistoryEvents.OperatorAction, 0, objectId);
                         }
 
                         par.Operation.Remove(user);
@@ -1814,9 +1814,9 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 if (ignoreDependencies == true)
                 {
                     OperationData deps = new OperationData();
-                    deps.Logging = LogOption.Log_State;
-                    deps.LogTo = LogLocation.LogData_Log_File;
-                    CurrentObject.LogIt(ref deps, ref stepData, jobData, currentComputer, LogOption.Log_State, "Dependencies are being ignored", HistoryEvents.DependenciesIgnored, 0, objectId);
+                    deps.Logging = LogOption.LogOnInfo;
+                    deps.LogTo = LogLocation.SmartBatchLog;
+                    CurrentObject.LogIt(ref deps, ref stepData, jobData, currentComputer, LogOption.LogOnInfo, "Dependencies are being ignored", HistoryEvents.DependencyIgnored, 0, objectId);
                     return false;
                 }
 

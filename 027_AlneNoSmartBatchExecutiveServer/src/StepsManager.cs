@@ -91,7 +91,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			else if (currentSteps.ContainsKey(e.AppName + e.StepName))
 			{
 				so = (StepObject)currentSteps[e.AppName + e.StepName];
-				if (e.Action == ObjectAction.ExecuteOnDemandIgnoreDependencies)
+				if (e.Action == ObjectAction.ExecuteOverrideDependenies)
 				{
 					so.IgnoreDependencies = true;
 				}
@@ -110,7 +110,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				// A step not in today's list is loaded from its definition and added under the
 				// plain key before it runs, so later hold, resume and remove requests can find it.
 				sd = (StepData)new Steps().Item (e.AppName, e.StepName);
-				so = new StepObject (null, sd, StatusCodeValue.WaitingForExecution, e.User);
+				so = new StepObject (null, sd, StatusCodeValue.OnDemand, e.User);
 				so.stepsCompleted = e.OperationSeqNbr;
 				so.StepData.RestartOperationSeqNbr = e.OperationSeqNbr - 1;
 				currentSteps.Add (e.AppName + e.StepName, so);
@@ -226,16 +226,16 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				{
 					switch (e.Action)
 					{
-						case ObjectAction.ExecuteOnDemand:
+						case ObjectAction.Execute:
 							ExecuteOnDemand(e, so);
 							break;
-						case ObjectAction.ExecuteOnDemandIgnoreDependencies:
+						case ObjectAction.ExecuteOverrideDependenies:
 							ExecuteOnDemand(e, so);
 							break;
 						case ObjectAction.Remove:
 							Remove(e, so);
 							break;
-						case ObjectAction.PlaceOnHold:
+						case ObjectAction.Hold:
 							PlaceOnHold(e, so);
 							break;
 						case ObjectAction.ResumeFromHold:
@@ -301,7 +301,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			if(scd.NextRunDate.Date.CompareTo(DateTime.Now.Date) == 0 && scd.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) >= 0)
 			{
 			}
-			else if(scd.NextRunDate.Date.CompareTo(DateTime.Now.Date) == 0 && scd.RunBetween != ScheduleRecurringOptions.Single)
+			else if(scd.NextRunDate.Date.CompareTo(DateTime.Now.Date) == 0 && scd.RunBetween != ScheduleRecurringOptions.RunAllTime)
 			{
 				// Find the step in the current list and update it with the latest data
 				if (currentSteps.ContainsKey(GetKey(sd)))
@@ -313,14 +313,14 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					}
 					return;
 				}
-				else if(scd.RunBetween == ScheduleRecurringOptions.Time && scd.EndTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) > 0)
+				else if(scd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes && scd.EndTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) > 0)
 				{
 					so = new StepObject(null, sd, true);
 					currentSteps.Add(GetKey(sd), so);
 					return;
 				}
 			}
-			if(e.EventChangedType == EventChangedTypes.InsertNew)
+			if(e.EventChangedType == EventChangedTypes.Add)
 			{
 				// A duplicate insert is skipped rather than letting Hashtable.Add throw.
 				if (!currentSteps.Contains(GetKey(sd)))
@@ -376,11 +376,11 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 						// always; an always-recurring one is reset only while it still runs later
 						// today.
 						if(e.ScheduleData.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) >= 0
-							&& e.ScheduleData.RunBetween != ScheduleRecurringOptions.Always)
+							&& e.ScheduleData.RunBetween != ScheduleRecurringOptions.RunSpecificTimes)
 						{
 							so.ScheduleReset(e.ScheduleData, false);
 						}
-						else if(EsManager.ScheduleRunsLaterToday(e.ScheduleData) && e.ScheduleData.RunBetween == ScheduleRecurringOptions.Always)
+						else if(EsManager.ScheduleRunsLaterToday(e.ScheduleData) && e.ScheduleData.RunBetween == ScheduleRecurringOptions.RunSpecificTimes)
 						{
 							so.ScheduleReset(e.ScheduleData, false);
 						}
@@ -461,7 +461,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				}
 			}
 
-			if (e.EventChangedType == EventChangedTypes.InsertNew)
+			if (e.EventChangedType == EventChangedTypes.Add)
 			{
 				if (dd.DependencyType == DependencyTypes.FileWatch)
 				{
@@ -480,7 +480,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				}
 			}
 
-			if (e.EventChangedType == EventChangedTypes.ResetFSW)
+			if (e.EventChangedType == EventChangedTypes.Reset)
 			{
 				if(!dd.Enabled)
 				{
@@ -557,7 +557,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		{
 			if (apps == null || reloadAppGroups)
 			{
-				apps = (IFacade) Activator.GetObject(typeof(IFacade), Remote.Url(FacadeUrl.Applications.ToString()));
+				apps = (IFacade) Activator.GetObject(typeof(IFacade), Remote.Url(FacadeUrl.ApplicationGroups.ToString()));
 			}
 			int tries = 0;
 			SortedList sl = null;
@@ -622,34 +622,34 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 							// With Skip, a non-recurring schedule, or a time window already
 							// closed, is added only to be marked Failed, so the missed run shows
 							// in status.
-							if(scd.ScheduleStartup == ScheduleStartupOptions.Skip && scd.RunBetween != ScheduleRecurringOptions.Single)
+							if(scd.ScheduleStartup == ScheduleStartupOptions.ProcessLeaveInPending && scd.RunBetween != ScheduleRecurringOptions.RunAllTime)
 							{
-								if(scd.RunBetween == ScheduleRecurringOptions.None)
+								if(scd.RunBetween == ScheduleRecurringOptions.RunOnce)
 								{
 									StepObject so= new StepObject(null, sd, false);
 									currentSteps.Add(GetKey(sd), so);
-									CurrentObject.UpdateStatus("", null, sd, null, StatusCodeValue.Failed, "The schedule date/time passed or the Executive Server was restarted when the Step may have been running.", new StatusData());
+									CurrentObject.UpdateStatus("", null, sd, null, StatusCodeValue.Error, "The schedule date/time passed or the Executive Server was restarted when the Step may have been running.", new StatusData());
 									continue;
 								}
-								if(scd.RunBetween == ScheduleRecurringOptions.Time && scd.EndTime.TimeOfDay.CompareTo(dtNow.TimeOfDay) <= 0)
+								if(scd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes && scd.EndTime.TimeOfDay.CompareTo(dtNow.TimeOfDay) <= 0)
 								{
 									StepObject so= new StepObject(null, sd, false);
 									currentSteps.Add(GetKey(sd), so);
-									CurrentObject.UpdateStatus("", null, sd, null, StatusCodeValue.Failed, "The schedule date/time passed or the Executive Server was restarted when the Step may have been running.", new StatusData());
+									CurrentObject.UpdateStatus("", null, sd, null, StatusCodeValue.Error, "The schedule date/time passed or the Executive Server was restarted when the Step may have been running.", new StatusData());
 									continue;
 								}
 							}
 							// Startup runs a missed single-run schedule only if its advanced next
 							// run date is still today; a time window runs only while its end time
 							// is not past, otherwise its date is advanced.
-							if(scd.ScheduleStartup == ScheduleStartupOptions.Startup || scd.RunBetween == ScheduleRecurringOptions.Single)
+							if(scd.ScheduleStartup == ScheduleStartupOptions.ProcessStartNow || scd.RunBetween == ScheduleRecurringOptions.RunAllTime)
 							{
-								if(scd.RunBetween == ScheduleRecurringOptions.None)
+								if(scd.RunBetween == ScheduleRecurringOptions.RunOnce)
 								{
-									StepObject so= new StepObject(null, sd , StatusCodeValue.WaitingForExecution, WindowsIdentity.GetCurrent().Name);
+									StepObject so= new StepObject(null, sd , StatusCodeValue.OnDemand, WindowsIdentity.GetCurrent().Name);
 									currentSteps.Add(GetKey(sd), so);
 								}
-								else if(scd.RunBetween == ScheduleRecurringOptions.Single)
+								else if(scd.RunBetween == ScheduleRecurringOptions.RunAllTime)
 								{
 									try
 									{
@@ -667,7 +667,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 										currentSteps.Add(GetKey(sd), so);
 									}
 								}
-								else if(scd.RunBetween == ScheduleRecurringOptions.Time)
+								else if(scd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes)
 								{
 									if(dtNow.TimeOfDay.CompareTo(scd.EndTime.TimeOfDay) <= 0)
 									{
@@ -687,12 +687,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 									}
 								}
 							}
-							else if(scd.ScheduleStartup == ScheduleStartupOptions.NextScheduledTime)
+							else if(scd.ScheduleStartup == ScheduleStartupOptions.ProcessRemoveAndReschedule)
 							{
 // People are funny in that they go by their own comfortable math of today or tomorrow.  Tomorrow presents a problem so that's what 
 // we are fixing here.  We already know from the if statement above that the step is out of date, no question.
 // so it should not pass this way.  
-								CurrentObject.UpdateStatus("", null, sd, null, (StatusCodeValue)StatusCodeValue.RemovedForScheduleRestart, "Removed from status on restart and determination of expired schedule.  The schedule has been updated.", new StatusData());
+								CurrentObject.UpdateStatus("", null, sd, null, (StatusCodeValue)StatusCodeValue.Deleted, "Removed from status on restart and determination of expired schedule.  The schedule has been updated.", new StatusData());
 								iSchedules.Update(scd);
 							}
 						}

@@ -819,7 +819,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             {
                 OperationData operationData = 
                     (OperationData)
-                    RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Operation.ToString()).Item(FrmMain.CurrentAppName, operationName);
+                    RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Operations.ToString()).Item(FrmMain.CurrentAppName, operationName);
                 frmOperation = new FrmOperation(operationData, ilToolBar);
             }
             else
@@ -849,7 +849,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             if (StepName != null)
             {
                 StepData stepData = (StepData)
-                        RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Step.ToString()).Item(FrmMain.CurrentAppName, StepName);
+                        RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString()).Item(FrmMain.CurrentAppName, StepName);
                 frmStep = new FrmStep(stepData, ilToolBar);
             }
             else
@@ -876,7 +876,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             {
                 JobData jobData =
                      (JobData)
-                     RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Job.ToString()).Item(FrmMain.CurrentAppName, JobName);
+                     RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Jobs.ToString()).Item(FrmMain.CurrentAppName, JobName);
                 frmJob = new FrmJob(jobData, ilToolBar);
 
             }
@@ -2215,7 +2215,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             cb.Items.Clear();
             cb.Items.Add("<none>");
             cb.Items.Add("<all>");
-            IFacade facade = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.ParamGroup.ToString());
+            IFacade facade = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.ParameterGroups.ToString());
 
             // Load the combo list box            
             SortedList sl = facade.Items(appName);
@@ -2239,7 +2239,7 @@ namespace AlneNo.SmartBatch.SbAdmin
         {
             cb.Items.Clear();
             cb.Items.Add("<none>");
-            IFacade facade = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Alert.ToString());
+            IFacade facade = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Alerts.ToString());
             if (facade != null && facade.Items(appName).Count != 0)
             {
                 // Load the combo list box            
@@ -2703,13 +2703,13 @@ namespace AlneNo.SmartBatch.SbAdmin
 
             switch (runBetween)
             {
-                case ScheduleRecurringOptions.None:
+                case ScheduleRecurringOptions.RunOnce:
                     return String.Empty;
-                case ScheduleRecurringOptions.RunAllDay:
+                case ScheduleRecurringOptions.RunAllTime:
                     return "run all day starting at: " + startTime.ToShortTimeString();
-                case ScheduleRecurringOptions.RunAt:
+                case ScheduleRecurringOptions.RunSpecificTimes:
                     return "multiple times starting at: " + startTime.ToShortTimeString();
-                case ScheduleRecurringOptions.RunEvery:
+                case ScheduleRecurringOptions.RunBetweenTimes:
                     return "recurring times starting at: " + startTime.ToShortTimeString();
                 default:
                     return String.Empty;

@@ -127,7 +127,7 @@ namespace AlneNo.SmartBatch.SmartSetParameter
                 paramValue = GetFileContents();
             }
 
-            global::AlneNo.SmartBatch.Facade.Params param = (global::AlneNo.SmartBatch.Facade.Params)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.PARAMS.ToString());
+            global::AlneNo.SmartBatch.Facade.Params param = (global::AlneNo.SmartBatch.Facade.Params)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Parameters.ToString());
             // Reads the current record first, so only ParamValue changes when it is written back.
             data = (ParamData) param.Item(appName,paramName);
 

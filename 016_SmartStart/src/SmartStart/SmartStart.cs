@@ -70,19 +70,19 @@ namespace SmartStart
     {
       // Activator.GetObject only builds a proxy and does not contact the server. A wrong computer
       // or port therefore surfaces on the first Item or Execute call.
-      operation = (AlneNo.SmartBatch.Facade.IOperations)Activator.GetObject(typeof(AlneNo.SmartBatch.Facade.IOperations),Remote.Url(AlneNo.SmartBatch.Facade.FacadeUrl.Operation.ToString(),computer,esPort));
+      operation = (AlneNo.SmartBatch.Facade.IOperations)Activator.GetObject(typeof(AlneNo.SmartBatch.Facade.IOperations),Remote.Url(AlneNo.SmartBatch.Facade.FacadeUrl.Operations.ToString(),computer,esPort));
       return (AlneNo.SmartBatch.Facade.Operations)operation;
     }
 
     AlneNo.SmartBatch.Facade.Steps GetStep()
     {
-      step = (AlneNo.SmartBatch.Facade.ISteps)Activator.GetObject(typeof(AlneNo.SmartBatch.Facade.ISteps),Remote.Url(AlneNo.SmartBatch.Facade.FacadeUrl.Step.ToString(),computer,esPort));
+      step = (AlneNo.SmartBatch.Facade.ISteps)Activator.GetObject(typeof(AlneNo.SmartBatch.Facade.ISteps),Remote.Url(AlneNo.SmartBatch.Facade.FacadeUrl.Steps.ToString(),computer,esPort));
       return (AlneNo.SmartBatch.Facade.Steps)step;
     }
 
     AlneNo.SmartBatch.Facade.Jobs GetJob()
     {
-      job = (AlneNo.SmartBatch.Facade.IJobs)Activator.GetObject(typeof(AlneNo.SmartBatch.Facade.IJobs),Remote.Url(AlneNo.SmartBatch.Facade.FacadeUrl.Job.ToString(),computer,esPort));
+      job = (AlneNo.SmartBatch.Facade.IJobs)Activator.GetObject(typeof(AlneNo.SmartBatch.Facade.IJobs),Remote.Url(AlneNo.SmartBatch.Facade.FacadeUrl.Jobs.ToString(),computer,esPort));
       return (AlneNo.SmartBatch.Facade.Jobs)job;
     }
 

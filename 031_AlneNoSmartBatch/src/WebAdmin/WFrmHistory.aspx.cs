@@ -99,14 +99,14 @@ namespace AlneNo.SmartBatch.WebAdmin
 		//
 		private SortedList GetList()
 		{
-			HistoryDateSpecifier listSelector = HistoryDateSpecifier.Not ;
+			HistoryDateSpecifier listSelector = HistoryDateSpecifier.None ;
 
 			//
 			// Determine the date criteria
 			//
-			listSelector = HistoryDateSpecifier.Not ;
-			if (rbDateSelect.Items[1].Selected) listSelector = HistoryDateSpecifier.StartLessThan ;
-			if (rbDateSelect.Items[2].Selected) listSelector = HistoryDateSpecifier.EndLessThan ;
+			listSelector = HistoryDateSpecifier.None ;
+			if (rbDateSelect.Items[1].Selected) listSelector = HistoryDateSpecifier.StartsWith ;
+			if (rbDateSelect.Items[2].Selected) listSelector = HistoryDateSpecifier.Exact ;
 
 			// 
 			// Determine the date to start listing
@@ -138,7 +138,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 
 			if (listType == HistoryListType.Invalid) listType = HistoryListType.Job ;
 
-			if (HistoryDateSpecifier.Not == listSelector)
+			if (HistoryDateSpecifier.None == listSelector)
 			{
 				if (listType.CompareTo(HistoryListType.Job) == 0)
 				{
@@ -237,37 +237,37 @@ namespace AlneNo.SmartBatch.WebAdmin
 
 			switch (eventCode)
 			{
-				case (int) HistoryLogEvent.OperationStart  :
+				case (int) HistoryEvents.StartedOperation  :
 					e.Item.ForeColor = Color.Green ; 
 					return HistoryEventText.Started;
-				case (int) HistoryLogEvent.StartJob  :
+				case (int) HistoryEvents.StartedJob  :
 					e.Item.ForeColor = Color.Green ; 
 					return HistoryEventText.Started;
-				case (int) HistoryLogEvent.OperationEnd  :
+				case (int) HistoryEvents.CompletedOperation  :
 					e.Item.ForeColor = Color.Green ; 
 					return HistoryEventText.Completed;
-				case (int) HistoryLogEvent.CompleteJob  :
+				case (int) HistoryEvents.CompletedJob  :
 					e.Item.ForeColor = Color.Green ; 
 					return HistoryEventText.Completed;
-				case (int) HistoryLogEvent.OperationFailed :
+				case (int) HistoryEvents.Error :
 					e.Item.ForeColor = Color.Red ; 
 					return HistoryEventText.Error;
-				case (int) HistoryLogEvent.OperationRetry  :
+				case (int) HistoryEvents.Retry  :
 					e.Item.ForeColor = Color.Brown ; 
 					return HistoryEventText.Retry;
-				case (int) HistoryLogEvent.OperatorAction  :
+				case (int) HistoryEvents.OperatorAction  :
 					e.Item.ForeColor = Color.DarkBlue ; 
 					return HistoryEventText.OperatorAction;
-				case (int) HistoryLogEvent.StepStart  :
+				case (int) HistoryEvents.StartedStep  :
 					e.Item.ForeColor = Color.Green ; 
 					return HistoryEventText.Started;
-				case (int) HistoryLogEvent.StepEnd  :
+				case (int) HistoryEvents.CompletedStep  :
 					e.Item.ForeColor = Color.Green ; 
 					return HistoryEventText.Completed;
-				case (int) HistoryLogEvent.DependencyIgnored  :
+				case (int) HistoryEvents.DependencyIgnored  :
 					e.Item.ForeColor = Color.DarkGoldenrod;
 					return HistoryEventText.DependencyIgnored;
-                case (int)HistoryLogEvent.DependencyTimedOut:
+                case (int)HistoryEvents.DependencyTimeout:
 					e.Item.ForeColor = Color.DarkGoldenrod;
 					return HistoryEventText.DepedencyTimeout;
 				default:

@@ -60,7 +60,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 		private void GetSteps()
 		{
 			Session[SessionManager.DataObject] = null;
-			job = (IJobs)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.JOB.ToString(), Computer, EsPort);
+			job = (IJobs)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Jobs.ToString(), Computer, EsPort);
 			JobData jobData = (JobData)job.Item(this.ApplicationName, jobName);
 			dgJobStep.DataSource = ListToDataView(jobData);
 			

@@ -61,7 +61,7 @@ namespace AlneNo.SmartBatch.WebAdmin
         private void GetParameters()
         {
             Session[SessionManager.DataObject]=null;
-            parameter = (IFacade) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.FParameters.ToString(), this.Computer, this.EsPort);
+            parameter = (IFacade) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Parameters.ToString(), this.Computer, this.EsPort);
             sortedList=parameter.Items(this.AppName);
             if (sortedList == null)
                 return;

@@ -54,7 +54,7 @@ namespace AlneNo.SmartBatch.WebAdmin
         private void GetStatus()
         {
             Session[SessionManager.DataObject]=null;
-            status = (IStatus) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.FStatus.ToString(), this.Computer, this.EsPort);
+            status = (IStatus) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Status.ToString(), this.Computer, this.EsPort);
             if (SessionManager.GetSessionBooleanValue(this, SessionManager.EndUserAccess) == true
                 && SessionManager.GetSessionBooleanValue(this, SessionManager.WebAdminAccess) == false)
             {
@@ -132,9 +132,9 @@ namespace AlneNo.SmartBatch.WebAdmin
 
         private void ProcessAction(StatusAction action)
 		{
-            operation = (IOperations) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.FOperations.ToString(), this.Computer, this.EsPort);
-            step = (ISteps) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.FSteps.ToString(), this.Computer, this.EsPort);
-            job = (IJobs) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.FJobs.ToString(), this.Computer, this.EsPort);
+            operation = (IOperations) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Operations.ToString(), this.Computer, this.EsPort);
+            step = (ISteps) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString(), this.Computer, this.EsPort);
+            job = (IJobs) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Jobs.ToString(), this.Computer, this.EsPort);
             Label lblObjectName=null;
 			Label lblObjectType =null;
             CheckBox chkSelected=null;

@@ -65,7 +65,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 		private void GetSteps() 
 		{
 			Session[SessionManager.DataObject]   = null;
-			step = (ISteps)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Step.ToString(), Computer, EsPort);
+			step = (ISteps)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString(), Computer, EsPort);
 			sortedList = step.Items(AppName);
 			
 			
@@ -161,7 +161,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 		/// </summary>
 		protected void btnExecute_Click(object sender, System.EventArgs e)
 		{
-			step                                                 = (ISteps) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Step.ToString(), Computer, EsPort);
+			step                                                 = (ISteps) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString(), Computer, EsPort);
 			System.Web.UI.WebControls.HyperLink               lb = null;
 			System.Web.UI.WebControls.CheckBox                chk = null;
 			
@@ -194,7 +194,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 		/// </summary>
 		private void EnableDisable(EventArgs e, bool enable)
 		{
-			step                                                 = (ISteps) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Step.ToString(), Computer, EsPort);
+			step                                                 = (ISteps) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString(), Computer, EsPort);
 			System.Web.UI.WebControls.HyperLink               lb = null;
 			System.Web.UI.WebControls.CheckBox                chk = null;
 			

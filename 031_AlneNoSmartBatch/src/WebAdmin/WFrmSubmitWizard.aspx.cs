@@ -101,7 +101,7 @@ namespace AlneNo.SmartBatch.WebAdmin
                 GetObjects();
                 this.wizSubmit.ActiveStepIndex = SelectPage;
 
-                this.userObjectAccess = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccessFacadeURL.ToString(), Computer, EsPort);
+                this.userObjectAccess = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccess.ToString(), Computer, EsPort);
                 UserObjectAccessData uoad = userObjectAccess.Item(this.AppName, SessionManager.GetSessionValue(this, SessionManager.Domain), SessionManager.GetSessionValue(this, SessionManager.User), ObjectTypes.Schedule, "<user defined>");
                 if (uoad != null)
                 {
@@ -234,7 +234,7 @@ namespace AlneNo.SmartBatch.WebAdmin
             //determine any schedules and use subordinatie logic if only one is avaialble for this user
             if (e.NextStepIndex == SchedulePage)
             {
-                IUserObjectAccess uoaf = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccessFacadeURL.ToString(), Computer, EsPort);
+                IUserObjectAccess uoaf = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccess.ToString(), Computer, EsPort);
                 SortedList sl = uoaf.ItemsByType(this.ApplicationName, Session[SessionManager.Domain].ToString(), Session[SessionManager.User].ToString(), ObjectTypes.Schedule.ToString());
                 if (sl.Count == 0)
                 {
@@ -398,7 +398,7 @@ namespace AlneNo.SmartBatch.WebAdmin
             uoad.UserName = SessionManager.GetSessionValue(this, SessionManager.User);
             uoad.ModUser = uoad.UserName;
 
-            IUserObjectAccess uoaf = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccessFacadeURL.ToString(), Computer, EsPort);
+            IUserObjectAccess uoaf = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccess.ToString(), Computer, EsPort);
             uoaf.AddUserObjectObject(uoad);
         }
 
@@ -407,7 +407,7 @@ namespace AlneNo.SmartBatch.WebAdmin
         {
             //POPULATE DATAGRID
             Session[SessionManager.DataObject] = null;
-            userObjectAccess = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccessFacadeURL.ToString(), Computer, EsPort);
+            userObjectAccess = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccess.ToString(), Computer, EsPort);
             sortedList = GetList();
             if (sortedList == null) return;
 
@@ -432,7 +432,7 @@ namespace AlneNo.SmartBatch.WebAdmin
         {
             this.ddlSchedules.Items.Clear();
 
-            userObjectAccess = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccessFacadeURL.ToString(), Computer, EsPort);
+            userObjectAccess = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccess.ToString(), Computer, EsPort);
             SortedList sl = userObjectAccess.ItemsByType(ApplicationName, Session[SessionManager.Domain].ToString(), 
                 Session[SessionManager.User].ToString(), ObjectTypes.Schedule.ToString());
             DataTable dt = new DataTable("ObjectAccess");
@@ -559,29 +559,29 @@ namespace AlneNo.SmartBatch.WebAdmin
 
         private ScheduleOnDayOfWeek GetDayForSchedule()
         {
-            ScheduleOnDayOfWeek dayOfWeek = ScheduleOnDayOfWeek.Sunday;
+            ScheduleOnDayOfWeek dayOfWeek = ScheduleOnDayOfWeek.DOWSun;
             switch (ddlDay.SelectedValue.ToLower())
             {
                 case "sunday":
-                    dayOfWeek = ScheduleOnDayOfWeek.Sunday;
+                    dayOfWeek = ScheduleOnDayOfWeek.DOWSun;
                     break;
                 case "monday":
-                    dayOfWeek = ScheduleOnDayOfWeek.Monday;
+                    dayOfWeek = ScheduleOnDayOfWeek.DOWMon;
                     break;
                 case "tuesday":
-                    dayOfWeek = ScheduleOnDayOfWeek.Tuesday;
+                    dayOfWeek = ScheduleOnDayOfWeek.DOWTue;
                     break;
                 case "wednesday":
-                    dayOfWeek = ScheduleOnDayOfWeek.Wednesday;
+                    dayOfWeek = ScheduleOnDayOfWeek.DOWWed;
                     break;
                 case "thursday":
-                    dayOfWeek = ScheduleOnDayOfWeek.Thursday;
+                    dayOfWeek = ScheduleOnDayOfWeek.DOWThu;
                     break;
                 case "friday":
-                    dayOfWeek = ScheduleOnDayOfWeek.Friday;
+                    dayOfWeek = ScheduleOnDayOfWeek.DOWFri;
                     break;
                 case "saturday":
-                    dayOfWeek = ScheduleOnDayOfWeek.Saturday;
+                    dayOfWeek = ScheduleOnDayOfWeek.DOWSat;
                     break;
                 default:
                     throw new System.ApplicationException("Schedule day could not be determined.");
@@ -628,7 +628,7 @@ namespace AlneNo.SmartBatch.WebAdmin
             sd.Enabled = true;
             sd.ModUser = SessionManager.GetSessionValue(this, SessionManager.User);
             sd.SpecificTimes = new SortedList();
-            sd.RunBetween = ScheduleRecurringOptions.RunOnTimes;
+            sd.RunBetween = ScheduleRecurringOptions.RunUserDefinedOnce;
             sd.StartTime = GetScheduleTime(); 
             schedules.Add(sd);
 
@@ -638,7 +638,7 @@ namespace AlneNo.SmartBatch.WebAdmin
         private ParamGroupData GetParamGroupData(string paramGroupName)
         {
             //Interogate param group to find params dependent on that group - render dynamically
-            IFacade ipg = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.ParamGroupFacadeURL.ToString(), Computer, EsPort);
+            IFacade ipg = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.ParameterGroups.ToString(), Computer, EsPort);
             return (ParamGroupData)ipg.Item(ApplicationName, paramGroupName);
         }
 
@@ -658,7 +658,7 @@ namespace AlneNo.SmartBatch.WebAdmin
                 //traverse each parameter, get actual parameter name, get actual value form text box
                 foreach (DictionaryEntry de in pgd.ParamGroupParams)
                 {
-                    IFacade ipf = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.ParamFacadeURL.ToString(), Computer, EsPort);
+                    IFacade ipf = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Parameters.ToString(), Computer, EsPort);
                     ParamGroupParamData pgpd = (ParamGroupParamData)de.Value;
                     ParamData pd = (ParamData)ipf.Item(this.ApplicationName, pgpd.ParamName);
 
@@ -673,7 +673,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 
         private string GetScheduleName()
         {
-            ISchedules schedules = (ISchedules)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.ScheduleFacadeURL.ToString(), Computer, EsPort); ;
+            ISchedules schedules = (ISchedules)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Schedules.ToString(), Computer, EsPort); ;
             ScheduleData sd = null;
             if (this.chkScheduleName.Checked)
             {
@@ -704,7 +704,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 
         private void ProcessOperation(string name)
         {
-            IOperations ops = (IOperations)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.OperationFacadeURL.ToString(), Computer, EsPort);
+            IOperations ops = (IOperations)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Operations.ToString(), Computer, EsPort);
             OperationData od = (OperationData)ops.Item(this.ApplicationName, name);
 
             //set schedule name to user provided schedule name or new schedule
@@ -725,8 +725,8 @@ namespace AlneNo.SmartBatch.WebAdmin
 
         private void ProcessStep(string originalName, string newName)
         {
-            ISteps steps = (ISteps)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.StepFacadeURL.ToString(), Computer, EsPort);
-            IOperations ops = (IOperations)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.OperationFacadeURL.ToString(), Computer, EsPort);
+            ISteps steps = (ISteps)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString(), Computer, EsPort);
+            IOperations ops = (IOperations)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Operations.ToString(), Computer, EsPort);
             StepData sd = (StepData)steps.Item(this.ApplicationName, originalName);
             sd.Name = newName;
             sd.RunOnce = true;
@@ -767,9 +767,9 @@ namespace AlneNo.SmartBatch.WebAdmin
 
         private void ProcessJob(string originalName, string newName)
         {
-            IOperations ops = (IOperations)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.OperationFacadeURL.ToString(), Computer, EsPort);
-            ISteps steps = (ISteps)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.StepFacadeURL.ToString(), Computer, EsPort);
-            IJobs jobs = (IJobs)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.JobFacadeURL.ToString(), Computer, EsPort);
+            IOperations ops = (IOperations)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Operations.ToString(), Computer, EsPort);
+            ISteps steps = (ISteps)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString(), Computer, EsPort);
+            IJobs jobs = (IJobs)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Jobs.ToString(), Computer, EsPort);
             JobData jd = (JobData)jobs.Item(this.ApplicationName, originalName);
             jd.Name = newName;
             jd.RunOnce = true;
@@ -883,7 +883,7 @@ namespace AlneNo.SmartBatch.WebAdmin
                     ParamGroupParamData pgpd = (ParamGroupParamData)de.Value;
 
                     //get param for prompt\default
-                    IFacade ip = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.ParamFacadeURL.ToString(), Computer, EsPort);
+                    IFacade ip = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Parameters.ToString(), Computer, EsPort);
                     ParamData pd = (ParamData)ip.Item(pgpd.AppName, pgpd.ParamName);
 
                     //RENDER CONTROLS
@@ -940,17 +940,17 @@ namespace AlneNo.SmartBatch.WebAdmin
             switch (objectType.ToLower())
             {
                 case "operation":
-                    IOperations ops = (IOperations)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.OperationFacadeURL.ToString(), Computer, EsPort);
+                    IOperations ops = (IOperations)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Operations.ToString(), Computer, EsPort);
                     OperationData od = (OperationData)ops.Item(this.ApplicationName, objectName);
                     paramList = od.ParamList;
                     break;
                 case "step":
-                    ISteps steps = (ISteps)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.StepFacadeURL.ToString(), Computer, EsPort);
+                    ISteps steps = (ISteps)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString(), Computer, EsPort);
                     StepData sd = (StepData)steps.Item(this.ApplicationName, objectName);
                     paramList = sd.ParamList;
                     break;
                 case "job":
-                    IJobs jobs = (IJobs)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.JobFacadeURL.ToString(), Computer, EsPort);
+                    IJobs jobs = (IJobs)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Jobs.ToString(), Computer, EsPort);
                     JobData jd = (JobData)jobs.Item(this.ApplicationName, objectName);
                     paramList = jd.ParamList;
                     break;
@@ -977,7 +977,7 @@ namespace AlneNo.SmartBatch.WebAdmin
             string objectName = string.Empty;
             GetObjectNameAndType(ref objectType, ref objectName);
 
-            ISchedules schedules = (ISchedules)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.ScheduleFacadeURL.ToString(), Computer, EsPort);
+            ISchedules schedules = (ISchedules)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Schedules.ToString(), Computer, EsPort);
             ScheduleData schedule = (ScheduleData)schedules.Item(this.ApplicationName, this.ddlSchedules.SelectedValue);
 
             if (this.chkScheduleName.Checked)

@@ -89,7 +89,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 		{
 			Session[SessionManager.DataObject]   = null;
 			
-			steps = (ISteps)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Step.ToString(), Computer, EsPort);
+			steps = (ISteps)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString(), Computer, EsPort);
 
 			slSteps.Clear();
 			slSteps = steps.ScheduledStepsByUser(ApplicationName, SessionManager.GetSessionValue( this, SessionManager.User) );
@@ -101,7 +101,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 		{
 			Session[SessionManager.DataObject]   = null;
 			
-			jobs = (IJobs)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Job.ToString(), Computer, EsPort);
+			jobs = (IJobs)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Jobs.ToString(), Computer, EsPort);
 			
 			slJobs.Clear();
 			slJobs = jobs.ScheduledJobsByUser(ApplicationName, SessionManager.GetSessionValue( this, SessionManager.User));

@@ -49,7 +49,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 
 
 			
-			userObject                                       = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObejctAccess.ToString(), Computer, EsPort);
+			userObject                                       = (IUserObjectAccess)RemoteRequest.Instance().GetFacadeObject(FacadeUrl.UserObjectAccess.ToString(), Computer, EsPort);
 			String domain                                    = Session[SessionManager.Domain].ToString();
 			String user                                      = Session[SessionManager.User].ToString();
 			sortedList                                       = userObject.GetFilesForUser(ApplicationName, domain, user);        

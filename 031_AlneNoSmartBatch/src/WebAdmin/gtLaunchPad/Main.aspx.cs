@@ -68,8 +68,8 @@ namespace AlneNo.SmartBatch.WebAdmin.gtLaunchPad
 
 			// get all the operations, steps and jobs
 			operation = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Operations.ToString(), Computer, EsPort);
-			step = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Step.ToString(), Computer, EsPort);
-			job = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Job.ToString(), Computer, EsPort);
+			step = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Steps.ToString(), Computer, EsPort);
+			job = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Jobs.ToString(), Computer, EsPort);
 
 			slOperations = operation.Items(ApplicationName);
 			slSteps = step.Items(ApplicationName);
