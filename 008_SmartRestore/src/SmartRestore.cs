@@ -161,11 +161,11 @@ namespace SmartRestore
 			string processFileName = "";
 			try
 			{
-				processPath = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+				processPath = Assembly.GetEntryAssembly().Location;
 				// Logs go in a SmartRestoreLogs folder beside the executable, in a file named
 				// after the executable with ".log".
-				string logPath = processPath.Substring(0, processPath.LastIndexOf("\\")+1) + "SmartRestoreLogs\\";
-				processFileName = processPath.Substring(processPath.LastIndexOf("\\")+1, processPath.Length-processPath.LastIndexOf("\\")-1);
+				string logPath = processPath.Substring(0, processPath.LastIndexOf(Path.DirectorySeparatorChar)+1) + "SmartRestoreLogs" + Path.DirectorySeparatorChar;
+				processFileName = processPath.Substring(processPath.LastIndexOf(Path.DirectorySeparatorChar)+1, processPath.Length-processPath.LastIndexOf(Path.DirectorySeparatorChar)-1);
 
 				// The app setting overrides the 16 MB default; a non-numeric value throws and ends
 				// the run with exit code 2.
@@ -205,7 +205,7 @@ namespace SmartRestore
 					uid = "";
 				string action = ParameterParser.GetPostfixText("Action=", args).ToLower();
 
-				string backupPath = Path.Combine(processPath.Substring(0, processPath.LastIndexOf("\\")+1), "Backup");
+				string backupPath = Path.Combine(processPath.Substring(0, processPath.LastIndexOf(Path.DirectorySeparatorChar)+1), "Backup");
 				
 				// Every connection from here on targets master, since a database cannot be
 				// restored while a connection is using it.

@@ -62,12 +62,12 @@ namespace SmartReplace {
             try {
 
                 //Logging
-                string executeFileNamePathRoot = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+                string executeFileNamePathRoot = Assembly.GetEntryAssembly().Location;
                 // The log folder sits beside the running executable, taken from the text up to and
-                // including its last backslash.
-                string logFilePath = executeFileNamePathRoot.Substring(0, executeFileNamePathRoot.LastIndexOf(@"\") + 1) + "SmartReplaceLogs\\";
+                // including its last directory separator.
+                string logFilePath = executeFileNamePathRoot.Substring(0, executeFileNamePathRoot.LastIndexOf(Path.DirectorySeparatorChar) + 1) + "SmartReplaceLogs" + Path.DirectorySeparatorChar;
                 // The log file takes the executable's name with ".exe" changed to ".log".
-                string executeFileName = executeFileNamePathRoot.Substring(executeFileNamePathRoot.LastIndexOf(@"\") + 1, executeFileNamePathRoot.Length - executeFileNamePathRoot.LastIndexOf(@"\") - 1);
+                string executeFileName = executeFileNamePathRoot.Substring(executeFileNamePathRoot.LastIndexOf(Path.DirectorySeparatorChar) + 1, executeFileNamePathRoot.Length - executeFileNamePathRoot.LastIndexOf(Path.DirectorySeparatorChar) - 1);
 
                 // A setting that is not a whole number makes Convert throw. The catch below logs
                 // it and the file is left unchanged.

@@ -172,13 +172,13 @@ namespace SmartBackup
 
 			try
 			{		
-				currentProcessPath = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+				currentProcessPath = Assembly.GetEntryAssembly().Location;
 
-				// The log folder sits beside the executable, taken from the last backslash of its
-				// full path.
-				string logPath = currentProcessPath.Substring(0, currentProcessPath.LastIndexOf("\\")+1) + "SmartBackupLogs\\";				
-				appName = currentProcessPath.Substring(currentProcessPath.LastIndexOf("\\") + 1, 
-					currentProcessPath.Length - currentProcessPath.LastIndexOf("\\") - 1);
+				// The log folder sits beside the executable, taken from the last directory separator of
+				// its full path.
+				string logPath = currentProcessPath.Substring(0, currentProcessPath.LastIndexOf(Path.DirectorySeparatorChar)+1) + "SmartBackupLogs" + Path.DirectorySeparatorChar;				
+				appName = currentProcessPath.Substring(currentProcessPath.LastIndexOf(Path.DirectorySeparatorChar) + 1, 
+					currentProcessPath.Length - currentProcessPath.LastIndexOf(Path.DirectorySeparatorChar) - 1);
 
 				string strNumber = "MaxLogFileSize";
 				// An app setting overrides the 16 MB default; a value that is not an integer
@@ -237,7 +237,7 @@ namespace SmartBackup
 				}
 					
 				// Ensure proper paths exist.				
-				string backupPath = Path.Combine(currentProcessPath.Substring(0, currentProcessPath.LastIndexOf("\\")+1), "Backup");
+				string backupPath = Path.Combine(currentProcessPath.Substring(0, currentProcessPath.LastIndexOf(Path.DirectorySeparatorChar)+1), "Backup");
 					
 				if (!Directory.Exists(backupPath))
 				{

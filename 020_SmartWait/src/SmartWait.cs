@@ -50,11 +50,11 @@ namespace SmartWait
                     String progName1;
                     String progVersion;
 
-                    processFullName = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+                    processFullName = Assembly.GetEntryAssembly().Location;
                     // The log folder sits beside the executable, so the path is cut just after its
-                    // last backslash.
-                    logDir = processFullName.Substring(0, processFullName.LastIndexOf("\\") + 1) + "SmartWaitLogs\\";
-                    progName = processFullName.Substring(processFullName.LastIndexOf("\\") + 1, processFullName.Length - processFullName.LastIndexOf("\\") - 1);
+                    // last directory separator.
+                    logDir = processFullName.Substring(0, processFullName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1) + "SmartWaitLogs" + System.IO.Path.DirectorySeparatorChar;
+                    progName = processFullName.Substring(processFullName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1, processFullName.Length - processFullName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) - 1);
 
                     // The cap defaults to 16 MiB (16777216 bytes) when the app setting is absent.
                     // A setting that is not numeric throws here, before the listener is set.

@@ -35,15 +35,15 @@ namespace AlneNo.SmartBatch.SmartSendMail
 		internal void ProcessArguments(string[] args)
 		{
 			// Where is this program located?
-			string logDirectory = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
-			string myName = logDirectory.Substring(logDirectory.LastIndexOf("\\")+1, logDirectory.Length - logDirectory.LastIndexOf("\\")-1);
+			string logDirectory = Assembly.GetEntryAssembly().Location;
+			string myName = logDirectory.Substring(logDirectory.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1, logDirectory.Length - logDirectory.LastIndexOf(System.IO.Path.DirectorySeparatorChar)-1);
 
 			// Log files go into a SmartSendMailLogs folder beside the executable, named after the
 			// executable with .exe replaced by .log.
-			logDirectory = logDirectory.Substring(0,logDirectory.LastIndexOf("\\") + 1) + @"SmartSendMailLogs\";
+			logDirectory = logDirectory.Substring(0,logDirectory.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1) + "SmartSendMailLogs" + System.IO.Path.DirectorySeparatorChar;
 			// The MaxLogFileSize app setting overrides the 16 MB default; a value that is not an
 			// integer makes Convert.ToInt32 throw before any logging is set up.
-			int maxLogFileSize = System.Convert.ToInt32(Configuration.GetStringAppSetting("MaxLogFileSize", MaxLogFileSize.ToString()));
+			int maxLogFileSize = System.Convert.ToInt32(AlneNo.SmartBatch.Util.Configuration.GetStringAppSetting("MaxLogFileSize", MaxLogFileSize.ToString()));
 			// Tracing must be set up here, before anything else is written to the log.
 			MyTrace.SetDefaultListner(logDirectory, myName.Replace(".exe",".log"), maxLogFileSize, "SmartSendMail");
 
