@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Configuration;
 using System.IO;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.DiffEngine;

@@ -7,7 +7,6 @@ using AlneNo.SmartBatch.Util;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.DataServices;
 using AlneNo.SmartBatch.Security;
-using AlneNo.SmartBatch.Data.Validation;
 using msg = AlneNo.SmartBatch.Util.Msg;
 
 

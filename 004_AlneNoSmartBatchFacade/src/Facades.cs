@@ -41,7 +41,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckAppName(String appName)
 		{
-			if (ValidateField.CheckSizeAndName(appName, 32, "Application Name", out message) == false) 
+			if (ValidateField.CheckSizeAndName(appName, 32, "Application Name", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -49,7 +49,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckName(String name)
 		{
-			if (ValidateField.CheckSizeAndName(name, 32, "Name", out message) == false) 
+			if (ValidateField.CheckSizeAndName(name, 32, "Name", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -57,7 +57,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckDescription(String description)
 		{
-			if (ValidateField.CheckSizeAndName(description, 64, "Description", out message) == false) 
+			if (ValidateField.CheckSizeAndName(description, 64, "Description", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -65,7 +65,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckOperation(string operation)
 		{
-			if (ValidateField.CheckSizeAndName(operation, 2048, "Operation", out message) == false) 
+			if (ValidateField.CheckSizeAndName(operation, 2048, "Operation", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -77,7 +77,7 @@ namespace AlneNo.SmartBatch.Facade
 			// characters.
 			if (userId.Trim().Length > 0)
 			{
-				if (ValidateField.CheckSizeAndName(userId, 32, "User ID", out message) == false) 
+				if (ValidateField.CheckSizeAndName(userId, 32, "User ID", ref message) == false) 
 				{
 					errors.Add(message);
 				}
@@ -104,7 +104,7 @@ namespace AlneNo.SmartBatch.Facade
 				errors.Add(Msg.GetMsg(156));
 			}
 			// The password may be empty, but it may not be longer than 64 characters.
-			if (ValidateField.CheckSizeNotRequired(password, 64, "Password", out message) == false) 
+			if (ValidateField.CheckSizeNotRequired(password, 64, "Password", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -144,7 +144,7 @@ namespace AlneNo.SmartBatch.Facade
 		internal void CheckKeywordMatchCount(String count)
 		{
 			// The count must be a number no larger than int.MaxValue.
-			if (ValidateField.CheckNumber("Keyword Match", count, int.MaxValue, out message) == false) 
+			if (ValidateField.CheckNumber("Keyword Match", count, int.MaxValue, ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -152,7 +152,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckExitCodeMatchCount(String count)
 		{
-			if (ValidateField.CheckNumber("Exit Code Match", count, int.MaxValue, out message) == false) 
+			if (ValidateField.CheckNumber("Exit Code Match", count, int.MaxValue, ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -491,7 +491,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckAppName(String appName)
 		{
-			if (ValidateField.CheckSizeAndName(appName, 32, "Application Name", out message) == false) 
+			if (ValidateField.CheckSizeAndName(appName, 32, "Application Name", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -510,7 +510,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckName(String name)
 		{
-			if (ValidateField.CheckSizeAndName(name, 32, "Operator Name", out message) == false) 
+			if (ValidateField.CheckSizeAndName(name, 32, "Operator Name", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -520,7 +520,7 @@ namespace AlneNo.SmartBatch.Facade
 		{
 			// The email address is only required when email alerts are on.
 			if (od.NotifyByEmail == false) return;
-			if (ValidateField.CheckSizeAndName(od.EmailAddress, 64, "EMail Address", out message) == false) 
+			if (ValidateField.CheckSizeAndName(od.EmailAddress, 64, "EMail Address", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -529,7 +529,7 @@ namespace AlneNo.SmartBatch.Facade
 		internal void CheckPagerEmailAddress(OperatorData od)
 		{
 			if (od.NotifyByPager == false) return;
-			if (ValidateField.CheckSizeAndName(od.PagerEmailAddress, 64, "Pager EMail Address", out message) == false) 
+			if (ValidateField.CheckSizeAndName(od.PagerEmailAddress, 64, "Pager EMail Address", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -540,7 +540,7 @@ namespace AlneNo.SmartBatch.Facade
 			if (od.NotifyByEmail == false) return;
 			// The alternate address is optional, and a blank one skips the check.
 			if (od.AlternateEmailAddress.Trim().Length == 0) return;
-			if (ValidateField.CheckSizeAndName(od.AlternateEmailAddress, 64, "Alternate EMail Address", out message) == false) 
+			if (ValidateField.CheckSizeAndName(od.AlternateEmailAddress, 64, "Alternate EMail Address", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -550,7 +550,7 @@ namespace AlneNo.SmartBatch.Facade
 		{
 			// The location is only checked when messenger notification is on.
 			if (od.NotifyByMsgr == false) return;
-			if (ValidateField.CheckSizeAndName(od.Location, 32, "Location", out message) == false) 
+			if (ValidateField.CheckSizeAndName(od.Location, 32, "Location", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -768,7 +768,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckAppName(String appName)
 		{
-			if (ValidateField.CheckSizeAndName(appName, 32, "Application Name", out message) == false) 
+			if (ValidateField.CheckSizeAndName(appName, 32, "Application Name", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -776,7 +776,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckName(String name)
 		{
-			if (ValidateField.CheckSizeAndName(name, 32, "Name", out message) == false) 
+			if (ValidateField.CheckSizeAndName(name, 32, "Name", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -784,7 +784,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckRename(String newName)
 		{
-			if (ValidateField.CheckSizeAndName(newName, 32, "New Name", out message) == false) 
+			if (ValidateField.CheckSizeAndName(newName, 32, "New Name", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -792,7 +792,7 @@ namespace AlneNo.SmartBatch.Facade
 
 		internal void CheckDescription(String description)
 		{
-			if (ValidateField.CheckSizeAndName(description, 64, "Description", out message) == false) 
+			if (ValidateField.CheckSizeAndName(description, 64, "Description", ref message) == false) 
 			{
 				errors.Add(message);
 			}

@@ -199,6 +199,20 @@ namespace AlneNo.SmartBatch.Facade
 				NotifyWakeUp(true); 
 				return;
 			}
+			IEnumerator ie = newNotification.GetInvocationList().GetEnumerator();
+			while (ie.MoveNext())
+			{
+				NotificationEventHandler callback = (NotificationEventHandler) ie.Current;
+				try
+				{
+					callback.BeginInvoke(this, e, new AsyncCallback(MyAsyncCallback), null);
+				}
+				catch (Exception ex)
+				{
+					MyTrace.WriteLineError("Unable to notify listner of new notification.  " + ex.ToString());
+					newNotification -= callback;
+				}
+			}
 		}
 
 

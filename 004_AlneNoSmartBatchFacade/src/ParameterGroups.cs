@@ -343,6 +343,18 @@ namespace AlneNo.SmartBatch.Facade
 		}
 
 		/// <summary>
+		/// The 018 Parameter instance whose validate and format methods are invoked by name.
+		/// </summary>
+		private object GetParameterObject()
+		{
+			if(objParameter == null)
+			{
+				objParameter = new Parameter();
+			}
+			return objParameter;
+		}
+
+		/// <summary>
 		/// 
 		/// </summary>
 		/// <returns></returns>

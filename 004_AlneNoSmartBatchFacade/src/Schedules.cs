@@ -436,7 +436,7 @@ namespace AlneNo.SmartBatch.Facade
 
         internal void CheckAppName(string appName)
         {
-            if (!ValidateField.CheckSizeAndName(appName, 32, "Application Name", out message))
+            if (!ValidateField.CheckSizeAndName(appName, 32, "Application Name", ref message))
             {
                 errors.Add(message);
             }
@@ -444,7 +444,7 @@ namespace AlneNo.SmartBatch.Facade
 
         internal void CheckName(string name)
         {
-            if (!ValidateField.CheckSizeAndName(name, 32, "Name", out message))
+            if (!ValidateField.CheckSizeAndName(name, 32, "Name", ref message))
             {
                 errors.Add(message);
             }
@@ -452,7 +452,7 @@ namespace AlneNo.SmartBatch.Facade
 
         internal void CheckMinutesSize(int value)
         {
-            if (!ValidateField.CheckNumber("Every nn Minutes", value.ToString(), 1445, out message))
+            if (!ValidateField.CheckNumber("Every nn Minutes", value.ToString(), 1445, ref message))
             {
                 errors.Add(message);
             }
@@ -460,7 +460,7 @@ namespace AlneNo.SmartBatch.Facade
 
         internal void CheckDescription(string description)
         {
-            if (!ValidateField.CheckSizeAndName(description, 64, "Description", out message))
+            if (!ValidateField.CheckSizeAndName(description, 64, "Description", ref message))
             {
                 errors.Add(message);
             }
@@ -497,19 +497,19 @@ namespace AlneNo.SmartBatch.Facade
         internal void CheckDates(ScheduleData sd)
         {
             // check start date
-            if (!ValidateField.CheckDateValue(sd.StartDate, ScheduleData.LowDate, ScheduleData.HighDate, "StartDate", out message))
+            if (!ValidateField.CheckDateValue(sd.StartDate, ScheduleData.LowDate, ScheduleData.HighDate, "StartDate", ref message))
             { errors.Add(message); }
 
             // check durstart date
-            if (!ValidateField.CheckDateValue(sd.DurStartDate, ScheduleData.LowDate, ScheduleData.HighDate, "DurStartDate", out message))
+            if (!ValidateField.CheckDateValue(sd.DurStartDate, ScheduleData.LowDate, ScheduleData.HighDate, "DurStartDate", ref message))
             { errors.Add(message); }
 
             // check durend date
-            if (!ValidateField.CheckDateValue(sd.DurEndDate, ScheduleData.LowDate, ScheduleData.HighDate, "DurEndDate", out message))
+            if (!ValidateField.CheckDateValue(sd.DurEndDate, ScheduleData.LowDate, ScheduleData.HighDate, "DurEndDate", ref message))
             { errors.Add(message); }
 
             // check enddate
-            if (!ValidateField.CheckDateValue(sd.EndDate, ScheduleData.LowDate, ScheduleData.HighDate, "EndDate", out message))
+            if (!ValidateField.CheckDateValue(sd.EndDate, ScheduleData.LowDate, ScheduleData.HighDate, "EndDate", ref message))
             { errors.Add(message); }
 
             // check at least 1 day of week is true

@@ -77,7 +77,7 @@ namespace AlneNo.SmartBatch.Facade
 		public void AddGroup(string location, string groupName, string description)
 		{
 			Authorize.CheckSecurity(new string[]{Roles.Administrators, Roles.Operators});
-			DirectoryUtil.DeleteGroup(location, groupName);
+			DirectoryUtil.AddGroup(location, groupName, description);
 		}
 		public void DeleteGroup(string location, string groupName)
 		{

@@ -7,6 +7,8 @@ using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.DataServices;
 using AlneNo.SmartBatch.Security;
 using AlneNo.SmartBatch.Util;
+using StatsReader = AlneNo.SmartBatch.RemoteAgentDataServices.StatsReader;
+using StatsWriter = AlneNo.SmartBatch.RemoteAgentDataServices.StatsWriter;
 
 namespace AlneNo.SmartBatch.Facade 
 {

@@ -97,6 +97,11 @@ namespace AlneNo.SmartBatch.Util
 			Run("gpasswd", "-d " + userName + " " + groupName);
 		}
 
+		public static void AddGroup(string location, string groupName, string description)
+		{
+			Run("groupadd", groupName);
+		}
+
 		public static void DeleteGroup(string location, string groupName)
 		{
 			Run("groupdel", groupName);
