@@ -23,7 +23,7 @@ using System.Xml.Serialization;
         
         /// <remarks/>
         public FenvezaLicense() {
-            this.Url = "http://licensing.example/License.asmx";
+            this.Url = System.Configuration.ConfigurationSettings.AppSettings["LicenseServiceUrl"] ?? "http://licensing.example/License.asmx";
         }
 
         /// <remarks/>

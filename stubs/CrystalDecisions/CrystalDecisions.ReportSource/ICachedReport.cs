@@ -1,0 +1,21 @@
+// Stand-in for Crystal Reports: what a report cache asks of a cached report wrapper.
+using System;
+using CrystalDecisions.CrystalReports.Engine;
+using CrystalDecisions.Shared;
+
+namespace CrystalDecisions.ReportSource
+{
+    public interface ICachedReport
+    {
+        bool IsCacheable { get; set; }
+        bool ShareDBLogonInfo { get; set; }
+        TimeSpan CacheTimeOut { get; set; }
+        ReportDocument CreateReport();
+        string GetCustomizedCacheKey(RequestContext request);
+    }
+
+    public static class CachedReportConstants
+    {
+        public static readonly TimeSpan DEFAULT_TIMEOUT = TimeSpan.FromHours(1);
+    }
+}
