@@ -31,7 +31,7 @@ namespace AlneNo.SmartBatch.DataServices
         private string GetInsertSql()
         {
             if (Database.DatabaseProduct == DbmsName.SQLServer ||
-                Database.DatabaseProduct == DbmsName.MySql)
+                Database.DatabaseProduct == DbmsName.MySQL)
             {
                 return "Insert into AlertOperList(AppName, AlertListName, OperatorName, " +
                     "ModUser, ModDate) " +
@@ -149,7 +149,7 @@ namespace AlneNo.SmartBatch.DataServices
         private string GetUpdateSql()
         {
             if (Database.DatabaseProduct == DbmsName.SQLServer ||
-                Database.DatabaseProduct == DbmsName.MySql)
+                Database.DatabaseProduct == DbmsName.MySQL)
             {
                 return "Update AlertOperList set " + 
                     "AppName = @AppName," +
@@ -207,7 +207,7 @@ namespace AlneNo.SmartBatch.DataServices
                     alertOperatorData.OperatorName; 
                 ds = db.GetDataSet(da, sql);
             }
-            else if (Database.DatabaseProduct == DbmsName.MySql) 
+            else if (Database.DatabaseProduct == DbmsName.MySQL) 
             {
 
                 sql = "Select Name From AlertOperList Where " +
@@ -294,7 +294,7 @@ namespace AlneNo.SmartBatch.DataServices
                         alertOperatorWriter.Write(cmd);
                     }
                 }
-                else if (Database.DatabaseProduct == DbmsName.MySql)
+                else if (Database.DatabaseProduct == DbmsName.MySQL)
                 {
                     MySqlCommand cmd = null;
                     foreach (System.Collections.DictionaryEntry de in alertOperators)
@@ -348,7 +348,7 @@ namespace AlneNo.SmartBatch.DataServices
                     cmd.CommandText = alertOperatorWriter.GetDeleteSql(cmd);
                     alertOperatorWriter.Write(cmd);
                 }
-                else if (Database.DatabaseProduct == DbmsName.MySql)
+                else if (Database.DatabaseProduct == DbmsName.MySQL)
                 {
                     MySqlCommand cmd = alertOperatorWriter.db.MySql_Command();
                     cmd.CommandText = alertOperatorWriter.GetDeleteSql(cmd);

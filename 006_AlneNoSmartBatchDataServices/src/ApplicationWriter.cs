@@ -27,7 +27,7 @@ namespace AlneNo.SmartBatch.DataServices
             string sql;
 
             if (Database.DatabaseProduct == DbmsName.SQLServer ||
-                Database.DatabaseProduct == DbmsName.MySql)
+                Database.DatabaseProduct == DbmsName.MySQL)
             {
                 // The tab in the text only separates the column list from Values.
                 sql = "Insert into Application(Name, Description, ArchiveLocation, CustomOptions, ModUser, ModDate)\t" +
@@ -110,7 +110,7 @@ namespace AlneNo.SmartBatch.DataServices
             sql.Append("Delete From Notification Where AppName = @AppName;");
 
             if (Database.DatabaseProduct == DbmsName.SQLServer ||
-                Database.DatabaseProduct == DbmsName.MySql)
+                Database.DatabaseProduct == DbmsName.MySQL)
             {
                 return sql.ToString();
             }
@@ -150,7 +150,7 @@ namespace AlneNo.SmartBatch.DataServices
             string sql;
 
             if (Database.DatabaseProduct == DbmsName.SQLServer ||
-                Database.DatabaseProduct == DbmsName.MySql)
+                Database.DatabaseProduct == DbmsName.MySQL)
             {
                 sql = "Update Application set Name = @Name," +
                       "Description = @Description," +
@@ -196,7 +196,7 @@ namespace AlneNo.SmartBatch.DataServices
 
                 return ds.Tables[0].Rows.Count > 0;
             }
-            else if (Database.DatabaseProduct == DbmsName.MySql)
+            else if (Database.DatabaseProduct == DbmsName.MySQL)
             {
                 db = Database.SB32Database();
                 MySqlDataAdapter da = new MySqlDataAdapter();
@@ -278,7 +278,7 @@ namespace AlneNo.SmartBatch.DataServices
                         appWriter.Write(cmd);
                     }
                 }
-                else if (Database.DatabaseProduct == DbmsName.MySql)
+                else if (Database.DatabaseProduct == DbmsName.MySQL)
                 {
                     MySqlCommand cmd = null;
                     ApplicationWriter appWriter = new ApplicationWriter(appData);
@@ -336,7 +336,7 @@ namespace AlneNo.SmartBatch.DataServices
                     cmd.CommandText = appWriter.GetDeleteSql(cmd);
                     appWriter.Write(cmd);
                 }
-                else if (Database.DatabaseProduct == DbmsName.MySql)
+                else if (Database.DatabaseProduct == DbmsName.MySQL)
                 {
                     MySqlCommand cmd = appWriter.db.MySql_Command();
                     cmd.CommandText = appWriter.GetDeleteSql(cmd);

@@ -51,12 +51,12 @@ namespace AlneNo.SmartBatch.DataServices
                 try
                 {
                     DataSet dataSet;
-                    if (Database.DatabaseProduct == DbmsName.MsSqlServer)
+                    if (Database.DatabaseProduct == DbmsName.SQLServer)
                     {
                         SqlDataAdapter adapter = new SqlDataAdapter();
                         dataSet = db.GetDataSet(adapter, GetSqlReadAll(adapter, appName, groupName));
                     }
-                    else if (Database.DatabaseProduct == DbmsName.MySql)
+                    else if (Database.DatabaseProduct == DbmsName.MySQL)
                     {
                         MySqlDataAdapter adapter = new MySqlDataAdapter();
                         dataSet = db.GetDataSet(adapter, GetSqlReadAll(adapter, appName, groupName));

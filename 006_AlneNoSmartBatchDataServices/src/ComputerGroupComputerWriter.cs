@@ -76,7 +76,7 @@ namespace AlneNo.SmartBatch.DataServices
 			string sql;
 			// SQL Server and MySQL take named "@" parameters. Every other product is reached
 			// through OLE DB and takes positional "?" placeholders.
-			if(Database.DatabaseProduct == DbmsName.Sql_Server2000 || Database.DatabaseProduct == DbmsName.MySql)
+			if(Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				sql = "Insert into ComputerGroupComputer(AppName, GroupName, ComputerName, Enabled, LastStatus, Cpu, CpuLevel, CpuNum, ModUser, ModDate, MaxOperations)\tValues (@AppName, @GroupName, @ComputerName, @Enabled, @LastStatus, @Cpu, @CpuLevel, @CpuNum, @ModUser, @ModDate, @MaxOperations)";
 			}
@@ -89,7 +89,7 @@ namespace AlneNo.SmartBatch.DataServices
 
 		private string GetDeleteSql()
 		{
-			if(Database.DatabaseProduct == DbmsName.Sql_Server2000 || Database.DatabaseProduct == DbmsName.MySql)
+			if(Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				return "Delete From ComputerGroupComputer Where AppName = @AppName and GroupName = @GroupName";
 			}
@@ -144,7 +144,7 @@ namespace AlneNo.SmartBatch.DataServices
 		private string GetUpdateSql()
 		{
 			string sql;
-			if(Database.DatabaseProduct == DbmsName.Sql_Server2000 || Database.DatabaseProduct == DbmsName.MySql)
+			if(Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				// AppName, GroupName and ComputerName appear in both SET and WHERE with the same
 				// values, so the row's key is never changed. Only the other columns are rewritten.
@@ -175,7 +175,7 @@ namespace AlneNo.SmartBatch.DataServices
 			// The database handle is fetched again before each check so the query runs against the
 			// current batch database.
 			db = Database.SB32Database();
-			if(Database.DatabaseProduct == DbmsName.Sql_Server2000)
+			if(Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter da = new SqlDataAdapter(new SqlCommand());
 				da.SelectCommand.Parameters.Add("@AppName",SqlDbType.VarChar,32).Value =  computerGroupComputerData.AppName;
@@ -183,7 +183,7 @@ namespace AlneNo.SmartBatch.DataServices
 				da.SelectCommand.Parameters.Add("@ComputerName",SqlDbType.VarChar,32).Value =  computerGroupComputerData.ComputerName;
 				return db.GetTable(da,"Select Name From ComputerGroupComputer Where AppName = @AppName and GroupName = @GroupName and ComputerName = @ComputerName").Rows.Count>0;
 			}
-			if(Database.DatabaseProduct == DbmsName.MySql)
+			if(Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySql.Data.MySqlClient.MySqlDataAdapter da = new MySql.Data.MySqlClient.MySqlDataAdapter(new MySql.Data.MySqlClient.MySqlCommand());
 				da.SelectCommand.Parameters.Add("@AppName",MySql.Data.MySqlClient.MySqlDbType.VarChar,32).Value =  computerGroupComputerData.AppName;
@@ -223,14 +223,14 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			ComputerGroupComputerWriter tw =
 				new ComputerGroupComputerWriter(computerGroupComputerData);
-			if(Database.DatabaseProduct == DbmsName.Sql_Server2000)
+			if(Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlCommand cmd = null;
 				cmd = tw.db.Command(tw.GetUpdateSql());
 				tw.AddParameters(cmd);
 				tw.Write(cmd);
 			}
-			else if(Database.DatabaseProduct == DbmsName.MySql)
+			else if(Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySql.Data.MySqlClient.MySqlCommand cmd = null;
 				cmd = tw.db.MySql_Command(tw.GetUpdateSql());
@@ -253,7 +253,7 @@ namespace AlneNo.SmartBatch.DataServices
 		/// </summary>
 		public static void Write(System.Collections.ArrayList computerGroupComputer)
 		{
-			if(Database.DatabaseProduct == DbmsName.Sql_Server2000)
+			if(Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlCommand insertCommand = null;
 				// Each record gets a new writer and a new command, so parameters from one record
@@ -267,7 +267,7 @@ namespace AlneNo.SmartBatch.DataServices
 					tw.Write(insertCommand);
 				}
 			}
-			else if(Database.DatabaseProduct == DbmsName.MySql)
+			else if(Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySql.Data.MySqlClient.MySqlCommand insertCommand = null;
 				foreach(ComputerGroupComputerData computerGroupComputerData in computerGroupComputer)
@@ -309,7 +309,7 @@ namespace AlneNo.SmartBatch.DataServices
 				tullyData.GroupName = cgd.Name;
 				ComputerGroupComputerWriter tw =
 					new ComputerGroupComputerWriter(tullyData);
-				if(Database.DatabaseProduct == DbmsName.Sql_Server2000)
+				if(Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					SqlCommand cmd = tw.db.Command();
 					cmd.CommandText = tw.GetDeleteSql();
@@ -317,7 +317,7 @@ namespace AlneNo.SmartBatch.DataServices
 					cmd.Parameters.Add("@GroupName",SqlDbType.VarChar,32).Value = tullyData.GroupName;
 					tw.Write(cmd);
 				}
-				else if(Database.DatabaseProduct == DbmsName.MySql)
+				else if(Database.DatabaseProduct == DbmsName.MySQL)
 				{
 					MySql.Data.MySqlClient.MySqlCommand cmd = tw.db.MySql_Command();
 					cmd.CommandText = tw.GetDeleteSql();
@@ -353,12 +353,12 @@ namespace AlneNo.SmartBatch.DataServices
 				tullyData.ModUser = cgd.ModUser;
 				ComputerGroupComputerWriter tw =
 					new ComputerGroupComputerWriter(tullyData);
-				if(Database.DatabaseProduct == DbmsName.Sql_Server2000)
+				if(Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					SqlCommand cmd = tw.db.Command();
 					tw.Write(tw.GetRenameSql(cmd,cgd.NewName));
 				}
-				else if(Database.DatabaseProduct == DbmsName.MySql)
+				else if(Database.DatabaseProduct == DbmsName.MySQL)
 				{
 					MySql.Data.MySqlClient.MySqlCommand cmd = tw.db.MySql_Command();
 					tw.Write(tw.GetRenameSql(cmd,cgd.NewName));

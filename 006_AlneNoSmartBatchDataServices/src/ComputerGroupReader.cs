@@ -104,12 +104,12 @@ namespace AlneNo.SmartBatch.DataServices
             lock (typeLockObject)
             {
                 DataSet dataSet;
-                if (Database.DatabaseProduct == DbmsName.MsSqlServer)
+                if (Database.DatabaseProduct == DbmsName.SQLServer)
                 {
                     SqlDataAdapter adapter = new SqlDataAdapter();
                     dataSet = db.GetDataSet(adapter, GetSqlReadGroup(adapter, appName, name));
                 }
-                else if (Database.DatabaseProduct == DbmsName.MySql)
+                else if (Database.DatabaseProduct == DbmsName.MySQL)
                 {
                     MySqlDataAdapter adapter = new MySqlDataAdapter();
                     dataSet = db.GetDataSet(adapter, GetSqlReadGroup(adapter, appName, name));
@@ -139,12 +139,12 @@ namespace AlneNo.SmartBatch.DataServices
             lock (typeLockObject)
             {
                 DataSet dataSet;
-                if (Database.DatabaseProduct == DbmsName.MsSqlServer)
+                if (Database.DatabaseProduct == DbmsName.SQLServer)
                 {
                     SqlDataAdapter adapter = new SqlDataAdapter();
                     dataSet = db.GetDataSet(adapter, GetSqlReadAll(adapter, appName));
                 }
-                else if (Database.DatabaseProduct == DbmsName.MySql)
+                else if (Database.DatabaseProduct == DbmsName.MySQL)
                 {
                     MySqlDataAdapter adapter = new MySqlDataAdapter();
                     dataSet = db.GetDataSet(adapter, GetSqlReadAll(adapter, appName));
@@ -172,12 +172,12 @@ namespace AlneNo.SmartBatch.DataServices
             lock (typeLockObject)
             {
                 DataSet dataSet;
-                if (Database.DatabaseProduct == DbmsName.MsSqlServer)
+                if (Database.DatabaseProduct == DbmsName.SQLServer)
                 {
                     SqlDataAdapter adapter = new SqlDataAdapter();
                     dataSet = db.GetDataSet(adapter, GetSqlComputerGroupInOperation(adapter, computerGroupData));
                 }
-                else if (Database.DatabaseProduct == DbmsName.MySql)
+                else if (Database.DatabaseProduct == DbmsName.MySQL)
                 {
                     MySqlDataAdapter adapter = new MySqlDataAdapter();
                     dataSet = db.GetDataSet(adapter, GetSqlComputerGroupInOperation(adapter, computerGroupData));

@@ -27,7 +27,7 @@ namespace AlneNo.SmartBatch.DataServices
 			string SQL;
 			DataSet dataSetWorking; 
 			
-			if (Database.DatabaseProduct == DbmsName.SqlServerSB32) 
+			if (Database.DatabaseProduct == DbmsName.SQLServer) 
 			{
 				SqlDataAdapter adap = new SqlDataAdapter();
 				adap.SelectCommand = new SqlCommand();
@@ -111,7 +111,7 @@ namespace AlneNo.SmartBatch.DataServices
 		private string GetInsertSql()
 		{
 			string sql;
-			if (Database.DatabaseProduct == DbmsName.SqlServerSB32 || Database.DatabaseProduct == DbmsName.MySQL)
+			if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
 				sql = "Insert into ComputerGroup(AppName, GroupName, Description, Type, ModUser, ModDate)" +
 					"\tValues (@AppName, @GroupName, @Description, @Type, @ModUser, @ModDate)";
 			else sql = "Insert into ComputerGroup(AppName, GroupName, Description, Type, ModUser, ModDate)" +
@@ -151,7 +151,7 @@ namespace AlneNo.SmartBatch.DataServices
 		private string GetUpdateSql()
 		{
 			string sql;
-			if (Database.DatabaseProduct == DbmsName.SqlServerSB32 || Database.DatabaseProduct == DbmsName.MySQL)
+			if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
 				sql = "Update ComputerGroup set AppName = @AppName," +
 				"GroupName = @GroupName,"  +
 				"Description = @Description," +
@@ -232,7 +232,7 @@ namespace AlneNo.SmartBatch.DataServices
 				ComputerGroupWriter pw = new ComputerGroupWriter(computerGroup);
 				SqlCommand cmd;
 
-				if (Database.DatabaseProduct == DbmsName.SqlServerSB32)
+				if (Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					cmd = null;
 					// IsNewComputerGroup assigns pw.db. It runs before pw.db.Command is used in
@@ -315,7 +315,7 @@ namespace AlneNo.SmartBatch.DataServices
 				ComputerGroupWriter pw = new ComputerGroupWriter(computerGroup);
 				SqlCommand cmd;
 
-				if (Database.DatabaseProduct == DbmsName.SqlServerSB32)
+				if (Database.DatabaseProduct == DbmsName.SQLServer)
 				{					
 					cmd = pw.db.Command();
 					cmd.CommandText = pw.GetDeleteSql(cmd, computerGroup.AppName, computerGroup.Name);
@@ -347,7 +347,7 @@ namespace AlneNo.SmartBatch.DataServices
 				ComputerGroupWriter pw = new ComputerGroupWriter(computerGroup);
 				SqlCommand cmd;
 
-				if (Database.DatabaseProduct == DbmsName.SqlServerSB32)
+				if (Database.DatabaseProduct == DbmsName.SQLServer)
 				{					
 					cmd = pw.db.Command();
 					cmd.CommandText = pw.GetRenameSql(cmd, computerGroup);

@@ -81,7 +81,7 @@ namespace AlneNo.SmartBatch.DataServices {
                 sqlOptions = Configuration.GetStringAppSetting("SQLOptions", string.Empty);
                 // With no setting, only SQL Server gets a derived SET DATEFORMAT. Other products
                 // get an empty prefix.
-                if (sqlOptions.Trim().Length == 0 && dbmsName != DbmsName.SqlServer) {
+                if (sqlOptions.Trim().Length == 0 && dbmsName != DbmsName.SQLServer) {
                     return string.Empty;
                 }
 
@@ -214,7 +214,7 @@ namespace AlneNo.SmartBatch.DataServices {
         /// connection, so no connection outlives the statement.
         /// </summary>
         public void Write(string sql) {
-            if (DatabaseProduct == DbmsName.SqlServer) {
+            if (DatabaseProduct == DbmsName.SQLServer) {
                 using (SqlConnection conn = new SqlConnection(GetConnectionString())) {
                     using (SqlCommand comm = new SqlCommand(GetDatabaseOptions() + sql, conn)) {
                         conn.Open();
@@ -222,7 +222,7 @@ namespace AlneNo.SmartBatch.DataServices {
                         comm.ExecuteNonQuery();
                     }
                 }
-            } else if (DatabaseProduct == DbmsName.MySql) {
+            } else if (DatabaseProduct == DbmsName.MySQL) {
                 using (MySqlConnection conn = new MySqlConnection(GetConnectionString())) {
                     using (MySqlCommand comm = new MySqlCommand(GetDatabaseOptions() + sql, conn)) {
                         conn.Open();
@@ -380,9 +380,9 @@ namespace AlneNo.SmartBatch.DataServices {
         /// including Postgres, goes through OLE DB.
         /// </summary>
         public DataSet GetDataSet(string sql) {
-            if (DatabaseProduct == DbmsName.SqlServer) {
+            if (DatabaseProduct == DbmsName.SQLServer) {
                 return GetDataSetSqlClient(sql);
-            } else if (DatabaseProduct == DbmsName.MySql) {
+            } else if (DatabaseProduct == DbmsName.MySQL) {
                 return GetDataSetMySqlClient(sql);
             } else {
                 return GetDataSetOleDb(sql);
@@ -525,7 +525,7 @@ namespace AlneNo.SmartBatch.DataServices {
         /// puts its message into message and returns false. On success message is left untouched.
         /// </summary>
         public bool CheckAccess(ref string message) {
-            if (DatabaseProduct == DbmsName.SqlServer) {
+            if (DatabaseProduct == DbmsName.SQLServer) {
                 try {
                     // Connection() builds a new connection object on every call.
                     Connection().Open();
@@ -543,7 +543,7 @@ namespace AlneNo.SmartBatch.DataServices {
                         Connection().Close();
                     }
                 }
-            } else if (DatabaseProduct == DbmsName.MySql) {
+            } else if (DatabaseProduct == DbmsName.MySQL) {
                 try {
                     MySql_Connection().Open();
                     MySql_Connection().Close();

@@ -188,13 +188,13 @@ namespace AlneNo.SmartBatch.DataServices
 			DataTable dependencies = null;
 			DataSet ds;
 
-			if (Database.DatabaseProduct == DbmsName.SqlServer)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string readString = GetSqlReadRow(adapter, appName, dependencyName);
 				ds = db.GetDataSet(adapter, readString);
 			}
-			else if (Database.DatabaseProduct == DbmsName.MySql)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string readString = GetSqlReadRow(adapter, appName, dependencyName);
@@ -233,13 +233,13 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			DataSet ds;
 
-			if (Database.DatabaseProduct == DbmsName.SqlServer)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string readString = GetSqlReadObjectList(adapter, appName, objectType, objectName);
 				ds = db.GetDataSet(adapter, readString);
 			}
-			else if (Database.DatabaseProduct == DbmsName.MySql)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string readString = GetSqlReadObjectList(adapter, appName, objectType, objectName);
@@ -262,13 +262,13 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			DataSet ds;
 
-			if (Database.DatabaseProduct == DbmsName.SqlServer)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string readString = GetSqlReadAll(adapter, appName);
 				ds = db.GetDataSet(adapter, readString);
 			}
-			else if (Database.DatabaseProduct == DbmsName.MySql)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string readString = GetSqlReadAll(adapter, appName);
@@ -292,13 +292,13 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			DataSet ds;
 
-			if (Database.DatabaseProduct == DbmsName.SqlServer)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string readString = GetSqlReadByType(adapter, appName, dependencyType, objectType);
 				ds = db.GetDataSet(adapter, readString);
 			}
-			else if (Database.DatabaseProduct == DbmsName.MySql)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string readString = GetSqlReadByType(adapter, appName, dependencyType, objectType);
@@ -319,13 +319,13 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			DataSet ds;
 
-			if (Database.DatabaseProduct == DbmsName.SqlServer)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string readString = GetSqlReadObjectToObject(adapter, dd);
 				ds = db.GetDataSet(adapter, readString);
 			}
-			else if (Database.DatabaseProduct == DbmsName.MySql)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string readString = GetSqlReadObjectToObject(adapter, dd);

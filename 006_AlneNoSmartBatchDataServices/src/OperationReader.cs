@@ -458,13 +458,13 @@ namespace AlneNo.SmartBatch.DataServices
 		public static OperationData ReadRow(string appName, string name)
 		{
 			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SqlServerDbms)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string sql = GetSqlReadRow ( adapter, appName, name);
 				ds = db.GetDataSet ( adapter, sql );
 			}
-			else if (Database.DatabaseProduct == DbmsName.MysqlDbms)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string sql = GetSqlReadRow ( adapter, appName, name);
@@ -496,13 +496,13 @@ namespace AlneNo.SmartBatch.DataServices
 		public static OperationData ReadWithSchedule(string appName, string schedName)
 		{
 			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SqlServerDbms)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string sql = GetSqlReadWithSchedule ( adapter, appName, schedName );
 				ds = db.GetDataSet ( adapter, sql );
 			}
-			else if (Database.DatabaseProduct == DbmsName.MysqlDbms)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string sql = GetSqlReadWithSchedule ( adapter, appName, schedName );
@@ -530,13 +530,13 @@ namespace AlneNo.SmartBatch.DataServices
 		public static OperationData ReadAllByUser (OperationListManager olm, string appName, string user)
 		{
 			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SqlServerDbms)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string sql = GetSqlReadAllByUser ( adapter, appName, user );
 				ds = db.GetDataSet ( adapter, sql );
 			}
-			else if (Database.DatabaseProduct == DbmsName.MysqlDbms)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string sql = GetSqlReadAllByUser ( adapter, appName, user );
@@ -563,13 +563,13 @@ namespace AlneNo.SmartBatch.DataServices
 		public static void ReadAllOperations (OperationListManager olm, string appName)
 		{
 			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SqlServerDbms)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string sql = GetSqlReadAll ( adapter, appName ); 
 				ds = db.GetDataSet ( adapter, sql );
 			}
-			else if (Database.DatabaseProduct == DbmsName.MysqlDbms)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string sql = GetSqlReadAll ( adapter, appName ); 
@@ -598,13 +598,13 @@ namespace AlneNo.SmartBatch.DataServices
 		public static void ReadAllToday(string appName, SortedList todayList)
 		{
 			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SqlServerDbms)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string sql = GetSqlReadAllToday ( adapter, appName ); 
 				ds = db.GetDataSet ( adapter, sql );
 			}
-			else if (Database.DatabaseProduct == DbmsName.MysqlDbms)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string sql = GetSqlReadAllToday ( adapter, appName ); 
@@ -629,13 +629,13 @@ namespace AlneNo.SmartBatch.DataServices
 		public static void ReadScheduledByDate(SortedList allScheduleList, DateTime dateTime)
 		{
 			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SqlServerDbms)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string sql = GetSqlReadScheduledByDate ( adapter, dateTime ); 
 				ds = db.GetDataSet ( adapter, sql );
 			}
-			else if (Database.DatabaseProduct == DbmsName.MysqlDbms)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string sql = GetSqlReadScheduledByDate ( adapter, dateTime ); 
@@ -661,13 +661,13 @@ namespace AlneNo.SmartBatch.DataServices
 		public static string ReadExistsInStep(OperationData od)
 		{
 			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SqlServerDbms)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string sql = GetSqlOperationInStep(adapter, od ); 
 				ds = db.GetDataSet ( adapter, sql );
 			}
-			else if (Database.DatabaseProduct == DbmsName.MysqlDbms)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string sql = GetSqlOperationInStep(adapter, od ); 
@@ -700,13 +700,13 @@ namespace AlneNo.SmartBatch.DataServices
 		public static string ReadExistsInDepend(OperationData od)
 		{
 			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SqlServerDbms)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string sql = GetSqlOperationInDepend(adapter, od ); 
 				ds = db.GetDataSet ( adapter, sql );
 			}
-			else if (Database.DatabaseProduct == DbmsName.MysqlDbms)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string sql = GetSqlOperationInDepend(adapter, od ); 
@@ -736,13 +736,13 @@ namespace AlneNo.SmartBatch.DataServices
 		public static void ReadAllSpecificComputers(SortedList computerList, string appName)
 		{
 			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SqlServerDbms)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				string sql = GetComputerNames(adapter, appName ); 
 				ds = db.GetDataSet ( adapter, sql );
 			}
-			else if (Database.DatabaseProduct == DbmsName.MysqlDbms)
+			else if (Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				string sql = GetComputerNames(adapter, appName ); 

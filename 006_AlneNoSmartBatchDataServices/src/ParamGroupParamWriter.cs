@@ -62,7 +62,7 @@ namespace AlneNo.SmartBatch.DataServices {
 		/// </summary>
 		private string GetInsertSql() { 
 			string s;
-			if (Database.DatabaseProduct == DbmsName.MSSQL || Database.DatabaseProduct == DbmsName.MySQL)	{
+			if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)	{
 				s = "Insert into ParamGroupParam(AppName, ParamGroupName, ParamName, ModUser, ModDate)\tValues (@AppName, @ParamGroupName, @ParamName, @ModUser, @ModDate)";
 			} else {
 				s = "Insert into ParamGroupParam(AppName, ParamGroupName, ParamName, ModUser, ModDate)\tValues (?, ?, ?, ?, ?)";
@@ -76,7 +76,7 @@ namespace AlneNo.SmartBatch.DataServices {
 		/// single membership.
 		/// </summary>
 		private string GetDeleteSql() { 
-			if (Database.DatabaseProduct == DbmsName.MSSQL || Database.DatabaseProduct == DbmsName.MySQL) {
+			if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL) {
 				return "Delete From ParamGroupParam Where AppName = @AppName and ParamGroupName = @ParamGroupName";
 			} else {
 				return "Delete From ParamGroupParam Where AppName = ? and ParamGroupName = ?";
@@ -88,7 +88,7 @@ namespace AlneNo.SmartBatch.DataServices {
 		/// OLE DB parameters in exactly that order.
 		/// </summary>
 		private string GetRenameSql() { 
-			if (Database.DatabaseProduct == DbmsName.MSSQL || Database.DatabaseProduct == DbmsName.MySQL) {
+			if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL) {
 				return "Update ParamGroupParam set ParamGroupName = @NewName, ModUser = @ModUser, ModDate = @ModDate Where AppName = @AppName And Name = @Name";
 			} else {
 				return "Update ParamGroupParam set ParamGroupName = ?, ModUser = ?, ModDate = ? Where AppName = ? And Name = ?";
@@ -101,7 +101,7 @@ namespace AlneNo.SmartBatch.DataServices {
 		/// </summary>
 		public static void Write(SortedList paramGroupParamData) {
 			lock (typeLockObject) { 
-				if (Database.DatabaseProduct == DbmsName.MSSQL) { 
+				if (Database.DatabaseProduct == DbmsName.SQLServer) { 
 					SqlCommand command = null;
 					foreach (DictionaryEntry items in paramGroupParamData) { 
 						ParamGroupParamWriter tw = new ParamGroupParamWriter((ParamGroupParamData) items.Value);
@@ -140,7 +140,7 @@ namespace AlneNo.SmartBatch.DataServices {
 				paramGroupParamData.Name = paramGroup.Name;
 
 				ParamGroupParamWriter tw = new ParamGroupParamWriter(paramGroupParamData);
-				if (Database.DatabaseProduct == DbmsName.MSSQL) { 
+				if (Database.DatabaseProduct == DbmsName.SQLServer) { 
 					SqlCommand command = tw.db.Command();
 					command.CommandText = tw.GetDeleteSql();
 					tw = new ParamGroupParamWriter(paramGroupParamData);
@@ -173,7 +173,7 @@ namespace AlneNo.SmartBatch.DataServices {
 		public static void Rename(ParamGroupData paramGroup) { 
 			lock (typeLockObject) { 
 				ParamGroupParamWriter tw = new ParamGroupParamWriter(new ParamGroupParamData());
-				if (Database.DatabaseProduct == DbmsName.MSSQL) { 
+				if (Database.DatabaseProduct == DbmsName.SQLServer) { 
 					SqlCommand command = tw.db.Command();
 					command.CommandText = tw.GetRenameSql();
 					command.Parameters.Add("@AppName", SqlDbType.VarChar, 32).Value = paramGroup.AppName;

@@ -89,7 +89,7 @@ namespace AlneNo.SmartBatch.DataServices {
 		public static void ReadAllParams(ParamListManager plm, string appName) {
 			DataSet ds;
 
-			if (Database.DatabaseProduct == DbmsName.MSSQL) { 
+			if (Database.DatabaseProduct == DbmsName.SQLServer) { 
 				SqlDataAdapter sqlAdapter = new SqlDataAdapter();
 				ds = db.GetDataSet(sqlAdapter, GetSqlReadAll(sqlAdapter, appName));
 			} else if(Database.DatabaseProduct == DbmsName.MySQL) { 
@@ -116,7 +116,7 @@ namespace AlneNo.SmartBatch.DataServices {
 		public static ParamData ReadRow(string appName, string name) {
 			DataSet ds;
 
-			if (Database.DatabaseProduct == DbmsName.MSSQL) { 
+			if (Database.DatabaseProduct == DbmsName.SQLServer) { 
 				SqlDataAdapter sqlAdapter = new SqlDataAdapter();
 				ds = db.GetDataSet(sqlAdapter, GetSqlReadRow(sqlAdapter, appName, name));
 			} else if (Database.DatabaseProduct == DbmsName.MySQL) { 
@@ -146,7 +146,7 @@ namespace AlneNo.SmartBatch.DataServices {
 		public static string ReadExistsInParamGroup(ParamData pd) {
 			lock (typeLockObject) { 
 				DataSet ds;
-				if (Database.DatabaseProduct == DbmsName.MSSQL) { 
+				if (Database.DatabaseProduct == DbmsName.SQLServer) { 
 					SqlDataAdapter sqlAdapter = new SqlDataAdapter();
 					ds = db.GetDataSet(sqlAdapter, GetSqlParamInParamGroup(sqlAdapter, pd));
 				} else if (Database.DatabaseProduct == DbmsName.MySQL) { 

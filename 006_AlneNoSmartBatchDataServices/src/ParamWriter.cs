@@ -29,7 +29,7 @@ namespace AlneNo.SmartBatch.DataServices
 			db = Database.SB32Database();
 			string myQuery;
 			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SqlServer)
+			if (Database.DatabaseProduct == DbmsName.SQLServer)
 			{
 				myQuery = "Select Name From Param Where AppName = @AppName and Name = @Name";
 				SqlDataAdapter da = new SqlDataAdapter();
@@ -89,7 +89,7 @@ namespace AlneNo.SmartBatch.DataServices
 
 		private string GetInsertSql()
 		{
-			if (Database.DatabaseProduct == DbmsName.SqlServer ||
+			if (Database.DatabaseProduct == DbmsName.SQLServer ||
 				Database.DatabaseProduct == DbmsName.MySQL )
 			{
 				return "Insert Into Param(AppName, Name, Description, ParamValue, ParamType, ValidateType, ValidateMethod, FormatMethod, Hide, ModUser, ModDate) Values (@AppName,@Name,@Description,@ParamValue,@ParamType,@ValidateType,@ValidateMethod,@FormatMethod,@Hide,@ModUser,@ModDate)";
@@ -130,7 +130,7 @@ namespace AlneNo.SmartBatch.DataServices
 
 		private string GetUpdateSql()
 		{
-			if (Database.DatabaseProduct == DbmsName.SqlServer ||
+			if (Database.DatabaseProduct == DbmsName.SQLServer ||
 				Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				return "Update Param set AppName = @AppName, Name = @Name, Description = @Description, ParamValue = @ParamValue, ParamType = @ParamType, ValidateType =  @ValidateType, ValidateMethod = @ValidateMethod, FormatMethod = @FormatMethod, Hide = @Hide, ModUser = @ModUser, ModDate = @ModDate Where AppName = @AppName and Name=@Name";
@@ -140,7 +140,7 @@ namespace AlneNo.SmartBatch.DataServices
 
 		private string GetRenameSql()
 		{
-			if (Database.DatabaseProduct == DbmsName.SqlServer ||
+			if (Database.DatabaseProduct == DbmsName.SQLServer ||
 				Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				return "Update Param set Name = @NewName, ModUser = @ModUser, ModDate = @ModDate Where AppName = @AppName And Name = @Name ";
@@ -242,7 +242,7 @@ namespace AlneNo.SmartBatch.DataServices
 			lock(typeLockObject)
 			{
 				ParamWriter pw = new ParamWriter(param);
-				if (Database.DatabaseProduct == DbmsName.SqlServer)
+				if (Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					SqlCommand cmd = null;
 					if (pw.IsNewParam())
@@ -319,7 +319,7 @@ namespace AlneNo.SmartBatch.DataServices
 			lock(typeLockObject)
 			{
 				ParamWriter pw = new ParamWriter(param);
-				if (Database.DatabaseProduct == DbmsName.SqlServer)
+				if (Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					SqlCommand cmd = pw.db.Command();
 					cmd.CommandText = pw.GetDeleteSql(cmd,param.AppName, param.Name);
@@ -353,7 +353,7 @@ namespace AlneNo.SmartBatch.DataServices
 			{
 
 				ParamWriter pw = new ParamWriter(param);
-				if (Database.DatabaseProduct == DbmsName.SqlServer)
+				if (Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					SqlCommand cmd = pw.db.Command();
 					cmd.CommandText = pw.GetRenameSql();

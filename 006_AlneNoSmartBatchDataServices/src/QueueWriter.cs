@@ -6,7 +6,6 @@ using MySql.Data.MySqlClient;
 using System.Data.OleDb;
 using System.IO;
 using AlneNo.SmartBatch.Data;
-using AlneNo.SmartBatch.DateSupport;
 using AlneNo.SmartBatch.Util;
 
 /**************************************************************/
@@ -50,12 +49,12 @@ public class QueueWriter : TableWriter {
        string sql;
 
        // SQL Server and MySQL both bind by name, so one statement serves both.
-       if ((Database.DatabaseProduct == DbmsName.mssql) || (Database.DatabaseProduct == DbmsName.mysql)) {
+       if ((Database.DatabaseProduct == DbmsName.SQLServer) || (Database.DatabaseProduct == DbmsName.MySQL)) {
 
          sql = "Insert Into RAQueue(CreateDate, AppName, ComputerName, Object, ModUser, ModDate) " +
          "Values (@CreateDate, @AppName,@ComputerName, @Object, @ModUser, @ModDate)";
 
-      } else if (Database.DatabaseProduct == DbmsName.oracle) {
+      } else if (Database.DatabaseProduct == DbmsName.Oracle) {
 
          // The ID comes from a sequence here, so this is the only branch that names ID in the
          // column list.
@@ -221,7 +220,7 @@ public class QueueWriter : TableWriter {
        // Only non-Oracle OLE DB gets an ID parameter. Because binding is positional, this ID takes
        // the first marker and every later value shifts by one slot against the Access insert's six
        // markers.
-       if (Database.DatabaseProduct != DbmsName.oracle) { 
+       if (Database.DatabaseProduct != DbmsName.Oracle) { 
           cmd.Parameters.Add("@ID", OleDbType.Integer).Value = queueData.Id;
        }
        cmd.Parameters.Add("@CreateDate", OleDbType.Date).Value = DateTime.Now;
@@ -247,14 +246,14 @@ public class QueueWriter : TableWriter {
 
             qw.db = Database.SB32Database();
 
-            if (Database.DatabaseProduct == DbmsName.mssql) {
+            if (Database.DatabaseProduct == DbmsName.SQLServer) {
 
                 SqlCommand cmd = null;
                 cmd = qw.db.Command(qw.GetInsertSql());
                 qw.AddParameters(cmd);
                 qw.Write(cmd);
 
-            } else if (Database.DatabaseProduct == DbmsName.mysql) {
+            } else if (Database.DatabaseProduct == DbmsName.MySQL) {
 
                 MySqlCommand cmd = null;
                 cmd = qw.db.MySql_Command(qw.GetInsertSql());
@@ -284,14 +283,14 @@ public class QueueWriter : TableWriter {
             // Unlike Write, this path does not assign qw.db before calling Command().
             QueueWriter qw = new QueueWriter(queueData, null);
 
-            if (Database.DatabaseProduct == DbmsName.mssql) {
+            if (Database.DatabaseProduct == DbmsName.SQLServer) {
 
                 SqlCommand cmd = qw.db.Command();
                 // This removes from ESQueue by Id, even though the insert path writes to RAQueue.
                 cmd.CommandText = qw.GetDeleteSql(cmd, queueData.Id);
                 qw.Write(cmd);
 
-            } else if (Database.DatabaseProduct == DbmsName.mysql) {
+            } else if (Database.DatabaseProduct == DbmsName.MySQL) {
 
                 MySqlCommand cmd = qw.db.MySql_Command();
                 cmd.CommandText = qw.GetDeleteSql(cmd, queueData.Id);
@@ -339,7 +338,7 @@ public class QueueWriter : TableWriter {
 
        qw.db = Database.SB32Database();
 
-       if (Database.DatabaseProduct == DbmsName.mssql) {
+       if (Database.DatabaseProduct == DbmsName.SQLServer) {
 
           SqlCommand cmd = qw.db.Command();
           cmd.CommandText = qw.GetDeleteSqlRA(cmd, queueData.AppName, queueData.ComputerName);
@@ -351,7 +350,7 @@ public class QueueWriter : TableWriter {
           cmd.CommandText = qw.GetDeleteSqlES(cmd, queueData.AppName, queueData.ComputerName);
           qw.Write(cmd);
 
-       } else if (Database.DatabaseProduct == DbmsName.mysql) {
+       } else if (Database.DatabaseProduct == DbmsName.MySQL) {
 
           MySqlCommand cmd = qw.db.MySql_Command();
           cmd.CommandText = qw.GetDeleteSqlRA(cmd, queueData.AppName, queueData.ComputerName);

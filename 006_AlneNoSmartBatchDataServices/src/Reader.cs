@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using AlneNo.SmartBatch.Data;
-using AlneNo.SmartBatch.DateSupport;
 
 /**************************************************************/
 namespace AlneNo.SmartBatch.DataServices {

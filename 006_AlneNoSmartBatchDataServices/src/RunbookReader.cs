@@ -106,12 +106,12 @@ public class RunbookReader {
 
         DataSet ds;
 
-        if (Database.DatabaseProduct == DbmsName.mssql) {
+        if (Database.DatabaseProduct == DbmsName.SQLServer) {
 
             SqlDataAdapter adapter = new SqlDataAdapter();
             ds = db.GetDataSet(adapter, GetSqlRead(adapter, appName, objectName, objectType, category));
 
-        } else if (Database.DatabaseProduct == DbmsName.mysql) {
+        } else if (Database.DatabaseProduct == DbmsName.MySQL) {
 
             MySqlDataAdapter adapter = new MySqlDataAdapter();
             ds = db.GetDataSet(adapter, GetSqlRead(adapter, appName, objectName, objectType, category));
@@ -143,12 +143,12 @@ public class RunbookReader {
 
         DataSet ds;
 
-        if (Database.DatabaseProduct == DbmsName.mssql) {
+        if (Database.DatabaseProduct == DbmsName.SQLServer) {
 
             SqlDataAdapter adapter = new SqlDataAdapter();
             ds = db.GetDataSet(adapter, GetSqlReadCategories(adapter, appName));
 
-        } else if (Database.DatabaseProduct == DbmsName.mysql) {
+        } else if (Database.DatabaseProduct == DbmsName.MySQL) {
 
             MySqlDataAdapter adapter = new MySqlDataAdapter();
             ds = db.GetDataSet(adapter, GetSqlReadCategories(adapter, appName));

@@ -95,7 +95,7 @@ namespace AlneNo.SmartBatch.DataServices
 			db = Database.SB32Database();
 			string sql = "";
 			
-			if (Database.DatabaseProduct == DbmsName.SqlServer)	
+			if (Database.DatabaseProduct == DbmsName.SQLServer)	
 			{
 				sql = "Select AppName From Runbook Where AppName = @AppName and ObjectType = @ObjectType And ObjectName = @ObjectName and Category = @Category";
 
@@ -189,7 +189,7 @@ namespace AlneNo.SmartBatch.DataServices
 				
 			// SQL Server and MySQL share this text because both accept the @name parameter form
 			// used here.
-			if (Database.DatabaseProduct == DbmsName.SqlServer || Database.DatabaseProduct == DbmsName.MySQL)	
+			if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)	
 			{
 				sql = "Insert into Runbook(AppName, ObjectName, ObjectType, Category, UserText, ModUser, ModDate) Values (@AppName, @ObjectName, @ObjectType, @Category, @UserText, @ModUser, @ModDate)";
 			}
@@ -208,7 +208,7 @@ namespace AlneNo.SmartBatch.DataServices
 		private string GetDeleteSql()
 		{
 			// Every delete matches on all four key fields, so only the exact note is removed.
-			if (Database.DatabaseProduct == DbmsName.SqlServer || Database.DatabaseProduct == DbmsName.MySQL)
+			if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				return "Delete From Runbook Where AppName = @AppName and ObjectName = @ObjectName and ObjectType = @ObjectType and Category = @Category";
 			}
@@ -226,7 +226,7 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			string sql = "";
 
-			if (Database.DatabaseProduct == DbmsName.SqlServer || Database.DatabaseProduct == DbmsName.MySQL)
+			if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
 			{
 				// Only UserText, ModUser and ModDate change. The four key fields locate the row
 				// and are never updated.
@@ -338,7 +338,7 @@ namespace AlneNo.SmartBatch.DataServices
 			lock (typeLockObject)
 			{
 				RunbookWriter rw = new RunbookWriter(rd);
-				if (Database.DatabaseProduct == DbmsName.SqlServer)
+				if (Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					SqlCommand cmd = null;
 
@@ -411,7 +411,7 @@ namespace AlneNo.SmartBatch.DataServices
 			lock (typeLockObject)
 			{
 				RunbookWriter rw = new RunbookWriter(rd);
-				if (Database.DatabaseProduct == DbmsName.SqlServer)
+				if (Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					SqlCommand cmd = null;
 					// Delete does no existence check, so it has to open db itself before building

@@ -192,7 +192,7 @@ namespace AlneNo.SmartBatch.DataServices
 			string temp;
 
             // Remove the Square Brackets on table names unless the dbms is Jet
-            if( Database.DatabaseProduct != DbmsName.Jet )
+            if( Database.DatabaseProduct != DbmsName.Access )
             {
                 // Brackets are stripped once, before the loop, so every attempt sends the same
                 // text.
@@ -277,11 +277,11 @@ namespace AlneNo.SmartBatch.DataServices
 		/// </summary>
 		protected void Write( string sql )
 		{
-			if ( Database.DatabaseProduct == DbmsName.SqlServer )
+			if ( Database.DatabaseProduct == DbmsName.SQLServer )
 			{
 				WriteItSqlClient( sql );
 			}
-			else if ( Database.DatabaseProduct == DbmsName.MySql )
+			else if ( Database.DatabaseProduct == DbmsName.MySQL )
 			{
 				WriteItMySqlClient( sql );
 			}
@@ -356,7 +356,7 @@ namespace AlneNo.SmartBatch.DataServices
 			try
 			{
                 // Remove the Square Brackets on table names unless the dbms is Jet
-                if( Database.DatabaseProduct != DbmsName.Jet )
+                if( Database.DatabaseProduct != DbmsName.Access )
                 {
                     command.CommandText = command.CommandText.Replace( "[", String.Empty ).Replace( "]", String.Empty );
                 }

@@ -90,7 +90,7 @@ namespace AlneNo.SmartBatch.DataServices
 			String sql;
 			DataSet ds;
 
-			if (Database.DatabaseProduct == Data.DbmsName.Microsoft)
+			if (Database.DatabaseProduct == Data.DbmsName.SQLServer)
 			{
 				sql = "Select DomainName From UserProfile "
 					+ "Where AppName = @AppName and DomainName = @DomainName and Account = @Account and AccountType = @AccountType";
@@ -104,7 +104,7 @@ namespace AlneNo.SmartBatch.DataServices
 				adapter.SelectCommand.Parameters.Add("@AccountType", SqlDbType.Int).Value = (int)userProfileData.AccountType; 
 				ds = db.GetDataSet(adapter, sql);
 			}
-			else if(Database.DatabaseProduct == Data.DbmsName.MySqlNet)
+			else if(Database.DatabaseProduct == Data.DbmsName.MySQL)
 			{
 				sql = "Select DomainName From UserProfile "
 					+ "Where AppName = @AppName and DomainName = @DomainName and Account = @Account and AccountType = @AccountType";
@@ -156,8 +156,8 @@ namespace AlneNo.SmartBatch.DataServices
 
 		private string GetInsertSql()
 		{
-			if (Database.DatabaseProduct == Data.DbmsName.Microsoft 
-				|| Database.DatabaseProduct == Data.DbmsName.MySqlNet)
+			if (Database.DatabaseProduct == Data.DbmsName.SQLServer 
+				|| Database.DatabaseProduct == Data.DbmsName.MySQL)
 			{
 				return "Insert into UserProfile(AppName, DomainName, Account, Type, Password, UserFlags, EditConfirm, ForeColor, BackAltColor, ModUser, ModDate)"
 					+"\tValues (@AppName, @DomainName, @Account, @Type, @Password, @UserFlags, @EditConfirm, @ForeColor, @BackAltColor, @ModUser, @ModDate)";
@@ -172,8 +172,8 @@ namespace AlneNo.SmartBatch.DataServices
 
 		private string GetUpdateSql()
 		{
-			if (Database.DatabaseProduct == Data.DbmsName.Microsoft 
-				|| Database.DatabaseProduct == Data.DbmsName.MySqlNet )
+			if (Database.DatabaseProduct == Data.DbmsName.SQLServer 
+				|| Database.DatabaseProduct == Data.DbmsName.MySQL )
 			{
 				return "Update UserProfile set AppName = @AppName,"
 					+"DomainName = @DomainName,"
@@ -260,7 +260,7 @@ namespace AlneNo.SmartBatch.DataServices
 			lock (typeLockObject)
 			{
 				UserProfileWriter writer = new UserProfileWriter(userProfile);
-				if (Database.DatabaseProduct == Data.DbmsName.Microsoft)
+				if (Database.DatabaseProduct == Data.DbmsName.SQLServer)
 				{
 					if (writer.IsNewUserProfile() )
 					{
@@ -285,7 +285,7 @@ namespace AlneNo.SmartBatch.DataServices
 					}
 				}
 
-				else if (Database.DatabaseProduct == Data.DbmsName.MySqlNet)
+				else if (Database.DatabaseProduct == Data.DbmsName.MySQL)
 				{
 					if (writer.IsNewUserProfile() )
 					{
@@ -345,7 +345,7 @@ namespace AlneNo.SmartBatch.DataServices
             {
                 UserProfileWriter writer = new UserProfileWriter(userProfile);
 
-                if (Database.DatabaseProduct == Data.DbmsName.Microsoft)
+                if (Database.DatabaseProduct == Data.DbmsName.SQLServer)
                 {
                     SqlCommand cmd = writer.db.Command();
 
@@ -353,7 +353,7 @@ namespace AlneNo.SmartBatch.DataServices
 
                     writer.Write(cmd);
                 }
-                else if (Database.DatabaseProduct == Data.DbmsName.MySqlNet)
+                else if (Database.DatabaseProduct == Data.DbmsName.MySQL)
                 {
                     MySqlCommand cmd = writer.db.MySql_Command();
 

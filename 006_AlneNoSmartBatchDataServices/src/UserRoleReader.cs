@@ -86,12 +86,12 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			DataSet ds;
 
-			if (Database.DatabaseProduct == Data.DbmsName.Microsoft)
+			if (Database.DatabaseProduct == Data.DbmsName.SQLServer)
 			{
 				SqlDataAdapter adapter = new SqlDataAdapter();
 				ds = db.GetDataSet(adapter, GetSqlReadIsInRole(adapter, user, role));
 			}
-			else if (Database.DatabaseProduct == Data.DbmsName.MySqlNet)
+			else if (Database.DatabaseProduct == Data.DbmsName.MySQL)
 			{
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 				ds = db.GetDataSet(adapter, GetSqlReadIsInRole(adapter, user, role));

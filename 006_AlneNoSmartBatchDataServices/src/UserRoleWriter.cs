@@ -84,7 +84,7 @@ namespace AlneNo.SmartBatch.DataServices
             string sql;
             DataSet ds;
 
-            if ( Database.DatabaseProduct == DbmsName.SqlServer )
+            if ( Database.DatabaseProduct == DbmsName.SQLServer )
             {
                 sql = @"Select UserName From UserRole Where DomainName = @DomainName and UserName = @UserName and RoleName = @RoleName";
                 SqlDataAdapter da = new SqlDataAdapter();
@@ -94,7 +94,7 @@ namespace AlneNo.SmartBatch.DataServices
                 da.SelectCommand.Parameters.Add( "@RoleName",      SqlDbType.VarChar,  32  ).Value = userRoleData.RoleName;
                 ds = db.GetDataSet( da, sql );
             }
-            else if ( Database.DatabaseProduct == DbmsName.MySql )
+            else if ( Database.DatabaseProduct == DbmsName.MySQL )
             {
                 sql = @"Select UserName From UserRole Where DomainName = @DomainName and UserName = @UserName and RoleName = @RoleName";
                 MySqlDataAdapter da = new MySqlDataAdapter();
@@ -137,8 +137,8 @@ namespace AlneNo.SmartBatch.DataServices
 		/// </summary>
 		private string GetInsertSql()
         {
-            if ( Database.DatabaseProduct == DbmsName.SqlServer ||
-                 Database.DatabaseProduct == DbmsName.MySql )
+            if ( Database.DatabaseProduct == DbmsName.SQLServer ||
+                 Database.DatabaseProduct == DbmsName.MySQL )
             {
                 return ("Insert into UserRole(DomainName, UserName, RoleName, ModUser, ModDate)\tValues (@DomainName, @UserName, @RoleName, @ModUser, @ModDate)" );
             }
@@ -198,13 +198,13 @@ namespace AlneNo.SmartBatch.DataServices
 
                 if ( writer.IsNewUserRole() )
                 {
-                    if ( Database.DatabaseProduct == DbmsName.SqlServer )
+                    if ( Database.DatabaseProduct == DbmsName.SQLServer )
                     {
                         SqlCommand cmd = writer.db.Command( writer.GetInsertSql() );
                         writer.AddParameters( cmd );
                         writer.Write(cmd);
                     }
-                    else if ( Database.DatabaseProduct == DbmsName.MySql )
+                    else if ( Database.DatabaseProduct == DbmsName.MySQL )
                     {
                         MySqlCommand cmd = writer.db.MySql_Command( writer.GetInsertSql() );
                         writer.AddParameters( cmd );
@@ -234,14 +234,14 @@ namespace AlneNo.SmartBatch.DataServices
             {
 		        UserRoleWriter writer = new UserRoleWriter( userRoleData );
 
-                if ( Database.DatabaseProduct == DbmsName.SqlServer )
+                if ( Database.DatabaseProduct == DbmsName.SQLServer )
                 {
                     SqlCommand cmd = writer.db.Command();
                     cmd.CommandText = writer.GetDeleteSql( cmd, userRoleData );
                     writer.Write(cmd);
 
                 }
-                else if ( Database.DatabaseProduct == DbmsName.MySql )
+                else if ( Database.DatabaseProduct == DbmsName.MySQL )
                 {
                     MySqlCommand cmd = writer.db.MySql_Command();
                     cmd.CommandText = writer.GetDeleteSql( cmd, userRoleData );

@@ -121,7 +121,7 @@ namespace AlneNo.SmartBatch.DataServices
 			try
 			{
                 // Remove the Square Brackets on table names unless the dbms is Jet
-                if( Database.DatabaseProduct != DbmsName.Jet )
+                if( Database.DatabaseProduct != DbmsName.Access )
                 {
                     // Strips every bracket in the text, not only those around table names.
                     temp = sql.Replace( "[", String.Empty ).Replace( "]", String.Empty );
@@ -213,7 +213,7 @@ namespace AlneNo.SmartBatch.DataServices
 			try
 			{
                 // Remove the Square Brackets on table names unless the dbms is Jet
-                if( Database.DatabaseProduct != DbmsName.Jet )
+                if( Database.DatabaseProduct != DbmsName.Access )
                 {
                     command.CommandText = command.CommandText.Replace( "[", String.Empty ).Replace( "]", String.Empty );
                 }

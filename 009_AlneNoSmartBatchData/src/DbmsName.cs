@@ -15,6 +15,8 @@ namespace AlneNo.SmartBatch.Data
 		Access = 1,
 		Oracle = 2,
 		Db2 = 3,
-		MySQL = 4
+		MySQL = 4,
+		Postgres = 5,
+		Odbc = 6
 	}
 }

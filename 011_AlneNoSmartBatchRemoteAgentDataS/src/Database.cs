@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Diagnostics;
-using System.Configuration;
 using System.Threading;
 using System.Globalization;
 using System.IO;
@@ -130,8 +129,8 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                 if (cfm == null)
                 {
                     MyTrace.WriteLineError("Obtaining configuration file location.");
-                    path = Process.GetCurrentProcess().MainModule.FileName;
-                    path = path.Substring(0, path.LastIndexOf("\\"));
+                    path = AppDomain.CurrentDomain.BaseDirectory;
+                    path = Path.GetDirectoryName(path);
 
                     // new kind of database configuration, using *.dbConfig
                     cfm = new ConfigFileManager(System.IO.Path.Combine(path, "RemoteAgentConfig.exe.dbConfig"), true);
@@ -162,7 +161,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                     {
                         case "sql server":
                         case "sqlserver":
-                            dbmsName = DbmsName.SqlServer;
+                            dbmsName = DbmsName.SQLServer;
                             break;
                         default:
                             dbmsName = (DbmsName)Enum.Parse(typeof(DbmsName), dbmsNameSource, true);
@@ -310,7 +309,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
         public void Write(string sql)
         {
             // Branching for OleDb implimentation specific code that is still used in the SQL Server ADO.NET.
-            if (DatabaseProduct == DbmsName.SqlServer)
+            if (DatabaseProduct == DbmsName.SQLServer)
             {
                 SqlConnection cnn = new SqlConnection(GetConnectionString());
                 SqlCommand command = new SqlCommand(GetDatabaseOptions() + sql, cnn);
@@ -331,7 +330,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
             }
 
 
-            if (DatabaseProduct == DbmsName.MySql)
+            if (DatabaseProduct == DbmsName.MySQL)
             {
                 using (MySqlConnection cnn = new MySqlConnection(GetConnectionString()))
                 {
@@ -533,12 +532,12 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
         public DataSet GetDataSet(string sql)
         {
             // Determine the type of SQL Server.
-            if (DatabaseProduct == DbmsName.SqlServer)
+            if (DatabaseProduct == DbmsName.SQLServer)
             {
                 return GetDataSetSqlClient(sql);
             }
 
-            if (DatabaseProduct == DbmsName.MySql)
+            if (DatabaseProduct == DbmsName.MySQL)
             {
                 return GetDataSetMySqlClient(sql);
             }

@@ -78,12 +78,12 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
             // Get the data from the database.
             DataSet ds;
 
-            if (Database.DatabaseProduct == DbmsName.SqlServer)
+            if (Database.DatabaseProduct == DbmsName.SQLServer)
             {
                 SqlDataAdapter adapter = new SqlDataAdapter();
                 ds = db.GetDataSet(adapter, GetSqlReadAll(adapter, computerName));
             }
-            else if (Database.DatabaseProduct == DbmsName.MySql)
+            else if (Database.DatabaseProduct == DbmsName.MySQL)
             {
                 MySqlDataAdapter madapter = new MySqlDataAdapter();
                 ds = db.GetDataSet(madapter, GetSqlReadAll(madapter, computerName));

@@ -34,7 +34,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
             // SQL Server and MySQL bind by name with "@" markers; every other provider goes
             // through OLE DB, which binds "?" markers by position, so the parameter order in
             // AddParameters must match the column order here.
-            if (Database.DatabaseProduct == DbmsName.SqlServer || Database.DatabaseProduct == DbmsName.MySql)
+            if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
                 sql = "Insert Into ESQueue(CreateDate, AppName, ComputerName, Object, ModUser, ModDate) " +
                       "Values (@CreateDate, @AppName,@ComputerName, @Object, @ModUser, @ModDate)";
 
@@ -144,7 +144,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
 				QueueWriter tableWriter = new QueueWriter(queueData, msResponseData);
 				tableWriter.db = Database.SBDatabase();
 
-                if (Database.DatabaseProduct == DbmsName.SqlServer)
+                if (Database.DatabaseProduct == DbmsName.SQLServer)
                 {
                     SqlCommand cmd = null;
 
@@ -154,7 +154,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                     tableWriter.AddParameters(cmd);
                     tableWriter.Write(cmd);
                 }
-                else if (Database.DatabaseProduct == DbmsName.MySql)
+                else if (Database.DatabaseProduct == DbmsName.MySQL)
                 {
                     MySqlCommand cmd = null;
 
@@ -183,14 +183,14 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                 QueueWriter tableWriter = new QueueWriter(queueData, null);
                 tableWriter.db = Database.SBDatabase();
 
-                if (Database.DatabaseProduct == DbmsName.SqlServer)
+                if (Database.DatabaseProduct == DbmsName.SQLServer)
                 {
                     SqlCommand cmd = tableWriter.db.Command();
                     cmd.CommandText = tableWriter.GetDeleteSql(cmd, queueData.Id);
                     tableWriter.Write(cmd);
  
                 }
-                else if (Database.DatabaseProduct == DbmsName.MySql)
+                else if (Database.DatabaseProduct == DbmsName.MySQL)
                 {
                     MySqlCommand cmd = tableWriter.db.MySql_Command();
                     cmd.CommandText = tableWriter.GetDeleteSql(cmd, queueData.Id);
@@ -213,7 +213,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                 tableWriter.db = Database.SBDatabase();
 
                 // Delete any Responses for the specified Remote Agent name
-                if (Database.DatabaseProduct == DbmsName.SqlServer)
+                if (Database.DatabaseProduct == DbmsName.SQLServer)
                 {
                     SqlCommand cmd = tableWriter.db.Command();
                     cmd.CommandText = tableWriter.GetDeleteSqlRA(cmd, computer);
@@ -226,7 +226,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                     tableWriter.Write(cmd);
  
                 }
-                else if (Database.DatabaseProduct == DbmsName.MySql)
+                else if (Database.DatabaseProduct == DbmsName.MySQL)
                 {
                     MySqlCommand cmd = tableWriter.db.MySql_Command();
                     cmd.CommandText = tableWriter.GetDeleteSqlRA(cmd, computer);

@@ -32,7 +32,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
             string sqlTSql;
             DataSet ds = null;
 
-            if (Database.DatabaseProduct == DbmsName.SqlServer)
+            if (Database.DatabaseProduct == DbmsName.SQLServer)
             {
                 sqlTSql = "Select Computer From Stats Where Computer = @Computer";
 
@@ -41,7 +41,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                 sqlda.SelectCommand.Parameters.Add("@Computer", SqlDbType.VarChar, 32).Value = this.rasd.Computer;
                 ds = db.GetDataSet(sqlda, sqlTSql);
             }
-            else if (Database.DatabaseProduct == DbmsName.MySql)
+            else if (Database.DatabaseProduct == DbmsName.MySQL)
             {
                 sqlTSql = "Select Computer From Stats Where Computer = @Computer";
 
@@ -110,7 +110,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
         {
             string insert = string.Empty;
 
-            if (Database.DatabaseProduct == DbmsName.SqlServer || Database.DatabaseProduct == DbmsName.MySql)
+            if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
                 insert = "Insert Into Stats(Computer, CPU, Processors, ProcessorLevel,ModUser, ModDate) " +
                          "Values (@Computer,@CPU,@Processors,@ProcessorLevel,@ModUser,@ModDate)";
             else
@@ -124,7 +124,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
 		{
             string update = string.Empty;
 
-            if (Database.DatabaseProduct == DbmsName.SqlServer || Database.DatabaseProduct == DbmsName.MySql)
+            if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
                 update = "Update Stats set CPU = @Cpu, Processors = @Processors, ProcessorLevel = @ProcessorLevel, ModUser = @ModUser, ModDate= @ModDate " +
                          "Where Computer= @Computer";
             else
@@ -208,7 +208,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
 			if (sql.Length == 0 )
 					return;
 
-            if (Database.DatabaseProduct == DbmsName.SqlServer)
+            if (Database.DatabaseProduct == DbmsName.SQLServer)
             {
 				SqlCommand cmd = new SqlCommand(sql);
 
@@ -217,7 +217,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                 Write(cmd);
 
             }
-            else if (Database.DatabaseProduct == DbmsName.MySql)
+            else if (Database.DatabaseProduct == DbmsName.MySQL)
             {
                 MySqlCommand cmd = new MySqlCommand(sql);
 
@@ -248,13 +248,13 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
 
 			string sql = GetSql();
 
-            if (Database.DatabaseProduct == DbmsName.SqlServer)
+            if (Database.DatabaseProduct == DbmsName.SQLServer)
             {
                 SqlCommand cmd = new SqlCommand(sql);
                 base.Write(cmd);
 
             }
-            else if (Database.DatabaseProduct == DbmsName.MySql)
+            else if (Database.DatabaseProduct == DbmsName.MySQL)
             {
                 MySqlCommand cmd = new MySqlCommand(sql);
                 base.Write(cmd);

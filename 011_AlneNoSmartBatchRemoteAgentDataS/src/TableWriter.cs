@@ -161,7 +161,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
             {
                 // Square brackets are removed from the SQL for every product but MySQL, so literal
                 // brackets in values are lost too.
-                if (Database.DatabaseProduct != DbmsName.MySql) command.CommandText = command.CommandText.Replace("[", string.Empty).Replace("]", string.Empty);
+                if (Database.DatabaseProduct != DbmsName.MySQL) command.CommandText = command.CommandText.Replace("[", string.Empty).Replace("]", string.Empty);
                 command.CommandText = Database.GetDatabaseOptions() + command.CommandText;
                 Writer.ExecuteQuery(command, oleConnection, oleTransaction);
                 oleTransaction.Commit();

@@ -87,7 +87,7 @@ namespace AlneNo.SmartBatch.Security
         /// <param name="roles">user roles allowed to perform action</param> 
         /// <exception cref="System.ApplicationException"/>
         /// </summary>
-        public static void CheckSecurity(string[] roles)
+        public static void CheckSecurity(params string[] roles)
         {
             CheckSecurity(roles, false);
         }
