@@ -41,7 +41,9 @@ namespace AlneNo.SmartBatch.DataServices
         /// </summary>
         private void LoadArchivesFromDb()
         {
-                ArchiveReader.ReadArchive(appName);
+                ArchiveData archiveData = ArchiveReader.ReadArchive(appName);
+                if (archiveData != null)
+                    AddToList(archiveData);
         }
         /// <summary>
         /// Created on first access, so it is never null; keys are application names and values are

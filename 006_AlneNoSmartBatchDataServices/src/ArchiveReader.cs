@@ -1,12 +1,13 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using MySql.Data.MySqlClient;
 using AlneNo.SmartBatch.Data;
 
 namespace AlneNo.SmartBatch.DataServices
 {
     /// <summary>
-    /// Reads archive settings for one application; this reader only issues SQL Server commands.
+    /// Reads archive settings for one application, from SQL Server or MySQL.
     /// </summary>
     public class ArchiveReader : Reader
     {
@@ -18,16 +19,32 @@ namespace AlneNo.SmartBatch.DataServices
             adapter.SelectCommand.Parameters.Add("@AppName", SqlDbType.VarChar, 32).Value = appName;
             return "Select * from Archive Where AppName = @AppName";
         }
-        
+
+        private static string GetSqlRead(MySqlDataAdapter adapter, string appName)
+        {
+            adapter.SelectCommand = new MySqlCommand();
+            adapter.SelectCommand.Parameters.Add("@AppName", MySqlDbType.VarChar, 32).Value = appName;
+            return "Select * from Archive Where AppName = @AppName";
+        }
+
 
         /// <summary>
         /// Returns null when no archive row exists; when several exist only the first is used.
         /// </summary>
         public static ArchiveData ReadArchive(string appName)
         {
-            SqlDataAdapter adapter = new SqlDataAdapter();
             ArchiveData archiveData = null;
-            DataSet ds = db.GetDataSet(adapter, GetSqlRead(adapter, appName));
+            DataSet ds;
+            if (Database.DatabaseProduct == DbmsName.MySQL)
+            {
+                MySqlDataAdapter adapter = new MySqlDataAdapter();
+                ds = db.GetDataSet(adapter, GetSqlRead(adapter, appName));
+            }
+            else
+            {
+                SqlDataAdapter adapter = new SqlDataAdapter();
+                ds = db.GetDataSet(adapter, GetSqlRead(adapter, appName));
+            }
             
             if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
             {

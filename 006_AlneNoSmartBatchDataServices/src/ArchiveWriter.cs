@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using MySql.Data.MySqlClient;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Util;
 
@@ -38,6 +39,15 @@ namespace AlneNo.SmartBatch.DataServices
             cmd.Parameters.AddWithValue("@ModUser", ToText(archiveData.ModUser));
             cmd.Parameters.Add("@ModDate", SqlDbType.DateTime).Value = DateTime.Now;
         }
+        private void AddParameters(MySqlCommand cmd)
+        {
+            cmd.Parameters.Add("@AppName", MySqlDbType.VarChar, 32).Value = ToText(archiveData.AppName);
+            cmd.Parameters.AddWithValue("@DriveLocation", ToText(archiveData.DriveLocation));
+            cmd.Parameters.AddWithValue("@DefaultPath", ToText(archiveData.DefaultPath));
+            cmd.Parameters.AddWithValue("@DefaultRetentionDays", archiveData.DefaultRetentionDays);
+            cmd.Parameters.AddWithValue("@ModUser", ToText(archiveData.ModUser));
+            cmd.Parameters.Add("@ModDate", MySqlDbType.DateTime).Value = DateTime.Now;
+        }
         private string GetInsertSql()
         {
             string sql = @"Insert Into Archive(AppName, DriveLocation, DefaultPath, DefaultRetentionDays, ModUser, ModDate) Values (@AppName, @DriveLocation, @DefaultPath, @DefaultRetentionDays, @ModUser, @ModDate)";
@@ -48,6 +58,11 @@ namespace AlneNo.SmartBatch.DataServices
             cmd.Parameters.Add("@AppName", SqlDbType.VarChar, 32).Value = appName;
             string sql = "Delete From Archive Where AppName = @AppName";
             return sql;
+        }
+        private string GetDeleteSql(MySqlCommand cmd, string appName)
+        {
+            cmd.Parameters.Add("@AppName", MySqlDbType.VarChar, 32).Value = appName;
+            return "Delete From Archive Where AppName = @AppName";
         }
         private string GetUpdateSql()
         {
@@ -61,11 +76,22 @@ namespace AlneNo.SmartBatch.DataServices
         private bool ArchiveExists()
         {
             db = Database.SB32Database();
-            SqlDataAdapter adapter = new SqlDataAdapter();
-            adapter.SelectCommand = new SqlCommand();
-            adapter.SelectCommand.Parameters.Add("@AppName", SqlDbType.VarChar, 32).Value = archiveData.AppName;
-            // A result with no tables is treated the same as no matching row.
-            DataSet dataset = db.GetDataSet(adapter, "Select AppName From Archive Where AppName = @AppName");
+            DataSet dataset;
+            if (Database.DatabaseProduct == DbmsName.MySQL)
+            {
+                MySqlDataAdapter adapter = new MySqlDataAdapter();
+                adapter.SelectCommand = new MySqlCommand();
+                adapter.SelectCommand.Parameters.Add("@AppName", MySqlDbType.VarChar, 32).Value = archiveData.AppName;
+                dataset = db.GetDataSet(adapter, "Select AppName From Archive Where AppName = @AppName");
+            }
+            else
+            {
+                SqlDataAdapter adapter = new SqlDataAdapter();
+                adapter.SelectCommand = new SqlCommand();
+                adapter.SelectCommand.Parameters.Add("@AppName", SqlDbType.VarChar, 32).Value = archiveData.AppName;
+                // A result with no tables is treated the same as no matching row.
+                dataset = db.GetDataSet(adapter, "Select AppName From Archive Where AppName = @AppName");
+            }
             if (dataset.Tables.Count == 0)
                 return false;
             else
@@ -98,7 +124,17 @@ namespace AlneNo.SmartBatch.DataServices
             lock (typeLockObject)
             {
                 ArchiveWriter archiveWriter = new ArchiveWriter(archiveData);
-                if (archiveWriter.IsNewArchive())
+                if (Database.DatabaseProduct == DbmsName.MySQL)
+                {
+                    bool isNew = archiveWriter.IsNewArchive();
+                    MySqlCommand cmd = archiveWriter.db.MySql_Command();
+                    cmd.CommandText = isNew ? archiveWriter.GetInsertSql() : archiveWriter.GetUpdateSql();
+                    archiveWriter.AddParameters(cmd);
+                    archiveWriter.Write(cmd);
+                    if (isNew)
+                        ArchiveListManager.Instance(archiveData.AppName).AddToList(archiveData);
+                }
+                else if (archiveWriter.IsNewArchive())
                 {
                     SqlCommand cmd = archiveWriter.db.Command();
                     cmd.CommandText = archiveWriter.GetInsertSql();
@@ -124,11 +160,18 @@ namespace AlneNo.SmartBatch.DataServices
             lock (typeLockObject)
             {
                 ArchiveWriter archiveWriter = new ArchiveWriter(archiveData);
-                // db is not yet assigned on this path, because ArchiveExists, which sets it, is
-                // never called before db.Command().
-                SqlCommand cmd = archiveWriter.db.Command();
-                cmd.CommandText = archiveWriter.GetDeleteSql(cmd, archiveData.AppName);
-                archiveWriter.Write(cmd);
+                if (Database.DatabaseProduct == DbmsName.MySQL)
+                {
+                    MySqlCommand cmd = archiveWriter.db.MySql_Command();
+                    cmd.CommandText = archiveWriter.GetDeleteSql(cmd, archiveData.AppName);
+                    archiveWriter.Write(cmd);
+                }
+                else
+                {
+                    SqlCommand cmd = archiveWriter.db.Command();
+                    cmd.CommandText = archiveWriter.GetDeleteSql(cmd, archiveData.AppName);
+                    archiveWriter.Write(cmd);
+                }
             }
 
         }

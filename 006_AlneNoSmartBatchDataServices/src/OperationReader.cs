@@ -328,7 +328,7 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			adapter.SelectCommand = new MySqlCommand();
 			adapter.SelectCommand.Parameters.Add("@AppName", MySqlDbType.VarChar, 32).Value = appName;
-			const string sql = "Select distinct computer as computerA, * from Operation where appName = @AppName and ComputerGroup is not null and ComputerGroup <> '' and specificComputer = 1";
+			const string sql = "Select distinct computer as computerA, Operation.* from Operation where appName = @AppName and ComputerGroup is not null and ComputerGroup <> '' and specificComputer = 1";
 			return sql;
 		}
 		private static string GetComputerNames(OleDbDataAdapter adapter, string appName)

@@ -93,7 +93,7 @@ namespace AlneNo.SmartBatch.DataServices
 			if (Database.DatabaseProduct == Data.DbmsName.SQLServer)
 			{
 				sql = "Select DomainName From UserProfile "
-					+ "Where AppName = @AppName and DomainName = @DomainName and Account = @Account and AccountType = @AccountType";
+					+ "Where AppName = @AppName and DomainName = @DomainName and Account = @Account and Type = @AccountType";
 
 				SqlDataAdapter adapter = new SqlDataAdapter();
 
@@ -107,7 +107,7 @@ namespace AlneNo.SmartBatch.DataServices
 			else if(Database.DatabaseProduct == Data.DbmsName.MySQL)
 			{
 				sql = "Select DomainName From UserProfile "
-					+ "Where AppName = @AppName and DomainName = @DomainName and Account = @Account and AccountType = @AccountType";
+					+ "Where AppName = @AppName and DomainName = @DomainName and Account = @Account and Type = @AccountType";
 
 				MySqlDataAdapter adapter = new MySqlDataAdapter();
 
@@ -121,7 +121,7 @@ namespace AlneNo.SmartBatch.DataServices
 			else
 			{
 				sql = "Select DomainName From UserProfile "
-					+ "Where AppName = @AppName and DomainName = @DomainName and Account = @Account and AccountType = @AccountType";
+					+ "Where AppName = @AppName and DomainName = @DomainName and Account = @Account and Type = @AccountType";
 
 				OleDbDataAdapter adapter = new OleDbDataAdapter();
 

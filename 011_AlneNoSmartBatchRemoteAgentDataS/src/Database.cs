@@ -130,7 +130,6 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                 {
                     MyTrace.WriteLineError("Obtaining configuration file location.");
                     path = AppDomain.CurrentDomain.BaseDirectory;
-                    path = Path.GetDirectoryName(path);
 
                     // new kind of database configuration, using *.dbConfig
                     cfm = new ConfigFileManager(System.IO.Path.Combine(path, "RemoteAgentConfig.exe.dbConfig"), true);
