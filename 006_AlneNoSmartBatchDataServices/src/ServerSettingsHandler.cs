@@ -31,9 +31,13 @@ namespace AlneNo.SmartBatch.DataServices
 			return handler;
 		}
 
+		/// <summary>
+		/// Beside the program's configuration file, which mono-service also keeps beside the
+		/// service whatever its working folder.
+		/// </summary>
 		private static string FileName
 		{
-			get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "esservice.xml"); }
+			get { return Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile), "esservice.xml"); }
 		}
 
 		private static string GetValue(XmlDocument doc, string name, string defaultValue)

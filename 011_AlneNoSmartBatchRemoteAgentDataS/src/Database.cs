@@ -129,7 +129,8 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                 if (cfm == null)
                 {
                     MyTrace.WriteLineError("Obtaining configuration file location.");
-                    path = AppDomain.CurrentDomain.BaseDirectory;
+                    path = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+                    path = Path.GetDirectoryName(path);
 
                     // new kind of database configuration, using *.dbConfig
                     cfm = new ConfigFileManager(System.IO.Path.Combine(path, "RemoteAgentConfig.exe.dbConfig"), true);
