@@ -3,10 +3,12 @@ namespace AlneNo.SmartBatch.DataServices {
     using AlneNo.SmartBatch.Data;
     using AlneNo.SmartBatch.Util;
     using System;
+    using System.Collections;
     using System.Data;
     using System.Data.OleDb;
     using System.Data.SqlClient;
     using System.Globalization;
+    using System.Text.RegularExpressions;
     using System.Threading;
 
     public class Database {
@@ -124,6 +126,57 @@ namespace AlneNo.SmartBatch.DataServices {
             }
 
             return string.Empty;
+        }
+
+        /// <summary>
+        /// Runs a query whose values come as name, value pairs ("@AppName", appName, ...).
+        /// </summary>
+        public DataTable Read(string sql, params object[] parameters) {
+            DataSet ds;
+            if (DatabaseProduct == DbmsName.SQLServer) {
+                SqlDataAdapter adapter = new SqlDataAdapter();
+                adapter.SelectCommand = new SqlCommand();
+                ds = GetDataSet(adapter, AddParameters(adapter.SelectCommand, sql, parameters));
+            } else if (DatabaseProduct == DbmsName.MySQL) {
+                MySqlDataAdapter adapter = new MySqlDataAdapter();
+                adapter.SelectCommand = new MySqlCommand();
+                ds = GetDataSet(adapter, AddParameters(adapter.SelectCommand, sql, parameters));
+            } else {
+                OleDbDataAdapter adapter = new OleDbDataAdapter();
+                adapter.SelectCommand = new OleDbCommand();
+                ds = GetDataSet(adapter, AddParameters(adapter.SelectCommand, sql, parameters));
+            }
+            return ds.Tables[0];
+        }
+
+        /// <summary>
+        /// Adds the name, value pairs to the command and returns the text to run. OLE DB binds by
+        /// position, so there each name in the text becomes "?" and takes its value in that order.
+        /// Enums go as numbers, yes/no as 1 or 0, Guids as text and null as DBNull.
+        /// </summary>
+        internal static string AddParameters(IDbCommand command, string sql, object[] parameters) {
+            Hashtable values = new Hashtable();
+            for (int i = 0; i < parameters.Length; i += 2) {
+                object value = parameters[i + 1];
+                if (value is Enum) {
+                    value = Convert.ToInt32(value);
+                } else if (value is bool) {
+                    value = (bool)value ? 1 : 0;
+                } else if (value is Guid) {
+                    value = value.ToString();
+                }
+                values[parameters[i]] = value == null ? DBNull.Value : value;
+            }
+            bool positional = command is OleDbCommand;
+            foreach (Match name in Regex.Matches(sql, @"@\w+")) {
+                if (positional || !command.Parameters.Contains(name.Value)) {
+                    IDbDataParameter parameter = command.CreateParameter();
+                    parameter.ParameterName = name.Value;
+                    parameter.Value = values[name.Value];
+                    command.Parameters.Add(parameter);
+                }
+            }
+            return positional ? Regex.Replace(sql, @"@\w+", "?") : sql;
         }
 
         public string Password {

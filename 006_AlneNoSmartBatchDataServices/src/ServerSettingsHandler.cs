@@ -1,13 +1,9 @@
 using System;
 using System.Collections;
 using System.Data;
-using System.Data.OleDb;
-using System.Data.SqlClient;
 using System.IO;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using System.Xml;
-using MySql.Data.MySqlClient;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Util;
 
@@ -107,39 +103,13 @@ namespace AlneNo.SmartBatch.DataServices
 		/// </summary>
 		private static DataTable Read(string sql, params object[] values)
 		{
-			Database db = Database.SB32Database();
-			DataSet ds;
-			if (Database.DatabaseProduct == DbmsName.SQLServer)
+			object[] parameters = new object[2 * values.Length];
+			for (int i = 0; i < values.Length; i++)
 			{
-				SqlDataAdapter adapter = new SqlDataAdapter();
-				adapter.SelectCommand = new SqlCommand();
-				for (int i = 0; i < values.Length; i++)
-				{
-					adapter.SelectCommand.Parameters.AddWithValue("@P" + i, values[i]);
-				}
-				ds = db.GetDataSet(adapter, sql);
+				parameters[2 * i] = "@P" + i;
+				parameters[2 * i + 1] = values[i];
 			}
-			else if (Database.DatabaseProduct == DbmsName.MySQL)
-			{
-				MySqlDataAdapter adapter = new MySqlDataAdapter();
-				adapter.SelectCommand = new MySqlCommand();
-				for (int i = 0; i < values.Length; i++)
-				{
-					adapter.SelectCommand.Parameters.AddWithValue("@P" + i, values[i]);
-				}
-				ds = db.GetDataSet(adapter, sql);
-			}
-			else
-			{
-				OleDbDataAdapter adapter = new OleDbDataAdapter();
-				adapter.SelectCommand = new OleDbCommand();
-				for (int i = 0; i < values.Length; i++)
-				{
-					adapter.SelectCommand.Parameters.AddWithValue("@P" + i, values[i]);
-				}
-				ds = db.GetDataSet(adapter, Regex.Replace(sql, @"@P\d+", "?"));
-			}
-			return ds.Tables[0];
+			return Database.SB32Database().Read(sql, parameters);
 		}
 
 		/// <summary>

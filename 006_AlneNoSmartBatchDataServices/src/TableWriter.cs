@@ -292,6 +292,32 @@ namespace AlneNo.SmartBatch.DataServices
 		}
 
 		/// <summary>
+		/// Runs a statement whose values come as name, value pairs ("@AppName", appName, ...), in
+		/// one attempt, as Write(command) does.
+		/// </summary>
+		protected void Write( string sql, params object[] parameters )
+		{
+			if ( Database.DatabaseProduct == DbmsName.SQLServer )
+			{
+				SqlCommand command = db.Command();
+				command.CommandText = Database.AddParameters( command, sql, parameters );
+				Write( command );
+			}
+			else if ( Database.DatabaseProduct == DbmsName.MySQL )
+			{
+				MySqlCommand command = db.MySql_Command();
+				command.CommandText = Database.AddParameters( command, sql, parameters );
+				Write( command );
+			}
+			else
+			{
+				OleDbCommand command = db.OleCommand();
+				command.CommandText = Database.AddParameters( command, sql, parameters );
+				Write( command );
+			}
+		}
+
+		/// <summary>
 		/// A single attempt with no retry. Any exception, including a duplicate mapped to
 		/// ApplicationException, rolls back and is rethrown.
 		/// </summary>

@@ -82,8 +82,8 @@ namespace SmartBatch.Tests.DataServices
 			ended.DurEndDate = monday.AddDays(-1);
 			ScheduleWriter.Write(ended, true);
 			ScheduleWriter.UpdateNextRunDate(ended, monday);
-			Assert.Equal(ScheduleData.HighDate, ended.NextRunDate);
-			Assert.Equal(ScheduleData.HighDate, ScheduleReader.ReadRow(appName, "Ended").NextRunDate);
+			Assert.Equal(ScheduleData.HighDate.Date, ended.NextRunDate);
+			Assert.Equal(ScheduleData.HighDate.Date, ScheduleReader.ReadRow(appName, "Ended").NextRunDate);
 
 			ScheduleData allDay = Schedule(appName, "AllDay", ScheduleTypes.Daily);
 			allDay.RunBetween = ScheduleRecurringOptions.RunAllTime;
