@@ -7,8 +7,7 @@ using Xunit;
 namespace SmartBatch.Tests.DataServices
 {
 	/// <summary>
-	/// OperationWriter and DependencyWriter are not in the data services yet, so the rows are
-	/// written with SQL and read back through the readers and list managers.
+	/// The rows are written with SQL and read back through the readers and list managers.
 	/// </summary>
 	[Collection("Database")]
 	public class OperationDependencyTests
