@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
@@ -45,19 +47,24 @@ namespace SmartBatch.Tests.Facade
 	[Collection("Database")]
 	public class RemotingTests
 	{
-		const string Port = "3240";
-		static bool started;
+		static string Port;
 
 		/// <summary>
 		/// The server runs in an application domain of its own, named as the service runs under
-		/// mono-service, so that the facades there are reached only over tcp.
+		/// mono-service, so that the facades there are reached only over tcp. Its configuration
+		/// takes a port that is free on this machine.
 		/// </summary>
 		static void StartServer()
 		{
-			if (started)
+			if (Port != null)
 				return;
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			string port = ((IPEndPoint)free.LocalEndpoint).Port.ToString();
+			free.Stop();
 			AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
-			setup.ConfigurationFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Server.config");
+			setup.ConfigurationFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Server" + port + ".config");
+			File.WriteAllText(setup.ConfigurationFile, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Server.config")).Replace("3240", port));
 			AppDomain server = AppDomain.CreateDomain("esservice.exe", null, setup);
 			((ServerDomain)server.CreateInstanceAndUnwrap(typeof(ServerDomain).Assembly.FullName, typeof(ServerDomain).FullName)).Start();
 
@@ -67,7 +74,7 @@ namespace SmartBatch.Tests.Facade
 			BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
 			provider.TypeFilterLevel = TypeFilterLevel.Full;
 			ChannelServices.RegisterChannel(new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), provider), false);
-			started = true;
+			Port = port;
 		}
 
 		static T Get<T>(string name)
