@@ -11,12 +11,15 @@ namespace AlneNo.SmartBatch.DataServices
 	{
 		private static object typeLockObject = new object();
 
+		/// <summary>
+		/// A row whose EntryDate is not set is entered at the current time.
+		/// </summary>
 		public static void Write(HistoryData hd)
 		{
 			lock (typeLockObject)
 			{
 				new HistoryWriter().Write("Insert Into History (InstanceId, ObjectId, EntryDate, AppName, ObjectName, ObjectType, StepName, OperationName, LogEventCd, LogEvent, UserName, OutputFile, Computer, BasePriority, ExitCode) Values (@InstanceId, @ObjectId, @EntryDate, @AppName, @ObjectName, @ObjectType, @StepName, @OperationName, @LogEventCd, @LogEvent, @UserName, @OutputFile, @Computer, @BasePriority, @ExitCode)",
-					"@InstanceId", hd.InstanceId, "@ObjectId", hd.ObjectId, "@EntryDate", hd.EntryDate, "@AppName", hd.AppName, "@ObjectName", hd.ObjectName,
+					"@InstanceId", hd.InstanceId, "@ObjectId", hd.ObjectId, "@EntryDate", hd.EntryDate <= DateTimeValue.DateTimeMinValue ? DateTime.Now : hd.EntryDate, "@AppName", hd.AppName, "@ObjectName", hd.ObjectName,
 					"@ObjectType", hd.ObjectType, "@StepName", hd.StepName, "@OperationName", hd.OperationName, "@LogEventCd", hd.LogEventCd, "@LogEvent", hd.LogEvent,
 					"@UserName", hd.UserName, "@OutputFile", hd.OutputFile, "@Computer", hd.Computer, "@BasePriority", hd.BasePriority, "@ExitCode", hd.ExitCode);
 			}

@@ -13,13 +13,14 @@ namespace AlneNo.SmartBatch.DataServices
 		static Database db = Database.SB32Database();
 
 		/// <summary>
-		/// Null when the schedule does not exist.
+		/// An empty ScheduleData when the schedule does not exist (an object without a schedule),
+		/// as the other readers' ReadRow give.
 		/// </summary>
 		public static ScheduleData ReadRow(string appName, string schedName)
 		{
 			SortedList list = new SortedList();
 			Read(list, "Select * From Schedule Where AppName = @AppName And SchedName = @SchedName", "@AppName", appName, "@SchedName", schedName);
-			return list.Count == 0 ? null : (ScheduleData)list.GetByIndex(0);
+			return list.Count == 0 ? new ScheduleData() : (ScheduleData)list.GetByIndex(0);
 		}
 
 		public static void ReadAll(SortedList list, string appName)

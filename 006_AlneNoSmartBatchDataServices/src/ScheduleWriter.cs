@@ -27,7 +27,7 @@ namespace AlneNo.SmartBatch.DataServices
 			{
 				sd.NextRunDate = NextRunDate(sd, FirstDay(sd));
 				string sql = InsertSql;
-				if (ScheduleReader.ReadRow(sd.AppName, sd.SchedName) != null)
+				if (Database.SB32Database().Read("Select SchedName From Schedule Where AppName = @AppName And SchedName = @SchedName", "@AppName", sd.AppName, "@SchedName", sd.SchedName).Rows.Count != 0)
 				{
 					if (add)
 					{

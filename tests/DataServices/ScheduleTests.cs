@@ -41,7 +41,7 @@ namespace SmartBatch.Tests.DataServices
 			SpecificDateWriter.Delete(sd);
 			SpecificTimesWriter.Delete(sd);
 			ScheduleWriter.Delete(sd);
-			Assert.Null(ScheduleReader.ReadRow(appName, "Days"));
+			Assert.Equal("", ScheduleReader.ReadRow(appName, "Days").SchedName);
 			Assert.Equal(0, Db.Count("SchedSpecificTime", appName));
 		}
 

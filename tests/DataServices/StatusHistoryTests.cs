@@ -62,6 +62,9 @@ namespace SmartBatch.Tests.DataServices
 			HistoryWriter.DeleteList(new ArrayList { audit.InstanceId.ToString() });
 			HistoryWriter.DeleteAllInRange(appName, day.AddDays(1), day.AddDays(2));
 			Assert.Equal(new object[] { started.InstanceId }, Ids(HistoryListManager.Instance(appName, "").HistoryList));
+			HistoryData now = new HistoryData { AppName = appName, LogEventCd = (int)HistoryEvents.StartedJob };
+			HistoryWriter.Write(now);
+			Assert.True(((HistoryData)HistoryListManager.Instance(appName, "12").HistoryList.GetByIndex(1)).EntryDate > DateTime.Now.AddMinutes(-1));
 			HistoryWriter.DeleteAll(appName);
 			Assert.Equal(0, Db.Count("History", appName));
 		}

@@ -52,7 +52,7 @@ namespace SmartBatch.Tests.Facade
 			Assert.Equal(new[] { Msg.GetMsg(1028, "Dates", "Operation", "Copy") }, Client.Errors(() => schedules.Delete(stored)));
 			new Operations().Delete(od);
 			schedules.Delete(stored);
-			Assert.Null(schedules.Item(appName, "Dates"));
+			Assert.Equal("", ((ScheduleData)schedules.Item(appName, "Dates")).SchedName);
 		}
 
 		[Fact]
