@@ -186,7 +186,7 @@ namespace AlneNo.SmartBatch.DataServices
 					+"BackAltColor = @BackAltColor,"
 					+"ModUser = @ModUser,"
 					+"ModDate = @ModDate"
-					+" Where DomainName = @DomainName and Account = @Account and Type = @Type";
+					+" Where AppName = @AppName and DomainName = @DomainName and Account = @Account and Type = @Type";
 			} 
 			// Default to Oledb with positional question mark parameters
 			else 
@@ -202,7 +202,7 @@ namespace AlneNo.SmartBatch.DataServices
 					+"BackAltColor = ?,"
 					+"ModUser = ?,"
 					+"ModDate = ?"
-					+" Where DomainName = ? and Account = ? and Type = ?";
+					+" Where AppName = ? and DomainName = ? and Account = ? and Type = ?";
 			}
 		}
 
@@ -329,6 +329,7 @@ namespace AlneNo.SmartBatch.DataServices
 						OleDbCommand cmd = writer.db.OleCommand(writer.GetUpdateSql());
 
 						writer.AddParameters(cmd);
+						cmd.Parameters.Add("@WhereAppName", OleDbType.VarChar, 32).Value = userProfile.AppName;
 						cmd.Parameters.Add("@WhereDomainName", OleDbType.VarChar, 32).Value = userProfile.DomainName;
 						cmd.Parameters.Add("@WhereAccount", OleDbType.VarChar, 32).Value = userProfile.Account;
 						cmd.Parameters.Add("@WhereType", OleDbType.SmallInt).Value = (int)userProfile.AccountType;
