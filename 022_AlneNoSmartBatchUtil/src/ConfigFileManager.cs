@@ -37,9 +37,12 @@ namespace AlneNo.SmartBatch.Util
 			set { outputFilename = value; }
 		}
 
+		/// <summary>
+		/// A missing key gives null.
+		/// </summary>
 		public string GetConfigValue(string section, string key)
 		{
-			return GetConfigValue(section, key, string.Empty);
+			return GetConfigValue(section, key, null);
 		}
 
 		public string GetConfigValue(string section, string key, string defaultValue)

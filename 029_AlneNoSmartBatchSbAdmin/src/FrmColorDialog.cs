@@ -26,9 +26,9 @@ namespace AlneNo.SmartBatch.SbAdmin {
 			//Add any constructor code after InitializeComponent call
 			
 			lv.View = View.Details;
-			// Each ByColor name is read as a color name, and names FromHtml cannot parse are left
+			// Each KnownColor name is read as a color name, and names FromHtml cannot parse are left
 			// out of the list.
-			string[] sourceArray = Enum.GetNames(typeof(ByColor));
+			string[] sourceArray = Enum.GetNames(typeof(KnownColor));
 			try {
 				System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
 				for (int I = 0; I < sourceArray.Length; I++) {

@@ -133,8 +133,8 @@ namespace AlneNo.SmartBatch.SbAdmin
             Status = 0,
             History = 1,
             HistoryChart = 2,
-            ScheduleResource = 3,
-            ScheduleList = 4,
+            ScheduleList = 3,
+            ScheduleResource = 4,
             Process = 5,
             StatusServer = 6
         }
@@ -347,9 +347,9 @@ namespace AlneNo.SmartBatch.SbAdmin
 		public FrmMain()
 		{
             // Pins the process, and every thread it has now, to the first processor (affinity mask
-            // 1).
+            // 1). Mono cannot set a thread's affinity on Unix, so there only the process is pinned.
             System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)1;
-            foreach (System.Diagnostics.ProcessThread thread in System.Diagnostics.Process.GetCurrentProcess().Threads)
+            foreach (System.Diagnostics.ProcessThread thread in (Environment.OSVersion.Platform == PlatformID.Unix) ? new System.Diagnostics.ProcessThread[0] : (IEnumerable)System.Diagnostics.Process.GetCurrentProcess().Threads)
                 thread.ProcessorAffinity = (IntPtr)1;              
                 
             InitThemes();
@@ -506,16 +506,16 @@ namespace AlneNo.SmartBatch.SbAdmin
         private void loadHtmlView()
         {
             // Load the adminMain.htm file
-            string executablePath = Process.GetCurrentProcess().MainModule.FileName;
-            executablePath = executablePath.Substring(0, executablePath.LastIndexOf(@"\"));
-            executablePath = executablePath.Substring(0, executablePath.LastIndexOf(@"\"));
+            string executablePath = Assembly.GetEntryAssembly().Location;
+            executablePath = executablePath.Substring(0, executablePath.LastIndexOf(Path.DirectorySeparatorChar));
+            executablePath = executablePath.Substring(0, executablePath.LastIndexOf(Path.DirectorySeparatorChar));
 
-                if (File.Exists(executablePath + @"\html\adminMain.htm") == false)
-                executablePath = executablePath.Substring(0, executablePath.LastIndexOf(@"\"));
+                if (File.Exists(Path.Combine(executablePath, "html", "adminMain.htm")) == false)
+                executablePath = executablePath.Substring(0, executablePath.LastIndexOf(Path.DirectorySeparatorChar));
 
             object Empty = null;
             object URL;
-            URL = "file://" + executablePath + @"\html\adminMain.htm";
+            URL = "file://" + Path.Combine(executablePath, "html", "adminMain.htm");
             
             axWebBrowser.Navigate2(
                 ref URL,
@@ -1319,7 +1319,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             ConfigFileManager cfmLocal = null;
 			string applicationPath = System.IO.Path.GetDirectoryName(
 				System.Reflection.Assembly.GetEntryAssembly().Location);
-            cfmLocal = new ConfigFileManager(applicationPath + @"\" +
+            cfmLocal = new ConfigFileManager(applicationPath + Path.DirectorySeparatorChar +
                 System.Security.Principal.WindowsIdentity.GetCurrent().Name.Replace(@"\", "_") + "_Config.xml", false);
             selectedComputer = cfmLocal.GetConfigValue("AdminConfiguration", "ComputerValue", "local");
             Remote.EsComputer = selectedComputer;
@@ -1333,7 +1333,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 			string applicationPath = System.IO.Path.GetDirectoryName(
 				System.Reflection.Assembly.GetEntryAssembly().Location);
         
-            ConfigFileManager cfmLocal = new ConfigFileManager(applicationPath + @"\" +
+            ConfigFileManager cfmLocal = new ConfigFileManager(applicationPath + Path.DirectorySeparatorChar +
                  System.Security.Principal.WindowsIdentity.GetCurrent().Name.Replace(@"\", "_") + "_Config.xml", false);
 
             // Text box rounding is 1 only for "off"; anything else, including a missing setting,
@@ -1518,7 +1518,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             // Scheduled Resource View Form
             try
             {
-                ScheduleView.frmColors.btnOperationColorX.BackColor =
+                ScheduleView.frmColors.btnOperationColorX.SelectedColor =
                     Color.FromName(cfmLocal.GetConfigValue("AdminConfiguration",
                                                        "SchedResourceAppOperationColor", Color.Aqua.ToString()));
                 ScheduleView.frmColors.btnStepColorX.SelectedColor =
@@ -1704,7 +1704,7 @@ namespace AlneNo.SmartBatch.SbAdmin
                 FrmOperation.editorSize.Width = lvMainDefaultHeight;
             if (FrmOperation.editorSize.Height < 200)
                 FrmOperation.editorSize.Height = lvMainDefaultHeight;
-            FrmOperation.editorWindowState = Settings.Default.WindowState;
+            FrmOperation.editorWindowState = Settings.Default.EditorFormState;
             FrmOperation.buildTabVisible = Settings.Default.BuildTabVisible;
             FrmOperation.buildTabSize = Settings.Default.BuildTabSize;
             // A build tab smaller than 10 pixels is reset to 200 high or 750 wide.
@@ -1719,14 +1719,14 @@ namespace AlneNo.SmartBatch.SbAdmin
             ConfigFileManager cfmLocal = null;
 			string applicationPath = System.IO.Path.GetDirectoryName(
 				System.Reflection.Assembly.GetEntryAssembly().Location);
-			cfmLocal = new ConfigFileManager(applicationPath + @"\" + 
+			cfmLocal = new ConfigFileManager(applicationPath + Path.DirectorySeparatorChar + 
                 System.Security.Principal.WindowsIdentity.GetCurrent().Name.Replace(@"\", "_") + "_Config.xml", false);
             StringCollection comments = new StringCollection();
             comments.Add("This file is maintained by the SbAdmin.exe program.  You should not modify the contents without first obtaining product support.");
             comments.Add("The contents of this file provide session settings for the " + Application.ProductName + " Administrator.");
             cfmLocal.SetConfigComments("AdminConfiguration", comments);
 			cfmLocal.SetConfigValue("AdminConfiguration", "ComputerValue", selectedComputer);
-			cfmLocal.OutputFilename = applicationPath + @"\" + System.Security.Principal.WindowsIdentity.GetCurrent().Name.Replace(@"\", "_") + "_Config.xml";
+			cfmLocal.OutputFilename = applicationPath + Path.DirectorySeparatorChar + System.Security.Principal.WindowsIdentity.GetCurrent().Name.Replace(@"\", "_") + "_Config.xml";
 			cfmLocal.SetConfigComments("DatabaseConfiguration", comments);
 			cfmLocal.SetConfigSection("AdminConfiguration", "AdminConfiguration");
 			// Main Form - Treeview and List View Widths

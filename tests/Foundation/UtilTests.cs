@@ -153,7 +153,7 @@ namespace SmartBatch.Tests.Foundation
 
 			ConfigFileManager reloaded = new ConfigFileManager(file, true);
 			Assert.Equal("server1", reloaded.GetConfigValue("AdminConfiguration", "ComputerValue"));
-			Assert.Equal("", reloaded.GetConfigValue("Other", "ComputerValue"));
+			Assert.Null(reloaded.GetConfigValue("Other", "ComputerValue"));
 			Assert.Contains("kept by the administrator", File.ReadAllText(file));
 		}
 

@@ -1,0 +1,172 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using AlneNo.SmartBatch.Data;
+using AlneNo.SmartBatch.Facade;
+using AlneNo.SmartBatch.Util;
+
+namespace AlneNo.SmartBatch.SbAdmin
+{
+    /// <summary>
+    /// The Status node of an application group: lists the group's live status in the Status tab,
+    /// filtered as the tab's filter says, and lists it again at the tab's refresh interval.
+    /// </summary>
+    public class StatusNode : BaseNode
+    {
+        internal static readonly string[] Columns =
+            { "Computer", "Object Name", "Object Type", "Status", "Schedule Time", "Status Time", "Status Detail" };
+
+        private static readonly Dictionary<StatusCodeValue, string> images = new Dictionary<StatusCodeValue, string>
+        {
+            { StatusCodeValue.Running, "StatusRun" }, { StatusCodeValue.RunningProgram, "StatusRun" },
+            { StatusCodeValue.Error, "StatusError" }, { StatusCodeValue.Hold, "StatusHold" },
+            { StatusCodeValue.WaitingOnDependency, "StatusDepends" }, { StatusCodeValue.Queued, "StatusQueued" }
+        };
+
+        public StatusControl cntlStatus;
+        public Timer statusTimer = new Timer();
+
+        public StatusNode(string appName)
+            : base(appName, ObjectTypes.ApplicationGroup, FacadeUrl.Status, ToolBarImages.iltbStatus, null)
+        {
+            cntlStatus = nodeData.FrmMain.cntlStatus;
+            cntlStatus.LvStatus.SmallImageList = nodeData.Il;
+            statusTimer.Tick += delegate
+            {
+                statusTimer.Enabled = false;
+                statusTimer.Enabled = Fill(cntlStatus.LvStatus, Columns, cntlStatus.ColumnWidths);
+                SetImages();
+            };
+        }
+
+        public int ColHdrComputerWidth
+        {
+            get { return cntlStatus.ColumnWidths[0]; }
+            set { cntlStatus.ColumnWidths[0] = value; }
+        }
+
+        public int ColHdrObjectNameWidth
+        {
+            get { return cntlStatus.ColumnWidths[1]; }
+            set { cntlStatus.ColumnWidths[1] = value; }
+        }
+
+        public int ColHdrObjectTypeWidth
+        {
+            get { return cntlStatus.ColumnWidths[2]; }
+            set { cntlStatus.ColumnWidths[2] = value; }
+        }
+
+        public int ColHdrStatusWidth
+        {
+            get { return cntlStatus.ColumnWidths[3]; }
+            set { cntlStatus.ColumnWidths[3] = value; }
+        }
+
+        public int ColHdrScheduleTimeWidth
+        {
+            get { return cntlStatus.ColumnWidths[4]; }
+            set { cntlStatus.ColumnWidths[4] = value; }
+        }
+
+        public int ColHdrStatusTimeWidth
+        {
+            get { return cntlStatus.ColumnWidths[5]; }
+            set { cntlStatus.ColumnWidths[5] = value; }
+        }
+
+        public int ColHdrStatusDetailWidth
+        {
+            get { return cntlStatus.ColumnWidths[6]; }
+            set { cntlStatus.ColumnWidths[6] = value; }
+        }
+
+        public int SortColumn
+        {
+            get { return FrmMain.lvStatusSort.SortColumn; }
+            set { FrmMain.lvStatusSort.SortColumn = value; }
+        }
+
+        public bool SortAscend
+        {
+            get { return FrmMain.lvStatusSort.Order == SortOrder.Ascending; }
+            set { FrmMain.lvStatusSort.Order = value ? SortOrder.Ascending : SortOrder.Descending; }
+        }
+
+        /// <summary>
+        /// Seconds between two listings; 0 lists only on request.
+        /// </summary>
+        public int RefreshInterval
+        {
+            get { return cntlStatus.RefreshInterval; }
+        }
+
+        public void FillList()
+        {
+            FillList(appName, true);
+        }
+
+        public override void FillList(string appName)
+        {
+            FillList(appName, true);
+        }
+
+        /// <summary>
+        /// Lists the status; startTimer starts this group's refresh timer and stops those of the
+        /// other groups.
+        /// </summary>
+        public void FillList(string appName, bool startTimer)
+        {
+            this.appName = appName;
+            bool listed = Fill(cntlStatus.LvStatus, Columns, cntlStatus.ColumnWidths);
+            SetImages();
+            if (startTimer)
+            {
+                foreach (NodeReference nr in FrmMain.appGroupNodes.Values)
+                    nr.statusNode.statusTimer.Enabled = false;
+                if (RefreshInterval > 0)
+                    statusTimer.Interval = RefreshInterval * 1000;
+                statusTimer.Enabled = listed && RefreshInterval > 0;
+            }
+        }
+
+        /// <summary>
+        /// The group's status entries whose filter column matches the filter's regular expression.
+        /// </summary>
+        protected override ArrayList Rows()
+        {
+            IStatus status = (IStatus)Activator.GetObject(typeof(IStatus), Remote.Url(url.ToString()));
+            int filterColumn = Array.IndexOf(Columns, cntlStatus.FilterOn);
+            string filter = cntlStatus.TxtFilter.Text;
+            ArrayList rows = new ArrayList();
+            foreach (StatusData sd in status.Items(appName).Values)
+            {
+                string[] row = { sd.Computer, sd.ObjectName, sd.ObjectType, sd.StatusCode.ToString(),
+                                 NextRun(sd.NextDateTime), sd.StatusDateTime.ToString(), sd.StatusDetail };
+                if (filterColumn < 0 || filter.Trim().Length == 0 || Regex.IsMatch(row[filterColumn], filter, RegexOptions.IgnoreCase))
+                    rows.Add(row);
+            }
+            return rows;
+        }
+
+        private void SetImages()
+        {
+            foreach (ListViewItem item in cntlStatus.LvStatus.Items)
+            {
+                string key;
+                StatusCodeValue code = (StatusCodeValue)Enum.Parse(typeof(StatusCodeValue), item.SubItems[3].Text);
+                item.ImageKey = images.TryGetValue(code, out key) ? key : "StatusWait";
+            }
+            FrmMain.lvStatusSort.Sort(cntlStatus.LvStatus);
+        }
+
+        /// <summary>
+        /// Status entries are removed by the server.
+        /// </summary>
+        public override void DeleteListNode()
+        {
+        }
+    }
+}
