@@ -524,3 +524,7 @@ CREATE TABLE IF NOT EXISTS Version (
 
 -- The database wizard recognises a database of this scheduler by this view.
 CREATE OR REPLACE VIEW ESDateTimeNow AS SELECT NOW() AS DateTimeNow;
+
+-- The Default application group, which every installation has and which cannot be deleted.
+INSERT IGNORE INTO Application (Name, Description, CustomOptions, ModUser, ModDate)
+  VALUES ('Default', 'Default application group', 0, 'install', NOW());
