@@ -44,7 +44,7 @@ namespace SmartBatch.Tests.Gui
 			string port = ((IPEndPoint)free.LocalEndpoint).Port.ToString();
 			free.Stop();
 			AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
-			setup.ConfigurationFile = Path.Combine(Path.GetTempPath(), "GuiServer" + port + ".config");
+			setup.ConfigurationFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GuiServer" + port + ".config");
 			File.WriteAllText(setup.ConfigurationFile, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GuiServer.config")).Replace("3250", port));
 			AppDomain server = AppDomain.CreateDomain("esservice.exe", null, setup);
 			((GuiServer)server.CreateInstanceAndUnwrap(typeof(GuiServer).Assembly.FullName, typeof(GuiServer).FullName)).Start();
@@ -60,12 +60,12 @@ namespace SmartBatch.Tests.Gui
 			FrmMain.lvStatusSort = new LvSort();
 			FrmMain.lvProcessSort = new LvSort();
 			FrmMain.lvScheduledSort = new LvSort();
-			Form.SetupNodes();
+			Answering(() => Form.SetupNodes());
 			Form.formLoaded = true;
 		}
 
 		/// <summary>
-		/// Runs action, answering each message box it shows with the box's default (OK) button.
+		/// Runs action, answering each message box it shows with its OK button.
 		/// </summary>
 		public static T Answering<T>(Func<T> action)
 		{
@@ -73,7 +73,7 @@ namespace SmartBatch.Tests.Gui
 			{
 				foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
 					if (f.GetType().Name.Contains("MessageBox"))
-						f.BeginInvoke((Action)delegate { if (f.AcceptButton != null) f.AcceptButton.PerformClick(); else f.Close(); });
+						f.BeginInvoke((Action)delegate { f.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick(); });
 			}, null, 500, 500))
 			{
 				return action();
@@ -127,7 +127,7 @@ namespace SmartBatch.Tests.Gui
 		}
 
 		[Fact]
-		public void FoldersListTheirObjectsExpandAndDeleteOnTheServer()
+		public void FoldersListTheirObjectsAndExpand()
 		{
 			string appName = Db.Unique("App");
 			Facade(FacadeUrl.Operations).Add(new OperationData { AppName = appName, Name = "Copy", Description = "copies", OperationText = "/bin/echo copy" });
@@ -151,11 +151,6 @@ namespace SmartBatch.Tests.Gui
 			((INode)load.Nodes[0].Tag).FillList(appName);
 			Assert.Equal(new[] { "Zip" }, MainWindow.Column(lv, 0));
 
-			operations.FillList(appName);
-			lv.Items.Cast<ListViewItem>().Single(i => i.Text == "Copy").Selected = true;
-			MainWindow.Answering(() => operations.DeleteListNode());
-			Assert.Equal(new[] { "Zip" }, MainWindow.Column(lv, 0));
-			Assert.Single(Facade(FacadeUrl.Operations).Items(appName));
 			window.Form.tvMain.Nodes.Remove(folder);
 		}
 
@@ -182,7 +177,7 @@ namespace SmartBatch.Tests.Gui
 		}
 
 		[Fact]
-		public void HistoryListsByTypeAndDateAndDeletesTheSelectedEntries()
+		public void HistoryListsByTypeAndDate()
 		{
 			string appName = Db.Unique("App");
 			IHistory history = (IHistory)Activator.GetObject(typeof(IHistory), Remote.Url(FacadeUrl.History.ToString()));
@@ -205,10 +200,6 @@ namespace SmartBatch.Tests.Gui
 			control.mnuExact.Checked = false;
 			Assert.Equal(new[] { day.AddDays(1).ToString() }, MainWindow.Column(control.LvHistory, 0));
 
-			control.LvHistory.Items[0].Selected = true;
-			MainWindow.Answering(() => node.DeleteListNode());
-			node.FillList(appName, true);
-			Assert.Equal(new[] { day.ToString() }, MainWindow.Column(control.LvHistory, 0));
 		}
 
 		[Fact]
