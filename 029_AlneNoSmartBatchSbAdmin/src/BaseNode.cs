@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Data;
 using System.Windows.Forms;
+using CrystalDecisions.CrystalReports.Engine;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Facade;
 using AlneNo.SmartBatch.Util;
@@ -38,6 +40,11 @@ namespace AlneNo.SmartBatch.SbAdmin
         public string AppName
         {
             get { return appName; }
+        }
+
+        internal string ObjectName
+        {
+            get { return objectName; }
         }
 
         protected IFacade Facade
@@ -317,6 +324,8 @@ namespace AlneNo.SmartBatch.SbAdmin
 
         private void AddContextMenus()
         {
+            nodeData.CmLv.Items.Clear();
+            nodeData.CmTv.Items.Clear();
             AddMenuItem(nodeData.CmLv, "Properties", "Properties", delegate { ShowForm(false); });
             AddMenuItem(nodeData.CmLv, "New", "Add", delegate { ShowForm(true); });
             AddMenuItem(nodeData.CmLv, "Delete", "Delete", delegate { DeleteListNode(); });
@@ -324,6 +333,18 @@ namespace AlneNo.SmartBatch.SbAdmin
             {
                 new FrmRunbook(FrmMain.CurrentAppName, Tv, Lv).ShowDialog(nodeData.FrmMain);
             });
+            if (objectType == ObjectTypes.Operation || objectType == ObjectTypes.Step || objectType == ObjectTypes.Job)
+                AddMenuItem(nodeData.CmLv, "Diagram View", "DiagramView", delegate
+                {
+                    if (SelectedName() != null)
+                        nodeData.FrmMain.SetDiagramView(objectType.ToString(), SelectedName());
+                });
+            else if (objectType == ObjectTypes.Dependency)
+                AddMenuItem(nodeData.CmLv, "Diagram View", "DiagramView", delegate
+                {
+                    if (SelectedName() != null)
+                        nodeData.FrmMain.SetDiagramViewDepends(SelectedName());
+                });
             AddMenuItem(nodeData.CmTv, "New", "Add", delegate { ShowForm(true); });
             AddMenuItem(nodeData.CmTv, "Refresh", "Refresh", delegate { RefreshTv(); });
         }
@@ -392,8 +413,28 @@ namespace AlneNo.SmartBatch.SbAdmin
             FillList(appName);
         }
 
+        /// <summary>
+        /// Nodes without a report show an empty report view.
+        /// </summary>
         public virtual void CreateReport()
         {
+            nodeData.CrViewer.ReportSource = null;
+        }
+
+        /// <summary>
+        /// Shows the report in the report view, of the rows given, for the user and the group.
+        /// </summary>
+        protected void ShowReport(ReportDocument report, string[] columns, ArrayList rows)
+        {
+            DataTable table = new DataTable();
+            foreach (string column in columns)
+                table.Columns.Add(column);
+            foreach (string[] row in rows)
+                table.Rows.Add(row);
+            report.SetDataSource(table);
+            report.SetParameterValue("@ReportUserId", Environment.UserName);
+            report.SetParameterValue("@AppName", appName);
+            nodeData.CrViewer.ReportSource = report;
         }
     }
 }

@@ -115,6 +115,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 			this.btnApply.Name = "btnApply";
 			this.btnApply.TabIndex = 14;
 			this.btnApply.Text = "Apply";
+			this.btnApply.Click += new System.EventHandler(this.btnApply_Click);
 			// 
 			// btnCancel
 			// 
@@ -126,6 +127,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 			// 
 			// btnOk
 			// 
+			this.btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btnOk.Location = new System.Drawing.Point(572, 492);
 			this.btnOk.Name = "btnOk";
 			this.btnOk.TabIndex = 12;
@@ -299,6 +301,17 @@ namespace AlneNo.SmartBatch.SbAdmin
 			this.StartPosition = FormStartPosition.CenterScreen;
 		}
 
+		/// <summary>
+		/// Apply hands the marked dates to the owner and leaves the calendar open.
+		/// </summary>
+		internal event EventHandler Applied;
+
+		private void btnApply_Click(object sender, System.EventArgs e)
+		{
+			if (Applied != null)
+				Applied(this, e);
+		}
+
 		private void SetMenu()
 		{
 			
@@ -318,6 +331,9 @@ namespace AlneNo.SmartBatch.SbAdmin
 			set
 			{
 				this.selectedDates = value;
+				this.calDates.BoldedDates = value;
+				foreach (DateTime date in value)
+					this.allDates[date.Date] = date.Date;
 			}
 			// Returns the bolded dates, which are the dates the user has marked.
 			get

@@ -139,6 +139,20 @@ namespace AlneNo.SmartBatch.SbAdmin
         }
 
         /// <summary>
+        /// The report of the step or operation history listed.
+        /// </summary>
+        public override void CreateReport()
+        {
+            listType = cntlHistory.listType;
+            if (listType == HistoryListType.Step)
+                ShowReport(new Reports.HistoryStepReport(), Columns, Rows());
+            else if (listType == HistoryListType.Operation)
+                ShowReport(new Reports.LorbeVex.HistoryOperationReport(), Columns, Rows());
+            else
+                base.CreateReport();
+        }
+
+        /// <summary>
         /// The entries of the chosen type; with a date selection those of that date (Exact) or
         /// from that date on (Starts With). The name filter is a regular expression matched
         /// against the job, step and operation.

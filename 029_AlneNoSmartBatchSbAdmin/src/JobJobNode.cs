@@ -19,6 +19,11 @@ namespace AlneNo.SmartBatch.SbAdmin
             new FrmJob(isNew ? null : SelectedName(), this).ShowDialog(nodeData.FrmMain);
         }
 
+        public override void CreateReport()
+        {
+            ShowReport(new Reports.JobReport(), ListColumns(), Rows());
+        }
+
         public void JobJobNode_BeforeExpand(object sender, TreeViewCancelEventArgs e)
         {
             JobData job = (JobData)Facade.Item(appName, objectName);

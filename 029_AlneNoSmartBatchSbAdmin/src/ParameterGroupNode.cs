@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Windows.Forms;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Facade;
@@ -17,6 +18,25 @@ namespace AlneNo.SmartBatch.SbAdmin
         public override void ShowForm(bool isNew)
         {
             new FrmParamGroups(Tv, Lv, isNew ? null : SelectedName(), this).ShowDialog(nodeData.FrmMain);
+        }
+
+        /// <summary>
+        /// The report of the groups' parameters, a row for each parameter of each group.
+        /// </summary>
+        public override void CreateReport()
+        {
+            IFacade parameters = RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Parameters.ToString());
+            ArrayList rows = new ArrayList();
+            foreach (ParamGroupData pgd in Facade.Items(appName).Values)
+                foreach (ParamGroupParamData pgpd in pgd.ParamGroupParams.Values)
+                {
+                    ArrayList row = new ArrayList(new string[] { pgd.Name, pgd.Description });
+                    row.AddRange(Row(parameters.Item(appName, pgpd.ParamName)));
+                    rows.Add(row.ToArray(typeof(string)));
+                }
+            ArrayList columns = new ArrayList(new string[] { "Parameter Group Name", "Parameter Group Description" });
+            columns.AddRange(Columns(ObjectTypes.Parameter));
+            ShowReport(new Reports.LorbeVex.ParameterGroupReport(), (string[])columns.ToArray(typeof(string)), rows);
         }
     }
 }

@@ -18,5 +18,10 @@ namespace AlneNo.SmartBatch.SbAdmin
         {
             new FrmParameters(Tv, Lv, this, isNew).ShowDialog(nodeData.FrmMain);
         }
+
+        public override void CreateReport()
+        {
+            ShowReport(new Reports.ParameterReport(), ListColumns(), Rows());
+        }
     }
 }

@@ -1,0 +1,232 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using ActiproSoftware.SyntaxEditor;
+using ComponentFactory.Krypton.Toolkit;
+using AlneNo.SmartBatch.Data;
+using AlneNo.SmartBatch.Facade;
+using AlneNo.SmartBatch.Util;
+
+namespace AlneNo.SmartBatch.SbAdmin
+{
+    /// <summary>
+    /// An operation's properties: its command line (parameters insert into it; Build shows it
+    /// with its parameter group applied), computer group, parameter group, schedule, exit code
+    /// and keyword rules and alert lists. The window's state, size and place and the build pane
+    /// are kept for the next operation (and saved by FrmMain).
+    /// </summary>
+    public class FrmOperation : FrmObject
+    {
+        internal static FormWindowState editorWindowState = FormWindowState.Normal;
+        internal static Size editorSize = new Size(600, 520);
+        internal static Point editorLocation = Point.Empty;
+        internal static bool buildTabVisible = false;
+        internal static Size buildTabSize = new Size(750, 200);
+
+        internal KryptonTextBox txtOperation = new KryptonTextBox();
+        internal KryptonTextBox txtWorkingDir = new KryptonTextBox();
+        internal KryptonComboBox cbComputerGroup;
+        internal KryptonComboBox cbParamGroup = new KryptonComboBox();
+        internal KryptonComboBox cbSchedule;
+        internal CheckBox chkEnabled = Check();
+        internal CheckBox chkRunOnce = Check();
+        internal KryptonTextBox txtExitCode = new KryptonTextBox();
+        internal KryptonComboBox cbExitCondition = Combo(false, Enum.GetNames(typeof(ExitCondition)));
+        internal NumericUpDown numExitCount = Number(int.MaxValue);
+        internal KryptonTextBox txtKeyword = new KryptonTextBox();
+        internal KryptonComboBox cbKeywordCondition = Combo(false, Enum.GetNames(typeof(ExitCondition)));
+        internal NumericUpDown numKeywordCount = Number(int.MaxValue);
+        internal CheckBox chkMatchCase = Check();
+        internal KryptonComboBox cbOnExit = Combo(false, Enum.GetNames(typeof(OnExit)));
+        internal NumericUpDown numRetries = Number(int.MaxValue);
+        internal NumericUpDown numDelay = Number(int.MaxValue);
+        internal KryptonComboBox cbErrorType = Combo(false, new string[] { "<none>", "Operation", "Step", "Job" });
+        internal KryptonTextBox txtErrorName = new KryptonTextBox();
+        internal KryptonComboBox cbAlertStart = new KryptonComboBox();
+        internal KryptonComboBox cbAlertSuccess = new KryptonComboBox();
+        internal KryptonComboBox cbAlertFailure = new KryptonComboBox();
+        internal SyntaxEditor edBuild = new SyntaxEditor();
+        private KryptonPanel pnlBuild = new KryptonPanel();
+
+        public FrmOperation()
+            : this(null, (INode)null)
+        {
+        }
+
+        public FrmOperation(OperationData operationData, ImageList il)
+            : this(operationData.Name, (INode)null)
+        {
+        }
+
+        public FrmOperation(TreeView tv, ListView lv, string name, OperationNode node)
+            : this(name, node)
+        {
+        }
+
+        public FrmOperation(TreeView tv, ListView lv, string name, StepOperationNode node)
+            : this(name, node)
+        {
+        }
+
+        private FrmOperation(string name, INode node)
+            : base("Operation", FacadeUrl.Operations, name, node)
+        {
+            cbComputerGroup = Combo(false, Names(FacadeUrl.ComputerGroups, "<none>"));
+            cbSchedule = Combo(false, Names(FacadeUrl.Schedules, "<none>"));
+            txtOperation.MaxLength = 2048;
+            FlowLayoutPanel buttons = new FlowLayoutPanel();
+            buttons.AutoSize = true;
+            buttons.Controls.Add(Button("Parameters", delegate
+            {
+                FrmMain.ShowParameter(txtOperation, false, appName, txtOperation.PointToScreen(new Point(0, txtOperation.Height)));
+            }));
+            buttons.Controls.Add(Button("Build", delegate { ShowBuild(!pnlBuild.Visible); }));
+
+            TableLayoutPanel page = AddGeneralPage();
+            Add(page, "Command Line:", txtOperation);
+            Add(page, String.Empty, buttons);
+            Add(page, "Working Directory:", txtWorkingDir);
+            Add(page, "Computer Group:", cbComputerGroup);
+            Add(page, "Parameter Group:", cbParamGroup);
+            Add(page, "Schedule:", cbSchedule);
+            Add(page, "Enabled:", chkEnabled);
+            Add(page, "Run Once:", chkRunOnce);
+
+            page = AddPage("Exit Codes");
+            Add(page, "Exit Code Expression:", txtExitCode);
+            Add(page, "Success When Matches Are:", cbExitCondition);
+            Add(page, "Exit Code Matches:", numExitCount);
+            Add(page, "Keyword Expression:", txtKeyword);
+            Add(page, "Success When Matches Are:", cbKeywordCondition);
+            Add(page, "Keyword Matches:", numKeywordCount);
+            Add(page, "Match Case:", chkMatchCase);
+            Add(page, "On Exit:", cbOnExit);
+            Add(page, "Retries:", numRetries);
+            Add(page, "Delay (seconds):", numDelay);
+            Add(page, "On Error Run Type:", cbErrorType);
+            Add(page, "On Error Run Name:", txtErrorName);
+
+            page = AddPage("Notification");
+            Add(page, "Alert List on Start:", cbAlertStart);
+            Add(page, "Alert List on Success:", cbAlertSuccess);
+            Add(page, "Alert List on Failure:", cbAlertFailure);
+
+            edBuild.ReadOnly = true;
+            edBuild.Dock = DockStyle.Fill;
+            pnlBuild.Controls.Add(edBuild);
+            pnlBuild.Dock = DockStyle.Bottom;
+            pnlBuild.Height = buildTabSize.Height;
+            pnlBuild.Visible = false;
+            Controls.Add(pnlBuild);
+            Controls.SetChildIndex(pnlBuild, 1);
+
+            MinimumSize = new Size(560, 470);
+            Size = editorSize;
+            if (editorLocation != Point.Empty)
+            {
+                StartPosition = FormStartPosition.Manual;
+                Location = editorLocation;
+            }
+            WindowState = editorWindowState;
+            FormClosing += new FormClosingEventHandler(FrmOperation_FormClosing);
+            Open();
+            if (buildTabVisible)
+                ShowBuild(true);
+        }
+
+        protected override void ShowItem()
+        {
+            if (item == null)
+                item = new OperationData();
+            OperationData d = (OperationData)item;
+            txtDescription.Text = d.Description;
+            txtOperation.Text = d.OperationText;
+            txtWorkingDir.Text = d.WorkingDir;
+            Select(cbComputerGroup, d.ComputerGroup);
+            FrmMain.GetParamGroupsCb(cbParamGroup, appName, d.ParamList);
+            Select(cbSchedule, d.SchedName);
+            chkEnabled.Checked = d.Enabled;
+            chkRunOnce.Checked = d.RunOnce;
+            txtExitCode.Text = d.ExitCodeExpression;
+            Select(cbExitCondition, d.ExitCodeCondition);
+            numExitCount.Value = d.ExitCodeMatchCount;
+            txtKeyword.Text = d.KeywordExpression;
+            Select(cbKeywordCondition, d.KeywordCondition);
+            numKeywordCount.Value = d.KeywordMatchCount;
+            chkMatchCase.Checked = d.KeywordMatchCase;
+            Select(cbOnExit, d.OnExitAction);
+            numRetries.Value = d.Retries;
+            numDelay.Value = d.DelayTime;
+            Select(cbErrorType, d.OnErrorObjectType);
+            txtErrorName.Text = d.OnErrorObjectName;
+            FrmMain.GetAlertLists(cbAlertStart, appName, d.AlertNameStart);
+            FrmMain.GetAlertLists(cbAlertSuccess, appName, d.AlertNameSuccess);
+            FrmMain.GetAlertLists(cbAlertFailure, appName, d.AlertNameFailure);
+        }
+
+        protected override void CollectItem()
+        {
+            OperationData d = (OperationData)item;
+            d.AppName = appName;
+            d.Name = txtName.Text;
+            d.Description = txtDescription.Text;
+            d.OperationText = txtOperation.Text;
+            d.WorkingDir = txtWorkingDir.Text;
+            d.ComputerGroup = cbComputerGroup.Text;
+            d.ParamList = cbParamGroup.Text;
+            d.SchedName = cbSchedule.Text;
+            d.Enabled = chkEnabled.Checked;
+            d.RunOnce = chkRunOnce.Checked;
+            d.ExitCodeExpression = txtExitCode.Text;
+            d.ExitCodeCondition = (ExitCondition)Enum.Parse(typeof(ExitCondition), cbExitCondition.Text);
+            d.ExitCodeMatchCount = (int)numExitCount.Value;
+            d.KeywordExpression = txtKeyword.Text;
+            d.KeywordCondition = (ExitCondition)Enum.Parse(typeof(ExitCondition), cbKeywordCondition.Text);
+            d.KeywordMatchCount = (int)numKeywordCount.Value;
+            d.KeywordMatchCase = chkMatchCase.Checked;
+            d.OnExitAction = (OnExit)Enum.Parse(typeof(OnExit), cbOnExit.Text);
+            d.Retries = (int)numRetries.Value;
+            d.DelayTime = (int)numDelay.Value;
+            bool onError = cbErrorType.SelectedIndex > 0;
+            d.OnErrorObjectType = onError ? cbErrorType.Text : String.Empty;
+            d.OnErrorObjectName = onError ? txtErrorName.Text : String.Empty;
+            d.AlertNameStart = cbAlertStart.Text;
+            d.AlertNameSuccess = cbAlertSuccess.Text;
+            d.AlertNameFailure = cbAlertFailure.Text;
+        }
+
+        /// <summary>
+        /// Shows or hides the build pane: the command line with the parameter group's values put
+        /// in by the server.
+        /// </summary>
+        private void ShowBuild(bool visible)
+        {
+            pnlBuild.Visible = visible;
+            if (!visible)
+                return;
+            string source = txtOperation.Text;
+            try
+            {
+                ParameterGroups groups = (ParameterGroups)Activator.GetObject(typeof(ParameterGroups), Remote.Url(FacadeUrl.ParameterGroups.ToString()));
+                groups.Apply(appName, cbParamGroup.Text, ref source, txtName.Text, String.Empty, String.Empty);
+            }
+            catch (Exception e)
+            {
+                RemoteRequest.ProcessError(txtName.Text, e);
+            }
+            edBuild.Text = source;
+        }
+
+        private void FrmOperation_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            editorWindowState = WindowState;
+            if (WindowState == FormWindowState.Normal)
+            {
+                editorSize = Size;
+                editorLocation = Location;
+            }
+            buildTabVisible = pnlBuild.Visible;
+            buildTabSize = pnlBuild.Size;
+        }
+    }
+}
