@@ -93,6 +93,8 @@ namespace AlneNo.SmartBatch.SbAdmin
 			// 
 			this.calDates.BackColor = System.Drawing.Color.FromArgb(255, 255, 192);
 			this.calDates.CalendarDimensions = new System.Drawing.Size(4, 3);
+			// Mono's calendar draws its days only in a whole-point font.
+			this.calDates.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F);
 			this.calDates.Location = new System.Drawing.Point(8, 8);
 			this.calDates.Name = "calDates";
 			this.calDates.ShowTodayCircle = false;

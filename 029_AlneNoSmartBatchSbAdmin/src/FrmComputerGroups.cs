@@ -32,7 +32,6 @@ namespace AlneNo.SmartBatch.SbAdmin
         private FrmComputerGroups(string name, INode node)
             : base("Computer Group", FacadeUrl.ComputerGroups, name, node)
         {
-            numMaxOperations.Width = 60;
             TableLayoutPanel page = AddGeneralPage();
             Add(page, "Type:", cbType);
             lstComputers = AddList(page, "Computer, Max Operations:", AddComputer, cbComputer, numMaxOperations);
@@ -50,7 +49,7 @@ namespace AlneNo.SmartBatch.SbAdmin
                 ComputerGroupComputerData cgcd = new ComputerGroupComputerData();
                 cgcd.ComputerName = name;
                 cgcd.Enabled = true;
-                cgcd.MaxOperations = (int)numMaxOperations.Value;
+                cgcd.MaxOperations = Value(numMaxOperations);
                 computers[name] = cgcd;
             }
             return name;

@@ -128,14 +128,14 @@ namespace AlneNo.SmartBatch.SbAdmin
             d.ObjectType = cbObjectType.Text;
             d.ObjectName = cbObjectName.Text;
             d.DependencyType = (DependencyTypes)Enum.Parse(typeof(DependencyTypes), cbDependencyType.Text);
-            d.TimeoutMinutes = (int)numTimeout.Value;
+            d.TimeoutMinutes = Value(numTimeout);
             d.ContinueAfterTimeout = chkContinue.Checked;
-            d.WaitBefore = (int)numWaitBefore.Value;
-            d.WaitAfter = (int)numWaitAfter.Value;
+            d.WaitBefore = Value(numWaitBefore);
+            d.WaitAfter = Value(numWaitAfter);
             bool objectToObject = d.DependencyType == DependencyTypes.ObjectToObject;
             d.CompObjectType = objectToObject ? cbCompType.Text : String.Empty;
             d.CompObjectName = objectToObject ? cbCompName.Text : String.Empty;
-            d.ObjectToObjectCompMinutes = (int)numCompMinutes.Value;
+            d.ObjectToObjectCompMinutes = Value(numCompMinutes);
             d.FileName = txtFileName.Text;
             d.FileAttribute = (FileSetting)Enum.Parse(typeof(FileSetting), cbFileAttribute.Text);
             d.Condition = (DependencyFileCondition)Enum.Parse(typeof(DependencyFileCondition), cbCondition.Text);

@@ -13,7 +13,7 @@ namespace AlneNo.SmartBatch.SbAdmin
     public class FrmJob : FrmObject
     {
         internal KryptonComboBox cbComputerGroup;
-        internal KryptonComboBox cbParamGroup = new KryptonComboBox();
+        internal KryptonComboBox cbParamGroup = Combo(false, new string[0]);
         internal KryptonComboBox cbSchedule;
         internal CheckBox chkEnabled = Check();
         internal CheckBox chkRunOnce = Check();

@@ -49,7 +49,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 
             knPages.Dock = DockStyle.Fill;
             pnlButtons.Dock = DockStyle.Bottom;
-            pnlButtons.Height = 36;
+            pnlButtons.Size = new Size(ClientSize.Width, 36);
             KryptonButton[] buttons = { btnApply, btnCancel, btnOk };
             string[] texts = { "Apply", "Cancel", "OK" };
             for (int i = 0; i < buttons.Length; i++)
@@ -175,9 +175,10 @@ namespace AlneNo.SmartBatch.SbAdmin
         {
             KryptonPage page = new KryptonPage();
             page.Text = text;
+            page.AutoScroll = true;
             TableLayoutPanel table = new TableLayoutPanel();
-            table.Dock = DockStyle.Fill;
-            table.AutoScroll = true;
+            table.Dock = DockStyle.Top;
+            table.AutoSize = true;
             table.Padding = new Padding(6);
             table.ColumnCount = 2;
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
@@ -240,6 +241,8 @@ namespace AlneNo.SmartBatch.SbAdmin
             FlowLayoutPanel row = new FlowLayoutPanel();
             row.AutoSize = true;
             row.WrapContents = false;
+            foreach (Control input in inputs)
+                input.Width = (input is ComboBox) ? 180 : 80;
             row.Controls.AddRange(inputs);
             ListBox list = new KryptonListBox();
             list.Height = 120;
@@ -288,6 +291,18 @@ namespace AlneNo.SmartBatch.SbAdmin
             return num;
         }
 
+        /// <summary>
+        /// The number in the box: Mono's box, unlike .NET's, does not take in a typed number when
+        /// its value is read.
+        /// </summary>
+        protected static int Value(NumericUpDown num)
+        {
+            decimal typed;
+            if (decimal.TryParse(num.Text, out typed) && typed >= num.Minimum && typed <= num.Maximum)
+                num.Value = typed;
+            return (int)num.Value;
+        }
+
         protected static DateTimePicker Picker(string format)
         {
             DateTimePicker picker = new DateTimePicker();
@@ -327,8 +342,8 @@ namespace AlneNo.SmartBatch.SbAdmin
         /// </summary>
         protected static void Select(ComboBox cb, object value)
         {
-            string text = (value == null || value.ToString().Length == 0) ? "<none>" : value.ToString();
-            int i = cb.FindStringExact(text);
+            string text = (value == null) ? String.Empty : value.ToString();
+            int i = cb.FindStringExact((text.Length == 0) ? "<none>" : text);
             if (i >= 0)
                 cb.SelectedIndex = i;
             else if (cb.DropDownStyle != ComboBoxStyle.DropDownList)

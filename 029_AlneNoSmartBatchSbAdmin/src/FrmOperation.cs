@@ -26,7 +26,7 @@ namespace AlneNo.SmartBatch.SbAdmin
         internal KryptonTextBox txtOperation = new KryptonTextBox();
         internal KryptonTextBox txtWorkingDir = new KryptonTextBox();
         internal KryptonComboBox cbComputerGroup;
-        internal KryptonComboBox cbParamGroup = new KryptonComboBox();
+        internal KryptonComboBox cbParamGroup = Combo(false, new string[0]);
         internal KryptonComboBox cbSchedule;
         internal CheckBox chkEnabled = Check();
         internal CheckBox chkRunOnce = Check();
@@ -42,9 +42,9 @@ namespace AlneNo.SmartBatch.SbAdmin
         internal NumericUpDown numDelay = Number(int.MaxValue);
         internal KryptonComboBox cbErrorType = Combo(false, new string[] { "<none>", "Operation", "Step", "Job" });
         internal KryptonTextBox txtErrorName = new KryptonTextBox();
-        internal KryptonComboBox cbAlertStart = new KryptonComboBox();
-        internal KryptonComboBox cbAlertSuccess = new KryptonComboBox();
-        internal KryptonComboBox cbAlertFailure = new KryptonComboBox();
+        internal KryptonComboBox cbAlertStart = Combo(false, new string[0]);
+        internal KryptonComboBox cbAlertSuccess = Combo(false, new string[0]);
+        internal KryptonComboBox cbAlertFailure = Combo(false, new string[0]);
         internal SyntaxEditor edBuild = new SyntaxEditor();
         private KryptonPanel pnlBuild = new KryptonPanel();
 
@@ -179,14 +179,14 @@ namespace AlneNo.SmartBatch.SbAdmin
             d.RunOnce = chkRunOnce.Checked;
             d.ExitCodeExpression = txtExitCode.Text;
             d.ExitCodeCondition = (ExitCondition)Enum.Parse(typeof(ExitCondition), cbExitCondition.Text);
-            d.ExitCodeMatchCount = (int)numExitCount.Value;
+            d.ExitCodeMatchCount = Value(numExitCount);
             d.KeywordExpression = txtKeyword.Text;
             d.KeywordCondition = (ExitCondition)Enum.Parse(typeof(ExitCondition), cbKeywordCondition.Text);
-            d.KeywordMatchCount = (int)numKeywordCount.Value;
+            d.KeywordMatchCount = Value(numKeywordCount);
             d.KeywordMatchCase = chkMatchCase.Checked;
             d.OnExitAction = (OnExit)Enum.Parse(typeof(OnExit), cbOnExit.Text);
-            d.Retries = (int)numRetries.Value;
-            d.DelayTime = (int)numDelay.Value;
+            d.Retries = Value(numRetries);
+            d.DelayTime = Value(numDelay);
             bool onError = cbErrorType.SelectedIndex > 0;
             d.OnErrorObjectType = onError ? cbErrorType.Text : String.Empty;
             d.OnErrorObjectName = onError ? txtErrorName.Text : String.Empty;

@@ -48,6 +48,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             clbDays.Height = clbWeeks.Height = clbMonthDays.Height = 80;
             clbDays.CheckOnClick = clbWeeks.CheckOnClick = clbMonthDays.CheckOnClick = true;
             clbMonthDays.MultiColumn = true;
+            ClientSize = new System.Drawing.Size(560, 640);
 
             TableLayoutPanel page = AddGeneralPage();
             Add(page, "Enabled:", chkEnabled);
@@ -119,13 +120,13 @@ namespace AlneNo.SmartBatch.SbAdmin
             d.Description = txtDescription.Text;
             d.Enabled = chkEnabled.Checked;
             d.FrequencyType = (ScheduleTypes)Enum.Parse(typeof(ScheduleTypes), cbFrequency.Text);
-            d.FreqInterval = (int)numInterval.Value;
+            d.FreqInterval = Value(numInterval);
             int days = 0;
             foreach (int i in clbDays.CheckedIndices)
                 days |= 1 << i;
             d.DayOfWeek = (ScheduleOnDayOfWeek)days;
             CheckedListBox bits = (d.FrequencyType == ScheduleTypes.MonthlyDOW) ? clbWeeks : clbMonthDays;
-            d.DayOfMonth = (d.FrequencyType == ScheduleTypes.MonthlyDOM) ? (long)numDayOfMonth.Value : 0;
+            d.DayOfMonth = (d.FrequencyType == ScheduleTypes.MonthlyDOM) ? Value(numDayOfMonth) : 0;
             if (d.FrequencyType == ScheduleTypes.MonthlyDOW || d.FrequencyType == ScheduleTypes.MonthlySelectedDays)
                 foreach (int i in bits.CheckedIndices)
                     d.DayOfMonth |= 1L << i;
@@ -133,7 +134,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             d.DurStartDate = dtDurStart.Value.Date;
             d.DurEndDate = dtDurEnd.Value;
             d.RunBetween = (ScheduleRecurringOptions)Enum.Parse(typeof(ScheduleRecurringOptions), cbRecurrence.Text);
-            d.FreqMinutes = (int)numMinutes.Value;
+            d.FreqMinutes = Value(numMinutes);
             d.EndTime = DateTime.Today + dtEndTime.Value.TimeOfDay;
             d.FromTime = (ScheduleRecurringTime)Enum.Parse(typeof(ScheduleRecurringTime), cbFromTime.Text);
             d.SpecificTimes = new SortedList();
