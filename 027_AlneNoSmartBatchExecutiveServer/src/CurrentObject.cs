@@ -17,6 +17,7 @@ using AlneNo.SmartBatch.DataServices;
 using AlneNo.SmartBatch.RemoteAgentFacade;
 using AlneNo.SmartBatch.CommonFacade;
 using AlneNo.SmartBatch.CustomHistory;
+using HistoryWriter = AlneNo.SmartBatch.CustomHistory.HistoryWriter;
 
 namespace AlneNo.SmartBatch.ExecutiveServer
 {

@@ -9,6 +9,7 @@ using AlneNo.SmartBatch.Facade;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Util;
 using AlneNo.SmartBatch.DataServices;
+using StatsWriter = AlneNo.SmartBatch.RemoteAgentDataServices.StatsWriter;
 
 namespace AlneNo.SmartBatch.ExecutiveServer {
     /// <summary>
@@ -566,7 +567,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
         /// <summary>
         /// A file-watch entry for the operation takes priority and is run through its watcher path.
         /// Otherwise an existing entry is run with the requested dependency handling. When there is
-        /// no entry, a Waiting entry is only added, not run.
+        /// no entry, a new entry is added, and its constructor runs it.
         /// </summary>
         private void ExecuteOnDemand(OperationActionEventArgs e, OperationObject oo) {
             string key = GetKey(e);

@@ -8,6 +8,7 @@ using System.ServiceProcess;
 using AlneNo.SmartBatch.Util;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.RemoteAgentFacade;
+using Configuration = AlneNo.SmartBatch.Util.Configuration;
 
 namespace AlneNo.SmartBatch.ExecutiveServer {    
 public class Startup {
@@ -37,7 +38,7 @@ public class Startup {
     }
 
     private bool SetupRemoting() {
-        string fileName = Process.GetCurrentProcess().MainModule.FileName;
+        string fileName = System.Reflection.Assembly.GetEntryAssembly().Location;
         try {
             StopAnyNotificationServer();
             // The config file is the executable path plus ".config"; the false argument leaves
@@ -74,10 +75,10 @@ public class Startup {
 
     public void Run() {
         try {
-            EsManager.esFile = Process.GetCurrentProcess().MainModule.FileName;
+            EsManager.esFile = System.Reflection.Assembly.GetEntryAssembly().Location;
             // Logs go beside the executable, so C:\Svc\es.exe gives C:\Svc\ExecutiveSeverLogs\.
             string folder = EsManager.esFile.Substring(0,
-                EsManager.esFile.LastIndexOf("\\") + 1) + "ExecutiveSeverLogs\\";
+                EsManager.esFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1) + "ExecutiveSeverLogs" + System.IO.Path.DirectorySeparatorChar;
             string logFilename = Configuration.GetStringAppSetting("EsLogFile", "Executive.log");
             // The default cap is 16 * 1024 * 1024 = 16777216 bytes; a non-numeric setting throws
             // into the catch below.
