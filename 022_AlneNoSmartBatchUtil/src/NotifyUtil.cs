@@ -139,8 +139,8 @@ namespace AlneNo.SmartBatch.Util
                 try
                 {
                     string displayName = Configuration.GetStringAppSetting("NotificationServerDisplayName", "Notification Server");
-                    // The install folder, with its trailing separator.
-                    string path = System.AppDomain.CurrentDomain.BaseDirectory;
+                    // The install folder, with its trailing separator (mono-service leaves it off).
+                    string path = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
 
                     string processName = Configuration.GetStringAppSetting("NotificationServerName", "NS");
                     MyTrace.WriteLineError("GetProcessesByName - started.");

@@ -509,7 +509,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		/// <summary>
 		/// Hands the result to the step, or for an operation of its own: watches its file again,
 		/// waits for its next recurring run, or, after a failure whose on-exit action stops, or
-		/// with no run left today, moves its schedule on and leaves the current list.
+		/// with no run left today, moves its schedule on and leaves the current list; a failure
+		/// stays on the status list, a success leaves it (its result is in the history).
 		/// </summary>
 		private void Finish(StatusCodeValue status, string text)
 		{
@@ -536,7 +537,10 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				}
 				return;
 			}
-			SetStatus(status, text);
+			if (status == StatusCodeValue.Error)
+			{
+				SetStatus(status, text);
+			}
 			if (disposed)
 			{
 				return;
@@ -558,6 +562,10 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			if (!onDemand)
 			{
 				UpdateSchedule(status == StatusCodeValue.Error && od.OnExitAction == OnExit.StopAndReschedule);
+			}
+			if (status != StatusCodeValue.Error)
+			{
+				SetStatus(StatusCodeValue.Deleted, text);
 			}
 			if (OperationsManager.Instance.CurrentListItem(od.AppName, od.Name) == this)
 			{
@@ -774,7 +782,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			{
 				if (currentComputer.Length > 0)
 				{
-					SendRequest(ActionType.Terminate);
+					SendRequest(ActionType.Stop);
 				}
 				else
 				{
