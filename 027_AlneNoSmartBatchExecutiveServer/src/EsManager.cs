@@ -93,6 +93,10 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		public static void Stop()
 		{
 			OperationsManager.ShutdownThread = true;
+			if (Listen.autoEvent != null)
+			{
+				Listen.autoEvent.Set();
+			}
 			if (timeTimer != null)
 			{
 				timeTimer.Dispose();
@@ -100,10 +104,6 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			JobsManager.Stop();
 			StepsManager.Stop();
 			OperationsManager.Stop();
-			if (Listen.autoEvent != null)
-			{
-				Listen.autoEvent.Set();
-			}
 		}
 
 		/// <summary>
@@ -183,7 +183,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		/// </summary>
 		internal static void DeleteSchedule(ScheduleData sd)
 		{
-			if (sd == null)
+			if (sd == null || sd.SchedName == null || sd.SchedName.Trim().Length == 0)
 			{
 				return;
 			}

@@ -30,7 +30,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				Data.ScheduleData schedData = (Data.ScheduleData)new Facade.Schedules().Item(jobData.AppName, jobData.SchedName);
 				sd = schedData;
 
-				Data.StatusData statData = (Data.StatusData)new Facade.Status().Item(jobData.ComputerGroup, jobData.AppName, Data.ObjectTypes.Job.ToString(), jobData.Name);
+				Data.StatusData statData = (Data.StatusData)new Facade.Status().Item(jobData.ComputerGroup, jobData.AppName, Data.ObjectTypes.Job.ToString(), jobData.Name) ?? new Data.StatusData();
 
 				statusData = statData;
 				SortedList depends = new Facade.Dependency().ObjectList(jobData.AppName, jobData.Name, Data.ObjectTypes.Job.ToString());
@@ -58,7 +58,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			{
 				this.jobData = jobData;
 				this.dd = dd;
-				Data.StatusData statData = (Data.StatusData)new Facade.Status().Item(jobData.ComputerGroup, jobData.AppName, Data.ObjectTypes.Job.ToString(), jobData.Name);
+				Data.StatusData statData = (Data.StatusData)new Facade.Status().Item(jobData.ComputerGroup, jobData.AppName, Data.ObjectTypes.Job.ToString(), jobData.Name) ?? new Data.StatusData();
 				statusData = statData;
 
 				statusData.NextDateTime = jobData.NextRunDate;

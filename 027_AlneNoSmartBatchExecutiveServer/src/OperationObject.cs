@@ -318,7 +318,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				SetTimer(Configuration.GetIntAppSetting("DependencyDelay", 1) * 60000L, true);
 				return;
 			}
-			currentComputer = computer.ToLower() == Environment.MachineName.ToLower() ? string.Empty : computer;
+			computer = computer.ToLower() == Environment.MachineName.ToLower() ? string.Empty : computer;
+			if (stepData == null && computer != currentComputer)
+			{
+				// The status entry is kept per computer: the one under the computer before goes.
+				SetStatus(StatusCodeValue.Deleted, string.Empty);
+			}
+			currentComputer = computer;
 
 			LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnStart, "Started", HistoryEvents.StartedOperation, 0, objectId);
 			NotifyStart(od, stepData, jobData, stepData != null, jobData != null, currentComputer);

@@ -79,7 +79,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 sd = (ScheduleData)new Schedules().Item(stepData.AppName, stepData.SchedName);
 
                 //Load Status Information
-                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name);
+                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name) ?? new StatusData();
 
                 base.onHold = false;
 
@@ -126,7 +126,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 this.dd = dd;
 
                 //Load Status Information
-                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name);
+                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name) ?? new StatusData();
 
                 base.onHold = false;
 
@@ -181,7 +181,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 sd = (ScheduleData)new Schedules().Item(stepData.AppName, stepData.SchedName);
 
                 //Load Status Information
-                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name);
+                statusData = (StatusData)new Status().Item(stepData.ComputerGroup, stepData.AppName, ObjectTypes.Step.ToString(), stepData.Name) ?? new StatusData();
 
                 base.onHold = false;
 

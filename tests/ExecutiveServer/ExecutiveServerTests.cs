@@ -1,0 +1,297 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using AlneNo.SmartBatch.Data;
+using AlneNo.SmartBatch.Facade;
+using SmartBatch.Tests.DataServices;
+using SmartBatch.Tests.Tools;
+using Xunit;
+using RA = AlneNo.SmartBatch.RemoteAgentDataServices;
+
+namespace SmartBatch.Tests.ExecutiveServer
+{
+	/// <summary>
+	/// The server's jobs, asked for through its facades as a client asks: each test has its own
+	/// application group; it runs in the database collection, as the server reads the queues.
+	/// </summary>
+	[Collection("Database")]
+	public class ExecutiveServerTests : IClassFixture<Server>
+	{
+		private readonly Server server;
+		private readonly string appName = Db.Unique("Es");
+		private readonly string dir = Tool.TempDir();
+		private readonly string runLog;
+		private readonly IOperations operations;
+
+		public ExecutiveServerTests(Server server)
+		{
+			this.server = server;
+			runLog = Path.Combine(dir, "run.log");
+			server.Facade<IFacade>("ApplicationGroups").Add(new ApplicationData { AppName = appName, Description = "server tests" });
+			operations = server.Facade<IOperations>("Operations");
+		}
+
+		/// <summary>
+		/// An operation that adds its name to run.log; it logs every event to the history table.
+		/// </summary>
+		private OperationData Operation(string name, string script)
+		{
+			return new OperationData { AppName = appName, Name = name, Description = name, Enabled = true,
+				OperationText = "/bin/sh -c \"" + script.Replace("LOG", runLog) + "\"",
+				Logging = LogOption.LogOnStart | LogOption.LogOnSuccess | LogOption.LogOnFailure, LogTo = LogLocation.SmartBatchLog };
+		}
+
+		private OperationData Add(string name, string script)
+		{
+			OperationData od = Operation(name, script);
+			operations.Add(od);
+			return od;
+		}
+
+		private OperationData Failing(string name, int retries, OnExit onExit)
+		{
+			OperationData od = Operation(name, "echo " + name + " >> LOG; exit 3");
+			od.ExitCodeExpression = "^0$";
+			od.ExitCodeMatchCount = 1;
+			od.Retries = retries;
+			od.OnExitAction = onExit;
+			return od;
+		}
+
+		private StepData Step(string name, params string[] operations)
+		{
+			StepData sd = Facade.Client.Step(appName, name, operations);
+			sd.Enabled = true;
+			return sd;
+		}
+
+		private string[] Runs()
+		{
+			return File.Exists(runLog) ? File.ReadAllLines(runLog) : new string[0];
+		}
+
+		private object Status(string objectName)
+		{
+			return Db.Run("Select StatusCode From Status Where AppName = @P0 And ObjectName = @P1", appName, objectName);
+		}
+
+		private int History(string objectName, HistoryEvents code)
+		{
+			return Convert.ToInt32(Db.Run("Select count(*) From History Where AppName = @P0 And ObjectName = @P1 And LogEventCd = @P2", appName, objectName, (int)code));
+		}
+
+		private void WaitForStatus(string objectName, StatusCodeValue code)
+		{
+			Server.WaitUntil(() => Equals(Status(objectName), (int)code), 20, objectName + " " + code);
+		}
+
+		private void WaitForRuns(int count)
+		{
+			Server.WaitUntil(() => Runs().Length >= count, 30, count + " runs");
+		}
+
+		[Fact]
+		public void AnOperationOnDemandRunsItsCommandWithStatusAndHistory()
+		{
+			OperationData od = Add("Echo", "sleep 1; echo Echo >> LOG");
+			operations.Execute(od);
+			WaitForStatus("Echo", StatusCodeValue.Running);
+			Server.WaitUntil(() => History("Echo", HistoryEvents.CompletedOperation) == 1, 20, "the run's end");
+			Assert.Equal(new[] { "Echo" }, Runs());
+			Assert.Equal(0, Convert.ToInt32(Db.Run("Select ExitCode From History Where AppName = @P0 And LogEventCd = @P1", appName, (int)HistoryEvents.CompletedOperation)));
+			Assert.Null(Status("Echo"));
+
+			OperationData wrong = new OperationData { AppName = appName, Name = "Wrong", Description = "no program", Enabled = true, OperationText = "/no/such/program -x",
+				Logging = LogOption.LogOnFailure, LogTo = LogLocation.SmartBatchLog };
+			operations.Add(wrong);
+			operations.Execute(wrong);
+			WaitForStatus("Wrong", StatusCodeValue.Error);
+			Assert.True(History("Wrong", HistoryEvents.Error) > 0);
+		}
+
+		[Fact]
+		public void AJobRunsItsStepsInTurnAndAParallelStepItsOperationsTogether()
+		{
+			Add("A", "echo A >> LOG");
+			Add("B", "echo B >> LOG");
+			Add("C", "echo C1 >> LOG; sleep 2; echo C2 >> LOG");
+			Add("D", "echo D1 >> LOG; sleep 2; echo D2 >> LOG");
+			ISteps steps = server.Facade<ISteps>("Steps");
+			steps.Add(Step("Load", "A", "B"));
+			StepData parallel = Step("Crunch", "C", "D");
+			parallel.ParallelMode = true;
+			steps.Add(parallel);
+			IJobs jobs = server.Facade<IJobs>("Jobs");
+			JobData jd = Facade.Client.Job(appName, "Nightly", "Load", "Crunch");
+			jd.Enabled = true;
+			jobs.Add(jd);
+
+			jobs.Execute(jd, false);
+			WaitForRuns(6);
+			string[] runs = Runs();
+			Assert.Equal(new[] { "A", "B" }, runs.Take(2));
+			Assert.Equal(new[] { "C1", "D1" }, runs.Skip(2).Take(2).OrderBy(s => s));
+			Assert.Equal(new[] { "C2", "D2" }, runs.Skip(4).OrderBy(s => s));
+		}
+
+		[Fact]
+		public void AScheduledOperationRunsAtItsTimeAndAgainOnlyOnIncludedDates()
+		{
+			ISchedules schedules = server.Facade<ISchedules>("Schedules");
+			// Start times are whole minutes; the first one at least five seconds ahead.
+			DateTime start = DateTime.Now.AddSeconds(65);
+			ScheduleData included = new ScheduleData { AppName = appName, SchedName = "Today", Description = "today", FrequencyType = ScheduleTypes.SpecificDate, Enabled = true,
+				StartTime = start, EndTime = start.AddMinutes(3), RunBetween = ScheduleRecurringOptions.RunBetweenTimes, FromTime = ScheduleRecurringTime.StartTime, FreqMinutes = 1,
+				SpecificDates = new SortedList(), SpecificTimes = new SortedList() };
+			included.SpecificDates.Add("today", new SpecificDateData { AppName = appName, SchedName = "Today", Date = start.Date, Type = RunOnDateType.RunOnDate });
+			schedules.Add(included);
+			ScheduleData excluded = new ScheduleData { AppName = appName, SchedName = "NotToday", Description = "not today", FrequencyType = ScheduleTypes.Daily, Enabled = true,
+				StartTime = start, SpecificDates = new SortedList(), SpecificTimes = new SortedList() };
+			excluded.SpecificDates.Add("today", new SpecificDateData { AppName = appName, SchedName = "NotToday", Date = start.Date, Type = RunOnDateType.DoNotRunOnDate });
+			schedules.Add(excluded);
+
+			OperationData timed = Operation("Timed", "echo Timed >> LOG");
+			timed.SchedName = "Today";
+			operations.Add(timed);
+			OperationData skipped = Operation("Skipped", "echo Skipped >> LOG");
+			skipped.SchedName = "NotToday";
+			operations.Add(skipped);
+
+			WaitForStatus("Timed", StatusCodeValue.Waiting);
+			Server.WaitUntil(() => Runs().Length == 1, 75, "the first run");
+			Assert.True(DateTime.Now >= new DateTime(start.Year, start.Month, start.Day, start.Hour, start.Minute, 0));
+			Server.WaitUntil(() => "Waiting for next recurring time.".Equals(Db.Run("Select StatusDetail From Status Where AppName = @P0 And ObjectName = @P1", appName, "Timed")), 20, "the next run to be set");
+			Assert.Equal(new[] { "Timed" }, Runs());
+			Assert.Null(Status("Skipped"));
+			operations.Remove(timed, null);
+		}
+
+		[Fact]
+		public void AnOperationWaitsForTheObjectItDependsOnAndRunsWhenItsFileArrives()
+		{
+			IDependency dependency = server.Facade<IDependency>("Dependency");
+			OperationData first = Add("First", "echo First >> LOG");
+			OperationData then = Add("Then", "echo Then >> LOG");
+			dependency.Add(new DependencyData { AppName = appName, Name = "AfterFirst", Description = "after First", ObjectName = "Then", ObjectType = "Operation", DependencyType = DependencyTypes.ObjectToObject,
+				CompObjectName = "First", CompObjectType = "Operation", ObjectToObjectCompMinutes = 10, Enabled = true });
+			operations.Execute(then);
+			WaitForStatus("Then", StatusCodeValue.WaitingOnDependency);
+			Assert.Empty(Runs());
+			operations.Execute(first);
+			WaitForRuns(1);
+			operations.Execute(then);
+			WaitForRuns(2);
+			Assert.Equal(new[] { "First", "Then" }, Runs());
+
+			Add("Load", "echo Load >> LOG");
+			string drop = Tool.TempDir();
+			dependency.Add(new DependencyData { AppName = appName, Name = "Drop", Description = "orders dropped", ObjectName = "Load", ObjectType = "Operation", DependencyType = DependencyTypes.FileWatch,
+				DirName = drop, FileName = "*.csv", FileCreated = true, DirFilter = NotifyFilters.FileName, Enabled = true });
+			WaitForStatus("Load", StatusCodeValue.WaitingOnDependency);
+			File.WriteAllText(Path.Combine(drop, "orders.csv"), "1");
+			WaitForRuns(3);
+			Assert.Equal("Load", Runs()[2]);
+		}
+
+		[Fact]
+		public void FailuresAreRetriedAndTheOnExitActionDecidesWhatFollows()
+		{
+			operations.Add(Failing("Flaky", 1, OnExit.NextStep));
+			Add("After", "echo After >> LOG");
+			operations.Add(Failing("Broken", 0, OnExit.Stop));
+			Add("Never", "echo Never >> LOG");
+			ISteps steps = server.Facade<ISteps>("Steps");
+			StepData goOn = Step("GoOn", "Flaky", "After");
+			steps.Add(goOn);
+			StepData stop = Step("Stop", "Broken", "Never");
+			steps.Add(stop);
+
+			steps.Execute(goOn, false);
+			WaitForRuns(3);
+			Assert.Equal(new[] { "Flaky", "Flaky", "After" }, Runs());
+			Assert.Equal(1, History("GoOn", HistoryEvents.Retry));
+
+			steps.Execute(stop, false);
+			WaitForStatus("Stop", StatusCodeValue.Error);
+			Thread.Sleep(1000);
+			Assert.Equal("Broken", Runs().Last());
+		}
+
+		[Fact]
+		public void AnOperationIsHeldResumedAndRemovedFromTheStatusList()
+		{
+			OperationData od = Add("Slow", "sleep 2; echo Slow >> LOG");
+			operations.Execute(od);
+			WaitForStatus("Slow", StatusCodeValue.Running);
+			operations.Hold(od);
+			WaitForStatus("Slow", StatusCodeValue.Hold);
+			Thread.Sleep(3000);
+			Assert.Empty(Runs());
+			operations.Resume(od);
+			WaitForRuns(1);
+
+			operations.Execute(od);
+			WaitForStatus("Slow", StatusCodeValue.Running);
+			operations.Remove(od, null);
+			Server.WaitUntil(() => Status("Slow") == null, 20, "the status entry to go");
+			Thread.Sleep(3000);
+			Assert.Single(Runs());
+		}
+
+		[Fact]
+		public void AnOperationOfAnAgentIsSentAndHeldThroughTheRequestQueue()
+		{
+			string agent = Db.Unique("ra");
+			OperationData od = Operation("Remote", "echo Remote");
+			od.ComputerGroup = agent;
+			operations.Add(od);
+			operations.Execute(od);
+			WaitForStatus("Remote", StatusCodeValue.Pending);
+			operations.Hold(od);
+			WaitForStatus("Remote", StatusCodeValue.Hold);
+
+			ArrayList requests = new ArrayList();
+			RA.QueueReader.ReadAllQueue(requests, agent);
+			Assert.Equal(new[] { ActionType.Start, ActionType.Hold }, requests.Cast<QueueData>().Select(q => ((RequestData)q.Data).Action).ToArray());
+			Assert.All(requests.Cast<QueueData>(), q => Assert.Equal("Remote", ((RequestData)q.Data).OperationData.Name));
+			Db.Run("Delete From RAQueue Where ComputerName = @P0", agent);
+		}
+
+		[Fact]
+		public void AFailureAlertWakesTheNotificationServer()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, server.NsPort);
+			listener.Start();
+			try
+			{
+				OperationData od = Failing("Alerting", 0, OnExit.Stop);
+				od.NotifyOn = NotifyOption.NotifyOnFailure;
+				od.AlertNameFailure = "Operators";
+				operations.Add(od);
+				operations.Execute(od);
+				string received = string.Empty;
+				Server.WaitUntil(() =>
+				{
+					if (listener.Pending())
+					{
+						using (TcpClient client = listener.AcceptTcpClient())
+						{
+							received += new StreamReader(client.GetStream(), Encoding.ASCII).ReadToEnd();
+						}
+					}
+					return received.Contains("SBNT");
+				}, 30, "the notification server's wake-up");
+				Assert.Equal(1, Db.Count("Notification", appName));
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+	}
+}
