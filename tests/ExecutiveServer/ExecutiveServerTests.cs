@@ -265,7 +265,9 @@ namespace SmartBatch.Tests.ExecutiveServer
 		[Fact]
 		public void AFailureAlertWakesTheNotificationServer()
 		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, server.NsPort);
+			// The server wakes the notification server at this computer's name, which Mono resolves
+			// to the network address: the listener takes every address.
+			TcpListener listener = new TcpListener(IPAddress.Any, server.NsPort);
 			listener.Start();
 			try
 			{
