@@ -319,7 +319,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				return;
 			}
 			computer = computer.ToLower() == Environment.MachineName.ToLower() ? string.Empty : computer;
-			if (stepData == null && computer != currentComputer)
+			if (stepData == null && !string.Equals(computer, currentComputer, StringComparison.OrdinalIgnoreCase))
 			{
 				// The status entry is kept per computer: the one under the computer before goes.
 				SetStatus(StatusCodeValue.Deleted, string.Empty);
