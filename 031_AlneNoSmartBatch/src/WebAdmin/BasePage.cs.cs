@@ -20,6 +20,7 @@ namespace AlneNo.SmartBatch.WebAdmin
         protected bool DataEntryPass;
 
         protected TopNav b;
+        protected SessionManager sessionManager = new SessionManager();
 		
         private string raPort=null;
         private string esPort=null;
@@ -70,7 +71,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 
         }
 
-		private void Page_Load(object sender, System.EventArgs e)
+		protected void Page_Load(object sender, System.EventArgs e)
 		{
 			SetInfo();
 		}
@@ -225,6 +226,16 @@ namespace AlneNo.SmartBatch.WebAdmin
 			get{return (string)Session[SessionManager.AppName];}
         	set{Session[SessionManager.AppName] = value;}
         }
+        protected Label Message
+        {
+            get { return b.Message; }
+        }
+
+        protected void SetEndUserButtons(Page page)
+        {
+            b.SetEndUserButtons(page);
+        }
+
         internal void SetInfo()
         {
             b.AppGroup = (string)Session[SessionManager.AppName];

@@ -83,7 +83,7 @@ namespace AlneNo.SmartBatch.WebAdmin
         #endregion
 
         #region Button Handlers
-        private void btnBack_Click(object sender, System.EventArgs e)
+        protected void btnBack_Click(object sender, System.EventArgs e)
         {
             Response.Redirect(Request.UrlReferrer.AbsoluteUri.ToString(),false);
         }

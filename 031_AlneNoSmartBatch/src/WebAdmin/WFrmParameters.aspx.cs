@@ -12,7 +12,6 @@ namespace AlneNo.SmartBatch.WebAdmin
     using System.Runtime.Remoting;
     using AlneNo.SmartBatch.Util;
     using AlneNo.SmartBatch.Facade;
-    using AlneNo.SmartBatch.Exceptions;
     using AlneNo.SmartBatch.Data;
 
     public class WFrmParameters : BasePage

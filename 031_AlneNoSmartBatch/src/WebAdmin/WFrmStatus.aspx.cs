@@ -13,7 +13,6 @@ namespace AlneNo.SmartBatch.WebAdmin
     using AlneNo.SmartBatch.Util;
     using AlneNo.SmartBatch.Facade;
     using AlneNo.SmartBatch.Data;
-    using AlneNo.SmartBatch.Exceptions;
 
     /// <summary>
     /// Show this web page to see status

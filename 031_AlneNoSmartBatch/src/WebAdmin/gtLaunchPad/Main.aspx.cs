@@ -202,7 +202,7 @@ namespace AlneNo.SmartBatch.WebAdmin.gtLaunchPad
 
 		}
 
-		private void dgOperations_SortCommand(object source, System.Web.UI.WebControls.DataGridSortCommandEventArgs e) 
+		protected void dgOperations_SortCommand(object source, System.Web.UI.WebControls.DataGridSortCommandEventArgs e) 
 		{
 			System.Data.DataView dv = SessionManager.Get(Session, "dataObject");
 

@@ -1,0 +1,1 @@
+<%@ Application Inherits="AlneNo.SmartBatch.WebAdmin.Global" Language="C#" %>

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<input type="text" class="TextBox" name="<%= UniqueID %>" placeholder="yyyy-mm-dd" />

@@ -1,0 +1,4 @@
+function fnLoadNewWindow(url) {
+	window.open(url, "_blank");
+	return false;
+}

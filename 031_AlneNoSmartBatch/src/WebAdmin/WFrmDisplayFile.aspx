@@ -1,0 +1,17 @@
+<%@ Page Language="C#" Inherits="AlneNo.SmartBatch.WebAdmin.WFrmDisplayFile" %>
+<%@ Register TagPrefix="uc" TagName="TopNav" Src="~/TopNav.ascx" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+	<title>Output File</title>
+	<link href="Styles.css" rel="stylesheet" type="text/css" />
+	<script type="text/javascript" src="Scripts.js"></script>
+</head>
+<body>
+<form id="Form1" runat="server">
+<uc:TopNav ID="b" runat="server" />
+<asp:Label ID="lblFile" runat="server" CssClass="scrnLabel" /><br />
+<asp:TextBox ID="txtContents" runat="server" TextMode="MultiLine" ReadOnly="True" Rows="30" Columns="120" />
+</form>
+</body>
+</html>
