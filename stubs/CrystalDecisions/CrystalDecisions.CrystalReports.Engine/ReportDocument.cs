@@ -1,5 +1,6 @@
 // Stand-in for Crystal Reports: a report holds its file name, its parameter values and the rows
-// it is given; it renders nothing itself (the viewer lays out the rows).
+// it is given; it renders nothing itself (the viewer lays out the rows). A report file of this
+// stand-in is text: one parameter a line, "name;value kind;discrete or range;prompt".
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ using System.Runtime.CompilerServices;
 using CrystalDecisions.Shared;
 
 [assembly: InternalsVisibleTo("CrystalDecisions.Windows.Forms")]
+[assembly: InternalsVisibleTo("CrystalDecisions.Web")]
 
 namespace CrystalDecisions.CrystalReports.Engine
 {
@@ -38,6 +40,14 @@ namespace CrystalDecisions.CrystalReports.Engine
             if (!File.Exists(filename))
                 throw new FileNotFoundException("Load report failed: the report file does not exist.", filename);
             FileName = filename;
+            foreach (string line in File.ReadAllLines(filename))
+            {
+                string[] part = line.Split(';');
+                if (part.Length == 4)
+                    dataDefinition.ParameterFields.Add(new ParameterFieldDefinition(part[0],
+                        (ParameterValueKind)Enum.Parse(typeof(ParameterValueKind), part[1]),
+                        (DiscreteOrRangeKind)Enum.Parse(typeof(DiscreteOrRangeKind), part[2]), part[3]));
+            }
         }
 
         /// <summary>Takes a DataSet (its first table), a DataTable or any other list of rows.</summary>
@@ -128,6 +138,14 @@ namespace CrystalDecisions.CrystalReports.Engine
             PromptText = "";
             ParameterValueKind = ParameterValueKind.StringParameter;
             DiscreteOrRangeKind = DiscreteOrRangeKind.DiscreteValue;
+        }
+
+        internal ParameterFieldDefinition(string name, ParameterValueKind valueKind, DiscreteOrRangeKind rangeKind, string prompt)
+        {
+            ParameterFieldName = name;
+            PromptText = prompt;
+            ParameterValueKind = valueKind;
+            DiscreteOrRangeKind = rangeKind;
         }
 
         public string ParameterFieldName { get; private set; }
