@@ -26,7 +26,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 			if (!IsPostBack)
 			{
 				txtDomain.Text = Environment.UserDomainName;
-				txtComputer.Text = Environment.MachineName;
+				txtComputer.Text = "local";
 				txtAppName.Text = ApplicationName;
 			}
 		}
