@@ -22,11 +22,24 @@ namespace SmartBatch.Tests.Web
 	{
 		public readonly WebSite Site = new WebSite();
 		public readonly string App = "Web" + Guid.NewGuid().ToString("N").Substring(0, 8);
-		public readonly string EsPort;
-		public readonly string OutputDir;
-		private readonly System.Diagnostics.Process server;
+		public string EsPort;
+		public string OutputDir;
+		private System.Diagnostics.Process server;
 
 		public WebAdminFixture()
+		{
+			try
+			{
+				Start();
+			}
+			catch
+			{
+				Dispose();
+				throw;
+			}
+		}
+
+		private void Start()
 		{
 			XmlDocument config = new XmlDocument();
 			config.Load(Path.Combine(WebSite.OutDir, "esservice.exe.config"));
