@@ -1,11 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Net.Sockets;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Tcp;
 using System.Text.RegularExpressions;
-using System.Xml;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Facade;
 using SmartBatch.Tests.Facade;
@@ -14,17 +10,16 @@ using Xunit;
 namespace SmartBatch.Tests.Web
 {
 	/// <summary>
-	/// The site and the Executive Server it calls (started from out/ as the README starts it, unless
-	/// one already listens on its port), with an application group of its own: an operation, a step
+	/// The site and the Executive Server it calls (started from out/ as the README starts it), with
+	/// an application group of its own: an operation, a step
 	/// and a job, two parameters (one hidden), and an end user's access to the operation.
 	/// </summary>
 	public sealed class WebAdminFixture : IDisposable
 	{
 		public readonly WebSite Site = new WebSite();
 		public readonly string App = "Web" + Guid.NewGuid().ToString("N").Substring(0, 8);
-		public string EsPort;
 		public string OutputDir;
-		private System.Diagnostics.Process server;
+		private ExecutiveServer.Server server;
 
 		public WebAdminFixture()
 		{
@@ -41,22 +36,8 @@ namespace SmartBatch.Tests.Web
 
 		private void Start()
 		{
-			XmlDocument config = new XmlDocument();
-			config.Load(Path.Combine(WebSite.OutDir, "esservice.exe.config"));
-			EsPort = config.SelectSingleNode("//appSettings/add[@key='EsPort']/@value").Value;
-			if (!Listening())
-			{
-				System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono-service",
-					"-d:" + WebSite.OutDir + " -l:" + Path.Combine(WebSite.OutDir, "esservice.lock") + " -m:esservice.exe esservice.exe");
-				info.UseShellExecute = false;
-				info.WorkingDirectory = WebSite.OutDir;
-				info.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + Path.Combine(WebSite.OutDir, "EventLog");
-				server = System.Diagnostics.Process.Start(info);
-				for (int i = 0; i < 120 && !Listening(); i++)
-					System.Threading.Thread.Sleep(500);
-			}
-			if (ChannelServices.GetChannel("tcp") == null)
-				ChannelServices.RegisterChannel(new TcpClientChannel(), false);
+			server = new ExecutiveServer.Server();
+			SmartBatch.Tests.Facade.RemotingTests.RegisterClientChannel();
 
 			Facade<IOperations>("Operations").Add(Client.Operation(App, "op1"));
 			Facade<ISteps>("Steps").Add(Client.Step(App, "st1", "op1"));
@@ -73,30 +54,14 @@ namespace SmartBatch.Tests.Web
 
 		public T Facade<T>(string name)
 		{
-			return (T)Activator.GetObject(typeof(T), "tcp://127.0.0.1:" + EsPort + "/" + name + ".tcp");
-		}
-
-		private bool Listening()
-		{
-			try
-			{
-				using (new TcpClient("127.0.0.1", int.Parse(EsPort)))
-					return true;
-			}
-			catch (SocketException)
-			{
-				return false;
-			}
+			return server.Facade<T>(name);
 		}
 
 		public void Dispose()
 		{
 			Site.Dispose();
 			if (server != null)
-			{
-				System.Diagnostics.Process.Start("kill", File.ReadAllText(Path.Combine(WebSite.OutDir, "esservice.lock")).Trim()).WaitForExit();
-				server.WaitForExit(30000);
-			}
+				server.Dispose();
 		}
 	}
 

@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Web;
 
 namespace SmartBatch.Tests.Web
 {
@@ -106,7 +105,7 @@ namespace SmartBatch.Tests.Web
 			{
 				string type = Attribute(m.Value, "type"), name = Attribute(m.Value, "name");
 				if (name != null && (type == "hidden" || type == "text"))
-					form[name] = HttpUtility.HtmlDecode(Attribute(m.Value, "value") ?? "");
+					form[name] = WebUtility.HtmlDecode(Attribute(m.Value, "value") ?? "");
 				if (name != null && (type == "radio" || type == "checkbox") && m.Value.Contains("checked=\"checked\""))
 					form[name] = Attribute(m.Value, "value") ?? "on";
 			}
@@ -114,14 +113,14 @@ namespace SmartBatch.Tests.Web
 			{
 				Match selected = Regex.Match(m.Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
 				if (selected.Success)
-					form[m.Groups[1].Value] = HttpUtility.HtmlDecode(selected.Groups[1].Value);
+					form[m.Groups[1].Value] = WebUtility.HtmlDecode(selected.Groups[1].Value);
 			}
 			for (int i = 0; i < nameValues.Length; i += 2)
 				form[nameValues[i]] = nameValues[i + 1];
 			StringBuilder body = new StringBuilder();
 			foreach (KeyValuePair<string, string> field in form)
-				body.Append(body.Length == 0 ? "" : "&").Append(HttpUtility.UrlEncode(field.Key)).Append('=').Append(HttpUtility.UrlEncode(field.Value));
-			string action = HttpUtility.HtmlDecode(Attribute(Regex.Match(Html, "<form [^>]*>").Value, "action"));
+				body.Append(body.Length == 0 ? "" : "&").Append(WebUtility.UrlEncode(field.Key)).Append('=').Append(WebUtility.UrlEncode(field.Value));
+			string action = WebUtility.HtmlDecode(Attribute(Regex.Match(Html, "<form [^>]*>").Value, "action"));
 			return Send(new Uri(new Uri(Url), action).ToString(), body.ToString());
 		}
 
@@ -137,7 +136,7 @@ namespace SmartBatch.Tests.Web
 		/// <summary>The text of the element with the id.</summary>
 		public string Text(string id)
 		{
-			return HttpUtility.HtmlDecode(Regex.Match(Html, "id=\"" + id + "\"[^>]*>([^<]*)<").Groups[1].Value);
+			return WebUtility.HtmlDecode(Regex.Match(Html, "id=\"" + id + "\"[^>]*>([^<]*)<").Groups[1].Value);
 		}
 
 		private static string Attribute(string tag, string name)
