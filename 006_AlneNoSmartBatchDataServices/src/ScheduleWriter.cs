@@ -78,13 +78,16 @@ namespace AlneNo.SmartBatch.DataServices
 			return RunsLaterToday(sd) ? DateTime.Today : DateTime.Today.AddDays(1);
 		}
 
-		private static bool RunsLaterToday(ScheduleData sd)
+		/// <summary>
+		/// Whether the schedule has a run left today, after now.
+		/// </summary>
+		public static bool RunsLaterToday(ScheduleData sd)
 		{
 			TimeSpan now = DateTime.Now.TimeOfDay;
 			switch (sd.RunBetween)
 			{
 				case ScheduleRecurringOptions.RunAllTime:
-					return true;
+					return now.Add(TimeSpan.FromMinutes(sd.FreqMinutes)).TotalDays < 1;
 				case ScheduleRecurringOptions.RunBetweenTimes:
 					return sd.EndTime.TimeOfDay > now;
 				case ScheduleRecurringOptions.RunSpecificTimes:

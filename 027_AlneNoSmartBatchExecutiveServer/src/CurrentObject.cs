@@ -479,7 +479,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 Parallel thisParallel = (Parallel)so.parallelList[so.GetParallelListKey(stepData.AppName, od.Name, stepSequence)];
                 if (thisParallel != null)
                 {
-                    if ((int)status != -99)
+                    if ((int)status == -99)
                     {
                         thisParallel.StatusCode = (StatusCodeValue)(-99);
                     }

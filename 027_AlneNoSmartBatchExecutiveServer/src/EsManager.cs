@@ -120,33 +120,11 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		}
 
 		/// <summary>
-		/// True while the schedule has a run left today: its start time, the end of its
-		/// run-between window, or one of its specific times is still ahead.
+		/// True while an enabled schedule whose next run date is today has a run left today.
 		/// </summary>
 		internal static bool ScheduleRunsLaterToday(ScheduleData sd)
 		{
-			DateTime now = DateTime.Now;
-			if (sd == null || !sd.Enabled || sd.NextRunDate.Date != now.Date)
-			{
-				return false;
-			}
-			if (sd.StartTime.TimeOfDay > now.TimeOfDay || sd.RunBetween == ScheduleRecurringOptions.RunAllTime ||
-				(sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes && sd.EndTime.TimeOfDay > now.TimeOfDay))
-			{
-				return true;
-			}
-			if (sd.RunBetween == ScheduleRecurringOptions.RunSpecificTimes && sd.SpecificTimes != null)
-			{
-				foreach (DictionaryEntry de in sd.SpecificTimes)
-				{
-					SpecificTimeData std = (SpecificTimeData)de.Value;
-					if (std.DayOfWeek == (int)now.DayOfWeek && std.SpecificTime.TimeOfDay > now.TimeOfDay)
-					{
-						return true;
-					}
-				}
-			}
-			return false;
+			return sd != null && sd.Enabled && sd.NextRunDate.Date == DateTime.Today && AlneNo.SmartBatch.DataServices.ScheduleWriter.RunsLaterToday(sd);
 		}
 
 		/// <summary>
