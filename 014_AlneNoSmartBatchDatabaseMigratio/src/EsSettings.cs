@@ -31,7 +31,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
             // Takes the directory of the running executable, so esservice.xml must sit beside the
             // program rather than in the working directory.
-            string lPath = Application.ExecutablePath.Substring(0,Application.ExecutablePath.LastIndexOf("\\"));
+            string lPath = Application.ExecutablePath.Substring(0,Application.ExecutablePath.LastIndexOf(Path.DirectorySeparatorChar));
 
             lPath = Path.Combine(lPath, "esservice.xml");
             

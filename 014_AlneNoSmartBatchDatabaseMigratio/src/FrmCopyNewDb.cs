@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using MySql.Data.MySqlClient;
+using AlneNo.SmartBatch.Data;
 
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
@@ -182,7 +183,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 				dsFrom = new DataSet();
 				da.Fill(dsFrom);
 			}
-			else if (sourceDbms == DbmsName.SqlServer)
+			else if (sourceDbms == DbmsName.SQLServer)
 			{
 				if (connFromSql.State == System.Data.ConnectionState.Closed)
 				{
@@ -875,7 +876,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
 			ShowDatabaseExample(this.cbDbTypeSource, this.txtExample, this.txtConnect);
 			if (this.cbDbTypeSource.Text == "SQL Server")
-				this.sourceDbms = DbmsName.SqlServer;
+				this.sourceDbms = DbmsName.SQLServer;
 			else
 				this.sourceDbms = (DbmsName) Enum.Parse(typeof(DbmsName), this.cbDbTypeSource.Text, true);
 		}
@@ -890,7 +891,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
 			ShowDatabaseExample(this.cbDbTypeTarget, this.txtExampleTarget, this.txtConnectTarget);
 			if (this.cbDbTypeTarget.Text == "SQL Server")
-				this.targetDbms = DbmsName.SqlServer;
+				this.targetDbms = DbmsName.SQLServer;
 			else
 				this.targetDbms = (DbmsName) Enum.Parse(typeof(DbmsName), this.cbDbTypeTarget.Text, true);
 		}

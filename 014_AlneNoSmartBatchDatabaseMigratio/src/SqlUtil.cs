@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Data.SqlClient;
 using System.IO;
 using System.Data;
+using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Util;
 using System.Windows.Forms;
 using System.Text;
@@ -515,7 +516,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 		{
 
 			// The service configuration is read from esservice.xml beside the executable.
-			return Path.Combine(System.Windows.Forms.Application.ExecutablePath.Substring(0,System.Windows.Forms.Application.ExecutablePath.LastIndexOf(@"\")),"esservice.xml");
+			return Path.Combine(System.Windows.Forms.Application.ExecutablePath.Substring(0,System.Windows.Forms.Application.ExecutablePath.LastIndexOf(Path.DirectorySeparatorChar)),"esservice.xml");
 		}
 
 		internal static string GetConfigConnect()
@@ -535,7 +536,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			DbmsName dbms =  DbmsName.Access; 
 			
 			if (type.ToLower() == "sql server"  || type.ToLower() == "sqlserver" )
-				dbms = DbmsName.SqlServer;
+				dbms = DbmsName.SQLServer;
 			else 
 			{
 				try
@@ -601,7 +602,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					tryConnect = connect + ";User ID=" + user + ";password=" + pwd;
 				}
 
-				if (dbmsName == DbmsName.SqlServer)
+				if (dbmsName == DbmsName.SQLServer)
 				{			
 					SqlConnection conn = new SqlConnection();
 					conn.ConnectionString = tryConnect;

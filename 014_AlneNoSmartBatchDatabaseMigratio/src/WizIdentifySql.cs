@@ -36,8 +36,8 @@ namespace AlneNo.SmartBatch.DatabaseMigration {
             const bool STOP_PROCESSING = true;
 
             /* Start the Database Manager */
-            string path = Application.ExecutablePath.Substring(0, Application.ExecutablePath.LastIndexOf(@"\"));
-            path = Path.Combine(path, "dbmigration.exe");
+            string path = Application.ExecutablePath.Substring(0, Application.ExecutablePath.LastIndexOf(Path.DirectorySeparatorChar));
+            path = Path.Combine(path, "DbMigration.exe");
 
             // This will prevent the main wizard form from displaying
             // a message when exit is pressed.

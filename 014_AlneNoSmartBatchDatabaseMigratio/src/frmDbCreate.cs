@@ -1193,7 +1193,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
                 }
                 else if (this.cbDbType.Text == "SQL Server")
                 {
-                    this.currentDbms = DbmsName.SqlServer;
+                    this.currentDbms = DbmsName.SQLServer;
                     if (!this.ValidateSqlFields())
                         return;
 
@@ -1524,7 +1524,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
             else if (this.cbDbType.Text == "SQL Server")
             {
                 this.SetVisibilitySQL(true);
-                this.currentDbms = DbmsName.SqlServer;
+                this.currentDbms = DbmsName.SQLServer;
 
                 SetEnabled(this.chkUseIntegrated.CheckState == CheckState.Checked);
             }
