@@ -31,8 +31,8 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 		private SqlUtil sqlUtil = new SqlUtil(string.Empty, string.Empty, string.Empty);
 
 		// OleDB connections
-		private System.Data.OleDb.OleDbConnection connFromOleDb = new System.Data.OleDb.OleDbConnection();
-		private System.Data.OleDb.OleDbConnection connToOleDb = new System.Data.OleDb.OleDbConnection();
+		private System.Data.OleDb.OleDbConnection connFromOleDb = NewOleDbConnection();
+		private System.Data.OleDb.OleDbConnection connToOleDb = NewOleDbConnection();
 
 		// Sql Server connections
 		private System.Data.SqlClient.SqlConnection connFromSql = new System.Data.SqlClient.SqlConnection();
@@ -833,7 +833,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			{
 				// Closing every open connection means the next Copy reassigns connection strings
 				// from the current text, since those are set only while a connection is closed.
-				if (connFromOleDb.State == System.Data.ConnectionState.Open)
+				if (connFromOleDb != null && connFromOleDb.State == System.Data.ConnectionState.Open)
 					connFromOleDb.Close();
 
 				if (connFromSql.State == System.Data.ConnectionState.Open)
@@ -842,7 +842,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 				if (connFromMySql.State == System.Data.ConnectionState.Open)
 					this.connFromMySql.Close();
 
-				if (connToOleDb.State == System.Data.ConnectionState.Open)
+				if (connToOleDb != null && connToOleDb.State == System.Data.ConnectionState.Open)
 					connToOleDb.Close();
 
 				if (connToSql.State == System.Data.ConnectionState.Open)
