@@ -29,9 +29,10 @@ namespace AlneNo.SmartBatch.DatabaseMigration
             
 
 
-            // Takes the directory of the running executable, so esservice.xml must sit beside the
-            // program rather than in the working directory.
-            string lPath = Application.ExecutablePath.Substring(0,Application.ExecutablePath.LastIndexOf(Path.DirectorySeparatorChar));
+            // Takes the directory of the running executable's configuration file, so esservice.xml
+            // must sit beside the program (where the server reads it) rather than in the working
+            // directory.
+            string lPath = Path.GetDirectoryName(System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
 
             lPath = Path.Combine(lPath, "esservice.xml");
             

@@ -515,8 +515,9 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 		static string GetConfigFileName()
 		{
 
-			// The service configuration is read from esservice.xml beside the executable.
-			return Path.Combine(System.Windows.Forms.Application.ExecutablePath.Substring(0,System.Windows.Forms.Application.ExecutablePath.LastIndexOf(Path.DirectorySeparatorChar)),"esservice.xml");
+			// The service configuration is read from esservice.xml beside the executable (and its
+			// configuration file), where the server reads it too.
+			return Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile),"esservice.xml");
 		}
 
 		internal static string GetConfigConnect()
