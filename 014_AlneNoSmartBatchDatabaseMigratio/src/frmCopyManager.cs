@@ -607,6 +607,9 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 				// If the Runbook if found, then copy the runbook
 				if(null != rd && rd.AppName != null && rd.ObjectName != null  && rd.AppName != String.Empty)
 				{
+					// Change the appGroup to the app they selected
+					rd.AppName = cbAppGroupTo.Text;
+
 					// Copy current Runbook file
 					target.Add(rd);
 

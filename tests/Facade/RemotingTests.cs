@@ -47,14 +47,14 @@ namespace SmartBatch.Tests.Facade
 	[Collection("Database")]
 	public class RemotingTests
 	{
-		static string Port;
+		internal static string Port;
 
 		/// <summary>
 		/// The server runs in an application domain of its own, named as the service runs under
 		/// mono-service, so that the facades there are reached only over tcp. Its configuration
 		/// takes a port that is free on this machine.
 		/// </summary>
-		static void StartServer()
+		internal static void StartServer()
 		{
 			if (Port != null)
 				return;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
@@ -7,31 +8,38 @@ using System.Windows.Forms;
 namespace SmartBatch.Tests.Wizard
 {
 	/// <summary>
-	/// Drives the program's forms as a user does: on a UI thread of their own, answering the message
-	/// boxes they show and keeping the messages. Forms are drawn by one test at a time, as the
-	/// drawing library does not take two threads at once.
+	/// Drives the program's forms as a user does: on one UI thread, as in the program, answering
+	/// the message boxes they show and keeping the messages.
 	/// </summary>
 	static class Ui
 	{
-		static readonly object drawing = new object();
+		static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+
+		static Ui()
+		{
+			Thread thread = new Thread(() =>
+			{
+				foreach (Action action in work.GetConsumingEnumerable())
+					action();
+			});
+			thread.IsBackground = true;
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+		}
 
 		public static void Run(Action body)
 		{
-			lock (drawing)
-				RunAlone(body);
-		}
-
-		static void RunAlone(Action body)
-		{
 			Exception failure = null;
-			Thread thread = new Thread(() =>
+			using (ManualResetEvent done = new ManualResetEvent(false))
 			{
-				try { body(); }
-				catch (Exception e) { failure = e; }
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			thread.Join();
+				work.Add(() =>
+				{
+					try { body(); }
+					catch (Exception e) { failure = e; }
+					finally { done.Set(); }
+				});
+				done.WaitOne();
+			}
 			if (failure != null)
 				throw new Exception(failure.Message, failure);
 		}
