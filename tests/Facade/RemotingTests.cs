@@ -67,14 +67,23 @@ namespace SmartBatch.Tests.Facade
 			File.WriteAllText(setup.ConfigurationFile, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Server.config")).Replace("3240", port));
 			AppDomain server = AppDomain.CreateDomain("esservice.exe", null, setup);
 			((ServerDomain)server.CreateInstanceAndUnwrap(typeof(ServerDomain).Assembly.FullName, typeof(ServerDomain).FullName)).Start();
+			RegisterClientChannel();
+			Port = port;
+		}
 
+		/// <summary>
+		/// The client's tcp channel, which also takes the facades' event calls back.
+		/// </summary>
+		internal static void RegisterClientChannel()
+		{
+			if (ChannelServices.GetChannel("tcp") != null)
+				return;
 			Hashtable properties = new Hashtable();
 			properties["port"] = 0;
 			properties["bindTo"] = "127.0.0.1";
 			BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
 			provider.TypeFilterLevel = TypeFilterLevel.Full;
 			ChannelServices.RegisterChannel(new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), provider), false);
-			Port = port;
 		}
 
 		static T Get<T>(string name)
