@@ -76,14 +76,17 @@ namespace SmartBatch.Tests.Facade
 		/// </summary>
 		internal static void RegisterClientChannel()
 		{
-			if (ChannelServices.GetChannel("tcp") != null)
-				return;
-			Hashtable properties = new Hashtable();
-			properties["port"] = 0;
-			properties["bindTo"] = "127.0.0.1";
-			BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
-			provider.TypeFilterLevel = TypeFilterLevel.Full;
-			ChannelServices.RegisterChannel(new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), provider), false);
+			lock (typeof(ChannelServices))
+			{
+				if (ChannelServices.GetChannel("tcp") != null)
+					return;
+				Hashtable properties = new Hashtable();
+				properties["port"] = 0;
+				properties["bindTo"] = "127.0.0.1";
+				BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
+				provider.TypeFilterLevel = TypeFilterLevel.Full;
+				ChannelServices.RegisterChannel(new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), provider), false);
+			}
 		}
 
 		static T Get<T>(string name)
