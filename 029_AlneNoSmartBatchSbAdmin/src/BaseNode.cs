@@ -165,6 +165,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             try
             {
                 lv.Items.Clear();
+                lv.View = View.Details;
                 if (lv.Columns.Count != columns.Length || lv.Columns[0].Text != columns[0])
                 {
                     lv.Columns.Clear();

@@ -30,6 +30,9 @@ namespace AlneNo.SmartBatch.SbAdmin
         {
             tbObject.DropDownItems.AddRange(new ToolStripItem[] { mnuOperations, mnuSteps, mnuJobs, mnuAuditInfo });
             tbObject.DropDownItemClicked += ObjectClicked;
+            // The button shows the checked type, also when the main window checks the saved one.
+            foreach (ToolStripMenuItem item in tbObject.DropDownItems)
+                item.CheckedChanged += delegate(object sender, EventArgs e) { if (((ToolStripMenuItem)sender).Checked) tbObject.Text = ((ToolStripMenuItem)sender).Text; };
             ToolStripDropDownButton tbDate = new ToolStripDropDownButton("Date");
             tbDate.DropDownItems.AddRange(new ToolStripItem[] { mnuNone, mnuExact, mnuStartWith });
             tbDate.DropDownItemClicked += delegate(object sender, ToolStripItemClickedEventArgs e) { Check(tbDate, e.ClickedItem); };
@@ -38,6 +41,8 @@ namespace AlneNo.SmartBatch.SbAdmin
             tbAutoList.CheckOnClick = true;
             tbAutoList.ToolTipText = "List when the tab or the application group is selected";
             TxtFilter.ToolTipText = "Regular expression";
+            // Mono sizes an empty tool strip text box to nothing.
+            TxtFilter.TextBox.MinimumSize = new System.Drawing.Size(100, 0);
 
             ToolStrip ts = new ToolStrip();
             ts.GripStyle = ToolStripGripStyle.Hidden;
@@ -76,7 +81,6 @@ namespace AlneNo.SmartBatch.SbAdmin
         private void ObjectClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             Check(tbObject, e.ClickedItem);
-            tbObject.Text = e.ClickedItem.Text;
             if (e.ClickedItem == mnuSteps)
                 listType = HistoryListType.Step;
             else if (e.ClickedItem == mnuJobs)

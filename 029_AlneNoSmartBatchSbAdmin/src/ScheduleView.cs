@@ -152,6 +152,8 @@ namespace AlneNo.SmartBatch.SbAdmin
                 MyCheckBox.Text = text;
                 MyCheckBox.AutoSize = true;
                 MyCheckBox.Checked = true;
+                // Mono scales the box with the main window but not its place on the strip.
+                MyCheckBox.SizeChanged += delegate { MyCheckBox.Size = Size; };
             }
 
             internal CheckBox MyCheckBox
@@ -170,7 +172,9 @@ namespace AlneNo.SmartBatch.SbAdmin
             {
                 MyNumericUpDown.Minimum = minimum;
                 MyNumericUpDown.Maximum = maximum;
-                MyNumericUpDown.Width = 60;
+                // Mono sizes the box to nothing, and scales it as the check box above.
+                MyNumericUpDown.MinimumSize = new Size(60, 0);
+                MyNumericUpDown.SizeChanged += delegate { MyNumericUpDown.Size = Size; };
             }
 
             internal NumericUpDown MyNumericUpDown

@@ -30,6 +30,8 @@ namespace AlneNo.SmartBatch.SbAdmin
             cbFilterOn.Items.AddRange(StatusNode.Columns);
             cbFilterOn.SelectedIndex = 0;
             TxtFilter.ToolTipText = "Regular expression";
+            // Mono sizes an empty tool strip text box to nothing.
+            TxtFilter.TextBox.MinimumSize = new System.Drawing.Size(100, 0);
             ts.Items.AddRange(new ToolStripItem[] {
                 new ToolStripButton("List", null, delegate { ReList(); }),
                 new ToolStripSeparator(), new ToolStripLabel("Refresh (seconds)"), cbRefresh,

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -11,6 +13,7 @@ using System.Windows.Forms;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Facade;
 using AlneNo.SmartBatch.SbAdmin;
+using AlneNo.SmartBatch.SbAdmin.Properties;
 using AlneNo.SmartBatch.Util;
 using SmartBatch.Tests.DataServices;
 using Xunit;
@@ -64,24 +67,37 @@ namespace SmartBatch.Tests.Gui
 		}
 
 		/// <summary>
-		/// Runs action, answering each message box it shows with its OK button.
+		/// Runs action, answering each message box it shows with its button of that text.
 		/// </summary>
-		public static T Answering<T>(Func<T> action)
+		public static T Answering<T>(Func<T> action, string button = "OK")
 		{
 			using (new System.Threading.Timer(delegate
 			{
 				foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
 					if (f.GetType().Name.Contains("MessageBox"))
-						f.BeginInvoke((Action)delegate { f.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick(); });
+						f.BeginInvoke((Action)delegate { f.Controls.OfType<Button>().First(b => b.Text == button).PerformClick(); });
 			}, null, 500, 500))
 			{
 				return action();
 			}
 		}
 
-		public static void Answering(Action action)
+		public static void Answering(Action action, string button = "OK")
 		{
-			Answering<object>(() => { action(); return null; });
+			Answering<object>(() => { action(); return null; }, button);
+		}
+
+		/// <summary>
+		/// A control or value that a form keeps to itself.
+		/// </summary>
+		public static object Field(object o, string name)
+		{
+			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+		}
+
+		public static void Call(object o, string method)
+		{
+			o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, null);
 		}
 
 		public static string[] Column(ListView lv, int column)
@@ -153,8 +169,37 @@ namespace SmartBatch.Tests.Gui
 			window.Form.tvMain.Nodes.Remove(folder);
 		}
 
+		static string[] Names(string appName)
+		{
+			return Facade(FacadeUrl.Operations).Items(appName).Values.Cast<OperationData>().Select(d => d.Name).ToArray();
+		}
+
 		[Fact]
-		public void StatusListsTheGroupsEntriesThroughItsFilter()
+		public void ToolbarRefreshAndDeleteActOnTheServer()
+		{
+			string name = Db.Unique("Op");
+			FrmMain form = window.Form;
+			ToolStrip tb = (ToolStrip)MainWindow.Field(form, "tbMain");
+			TreeNode group = form.tvMain.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Default");
+			form.tvMain.SelectedNode = group.Nodes[0];
+			Facade(FacadeUrl.Operations).Add(new OperationData { AppName = "Default", Name = name, Description = "deleted", OperationText = "/bin/echo" });
+
+			tb.Items[(int)ToolBarImages.iltbRefresh].PerformClick();
+			// Mono's list has selected items only once it has a window.
+			Assert.NotEqual(IntPtr.Zero, form.lvMain.Handle);
+			ListViewItem item = form.lvMain.Items.Cast<ListViewItem>().Single(i => i.Text == name);
+			item.Selected = true;
+			Assert.True(tb.Items[(int)ToolBarImages.iltbDelete].Enabled);
+			MainWindow.Answering(() => tb.Items[(int)ToolBarImages.iltbDelete].PerformClick(), "Cancel");
+			Assert.Contains(name, Names("Default"));
+
+			MainWindow.Answering(() => tb.Items[(int)ToolBarImages.iltbDelete].PerformClick());
+			Assert.DoesNotContain(name, Names("Default"));
+			Assert.DoesNotContain(name, MainWindow.Column(form.lvMain, 0));
+		}
+
+		[Fact]
+		public void StatusListsTheGroupsEntriesThroughItsFilterAndRefreshes()
 		{
 			string appName = Db.Unique("App");
 			IStatus status = (IStatus)Activator.GetObject(typeof(IStatus), Remote.Url(FacadeUrl.Status.ToString()));
@@ -173,6 +218,19 @@ namespace SmartBatch.Tests.Gui
 			node.FillList(appName, false);
 			Assert.Equal(2, control.LvStatus.Items.Count);
 			Assert.False(node.statusTimer.Enabled);
+
+			control.SetRefreshInterval("5");
+			node.FillList(appName, true);
+			Assert.Equal(5000, node.statusTimer.Interval);
+			status.Update(new StatusData { AppName = appName, Computer = "vm", ObjectType = "Job", ObjectName = "Monthly", StatusCode = StatusCodeValue.Hold });
+			node.statusTimer.Interval = 100;
+			for (int i = 0; i < 100 && control.LvStatus.Items.Count < 3; i++)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(50);
+			}
+			node.statusTimer.Enabled = false;
+			Assert.Contains("Monthly", MainWindow.Column(control.LvStatus, 1));
 		}
 
 		[Fact]
@@ -199,6 +257,164 @@ namespace SmartBatch.Tests.Gui
 			control.mnuExact.Checked = false;
 			Assert.Equal(new[] { day.AddDays(1).ToString() }, MainWindow.Column(control.LvHistory, 0));
 
+			history.Add(new HistoryData { AppName = appName, ObjectType = "Step", ObjectName = "Load", StepName = "Load",
+										  LogEventCd = (int)HistoryEvents.CompletedStep, EntryDate = day });
+			control.listType = HistoryListType.Step;
+			node.FillList(appName, true);
+			Assert.Empty(control.LvHistory.Items);
+			control.TxtFilter.Text = "load";
+			node.FillList(appName, true);
+			control.TxtFilter.Text = "";
+			control.listType = HistoryListType.Operation;
+			Assert.Equal(new[] { "Load" }, MainWindow.Column(control.LvHistory, 3));
+		}
+
+		[Fact]
+		public void HistoryChartCountsTheMonthsAndDrawsThem()
+		{
+			IHistory history = (IHistory)Activator.GetObject(typeof(IHistory), Remote.Url(FacadeUrl.History.ToString()));
+			history.Add(new HistoryData { AppName = Db.Unique("App"), ObjectType = "Job", ObjectName = "Nightly",
+										  LogEventCd = (int)HistoryEvents.CompletedJob, EntryDate = new DateTime(2041, 3, 3) });
+			HistoryChartControl chart = window.Form.cntlHistoryChart;
+			chart.Size = new Size(600, 400);
+
+			chart.Reset();
+			Assert.Contains("2041-03", MainWindow.Column((ListView)MainWindow.Field(chart, "lvCounts"), 0));
+			Control panel = (Control)MainWindow.Field(chart, "chart");
+			using (Bitmap bmp = new Bitmap(panel.Width, panel.Height))
+			{
+				panel.DrawToBitmap(bmp, new Rectangle(Point.Empty, panel.Size));
+				int fill = HistoryChartControl.frmChartOptions.btnSelectFillColorX.SelectedColor.ToArgb();
+				Assert.Contains(Enumerable.Range(0, panel.Width), x => bmp.GetPixel(x, panel.Height - 20).ToArgb() == fill);
+			}
+		}
+
+		[Fact]
+		public void ScheduleListAndResourceViewShowTodaysScheduledItems()
+		{
+			string appName = Db.Unique("App");
+			DateTime today = DateTime.Today;
+			Facade(FacadeUrl.Schedules).Add(new ScheduleData { AppName = appName, SchedName = "Nightly", Description = "nightly", FrequencyType = ScheduleTypes.Weekly,
+															   DayOfWeek = ScheduleOnDayOfWeek.DOWDay, Enabled = true, StartTime = today.AddHours(23).AddMinutes(59), SpecificTimes = new SortedList() });
+			Facade(FacadeUrl.Operations).Add(new OperationData { AppName = appName, Name = "Backup", Description = "backs up", OperationText = "/bin/echo", Enabled = true, SchedName = "Nightly" });
+			Facade(FacadeUrl.Operations).Add(new OperationData { AppName = appName, Name = "Idle", Description = "not scheduled", OperationText = "/bin/echo", Enabled = true });
+
+			new StatusScheduleNode().FillList(appName);
+			ListView lv = (ListView)MainWindow.Field(window.Form, "lvScheduled");
+			Assert.Equal(new[] { "Backup" }, MainWindow.Column(lv, 0));
+			Assert.Equal(View.Details, lv.View);
+
+			ScheduleView view = window.Form.cntlSchedView;
+			view.udDays.MyNumericUpDown.Value = 1;
+			view.udMaxItems.MyNumericUpDown.Value = 100;
+			FrmMain.CurrentAppName = appName;
+			try
+			{
+				view.Init();
+			}
+			finally
+			{
+				FrmMain.CurrentAppName = "Default";
+			}
+			ComponentGo.Calendars.CalendarItem item = view.rs.Items.Single();
+			Assert.Equal("Backup", item.Resource);
+			Assert.Equal(today.AddHours(23).AddMinutes(59), item.Start);
+		}
+
+		[Fact]
+		public void RunbookIsSavedReloadedAndDeleted()
+		{
+			string name = Db.Unique("Op");
+			FrmMain.CurrentAppName = "Default";
+			IRunbooks runbooks = (IRunbooks)Activator.GetObject(typeof(IRunbooks), Remote.Url("Runbooks"));
+			FrmRunbook form = new FrmRunbook("Default", "Operation", name);
+			object editor = MainWindow.Field(form, "htmlRunbook");
+			PropertyInfo body = editor.GetType().GetProperty("BodyHtml");
+			body.SetValue(editor, "Restart it.");
+			form.Show();
+			form.btnOk.PerformClick();
+			Assert.False(form.Visible);
+
+			form = new FrmRunbook("Default", "Operation", name);
+			editor = MainWindow.Field(form, "htmlRunbook");
+			Assert.Equal("Restart it.", body.GetValue(editor));
+			body.SetValue(editor, "Restart it twice.");
+			form.Show();
+			form.btnOk.PerformClick();
+			Assert.Equal("Restart it twice.", runbooks.Item("Default", name, "Operation", "General").UserText);
+
+			form = new FrmRunbook("Default", "Operation", name);
+			form.Show();
+			form.btnDelete.PerformClick();
+			form.Close();
+			Assert.Equal("", runbooks.Item("Default", name, "Operation", "General").ObjectName);
+		}
+
+		[Fact]
+		public void NotificationSetupSavesTheMailSettings()
+		{
+			INotifyConfigs configs = (INotifyConfigs)Activator.GetObject(typeof(INotifyConfigs), Remote.Url("NotifyConfigs"));
+			NotifyConfigData original = configs.Item("Default");
+			string user = Db.Unique("mail");
+			try
+			{
+				FrmNotifySetup form = new FrmNotifySetup("Default");
+				Assert.False(form.btnOk.Enabled);
+				string[] boxes = { "txtSendFrom", "txtMailServerName", "txtMailServerPort", "txtMailUserName", "txtPassword" };
+				string[] values = { "batch@example.org", "127.0.0.1", "2525", user, "secret" };
+				for (int i = 0; i < boxes.Length; i++)
+					((Control)MainWindow.Field(form, boxes[i])).Text = values[i];
+				Assert.True(form.btnOk.Enabled);
+				form.Show();
+				form.btnOk.PerformClick();
+
+				NotifyConfigData saved = configs.Item("Default");
+				Assert.Equal(user, saved.SmtpUserName);
+				Assert.NotEqual("secret", saved.SmtpPassword);
+				form = new FrmNotifySetup("Default");
+				Assert.Equal("secret", ((Control)MainWindow.Field(form, "txtPassword")).Text);
+			}
+			finally
+			{
+				if (original == null)
+					configs.Delete(configs.Item("Default"));
+				else
+					configs.Update(original);
+			}
+		}
+
+		[Fact]
+		public void ThemeDropDownChangesThePaletteAndListColours()
+		{
+			FrmMain form = window.Form;
+			ToolStripDropDownButton themes = (ToolStripDropDownButton)MainWindow.Field(form, "cbThemes");
+			themes.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Office Blue").PerformClick();
+			Color blue = form.BackColor;
+
+			themes.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Sparkle Orange").PerformClick();
+			Assert.Equal("Sparkle Orange", themes.Text);
+			Assert.NotEqual(blue, form.BackColor);
+			Assert.Equal(Color.FromArgb(FrmMain.LvOrangeBackRed, FrmMain.LvOrangeBackGreen, FrmMain.LvOrangeBackBlue), FrmMain.LvBackColor);
+		}
+
+		[Fact]
+		public void WindowLayoutIsSavedAndRestoredInTheUsersSettingsFile()
+		{
+			FrmMain form = window.Form;
+			form.WindowState = FormWindowState.Normal;
+			form.Location = new Point(40, 50);
+			form.Size = new Size(900, 700);
+			MainWindow.Call(form, "SaveState");
+
+			form.Location = new Point(0, 0);
+			form.Size = new Size(500, 400);
+			Settings.Default.MainFormSize = form.Size;
+			Settings.Default.Reload();
+			Settings.Default.MainFormState = FormWindowState.Minimized;
+			MainWindow.Call(form, "RestoreState");
+			Assert.Equal(new Point(40, 50), form.Location);
+			Assert.Equal(new Size(900, 700), form.Size);
+			Assert.Equal(FormWindowState.Normal, form.WindowState);
 		}
 
 		[Fact]
