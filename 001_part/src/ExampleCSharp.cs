@@ -22,7 +22,7 @@ public class ExampleCSharp
       
    MyTrace.SetDefaultListner(currentDir,logFile,32768,"Samples");
    // Get the configuration so we can use .Net Remoting 
-   String configFile = Process.GetCurrentProcess().MainModule.FileName + ".config";
+   String configFile = System.Reflection.Assembly.GetEntryAssembly().Location + ".config";
    // Must run before Activator.GetObject so the remoting channels from the config file exist.
    RemotingConfiguration.Configure(configFile,false);
    

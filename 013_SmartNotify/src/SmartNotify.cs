@@ -58,13 +58,13 @@ namespace SmartNotify
 		{
 
 			#region Handle Logging
-            string exeFullPath = Process.GetCurrentProcess().MainModule.FileName; // Contains drive + path + file name
+            string exeFullPath = Assembly.GetEntryAssembly().Location; // Contains drive + path + file name
             // The folder is derived from the executable's own location, e.g.
             // C:\Jobs\SmartNotify.exe gives C:\Jobs\SmartNotify\Logs\ is wrong; it gives
             // C:\Jobs\SmartNotifyLogs\, so logs stay beside the tool whatever the working
             // directory.
-            string logPath = exeFullPath.Substring(0, exeFullPath.LastIndexOf("\\") + 1) + "SmartNotifyLogs\\"; // substring 0 to last "\" + 1
-			string logFile = exeFullPath.Substring(exeFullPath.LastIndexOf("\\") + 1, exeFullPath.Length - exeFullPath.LastIndexOf("\\") - 1); // file name after last "\"
+            string logPath = exeFullPath.Substring(0, exeFullPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1) + "SmartNotifyLogs" + System.IO.Path.DirectorySeparatorChar; // substring 0 to last "\" + 1
+			string logFile = exeFullPath.Substring(exeFullPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1, exeFullPath.Length - exeFullPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar) - 1); // file name after last "\"
 			// The app setting overrides the 16 MB default; a non-numeric value throws here, before
 			// logging is set up, and is caught in DoProcess.
 			int maxLogSize = Convert.ToInt32(Configuration.GetStringAppSetting("MaxLogFileSize", MaxLogFileSize.ToString()));

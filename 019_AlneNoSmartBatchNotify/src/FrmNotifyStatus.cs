@@ -277,17 +277,17 @@ namespace AlneNo.SmartBatch.Notify
 
 				string logName;
 
-				exeName = Process.GetCurrentProcess().MainModule.FileName;
+				exeName = Assembly.GetEntryAssembly().Location;
 
-				logName = Process.GetCurrentProcess().MainModule.FileName;
+				logName = Assembly.GetEntryAssembly().Location;
 
-				exeName = exeName.Substring(exeName.LastIndexOf("\\") + 1, exeName.Length - exeName.LastIndexOf("\\") - 5);
+				exeName = exeName.Substring(exeName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1, exeName.Length - exeName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) - 5);
 
 				Process [] me = Process.GetProcessesByName(exeName);
 
-				logName = logName.Substring(0, logName.LastIndexOf("\\") + 1) + "NotificationServerLogs\\";
+				logName = logName.Substring(0, logName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1) + "NotificationServerLogs" + System.IO.Path.DirectorySeparatorChar;
 
-				string logFile = exeName.Substring(exeName.LastIndexOf("\\") + 1, exeName.Length - exeName.LastIndexOf("\\") - 1);
+				string logFile = exeName.Substring(exeName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1, exeName.Length - exeName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) - 1);
 
 				int maxLogSize = Convert.ToInt32(Configuration.GetStringAppSetting("MaxLogSize",MAX_LOG_SIZE.ToString()));
 

@@ -83,11 +83,11 @@ namespace AlneNo.SmartBatch.Notify
         {
             // Only a value that Convert.ToBoolean reads as true enables polling. A missing key
             // falls back to "false", which returns 0.
-            if ((Convert.ToBoolean(Configuration.GetStringAppSetting("UseDelayTime", "false"))) == false)
+            if ((Convert.ToBoolean(AlneNo.SmartBatch.Util.Configuration.GetStringAppSetting("UseDelayTime", "false"))) == false)
             {
                 return 0;
             }
-            return Configuration.GetIntAppSetting("DelayTime", 0);
+            return AlneNo.SmartBatch.Util.Configuration.GetIntAppSetting("DelayTime", 0);
         }
 
         #endregion
@@ -535,8 +535,10 @@ namespace AlneNo.SmartBatch.Notify
                     frmNotifyStatus.AddToStatus(Msg.GetMsg(139));
 
                     // Passing -1 for both sizes asks Windows to trim the process working set once
-                    // per pass. The loop ends only when a read returns null or an empty list.
-                    SetProcessWorkingSetSize(System.Diagnostics.Process.GetCurrentProcess().Handle, -1, -1);
+                    // per pass (other systems have no such call). The loop ends only when a read
+                    // returns null or an empty list.
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                        SetProcessWorkingSetSize(System.Diagnostics.Process.GetCurrentProcess().Handle, -1, -1);
 
                 } while (messages != null && messages.Count != 0);
             }

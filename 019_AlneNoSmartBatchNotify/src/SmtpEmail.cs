@@ -63,9 +63,9 @@ namespace AlneNo.SmartBatch.Notify
 			// Computed once per process; the empty string marks the value as not yet set.
 			if (myDir == string.Empty)
 			{
-				myDir = Process.GetCurrentProcess().MainModule.FileName;
+				myDir = System.Reflection.Assembly.GetEntryAssembly().Location;
 				// Strips the file name, e.g. "C:\Apps\NS\Notify.exe" becomes "C:\Apps\NS".
-				myDir = myDir.Substring(0, myDir.LastIndexOf("\\"));
+				myDir = myDir.Substring(0, myDir.LastIndexOf(Path.DirectorySeparatorChar));
 				
 				// Downloaded log and attachment copies are written under an "Attachments" folder
 				// beside the executable, created on first use.
@@ -151,7 +151,7 @@ namespace AlneNo.SmartBatch.Notify
 
 		    // Only the file name part is kept, e.g. "D:\Logs\opp.log" becomes "<exe
 		    // dir>\Attachments\opp.log".
-		    appLogFileName = Path.Combine(GetMyDir(), nd.FileName.Substring(nd.FileName.LastIndexOf("\\") + 1));
+		    appLogFileName = Path.Combine(GetMyDir(), nd.FileName.Substring(nd.FileName.LastIndexOf(Path.DirectorySeparatorChar) + 1));
 
 		    FileInfoData fileInfoData = iFileData.GetApplicationLogFile(iHistoryData);
 
@@ -213,10 +213,10 @@ namespace AlneNo.SmartBatch.Notify
 		/// </summary>
 		private static string GetBodyHtml()
 		{
-			// The template path depends on the notification type, e.g. OperationFailure maps to
-			// NotifyHtml\NotifyOperationFailure.html under the startup path.
-			string fileName = new StringBuilder().Append(Application.StartupPath)
-				.Append("\\NotifyHtml\\Notify").Append(nd.Type.ToString()).Append(".html").ToString();
+			// The template path depends on the notification type, e.g. Failed maps to
+			// NotifyHtml\NotifyFailed.html under the startup path.
+			string fileName = new StringBuilder().Append(Application.StartupPath).Append(Path.DirectorySeparatorChar)
+				.Append("NotifyHtml").Append(Path.DirectorySeparatorChar).Append("Notify").Append(nd.Type.ToString()).Append(".html").ToString();
 
 			if (!File.Exists(fileName))
 			{
@@ -322,7 +322,7 @@ namespace AlneNo.SmartBatch.Notify
 		  {
 		    fileUtil = new FileUtil();
 
-			attachFileName = Path.Combine(GetMyDir(), nd.AttachFileName.Substring(nd.AttachFileName.LastIndexOf("\\") + 1));
+			attachFileName = Path.Combine(GetMyDir(), nd.AttachFileName.Substring(nd.AttachFileName.LastIndexOf(Path.DirectorySeparatorChar) + 1));
 			
 			// The original full path is passed on, so the path is resolved on the machine that
 			// owns the file.

@@ -67,12 +67,12 @@ namespace AlneNo.SmartBatch.SmartDeleteHistory
 
 		private bool ProcessArgs(string[] args)
 		{
-			string MAINPROCESS = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+			string MAINPROCESS = Assembly.GetEntryAssembly().Location;
 			// The log folder is a SmartDeleteHistoryLogs subfolder beside the running executable.
-			string IMPORT_LOG_PATH = MAINPROCESS.Substring(0,MAINPROCESS.LastIndexOf(@"\"))+ @"\SmartDeleteHistoryLogs" + @"\";
+			string IMPORT_LOG_PATH = MAINPROCESS.Substring(0,MAINPROCESS.LastIndexOf(System.IO.Path.DirectorySeparatorChar))+ System.IO.Path.DirectorySeparatorChar + "SmartDeleteHistoryLogs" + System.IO.Path.DirectorySeparatorChar;
 			
 			// The log file takes the executable's file name, with ".exe" replaced by ".log" below.
-			string IMPORT_LOG_FILE = MAINPROCESS.Substring((MAINPROCESS.LastIndexOf(@"\"))+1,MAINPROCESS.Length-(MAINPROCESS.LastIndexOf(@"\")) -1);
+			string IMPORT_LOG_FILE = MAINPROCESS.Substring((MAINPROCESS.LastIndexOf(System.IO.Path.DirectorySeparatorChar))+1,MAINPROCESS.Length-(MAINPROCESS.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) -1);
 			
 			//get the configuration file elements using the common configuration class "Configration"
 			int maxLogFileSize = Convert.ToInt32(Configuration.GetStringAppSetting("MaxLogFileSize", MaxLogFileSize.ToString()));
@@ -136,8 +136,16 @@ namespace AlneNo.SmartBatch.SmartDeleteHistory
 			endDate = new DateTime(DateTime.Now.Year,DateTime.Now.Month, DateTime.Now.Day,23,59,59);
 			
 			}
-		// The start date is always 1900-01-01, so everything up to the cut-off is deleted.
+		// The start date is 1900-01-01 unless StartDate is given; EndDate replaces the cut-off.
 		startDate = new DateTime(1900,1,1,0,0,0);
+			if (startDateString != null && startDateString.Trim().Length != 0)
+			{
+				startDate = Convert.ToDateTime(startDateString);
+			}
+			if (endDateString != null && endDateString.Trim().Length != 0)
+			{
+				endDate = Convert.ToDateTime(endDateString);
+			}
 			// Get app group name.
 			appName = ParameterParser.GetPostfixText("appName=", args);
 			if (appName == null || appName.Trim().Length == 0)

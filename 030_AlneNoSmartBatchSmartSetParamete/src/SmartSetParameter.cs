@@ -78,11 +78,11 @@ namespace AlneNo.SmartBatch.SmartSetParameter
      
         internal bool ProcessSetParameter(String[] args) 
         {
-            string exeName = Process.GetCurrentProcess().MainModule.FileName;
+            string exeName = Assembly.GetEntryAssembly().Location;
             // Logs go to a SmartSetParameterLogs folder beside the executable, e.g. C:\Tools\X.exe
             // gives C:\Tools\SmartSetParameterLogs\.
-            string logDir = exeName.Substring(0,exeName.LastIndexOf("\\") + 1) + "SmartSetParameterLogs\\";
-            string name = exeName.Substring(exeName.LastIndexOf("\\") + 1,exeName.Length - exeName.LastIndexOf("\\") - 1);
+            string logDir = exeName.Substring(0,exeName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1) + "SmartSetParameterLogs" + System.IO.Path.DirectorySeparatorChar;
+            string name = exeName.Substring(exeName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1,exeName.Length - exeName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) - 1);
             // A non-numeric setting makes Convert throw before the log listener exists.
             int maxLogFileSize = Convert.ToInt32(Configuration.GetStringAppSetting("MaxLogFileSize",MaxLogFileSize.ToString()));
 

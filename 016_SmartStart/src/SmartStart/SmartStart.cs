@@ -154,11 +154,11 @@ namespace SmartStart
     {
       try
       {
-          string baseDir = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+          string baseDir = Assembly.GetEntryAssembly().Location;
           // The log folder is SmartStartLogs beside the executable. The log name is the exe file
           // name with ".exe" replaced, e.g. SmartStart.exe gives SmartStart.log.
-          string logFilePath = baseDir.Substring(0,baseDir.LastIndexOf("\\")+1)+"SmartStartLogs\\";
-          string urlLogFileName = baseDir.Substring(baseDir.LastIndexOf("\\")+1,baseDir.Length-baseDir.LastIndexOf("\\")-1);
+          string logFilePath = baseDir.Substring(0,baseDir.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1)+"SmartStartLogs"+System.IO.Path.DirectorySeparatorChar;
+          string urlLogFileName = baseDir.Substring(baseDir.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1,baseDir.Length-baseDir.LastIndexOf(System.IO.Path.DirectorySeparatorChar)-1);
           // Convert.ToInt32 throws on a non-numeric setting. The outer catch then logs it, even
           // though the listener may not be set up yet.
           Int32 maxLogFileSize = Convert.ToInt32(Configuration.GetStringAppSetting("MaxLogFileSize",MaxLogFileSize.ToString()));
