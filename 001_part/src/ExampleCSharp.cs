@@ -34,9 +34,10 @@ public class ExampleCSharp
    }
     
    //--------------------------------START MODULE---------------------
-   // Return a proxy object to the AlneNo.SmartBatch.Facade.Operations Remote Object
+   // Return a proxy object to the AlneNo.SmartBatch.Facade.Operations Remote Object on this
+   // computer ("local"; Mono resolves the computer's own name to its network address only)
    Operations operations = 
-    (Operations)Activator.GetObject(typeof(IFacade),Remote.Url("Operations",Environment.MachineName,"3230"));
+    (Operations)Activator.GetObject(typeof(IFacade),Remote.Url("Operations","local","3230"));
     
     OperationData operation = new OperationData();
     operation.Name = "test";

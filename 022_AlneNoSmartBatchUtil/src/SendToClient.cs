@@ -36,14 +36,15 @@ namespace AlneNo.SmartBatch.Util
         }
 
         /// <summary>
-        /// Wakes the local Notification Server with the SBNT code. Returns true only when the
-        /// connection opened and the code was written.
+        /// Wakes the local Notification Server with the SBNT code at the address it listens on
+        /// (NotifyUtil.GetIPAddress; Mono resolves this computer's name to its network address
+        /// only). Returns true only when the connection opened and the code was written.
         /// </summary>
         internal static bool SendWakeupNS()
         {
             string sendStatus = null;
             MyTrace.WriteLineError("SendWakeupNS - started");
-            return SendWakeup(GetPort(), Environment.MachineName, ref sendStatus, NotifyMessageCode.SBNT);
+            return SendWakeup(GetPort(), NotifyUtil.GetIPAddress().ToString(), ref sendStatus, NotifyMessageCode.SBNT);
         }
 
         /// <summary>
@@ -182,7 +183,7 @@ namespace AlneNo.SmartBatch.Util
         {
             // sendStatus stays empty on success, so it is logged only when the send failed.
             string sendStatus = string.Empty;
-            SendWakeup(GetPort(), Environment.MachineName, ref sendStatus, NotifyMessageCode.NSStop);
+            SendWakeup(GetPort(), NotifyUtil.GetIPAddress().ToString(), ref sendStatus, NotifyMessageCode.NSStop);
             if (sendStatus.Length > 0)
                 MyTrace.WriteLineInfo(sendStatus);
         }
