@@ -213,10 +213,11 @@ namespace SmartStart
             return;
           }
 
-          // If no computer is given, the scheduling server is assumed to run on this machine.
+          // If no computer is given, the scheduling server is assumed to run on this machine
+          // ("local": Mono resolves the machine's own name to its network address only).
           if(computer ==null || computer.Trim().Length==0)
           {
-            computer = Environment.MachineName;
+            computer = "local";
           }
 
           SetupRemoting();
