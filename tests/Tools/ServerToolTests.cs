@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using AlneNo.SmartBatch.Data;
+using AlneNo.SmartBatch.DataServices;
+using AlneNo.SmartBatch.Facade;
+using SmartBatch.Tests.DataServices;
+using SmartBatch.Tests.Notify;
+using Xunit;
+
+namespace SmartBatch.Tests.Tools
+{
+	/// <summary>
+	/// The tools that call the Executive Server, run as a user runs them against the running server.
+	/// </summary>
+	[Collection("Executive Server")]
+	public class ServerToolTests
+	{
+		static Operations Operations()
+		{
+			return ExecutiveServer.Facade<Operations>(FacadeUrl.Operations);
+		}
+
+		[Fact]
+		public void ExampleCSharpExecutesOperationTestOfDefault()
+		{
+			string ran = Path.Combine(Tool.TempDir(), "ran");
+			OperationData test = (OperationData)Operations().Item("Default", "test");
+			if (test.Name.Length == 0)
+				Operations().Add(ExecutiveServer.Operation("Default", "test", "touch " + ran));
+			else
+			{
+				test.OperationText = "/bin/sh -c \"touch " + ran + "\"";
+				Operations().Update(test);
+			}
+			string output;
+			Assert.Equal(0, Tool.Run("ExampleCSharp.exe", "", out output));
+			ExecutiveServer.WaitUntil(() => File.Exists(ran), 60);
+		}
+
+		[Fact]
+		public void SmartStartStartsTheOperation()
+		{
+			string appName = Db.Unique("Tool");
+			string ran = Path.Combine(Tool.TempDir(), "ran");
+			ExecutiveServer.Facade<ApplicationGroups>(FacadeUrl.ApplicationGroups).Add(new ApplicationData { AppName = appName, Description = "tools" });
+			Operations().Add(ExecutiveServer.Operation(appName, "touch", "touch " + ran));
+			string output;
+			Assert.Equal(0, Tool.Run("SmartStart.exe", "objectName=touch objectType=operation Action=execute AppGroup=" + appName, out output));
+			ExecutiveServer.WaitUntil(() => File.Exists(ran), 60);
+		}
+
+		[Fact]
+		public void SmartDeleteLogDeletesTheHistoryBetweenStartAndEndDate()
+		{
+			string appName = Db.Unique("Tool");
+			foreach (DateTime entered in new DateTime[] { new DateTime(2020, 1, 15), new DateTime(2020, 3, 15), DateTime.Now })
+				HistoryWriter.Write(new HistoryData(Guid.NewGuid()) { AppName = appName, ObjectName = "copy", ObjectType = "Operation", EntryDate = entered });
+			string output;
+			Tool.Run("SmartDeleteLog.exe", "AppName=" + appName + " StartDate=01/01/2020 EndDate=02/01/2020 Computer=127.0.0.1", out output);
+			Assert.Equal(2, Db.Count("History", appName));
+			Tool.Run("SmartDeleteLog.exe", "AppName=" + appName + " DateOffSet=1 Computer=127.0.0.1", out output);
+			Assert.Equal(1, Db.Count("History", appName));
+		}
+
+		[Fact]
+		public void SmartSetParameterSetsTheValueOrTheFilesText()
+		{
+			string appName = Db.Unique("Tool");
+			Params parameters = ExecutiveServer.Facade<Params>(FacadeUrl.Parameters);
+			parameters.Add(new ParamData { AppName = appName, Name = "Target", Description = "target", ParamValue = "/old" });
+			string output;
+			Tool.Run("SmartSetParameter.exe", "AppName=" + appName + " Name=Target Value=/srv/new", out output);
+			Assert.Equal("/srv/new", ((ParamData)parameters.Item(appName, "Target")).ParamValue);
+			string file = Path.Combine(Tool.TempDir(), "value.txt");
+			File.WriteAllText(file, "from a file");
+			Tool.Run("SmartSetParameter.exe", "AppName=" + appName + " FileName=" + file + " Name=Target", out output);
+			Assert.Equal("from a file", ((ParamData)parameters.Item(appName, "Target")).ParamValue);
+		}
+	}
+}
