@@ -3,8 +3,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Tcp;
 using System.Threading;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.DataServices;
@@ -33,14 +31,7 @@ namespace SmartBatch.Tests.Notify
 			es.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + Path.Combine(Tool.OutDir, "EventLog");
 			Process.Start(es).WaitForExit();
 			WaitUntil(() => Listening(3230) && Listening(2525), 60);
-			if (ChannelServices.GetChannel("es") == null)
-			{
-				Hashtable properties = new Hashtable();
-				properties["name"] = "es";
-				properties["port"] = 0;
-				properties["bindTo"] = "127.0.0.1";
-				ChannelServices.RegisterChannel(new TcpChannel(properties, null, null), false);
-			}
+			SmartBatch.Tests.Facade.RemotingTests.RegisterClientChannel();
 		}
 
 		static string Lock { get { return Path.Combine(Tool.OutDir, "esservice.lock"); } }
