@@ -5,38 +5,33 @@ using AlneNo.SmartBatch.Util;
 namespace AlneNo.SmartBatch.CommonFacade
 {
   /// <summary>
-  /// The FileData facade: hands this computer's files to the notification server (log files and
-  /// attachments of its mails) and to the web admin's file viewer.
+  /// The files of this computer for remote clients (the web admin's file viewers, the
+  /// notification server): served as "FileData" by the Executive Server. Only the calls that
+  /// the clients make are carried out.
   /// </summary>
   public class FileData : MarshalByRefObject, IFileData
   {
-    public override Object InitializeLifetimeService()
-    {
-      return null;
-    }
-
     public FileInfoData GetApplicationLogFile(HistoryData historyData)
     {
-      FileInfoData fileInfoData = new FileInfoData();
-      fileInfoData.Contents = new FileUtil().GetFileContents(historyData.OutputFile);
-      return fileInfoData;
+      return GetFile(historyData.OutputFile);
     }
 
     public FileInfoData GetFile(string fileName)
     {
       FileInfoData fileInfoData = new FileInfoData();
+      fileInfoData.Contents = new FileUtil().GetFileContents(fileName);
+      // The notification server attaches the file's bytes.
       fileInfoData.ContentsBinary = new FileUtil().GetBinaryFile(fileName);
       return fileInfoData;
     }
 
-    // Nothing calls the members below.
-    public FileReference[] GetDrives() { throw new NotImplementedException(); }
-    public FileReference[] GetDirectories(string start) { throw new NotImplementedException(); }
-    public FileReference[] GetFiles(string start) { throw new NotImplementedException(); }
-    public FileReference[] GetMatchingFiles(string location, string match) { throw new NotImplementedException(); }
-    public FileInfoData GetReferenceFile(string fileName) { throw new NotImplementedException(); }
-    public void SaveFile(string fileName, string contents) { throw new NotImplementedException(); }
-    public void SaveReferenceFile(string fileName, string[] references) { throw new NotImplementedException(); }
-    public FileInfoData Compile(string fileName, string outFileName) { throw new NotImplementedException(); }
+    public FileReference[] GetDrives() { throw new NotSupportedException(); }
+    public FileReference[] GetDirectories(string start) { throw new NotSupportedException(); }
+    public FileReference[] GetFiles(string start) { throw new NotSupportedException(); }
+    public FileReference[] GetMatchingFiles(string location, string match) { throw new NotSupportedException(); }
+    public FileInfoData GetReferenceFile(string fileName) { throw new NotSupportedException(); }
+    public void SaveFile(string fileName, string contents) { throw new NotSupportedException(); }
+    public void SaveReferenceFile(string fileName, string[] references) { throw new NotSupportedException(); }
+    public FileInfoData Compile(string fileName, string outFileName) { throw new NotSupportedException(); }
   }
 }

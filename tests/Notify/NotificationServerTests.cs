@@ -4,66 +4,68 @@ using System.Text;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Facade;
 using SmartBatch.Tests.DataServices;
+using SmartBatch.Tests.ExecutiveServer;
 using SmartBatch.Tests.Tools;
 using Xunit;
 
 namespace SmartBatch.Tests.Notify
 {
-	[Collection("Executive Server")]
-	public class NotificationServerTests
+	/// <summary>
+	/// Notifications go from the Executive Server to the notification server that it starts, which
+	/// mails them to the alert list's operators and lists them in its window (and its log).
+	/// </summary>
+	[Collection("Database")]
+	public class NotificationServerTests : IClassFixture<Server>, IClassFixture<Mail>
 	{
-		readonly ExecutiveServer es;
+		private readonly Server server;
+		private readonly Mail mail;
+		private readonly string appName = Db.Unique("Ns");
 
-		public NotificationServerTests(ExecutiveServer es)
+		public NotificationServerTests(Server server, Mail mail)
 		{
-			this.es = es;
+			this.server = server;
+			this.mail = mail;
+			SmartBatch.Tests.Facade.RemotingTests.RegisterClientChannel();
+			Mail.AlertList(server, appName);
 		}
 
-		static string Window()
+		private static string Window()
 		{
-			return File.ReadAllText(Path.Combine(Tool.OutDir, "NotificationServerLogs", "NS.log"));
+			return Server.Read(Path.Combine(Tool.OutDir, "NotificationServerLogs", "NS.log"));
 		}
 
 		[Fact]
 		public void AFailedOperationIsMailedWithItsLogToTheAlertListAndListedInTheWindow()
 		{
-			string appName = Db.Unique("Ns");
-			ExecutiveServer.AlertList(appName);
 			string log = Path.Combine(Tool.TempDir(), "fails.log");
-			OperationData od = ExecutiveServer.Operation(appName, "fails", "echo disk full > " + log + "; exit 3");
-			od.OutputLogFile = log;
-			od.NotifyOn = NotifyOption.NotifyOnFailure;
-			od.AlertNameFailure = "oncall";
-			od.AttachLogFileFailure = true;
-			Operations operations = ExecutiveServer.Facade<Operations>(FacadeUrl.Operations);
-			operations.Add(od);
-			operations.Execute((OperationData)operations.Item(appName, "fails"), false);
+			OperationData od = new OperationData { AppName = appName, Name = "fails", Description = "fails", OperationText = "/bin/sh -c \"echo disk full > " + log + "; exit 3\"",
+				OutputLogFile = log, ExitCodeExpression = "^0$", ExitCodeMatchCount = 1, NotifyOn = NotifyOption.NotifyOnFailure, AlertNameFailure = "oncall", AttachLogFileFailure = true };
+			IOperations operations = server.Facade<IOperations>("Operations");
+			((IFacade)operations).Add(od);
+			operations.Execute(od, false);
 
-			string text = es.MailsTo(ExecutiveServer.Address(appName, "ann"), 1)[0];
-			string html = es.MailsTo(ExecutiveServer.Address(appName, "bob"), 1)[0];
-			foreach (string mail in new string[] { text, html })
+			string text = mail.To(Mail.Address(appName, "ann"));
+			string html = mail.To(Mail.Address(appName, "bob"));
+			foreach (string received in new string[] { text, html })
 			{
-				Assert.Contains("Subject: NS MSG Failed Operation fails", mail);
-				Assert.Contains("filename=fails.log", mail);
-				Assert.Contains(Convert.ToBase64String(Encoding.ASCII.GetBytes("disk full\n")), mail);
+				Assert.Contains("Subject: NS MSG Failed Operation fails", received);
+				Assert.Contains("filename=fails.log", received);
+				Assert.Contains(Convert.ToBase64String(Encoding.ASCII.GetBytes("disk full\n")), received);
 			}
 			Assert.Contains("Exit code (3)", text);
 			Assert.Contains("content-type: text/html", html);
 			Assert.Contains("<p>Operation: fails</p>", html);
-			Assert.Contains("-> E-mail sent to " + ExecutiveServer.Address(appName, "ann"), Window());
+			Assert.Contains("-> E-mail sent to " + Mail.Address(appName, "ann"), Window());
 		}
 
 		[Fact]
 		public void SmartNotifyDeliversItsMessageToTheAlertList()
 		{
-			string appName = Db.Unique("Ns");
-			ExecutiveServer.AlertList(appName);
 			string output;
 			Assert.Equal(0, Tool.Run("SmartNotify.exe", "AppName=" + appName + " AlertList=oncall \"Message=disk almost full\" Computer=127.0.0.1", out output));
 
-			string mail = es.MailsTo(ExecutiveServer.Address(appName, "ann"), 1)[0];
-			Assert.Contains("Subject: NS MSG: disk almost full", mail);
-			Assert.Contains("-> E-mail sent to " + ExecutiveServer.Address(appName, "ann"), Window());
+			Assert.Contains("Subject: NS MSG: disk almost full", mail.To(Mail.Address(appName, "ann")));
+			Assert.Contains("-> E-mail sent to " + Mail.Address(appName, "bob"), Window());
 		}
 	}
 }

@@ -4,7 +4,7 @@ using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.DataServices;
 using AlneNo.SmartBatch.Facade;
 using SmartBatch.Tests.DataServices;
-using SmartBatch.Tests.Notify;
+using SmartBatch.Tests.ExecutiveServer;
 using Xunit;
 
 namespace SmartBatch.Tests.Tools
@@ -12,47 +12,58 @@ namespace SmartBatch.Tests.Tools
 	/// <summary>
 	/// The tools that call the Executive Server, run as a user runs them against the running server.
 	/// </summary>
-	[Collection("Executive Server")]
-	public class ServerToolTests
+	[Collection("Database")]
+	public class ServerToolTests : IClassFixture<Server>
 	{
-		static Operations Operations()
+		private readonly Server server;
+		private readonly string appName = Db.Unique("Tool");
+		private readonly string ran = Path.Combine(Tool.TempDir(), "ran");
+
+		public ServerToolTests(Server server)
 		{
-			return ExecutiveServer.Facade<Operations>(FacadeUrl.Operations);
+			this.server = server;
+			SmartBatch.Tests.Facade.RemotingTests.RegisterClientChannel();
+		}
+
+		private IFacade Operations()
+		{
+			return server.Facade<IFacade>("Operations");
+		}
+
+		private OperationData Touch(string appName, string name)
+		{
+			return new OperationData { AppName = appName, Name = name, Description = name, OperationText = "/bin/sh -c \"touch " + ran + "\"" };
 		}
 
 		[Fact]
 		public void ExampleCSharpExecutesOperationTestOfDefault()
 		{
-			string ran = Path.Combine(Tool.TempDir(), "ran");
 			OperationData test = (OperationData)Operations().Item("Default", "test");
 			if (test.Name.Length == 0)
-				Operations().Add(ExecutiveServer.Operation("Default", "test", "touch " + ran));
+				Operations().Add(Touch("Default", "test"));
 			else
 			{
-				test.OperationText = "/bin/sh -c \"touch " + ran + "\"";
+				test.OperationText = Touch("Default", "test").OperationText;
 				Operations().Update(test);
 			}
 			string output;
 			Assert.Equal(0, Tool.Run("ExampleCSharp.exe", "", out output));
-			ExecutiveServer.WaitUntil(() => File.Exists(ran), 60);
+			Server.WaitUntil(() => File.Exists(ran), 60, "operation test to run");
 		}
 
 		[Fact]
 		public void SmartStartStartsTheOperation()
 		{
-			string appName = Db.Unique("Tool");
-			string ran = Path.Combine(Tool.TempDir(), "ran");
-			ExecutiveServer.Facade<ApplicationGroups>(FacadeUrl.ApplicationGroups).Add(new ApplicationData { AppName = appName, Description = "tools" });
-			Operations().Add(ExecutiveServer.Operation(appName, "touch", "touch " + ran));
+			server.Facade<IFacade>("ApplicationGroups").Add(new ApplicationData { AppName = appName, Description = "tools" });
+			Operations().Add(Touch(appName, "touch"));
 			string output;
 			Assert.Equal(0, Tool.Run("SmartStart.exe", "objectName=touch objectType=operation Action=execute AppGroup=" + appName, out output));
-			ExecutiveServer.WaitUntil(() => File.Exists(ran), 60);
+			Server.WaitUntil(() => File.Exists(ran), 60, "operation touch to run");
 		}
 
 		[Fact]
 		public void SmartDeleteLogDeletesTheHistoryBetweenStartAndEndDate()
 		{
-			string appName = Db.Unique("Tool");
 			foreach (DateTime entered in new DateTime[] { new DateTime(2020, 1, 15), new DateTime(2020, 3, 15), DateTime.Now })
 				HistoryWriter.Write(new HistoryData(Guid.NewGuid()) { AppName = appName, ObjectName = "copy", ObjectType = "Operation", EntryDate = entered });
 			string output;
@@ -65,8 +76,7 @@ namespace SmartBatch.Tests.Tools
 		[Fact]
 		public void SmartSetParameterSetsTheValueOrTheFilesText()
 		{
-			string appName = Db.Unique("Tool");
-			Params parameters = ExecutiveServer.Facade<Params>(FacadeUrl.Parameters);
+			IFacade parameters = server.Facade<IFacade>("Parameters");
 			parameters.Add(new ParamData { AppName = appName, Name = "Target", Description = "target", ParamValue = "/old" });
 			string output;
 			Tool.Run("SmartSetParameter.exe", "AppName=" + appName + " Name=Target Value=/srv/new", out output);
