@@ -29,9 +29,12 @@ namespace SmartBatch.Tests.Notify
 			Mail.AlertList(server, appName);
 		}
 
-		private static string Window()
+		/// <summary>
+		/// The window's lines are written to its log as they are listed.
+		/// </summary>
+		private static void Listed(string line)
 		{
-			return Server.Read(Path.Combine(Tool.OutDir, "NotificationServerLogs", "NS.log"));
+			Server.WaitUntil(() => Server.Read(Path.Combine(Tool.OutDir, "NotificationServerLogs", "NS.log")).Contains(line), 30, "the window to list " + line);
 		}
 
 		[Fact]
@@ -55,7 +58,7 @@ namespace SmartBatch.Tests.Notify
 			Assert.Contains("Exit code (3)", text);
 			Assert.Contains("content-type: text/html", html);
 			Assert.Contains("<p>Operation: fails</p>", html);
-			Assert.Contains("-> E-mail sent to " + Mail.Address(appName, "ann"), Window());
+			Listed("-> E-mail sent to " + Mail.Address(appName, "ann"));
 		}
 
 		[Fact]
@@ -65,7 +68,7 @@ namespace SmartBatch.Tests.Notify
 			Assert.Equal(0, Tool.Run("SmartNotify.exe", "AppName=" + appName + " AlertList=oncall \"Message=disk almost full\" Computer=127.0.0.1", out output));
 
 			Assert.Contains("Subject: NS MSG: disk almost full", mail.To(Mail.Address(appName, "ann")));
-			Assert.Contains("-> E-mail sent to " + Mail.Address(appName, "bob"), Window());
+			Listed("-> E-mail sent to " + Mail.Address(appName, "bob"));
 		}
 	}
 }
