@@ -22,7 +22,7 @@ public class ExampleCSharp
       
    MyTrace.SetDefaultListner(currentDir,logFile,32768,"Samples");
    // Get the configuration so we can use .Net Remoting 
-   String configFile = Process.GetCurrentProcess().MainModule.FileName + ".config";
+   String configFile = System.Reflection.Assembly.GetEntryAssembly().Location + ".config";
    // Must run before Activator.GetObject so the remoting channels from the config file exist.
    RemotingConfiguration.Configure(configFile,false);
    
@@ -34,9 +34,10 @@ public class ExampleCSharp
    }
     
    //--------------------------------START MODULE---------------------
-   // Return a proxy object to the AlneNo.SmartBatch.Facade.Operations Remote Object
+   // Return a proxy object to the AlneNo.SmartBatch.Facade.Operations Remote Object on this
+   // computer ("local"; Mono resolves the computer's own name to its network address only)
    Operations operations = 
-    (Operations)Activator.GetObject(typeof(IFacade),Remote.Url("Operations",Environment.MachineName,"3230"));
+    (Operations)Activator.GetObject(typeof(IFacade),Remote.Url("Operations","local","3230"));
     
     OperationData operation = new OperationData();
     operation.Name = "test";

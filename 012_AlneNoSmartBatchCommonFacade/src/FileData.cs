@@ -20,6 +20,8 @@ namespace AlneNo.SmartBatch.CommonFacade
     {
       FileInfoData fileInfoData = new FileInfoData();
       fileInfoData.Contents = new FileUtil().GetFileContents(fileName);
+      // The notification server attaches the file's bytes.
+      fileInfoData.ContentsBinary = new FileUtil().GetBinaryFile(fileName);
       return fileInfoData;
     }
 
