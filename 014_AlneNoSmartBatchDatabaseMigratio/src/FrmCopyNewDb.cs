@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using MySql.Data.MySqlClient;
+using AlneNo.SmartBatch.Data;
 
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
@@ -30,8 +31,8 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 		private SqlUtil sqlUtil = new SqlUtil(string.Empty, string.Empty, string.Empty);
 
 		// OleDB connections
-		private System.Data.OleDb.OleDbConnection connFromOleDb = new System.Data.OleDb.OleDbConnection();
-		private System.Data.OleDb.OleDbConnection connToOleDb = new System.Data.OleDb.OleDbConnection();
+		private System.Data.OleDb.OleDbConnection connFromOleDb = NewOleDbConnection();
+		private System.Data.OleDb.OleDbConnection connToOleDb = NewOleDbConnection();
 
 		// Sql Server connections
 		private System.Data.SqlClient.SqlConnection connFromSql = new System.Data.SqlClient.SqlConnection();
@@ -182,7 +183,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 				dsFrom = new DataSet();
 				da.Fill(dsFrom);
 			}
-			else if (sourceDbms == DbmsName.SqlServer)
+			else if (sourceDbms == DbmsName.SQLServer)
 			{
 				if (connFromSql.State == System.Data.ConnectionState.Closed)
 				{
@@ -832,7 +833,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			{
 				// Closing every open connection means the next Copy reassigns connection strings
 				// from the current text, since those are set only while a connection is closed.
-				if (connFromOleDb.State == System.Data.ConnectionState.Open)
+				if (connFromOleDb != null && connFromOleDb.State == System.Data.ConnectionState.Open)
 					connFromOleDb.Close();
 
 				if (connFromSql.State == System.Data.ConnectionState.Open)
@@ -841,7 +842,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 				if (connFromMySql.State == System.Data.ConnectionState.Open)
 					this.connFromMySql.Close();
 
-				if (connToOleDb.State == System.Data.ConnectionState.Open)
+				if (connToOleDb != null && connToOleDb.State == System.Data.ConnectionState.Open)
 					connToOleDb.Close();
 
 				if (connToSql.State == System.Data.ConnectionState.Open)
@@ -875,7 +876,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
 			ShowDatabaseExample(this.cbDbTypeSource, this.txtExample, this.txtConnect);
 			if (this.cbDbTypeSource.Text == "SQL Server")
-				this.sourceDbms = DbmsName.SqlServer;
+				this.sourceDbms = DbmsName.SQLServer;
 			else
 				this.sourceDbms = (DbmsName) Enum.Parse(typeof(DbmsName), this.cbDbTypeSource.Text, true);
 		}
@@ -890,7 +891,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
 			ShowDatabaseExample(this.cbDbTypeTarget, this.txtExampleTarget, this.txtConnectTarget);
 			if (this.cbDbTypeTarget.Text == "SQL Server")
-				this.targetDbms = DbmsName.SqlServer;
+				this.targetDbms = DbmsName.SQLServer;
 			else
 				this.targetDbms = (DbmsName) Enum.Parse(typeof(DbmsName), this.cbDbTypeTarget.Text, true);
 		}

@@ -17,6 +17,7 @@ using AlneNo.SmartBatch.DataServices;
 using AlneNo.SmartBatch.RemoteAgentFacade;
 using AlneNo.SmartBatch.CommonFacade;
 using AlneNo.SmartBatch.CustomHistory;
+using HistoryWriter = AlneNo.SmartBatch.CustomHistory.HistoryWriter;
 
 namespace AlneNo.SmartBatch.ExecutiveServer
 {
@@ -478,7 +479,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 Parallel thisParallel = (Parallel)so.parallelList[so.GetParallelListKey(stepData.AppName, od.Name, stepSequence)];
                 if (thisParallel != null)
                 {
-                    if ((int)status != -99)
+                    if ((int)status == -99)
                     {
                         thisParallel.StatusCode = (StatusCodeValue)(-99);
                     }
