@@ -31,7 +31,7 @@ namespace AlneNo.SmartBatch.SbAdmin
         internal KryptonButton btnOk = new KryptonButton();
         internal KryptonButton btnCancel = new KryptonButton();
         internal KryptonButton btnApply = new KryptonButton();
-        protected KryptonPanel pnlButtons = new KryptonPanel();
+        private KryptonPanel pnlButtons = new KryptonPanel();
 
         protected FrmObject(string title, FacadeUrl url, string name, INode node)
         {
@@ -44,8 +44,6 @@ namespace AlneNo.SmartBatch.SbAdmin
             StartPosition = FormStartPosition.CenterParent;
             MinimizeBox = false;
             ShowInTaskbar = false;
-            txtName.MaxLength = 32;
-            txtDescription.MaxLength = 64;
 
             knPages.Dock = DockStyle.Fill;
             pnlButtons.Dock = DockStyle.Bottom;

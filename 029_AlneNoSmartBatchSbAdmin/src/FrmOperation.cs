@@ -73,7 +73,6 @@ namespace AlneNo.SmartBatch.SbAdmin
         {
             cbComputerGroup = Combo(false, Names(FacadeUrl.ComputerGroups, "<none>"));
             cbSchedule = Combo(false, Names(FacadeUrl.Schedules, "<none>"));
-            txtOperation.MaxLength = 2048;
             FlowLayoutPanel buttons = new FlowLayoutPanel();
             buttons.AutoSize = true;
             buttons.Controls.Add(Button("Parameters", delegate
