@@ -118,12 +118,12 @@ namespace AlneNo.SmartBatch.RemoteAgent
 
     internal bool Init()
     {
-      string fileName = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+      string fileName = Assembly.GetEntryAssembly().Location;
 
       // Logs go into a RemoteAgentLogs folder next to the executable, and the log file is named
       // after the executable with .exe replaced by .log.
-      string logPath = fileName.Substring(0, fileName.LastIndexOf("\\") + 1) + @"RemoteAgentLogs\";
-      string logFileName = fileName.Substring(fileName.LastIndexOf("\\") + 1, fileName.Length - fileName.LastIndexOf("\\") - 1);
+      string logPath = fileName.Substring(0, fileName.LastIndexOf(Path.DirectorySeparatorChar) + 1) + "RemoteAgentLogs";
+      string logFileName = fileName.Substring(fileName.LastIndexOf(Path.DirectorySeparatorChar) + 1, fileName.Length - fileName.LastIndexOf(Path.DirectorySeparatorChar) - 1);
 
       int maxLogFileSize = System.Convert.ToInt32(Configuration.GetStringAppSetting("MaxLogFileSize", MaxLogFileSize.ToString()));
 
@@ -137,7 +137,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
       MyTrace.WriteLineInfo(product + " - V" + version + " started.");
       MyTrace.WriteLineInfo(System.Environment.OSVersion.ToString() + " - " + System.Environment.OSVersion.Platform.ToString());
 
-      if (!LicenseOk(fileName.Substring(0, fileName.LastIndexOf(@"\"))))
+      if (!LicenseOk(fileName.Substring(0, fileName.LastIndexOf(Path.DirectorySeparatorChar))))
         return false;
 
       // Sets the idle wait between queue reads when nothing arrives, in seconds, with a default of
@@ -189,7 +189,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
       {
         // Remoting channels come from the executable's .config file. If this fails, the service
         // does not start its threads.
-        RemotingConfiguration.Configure(System.Windows.Forms.Application.ExecutablePath + ".config", false);
+        RemotingConfiguration.Configure(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, false);
       }
       catch (Exception ex)
       {
@@ -359,8 +359,9 @@ namespace AlneNo.SmartBatch.RemoteAgent
         try
         {
           // Passing -1 for both sizes asks Windows to trim the working set before each pass of the
-          // queue loop.
-          SetProcessWorkingSetSize(System.Diagnostics.Process.GetCurrentProcess().Handle, -1, -1);
+          // queue loop; other systems have no such call.
+          if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            SetProcessWorkingSetSize(System.Diagnostics.Process.GetCurrentProcess().Handle, -1, -1);
           GetQueuedItems();
         }
         catch (System.Threading.ThreadAbortException t_abort)

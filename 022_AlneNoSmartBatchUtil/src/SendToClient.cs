@@ -76,8 +76,8 @@ namespace AlneNo.SmartBatch.Util
                         // If EndConnect throws, the event is never set, and the wait below runs
                         // the full timeout before returning false.
                         client.EndConnect(ar);
-                        connectDone.Set();
                         isUp = true;
+                        connectDone.Set();
                     }
                     catch (Exception exc)
                     {

@@ -7,12 +7,13 @@ namespace AlneNo.SmartBatch.RemoteAgentConfig
 {
 	/// <summary>
 	/// Shows, tests and saves the Remote Agent's database settings: section DatabaseConfiguration of
-	/// RemoteAgentConfig.exe.dbConfig in the install folder, which the agent reads at its start.
+	/// RemoteAgentConfig.exe.dbConfig beside the programs' configuration files (the install folder),
+	/// which the agent reads at its start.
 	/// </summary>
 	public class FrmMain : System.Windows.Forms.Form
 	{
 		private const string Section = "DatabaseConfiguration";
-		private string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RemoteAgentConfig.exe.dbConfig");
+		private string fileName = Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile), "RemoteAgentConfig.exe.dbConfig");
 		private ConfigFileManager cfm;
 		private System.Windows.Forms.Label lblDatabaseType;
 		private System.Windows.Forms.Label lblConnect;
