@@ -89,6 +89,32 @@ namespace SmartBatch.Tests.Agent
 		}
 
 		[Fact]
+		public void RunThresholdAndLogKeywordsTurnARunIntoAnError()
+		{
+			RequestData slow = Request(ActionType.Start, "sleep 60");
+			slow.OperationData.Name = "slow";
+			slow.OperationData.MoreThan = 1;
+			slow.OperationData.Terminate = true;
+			Send(slow);
+			string log = Path.Combine(dir, "op.log");
+			RequestData logged = Request(ActionType.Start, "/bin/sh -c \"echo Error: disk full > " + log + "; sleep 1\"");
+			logged.OperationData.OutputLogFile = log;
+			logged.OperationData.KeywordExpression = "error";
+			Send(logged);
+
+			Assert.Equal(StatusCodeValue.Running, Next(r => r.OperationData.Name == "slow").Status);
+			ResponseData end = Next(r => r.OperationData.Name == "slow");
+			Assert.Equal(StatusCodeValue.Error, end.Status);
+			Assert.Equal("The Operation has exceeded its run threshold time of 1 Seconds. Operation was terminated successfully", end.Message);
+			Assert.Equal(StatusCodeValue.Running, Next().Status);
+			end = Next();
+			Assert.Equal(StatusCodeValue.Error, end.Status);
+			Assert.True(end.SuccessExitCode);
+			Assert.False(end.SuccessKeyword);
+			Assert.Equal("Keyword expression (error) did not match.  Match count=1.  Expected match count=0", end.Message);
+		}
+
+		[Fact]
 		public void WritesItsStatsAndServesServerInfo()
 		{
 			RAServerData stats = null;
