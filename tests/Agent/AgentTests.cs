@@ -49,7 +49,7 @@ namespace SmartBatch.Tests.Agent
 		[Fact]
 		public void ComesOnlineRunsTheCommandReportsItsExitCodeAndGoesOffline()
 		{
-			Assert.NotNull(Next(r => r.Message == "raonline" && r.Computer == Machine.ToLower()));
+			Next(r => r.Message == "raonline" && r.Computer == Machine.ToLower());
 
 			RequestData rd = Request(ActionType.Start, "/bin/sh -c \"sleep 1; exit 3\"");
 			rd.OperationData.ExitCodeExpression = "^0$";
@@ -64,7 +64,7 @@ namespace SmartBatch.Tests.Agent
 
 			agent.Stop();
 			agent = null;
-			Assert.NotNull(Next(r => r.Message == "raoffline" && r.Computer == Machine.ToLower()));
+			Next(r => r.Message == "raoffline" && r.Computer == Machine.ToLower());
 		}
 
 		[Fact]
@@ -102,8 +102,8 @@ namespace SmartBatch.Tests.Agent
 			logged.OperationData.KeywordExpression = "error";
 			Send(logged);
 
-			Assert.Equal(StatusCodeValue.Running, Next(r => r.OperationData.Name == "slow").Status);
-			ResponseData end = Next(r => r.OperationData.Name == "slow");
+			Assert.Equal(StatusCodeValue.Running, Next(r => r.AppName == app && r.OperationData.Name == "slow").Status);
+			ResponseData end = Next(r => r.AppName == app && r.OperationData.Name == "slow");
 			Assert.Equal(StatusCodeValue.Error, end.Status);
 			Assert.Equal("The Operation has exceeded its run threshold time of 1 Seconds. Operation was terminated successfully", end.Message);
 			Assert.Equal(StatusCodeValue.Running, Next().Status);
@@ -165,7 +165,8 @@ namespace SmartBatch.Tests.Agent
 		}
 
 		/// <summary>
-		/// Takes the first response that matches off ESQueue, waiting up to 20 s for it.
+		/// Takes the first response that matches off ESQueue, waiting up to 20 s for it. (An Executive
+		/// Server running against the same database takes every row there.)
 		/// </summary>
 		private static ResponseData Next(Predicate<ResponseData> match)
 		{
@@ -183,7 +184,7 @@ namespace SmartBatch.Tests.Agent
 				}
 				Thread.Sleep(100);
 			}
-			return null;
+			throw new TimeoutException("No such response on ESQueue");
 		}
 	}
 }
