@@ -842,7 +842,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
 
                 GetResponseData().Message = statusData.StatusDetail == null ? "" : statusData.StatusDetail;
                 GetResponseData().Status = statusData.StatusCode;
-                GetResponseData().Computer = Environment.MachineName;
+                GetResponseData().Computer = RAManager.raComputerName;
                 GetResponseData().ComputerGroupName = rd.ComputerGroupName;
                 GetResponseData().RAServerData = GetServerInfo().Item();
 

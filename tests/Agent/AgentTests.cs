@@ -60,7 +60,7 @@ namespace SmartBatch.Tests.Agent
 			Assert.Equal(StatusCodeValue.Error, end.Status);
 			Assert.Equal(3, end.ExitCode);
 			Assert.False(end.SuccessExitCode);
-			Assert.Equal(Machine, end.Computer);
+			Assert.Equal(computer, end.Computer);
 
 			agent.Stop();
 			agent = null;
