@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Data.SqlClient;
 using System.IO;
 using System.Data;
+using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Util;
 using System.Windows.Forms;
 using System.Text;
@@ -514,8 +515,9 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 		static string GetConfigFileName()
 		{
 
-			// The service configuration is read from esservice.xml beside the executable.
-			return Path.Combine(System.Windows.Forms.Application.ExecutablePath.Substring(0,System.Windows.Forms.Application.ExecutablePath.LastIndexOf(@"\")),"esservice.xml");
+			// The service configuration is read from esservice.xml beside the executable (and its
+			// configuration file), where the server reads it too.
+			return Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile),"esservice.xml");
 		}
 
 		internal static string GetConfigConnect()
@@ -535,7 +537,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			DbmsName dbms =  DbmsName.Access; 
 			
 			if (type.ToLower() == "sql server"  || type.ToLower() == "sqlserver" )
-				dbms = DbmsName.SqlServer;
+				dbms = DbmsName.SQLServer;
 			else 
 			{
 				try
@@ -601,7 +603,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					tryConnect = connect + ";User ID=" + user + ";password=" + pwd;
 				}
 
-				if (dbmsName == DbmsName.SqlServer)
+				if (dbmsName == DbmsName.SQLServer)
 				{			
 					SqlConnection conn = new SqlConnection();
 					conn.ConnectionString = tryConnect;

@@ -265,8 +265,8 @@ namespace SmartBatch.Tests.ExecutiveServer
 		[Fact]
 		public void AFailureAlertWakesTheNotificationServer()
 		{
-			// The server wakes the notification server at this computer's name, which Mono resolves
-			// to the network address: the listener takes every address.
+			// The server wakes the notification server at its MyIPAddress (127.0.0.1); the listener
+			// takes every address.
 			TcpListener listener = new TcpListener(IPAddress.Any, server.NsPort);
 			listener.Start();
 			try

@@ -47,14 +47,14 @@ namespace SmartBatch.Tests.Facade
 	[Collection("Database")]
 	public class RemotingTests
 	{
-		static string Port;
+		internal static string Port;
 
 		/// <summary>
 		/// The server runs in an application domain of its own, named as the service runs under
 		/// mono-service, so that the facades there are reached only over tcp. Its configuration
 		/// takes a port that is free on this machine.
 		/// </summary>
-		static void StartServer()
+		internal static void StartServer()
 		{
 			if (Port != null)
 				return;
@@ -76,14 +76,17 @@ namespace SmartBatch.Tests.Facade
 		/// </summary>
 		internal static void RegisterClientChannel()
 		{
-			if (ChannelServices.GetChannel("tcp") != null)
-				return;
-			Hashtable properties = new Hashtable();
-			properties["port"] = 0;
-			properties["bindTo"] = "127.0.0.1";
-			BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
-			provider.TypeFilterLevel = TypeFilterLevel.Full;
-			ChannelServices.RegisterChannel(new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), provider), false);
+			lock (typeof(ChannelServices))
+			{
+				if (ChannelServices.GetChannel("tcp") != null)
+					return;
+				Hashtable properties = new Hashtable();
+				properties["port"] = 0;
+				properties["bindTo"] = "127.0.0.1";
+				BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
+				provider.TypeFilterLevel = TypeFilterLevel.Full;
+				ChannelServices.RegisterChannel(new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), provider), false);
+			}
 		}
 
 		static T Get<T>(string name)
