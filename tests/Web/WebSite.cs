@@ -65,10 +65,11 @@ namespace SmartBatch.Tests.Web
 
 		public void Dispose()
 		{
+			// SIGTERM, so that nginx stops its workers too.
 			foreach (Process p in new[] { nginx, fastCgi })
 			{
 				if (!p.HasExited)
-					p.Kill();
+					Process.Start("kill", p.Id.ToString()).WaitForExit();
 				p.WaitForExit();
 			}
 			Directory.Delete(dir, true);
