@@ -182,7 +182,10 @@ namespace SmartBatch.Tests.Foundation
 			Assert.Equal(0, WinProcess.SuspendThread(pi.hThread));
 			string state = null;
 			for (int i = 0; i < 100 && state != "T"; i++, Thread.Sleep(20))
-				state = File.ReadAllText("/proc/" + pi.dwProcessId + "/stat").Split(' ')[2];
+			{
+				string stat = File.ReadAllText("/proc/" + pi.dwProcessId + "/stat");
+				state = stat.Substring(stat.LastIndexOf(')') + 2, 1);
+			}
 			Assert.Equal("T", state);
 			Assert.Equal(0, WinProcess.ResumeThread(pi.hThread));
 			IntPtr exitCode = IntPtr.Zero;
