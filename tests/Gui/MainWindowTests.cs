@@ -3,12 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Tcp;
 using System.Windows.Forms;
 using AlneNo.SmartBatch.Data;
 using AlneNo.SmartBatch.Facade;
@@ -21,17 +16,6 @@ using Xunit;
 namespace SmartBatch.Tests.Gui
 {
 	/// <summary>
-	/// Serves the facades from its configuration file, as the Executive Server does.
-	/// </summary>
-	public class GuiServer : MarshalByRefObject
-	{
-		public void Start()
-		{
-			RemotingConfiguration.Configure(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, false);
-		}
-	}
-
-	/// <summary>
 	/// The main window as FrmMain's start sets it up for the nodes: its controls in NodeData, the
 	/// list sorters, the Executive Server (here in an application domain of its own on a free port)
 	/// and the tree built from it.
@@ -42,17 +26,8 @@ namespace SmartBatch.Tests.Gui
 
 		public MainWindow()
 		{
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			string port = ((IPEndPoint)free.LocalEndpoint).Port.ToString();
-			free.Stop();
-			AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
-			setup.ConfigurationFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GuiServer" + port + ".config");
-			File.WriteAllText(setup.ConfigurationFile, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GuiServer.config")).Replace("3250", port));
-			AppDomain server = AppDomain.CreateDomain("esservice.exe", null, setup);
-			((GuiServer)server.CreateInstanceAndUnwrap(typeof(GuiServer).Assembly.FullName, typeof(GuiServer).FullName)).Start();
-			Facade.RemotingTests.RegisterClientChannel();
-			typeof(Remote).GetField("esPort", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, port);
+			Facade.RemotingTests.StartServer();
+			typeof(Remote).GetField("esPort", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Facade.RemotingTests.Port);
 			Remote.EsComputer = "127.0.0.1";
 
 			Form = Answering(() => new FrmMain());
