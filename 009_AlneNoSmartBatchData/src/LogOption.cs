@@ -1,5 +1,6 @@
 namespace AlneNo.SmartBatch.Data
 {
+	[System.Flags]
 	public enum LogOption
 	{
 		LogOnStart		= 1,
@@ -12,6 +13,7 @@ namespace AlneNo.SmartBatch.Data
 		LogOnInfo		= 5
 	}
 
+	[System.Flags]
 	public enum LogLocation
 	{
 		/// <summary>

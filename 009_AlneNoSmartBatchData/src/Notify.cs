@@ -1,5 +1,6 @@
 namespace AlneNo.SmartBatch.Data
 {
+	[System.Flags]
 	public enum NotifyOption
 	{
 		/// <summary>

@@ -592,6 +592,10 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
             } else {
                 OperationData od = (OperationData)(new Operations()).Item(
                     e.AppName, e.OperationName);
+                // The reader gives an empty operation for a name it does not hold.
+                if (od.Name.Length == 0) {
+                    throw new ApplicationException("Operation (" + e.OperationName + ") of application group (" + e.AppName + ") does not exist.");
+                }
                 oo = new OperationObject(null, od,
                     StatusCodeValue.Waiting, e.User);
                 currentOps.Add(GetKey(od), oo);

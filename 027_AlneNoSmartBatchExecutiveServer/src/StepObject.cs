@@ -1491,6 +1491,22 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         }
                     }
 
+                    // A step of its own ends as a failed operation does: in the failure's status,
+                    // waiting for its next run when Continue finds one today, else out of the list.
+                    if (!runInJob)
+                    {
+                        CurrentObject.UpdateStatus(currentComputer, od, stepData, jobData, status, statusText, statusData);
+                        long nextTime = (onExitAction == OnExit.Continue && !onDemand) ? CalcNextTime(DateTime.Now) : -1;
+                        if (nextTime >= 0)
+                        {
+                            SetupNextRunOfStep(nextTime);
+                        }
+                        else if (onExitAction == OnExit.Continue)
+                        {
+                            StepsManager.Remove(stepData.AppName, stepData.Name);
+                        }
+                    }
+
                     CurrentObject.UpdateCompletedTime(stepData.AppName, null, stepData.Name, null);
 
                     return;

@@ -220,6 +220,55 @@ namespace SmartBatch.Tests.ExecutiveServer
 			WaitForStatus("Stop", StatusCodeValue.Error);
 			Thread.Sleep(1000);
 			Assert.Equal("Broken", Runs().Last());
+
+			// A step whose last operation fails with Continue ends in Error, and runs again.
+			operations.Add(Failing("Last", 0, OnExit.Continue));
+			StepData ends = Step("Ends", "After", "Last");
+			steps.Add(ends);
+			steps.Execute(ends, false);
+			WaitForStatus("Ends", StatusCodeValue.Error);
+			Assert.Contains("Operation=Last: Failed. Exit code (3).", (string)Db.Run("Select StatusDetail From Status Where AppName = @P0 And ObjectName = @P1", appName, "Ends"));
+			int runs = Runs().Length;
+			steps.Execute(ends, false);
+			WaitForRuns(runs + 2);
+
+			// The retry waits DelayTime minutes, as the operation form says.
+			OperationData later = Failing("Later", 1, OnExit.Stop);
+			later.DelayTime = 1;
+			operations.Add(later);
+			operations.Execute(later);
+			WaitForStatus("Later", StatusCodeValue.Retry);
+			Thread.Sleep(5000);
+			Assert.Equal(1, Runs().Count(r => r == "Later"));
+		}
+
+		[Fact]
+		public void AnOperationThatDoesNotExistIsNotRunAndLeavesNoStatusEntry()
+		{
+			Func<object> unnamed = () => Db.Run("Select count(*) From Status Where ObjectName = ''");
+			object before = unnamed();
+			operations.Execute(new OperationData { AppName = appName, Name = "NoSuch" });
+			string log = Path.Combine(Tool.OutDir, "ExecutiveSeverLogs", "Executive.log");
+			Server.WaitUntil(() => Server.Read(log).Contains("Operation (NoSuch) of application group (" + appName + ") does not exist."), 20, "the refusal");
+			Thread.Sleep(1000);
+			Assert.Equal(before, unnamed());
+			Assert.Null(Status("NoSuch"));
+		}
+
+		[Fact]
+		public void AChangedOperationIsAuditedWithItsDifferences()
+		{
+			OperationData od = Operation("Audited", "echo Audited");
+			od.NotifyOn = NotifyOption.NotifyOnStart | NotifyOption.NotifyOnFailure;
+			od.LogTo = LogLocation.SmartBatchLog | LogLocation.WindowsEventLog;
+			od.Priority = System.Diagnostics.ProcessPriorityClass.Normal;
+			operations.Add(od);
+			od.Description = "audited again";
+			operations.Update(od);
+			Func<object> change = () => Db.Run("Select LogEvent From History Where AppName = @P0 And ObjectName = @P1 And LogEventCd = @P2", appName, "Audited", (int)HistoryEvents.AuditChange);
+			Server.WaitUntil(() => change() != null, 20, "the audit entry");
+			Assert.Contains("<Description>audited again</Description>", (string)change());
+			Assert.Equal(1, History("Audited", HistoryEvents.AuditAdd));
 		}
 
 		[Fact]

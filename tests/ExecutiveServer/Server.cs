@@ -33,6 +33,7 @@ namespace SmartBatch.Tests.ExecutiveServer
 			ProcessStartInfo info = new ProcessStartInfo("mono-service", "-d:" + Tool.OutDir + " -l:" + lockFile + " -m:esservice.exe esservice.exe");
 			info.WorkingDirectory = Tool.OutDir;
 			info.UseShellExecute = false;
+			Directory.CreateDirectory(Path.Combine(Tool.OutDir, "EventLog"));
 			info.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + Path.Combine(Tool.OutDir, "EventLog");
 			Process.Start(info).WaitForExit();
 			WaitUntil(() => File.Exists(log) && Read(log).Contains("Executive Server started."), 60, "the server to start");

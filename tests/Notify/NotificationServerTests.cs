@@ -65,7 +65,7 @@ namespace SmartBatch.Tests.Notify
 		public void SmartNotifyDeliversItsMessageToTheAlertList()
 		{
 			string output;
-			Assert.Equal(0, Tool.Run("SmartNotify.exe", "AppName=" + appName + " AlertList=oncall \"Message=disk almost full\" Computer=127.0.0.1", out output));
+			Assert.Equal(0, Tool.Run("SmartNotify.exe", "AppName=" + appName + " AlertList=oncall \"Message=disk almost full\"", out output));
 
 			Assert.Contains("Subject: NS MSG: disk almost full", mail.To(Mail.Address(appName, "ann")));
 			Listed("-> E-mail sent to " + Mail.Address(appName, "bob"));

@@ -67,9 +67,9 @@ namespace SmartBatch.Tests.Tools
 			foreach (DateTime entered in new DateTime[] { new DateTime(2020, 1, 15), new DateTime(2020, 3, 15), DateTime.Now })
 				HistoryWriter.Write(new HistoryData(Guid.NewGuid()) { AppName = appName, ObjectName = "copy", ObjectType = "Operation", EntryDate = entered });
 			string output;
-			Tool.Run("SmartDeleteLog.exe", "AppName=" + appName + " StartDate=01/01/2020 EndDate=02/01/2020 Computer=127.0.0.1", out output);
+			Tool.Run("SmartDeleteLog.exe", "AppName=" + appName + " StartDate=01/01/2020 EndDate=02/01/2020 Computer=local", out output);
 			Assert.Equal(2, Db.Count("History", appName));
-			Tool.Run("SmartDeleteLog.exe", "AppName=" + appName + " DateOffSet=1 Computer=127.0.0.1", out output);
+			Tool.Run("SmartDeleteLog.exe", "AppName=" + appName + " DateOffSet=1", out output);
 			Assert.Equal(1, Db.Count("History", appName));
 		}
 

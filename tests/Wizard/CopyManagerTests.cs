@@ -68,8 +68,8 @@ namespace SmartBatch.Tests.Wizard
 		}
 
 		/// <summary>
-		/// The form as a user leaves it: both computers typed, the groups picked from the lists that
-		/// the server gave.
+		/// The form as a user leaves it: both computers typed (local, which the form takes as this
+		/// computer's name), the groups picked from the lists that the server gave.
 		/// </summary>
 		static FrmCopyManager Open(string from, string to)
 		{
@@ -77,7 +77,7 @@ namespace SmartBatch.Tests.Wizard
 			form.Show();
 			foreach (string side in new[] { "From", "To" })
 			{
-				Ui.Field<RadTextBox>(form, "txtComputer" + side).Text = Computer;
+				Ui.Field<RadTextBox>(form, "txtComputer" + side).Text = "local";
 				Ui.Click(Ui.Field<Button>(form, "btnRefresh" + side));
 				RadDropDownList groups = Ui.Field<RadDropDownList>(form, "cbAppGroup" + side);
 				groups.SelectedIndex = groups.FindStringExact(side == "From" ? from : to);
@@ -145,11 +145,12 @@ namespace SmartBatch.Tests.Wizard
 						Ui.Click(Ui.Field<Button>(form, "btnCopy"));
 						dialogs.Texts.Add(type + ": " + Ui.Field<RadLabel>(form, "lblObjectCount").Text);
 					}
+					// The form takes local as this computer's name, and upper-cases the name at the next copy.
 					Assert.Equal(new[]
 					{
-						"The Operation (Copy) does not exist on the destination computer (127.0.0.1).  You must copy the required Operation(s) before the Step can be copied.",
+						"The Operation (Copy) does not exist on the destination computer (" + Environment.MachineName + ").  You must copy the required Operation(s) before the Step can be copied.",
 						"Steps: 0",
-						"The Parameter (@Dir) does not exist on the destination computer (127.0.0.1).  You must copy the required Parameter(s) before the Parameter Group can be copied.",
+						"The Parameter (@Dir) does not exist on the destination computer (" + Environment.MachineName.ToUpper() + ").  You must copy the required Parameter(s) before the Parameter Group can be copied.",
 						"Operations: 0",
 						"Parameters: 1",
 						"Schedules: 1",
