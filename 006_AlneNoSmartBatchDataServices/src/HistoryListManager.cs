@@ -24,8 +24,9 @@ namespace AlneNo.SmartBatch.DataServices
 		}
 
 		/// <summary>
-		/// Operation, Step and Job list that kind of object; their Specific kinds one object by
-		/// name; Notification and NotificationStatus the notifications; AuditInfo the audit rows.
+		/// Operation, Step and Job list the object type given (the list type when none is); their
+		/// Specific kinds one object by name; Notification and NotificationStatus the
+		/// notifications; AuditInfo the audit rows.
 		/// </summary>
 		public static HistoryListManager Instance(string appName, HistoryListType listType, string objectType, string objectName, string inTypes)
 		{
@@ -66,7 +67,9 @@ namespace AlneNo.SmartBatch.DataServices
 				case HistoryListType.Operation:
 				case HistoryListType.Step:
 				case HistoryListType.Job:
-					objectType = listType.ToString();
+					// The type given is the type listed; the list type stands in when none is.
+					if (objectType == null || objectType.Length == 0)
+						objectType = listType.ToString();
 					objectName = null;
 					break;
 				case HistoryListType.SpecificOperation:

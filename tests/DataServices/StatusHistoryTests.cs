@@ -49,7 +49,9 @@ namespace SmartBatch.Tests.DataServices
 
 			Assert.Equal(4, HistoryListManager.Instance(appName, "").HistoryList.Count);
 			Assert.Equal(2, HistoryListManager.Instance(appName, "12,1").HistoryList.Count);
-			SortedList ops = HistoryListManager.Instance(appName, HistoryListType.Operation, "Job", "", "").HistoryList;
+			// The type given is the type listed; the list type stands in when none is given.
+			Assert.Equal(new object[] { started.InstanceId }, Ids(HistoryListManager.Instance(appName, HistoryListType.Operation, "Job", "", "").HistoryList));
+			SortedList ops = HistoryListManager.Instance(appName, HistoryListType.Operation, "", "", "").HistoryList;
 			Assert.Equal(new object[] { failed.InstanceId, notified.InstanceId }, Ids(ops));
 			Assert.Equal(new object[] { started.InstanceId }, Ids(HistoryListManager.Instance(appName, HistoryListType.SpecificJob, "Job", "Nightly", "").HistoryList));
 			Assert.Equal(new object[] { audit.InstanceId }, Ids(HistoryListManager.Instance(appName, HistoryListType.AuditInfo, "", "", "").HistoryList));

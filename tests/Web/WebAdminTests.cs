@@ -75,26 +75,31 @@ namespace SmartBatch.Tests.Web
 			f = fixture;
 		}
 
-		private Browser LogOn(string user = "operator", string domain = "web")
+		private Browser LogOn(string user = "operator", string domain = "web", string computer = "local")
 		{
 			Browser browser = new Browser(f.Site.Root);
 			browser.Get("Default.aspx");
-			browser.Post("txtUser", user, "txtDomain", domain, "txtComputer", "local", "txtAppName", f.App, "btnLogon", "Log on");
+			browser.Post("txtUser", user, "txtDomain", domain, "txtComputer", computer, "txtAppName", f.App, "btnLogon", "Log on");
 			return browser;
 		}
 
 		[Fact]
 		public void LogOnFillsTheSessionTheStatusPageReads()
 		{
-			Browser browser = LogOn();
+			// The server answers at this computer's name as at local.
+			Browser browser = LogOn(computer: Environment.MachineName);
 			Assert.EndsWith("/WFrmStatus.aspx", browser.Url);
 			Assert.Equal(f.App, browser.Text("b_lblAppGroup"));
-			Assert.Equal("local", browser.Text("b_lblComputer"));
+			Assert.Equal(Environment.MachineName, browser.Text("b_lblComputer"));
 			Assert.Matches("^\\d+ records in list\\.$", browser.Text("b_Message"));
 
 			Browser stranger = new Browser(f.Site.Root);
 			stranger.Get("WFrmJobs.aspx");
 			Assert.EndsWith("/Default.aspx", stranger.Url);
+			// An error on a page in a folder shows the site's error page.
+			stranger.Get("gtLaunchPad/Main.aspx");
+			Assert.Contains("The request could not be completed.", stranger.Html);
+			Assert.Contains("href=\"/Default.aspx\"", stranger.Html);
 		}
 
 		[Fact]
@@ -131,6 +136,20 @@ namespace SmartBatch.Tests.Web
 			Assert.Equal("0 records in list.", browser.Text("b_Message"));
 			browser.Post("txtStartWith", "not a date", "rbDateSelect", "Starting with", "btnRefresh", "Refresh");
 			Assert.Equal("The filter date is not valid.  Please reenter or leave blank.", browser.Text("b_Message"));
+
+			// Each choice lists its own type, with and without a date; Jobs name the job.
+			f.Facade<IHistory>("History").Add(new HistoryData { AppName = f.App, Computer = "<local>", ObjectName = "jb1", ObjectType = "Job", StepName = "st1", OperationName = "op1", LogEventCd = (int)HistoryEvents.CompletedJob, LogEvent = "job done", EntryDate = DateTime.Now });
+			foreach (string date in new[] { "All dates", "On" })
+			{
+				browser.Get("WFrmHistory.aspx");
+				browser.Post("rbListObjects", "Jobs", "txtFilter", "", "rbDateSelect", date, "txtStartWith", DateTime.Today.ToString("yyyy-MM-dd"), "btnRefresh", "Refresh");
+				Assert.Contains(">job done<", browser.Html);
+				Assert.Contains(">jb1<", browser.Html);
+				Assert.DoesNotContain(">done<", browser.Html);
+				browser.Post("rbListObjects", "Operations", "btnRefresh", "Refresh");
+				Assert.Contains(">done<", browser.Html);
+				Assert.DoesNotContain(">job done<", browser.Html);
+			}
 		}
 
 		[Fact]
@@ -193,7 +212,10 @@ namespace SmartBatch.Tests.Web
 			Assert.Equal("You must select one item in the list.", browser.Text("b_Message"));
 
 			browser.Post(browser.CheckBoxOfRow("op1"), "on", "wizSubmit$StartNavigationTemplateContainerID$StartNextButton", "Next");
-			browser.Post("wizSubmit$StepNavigationTemplateContainerID$StepNextButton", "Next");
+			browser.Post("wizSubmit$chkDayAndTime", null, "wizSubmit$StepNavigationTemplateContainerID$StepNextButton", "Next");
+			Assert.Equal("You must enter a schedule.", browser.Text("b_Message"));
+			Assert.DoesNotContain("wizSubmit$txtName", browser.Html);
+			browser.Post("wizSubmit$chkDayAndTime", "on", "wizSubmit$StepNavigationTemplateContainerID$StepNextButton", "Next");
 			browser.Post("wizSubmit$txtName", "op1 once", "wizSubmit$StepNavigationTemplateContainerID$StepNextButton", "Next");
 			browser.Post("wizSubmit$FinishNavigationTemplateContainerID$FinishButton", "Submit");
 			Assert.EndsWith("/WFrmStatus.aspx", browser.Url);

@@ -98,7 +98,7 @@ namespace SmartBatch.Tests.Web
 			return Send(new Uri(new Uri(root), path).ToString(), null);
 		}
 
-		/// <summary>Posts the page's form; the name-value pairs given are added (a button is one of them).</summary>
+		/// <summary>Posts the page's form; the name-value pairs given are added (a button is one of them), a null value unchecks.</summary>
 		public string Post(params string[] nameValues)
 		{
 			Dictionary<string, string> form = new Dictionary<string, string>();
@@ -117,7 +117,10 @@ namespace SmartBatch.Tests.Web
 					form[m.Groups[1].Value] = WebUtility.HtmlDecode(selected.Groups[1].Value);
 			}
 			for (int i = 0; i < nameValues.Length; i += 2)
-				form[nameValues[i]] = nameValues[i + 1];
+				if (nameValues[i + 1] == null)
+					form.Remove(nameValues[i]);
+				else
+					form[nameValues[i]] = nameValues[i + 1];
 			StringBuilder body = new StringBuilder();
 			foreach (KeyValuePair<string, string> field in form)
 				body.Append(body.Length == 0 ? "" : "&").Append(WebUtility.UrlEncode(field.Key)).Append('=').Append(WebUtility.UrlEncode(field.Value));

@@ -54,7 +54,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 		protected void Application_Error(Object sender, EventArgs e)
 		{
             try{
-                Server.Transfer("ErrorPage.aspx",true);
+                Server.Transfer("~/ErrorPage.aspx",true);
             }catch(Exception ex){
                 Console.WriteLine(ex.Message);
             }

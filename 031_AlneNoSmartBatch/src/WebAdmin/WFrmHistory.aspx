@@ -11,9 +11,9 @@
 <form id="_ctl0" runat="server">
 <uc:TopNav ID="b" runat="server" />
 <asp:RadioButtonList ID="rbListObjects" runat="server" RepeatDirection="Horizontal">
-	<asp:ListItem Selected="True">Jobs</asp:ListItem>
+	<asp:ListItem Selected="True">Operations</asp:ListItem>
 	<asp:ListItem>Steps</asp:ListItem>
-	<asp:ListItem>Operations</asp:ListItem>
+	<asp:ListItem>Jobs</asp:ListItem>
 </asp:RadioButtonList>
 <asp:RadioButtonList ID="rbDateSelect" runat="server" RepeatDirection="Horizontal">
 	<asp:ListItem Selected="True">All dates</asp:ListItem>

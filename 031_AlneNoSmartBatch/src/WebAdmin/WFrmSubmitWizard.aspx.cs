@@ -227,6 +227,7 @@ namespace AlneNo.SmartBatch.WebAdmin
                     {
                         base.Message.Text = "You must enter a schedule.";
                         e.Cancel = true;
+                        return;
                     }
                 }
             }
