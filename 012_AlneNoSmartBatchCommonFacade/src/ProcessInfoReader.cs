@@ -47,7 +47,7 @@ namespace AlneNo.SmartBatch.CommonFacade
           pid.ProcessName = currentProcess.ProcessName;
           if(currentProcess.Id != 0)
             pid.ProcessorAffinity = currentProcess.ProcessorAffinity.ToInt32();
-          pid.StartTime = Convert.ToDateTime(currentProcess.StartTime).ToString("HH:nn:ss:cc");
+          pid.StartTime = Convert.ToDateTime(currentProcess.StartTime).ToString("HH:mm:ss:ff");
           pid.UserProcessorTime = FormatTime(currentProcess.UserProcessorTime);
           pid.VirtualMemorySize = currentProcess.VirtualMemorySize64;
           pid.WorkingSet = currentProcess.WorkingSet64;

@@ -328,26 +328,69 @@ namespace AlneNo.SmartBatch.SbAdmin
             nodeData.CmLv.Items.Clear();
             nodeData.CmTv.Items.Clear();
             AddMenuItem(nodeData.CmLv, "Properties", "Properties", delegate { ShowForm(false); });
-            AddMenuItem(nodeData.CmLv, "New", "Add", delegate { ShowForm(true); });
+            if (HasForm)
+                AddMenuItem(nodeData.CmLv, "New", "Add", delegate { ShowForm(true); });
             AddMenuItem(nodeData.CmLv, "Delete", "Delete", delegate { DeleteListNode(); });
             AddMenuItem(nodeData.CmLv, "Runbook", "Runbook", delegate
             {
                 new FrmRunbook(FrmMain.CurrentAppName, Tv, Lv).ShowDialog(nodeData.FrmMain);
             });
             if (objectType == ObjectTypes.Operation || objectType == ObjectTypes.Step || objectType == ObjectTypes.Job)
+            {
+                AddMenuItem(nodeData.CmLv, "Execute", "Execute", delegate { Execute(); });
                 AddMenuItem(nodeData.CmLv, "Diagram View", "DiagramView", delegate
                 {
                     if (SelectedName() != null)
                         nodeData.FrmMain.SetDiagramView(objectType.ToString(), SelectedName());
                 });
+            }
             else if (objectType == ObjectTypes.Dependency)
                 AddMenuItem(nodeData.CmLv, "Diagram View", "DiagramView", delegate
                 {
                     if (SelectedName() != null)
                         nodeData.FrmMain.SetDiagramViewDepends(SelectedName());
                 });
-            AddMenuItem(nodeData.CmTv, "New", "Add", delegate { ShowForm(true); });
+            if (HasForm)
+                AddMenuItem(nodeData.CmTv, "New", "Add", delegate { ShowForm(true); });
             AddMenuItem(nodeData.CmTv, "Refresh", "Refresh", delegate { RefreshTv(); });
+        }
+
+        /// <summary>
+        /// New is offered only by the nodes whose objects have a form: those that override ShowForm.
+        /// </summary>
+        private bool HasForm
+        {
+            get { return GetType().GetMethod("ShowForm").DeclaringType != typeof(BaseNode); }
+        }
+
+        /// <summary>
+        /// Asks the server to run the selected operations, steps or jobs (or the node's own), as
+        /// the web admin's Operations, Steps and Jobs pages do.
+        /// </summary>
+        private void Execute()
+        {
+            ArrayList names = new ArrayList();
+            foreach (ListViewItem item in Lv.SelectedItems)
+                names.Add(item.Text);
+            if (names.Count == 0 && objectName != null)
+                names.Add(objectName);
+            string url = Remote.Url(this.url.ToString());
+            foreach (string name in names)
+            {
+                try
+                {
+                    if (objectType == ObjectTypes.Operation)
+                        ((IOperations)Activator.GetObject(typeof(IOperations), url)).Execute(new OperationData { AppName = appName, Name = name });
+                    else if (objectType == ObjectTypes.Step)
+                        ((ISteps)Activator.GetObject(typeof(ISteps), url)).Execute(new StepData { AppName = appName, Name = name }, null);
+                    else
+                        ((IJobs)Activator.GetObject(typeof(IJobs), url)).Execute(new JobData { AppName = appName, Name = name }, null);
+                }
+                catch (Exception e)
+                {
+                    RemoteRequest.ProcessError(name, e);
+                }
+            }
         }
 
         protected void AddMenuItem(ContextMenuStrip cm, string text, string image, EventHandler click)
@@ -362,6 +405,7 @@ namespace AlneNo.SmartBatch.SbAdmin
         public virtual void UpdateToolBar(ToolStrip tb)
         {
             tb.Items[(int)button].Enabled = true;
+            tb.Items[(int)ToolBarImages.iltbNew].Enabled = HasForm;
         }
 
         public virtual void UpdateToolBarLv(ToolStrip tb)

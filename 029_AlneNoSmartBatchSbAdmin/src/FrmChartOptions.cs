@@ -33,7 +33,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             btnReset.Click += delegate { ResetOptions(); };
             KryptonButton btnOk = new KryptonButton();
             btnOk.Values.Text = "OK";
-            btnOk.Click += delegate { Hide(); };
+            btnOk.DialogResult = DialogResult.OK;
             int y = 10;
             foreach (Control c in new Control[] { btnColorX, btnSelectBackColorX, btnSelectFillColorX, cbSymbols })
             {
@@ -54,13 +54,6 @@ namespace AlneNo.SmartBatch.SbAdmin
             btnSelectBackColorX.SelectedColor = Color.GhostWhite;
             btnSelectFillColorX.SelectedColor = Color.CornflowerBlue;
             cbSymbols.SelectedIndex = HistoryChartControl.DefaultSymbolIndex;
-        }
-
-        protected override void OnFormClosing(FormClosingEventArgs e)
-        {
-            e.Cancel = (e.CloseReason == CloseReason.UserClosing);
-            Hide();
-            base.OnFormClosing(e);
         }
     }
 }

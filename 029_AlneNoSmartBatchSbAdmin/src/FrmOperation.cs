@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using ActiproSoftware.SyntaxEditor;
@@ -12,8 +13,9 @@ namespace AlneNo.SmartBatch.SbAdmin
     /// <summary>
     /// An operation's properties: its command line (parameters insert into it; Build shows it
     /// with its parameter group applied), computer group, parameter group, schedule, exit code
-    /// and keyword rules and alert lists. The window's state, size and place and the build pane
-    /// are kept for the next operation (and saved by FrmMain).
+    /// and keyword rules, logging, notification (alert lists, attachments, messages) and how it
+    /// runs (priority, user, environment, run-time thresholds). The window's state, size and place
+    /// and the build pane are kept for the next operation (and saved by FrmMain).
     /// </summary>
     public class FrmOperation : FrmObject
     {
@@ -45,6 +47,28 @@ namespace AlneNo.SmartBatch.SbAdmin
         internal KryptonComboBox cbAlertStart = Combo(false, new string[0]);
         internal KryptonComboBox cbAlertSuccess = Combo(false, new string[0]);
         internal KryptonComboBox cbAlertFailure = Combo(false, new string[0]);
+        internal CheckBox chkSpecificComputer = Check();
+        internal KryptonComboBox cbPriority = Combo(false, Enum.GetNames(typeof(ProcessPriorityClass)));
+        // On start, success and failure: the flags 1, 2 and 4 of LogOption and NotifyOption.
+        internal CheckBox[] chkLogOn = { Check(), Check(), Check() };
+        internal CheckBox[] chkNotifyOn = { Check(), Check(), Check() };
+        internal CheckBox[] chkAttachLog = { Check(), Check(), Check() };
+        internal KryptonTextBox[] txtAttachFile = { new KryptonTextBox(), new KryptonTextBox(), new KryptonTextBox() };
+        internal KryptonTextBox[] txtMessage = { new KryptonTextBox(), new KryptonTextBox(), new KryptonTextBox() };
+        // The Windows event log, the SmartBatch log (History) and the custom log: LogLocation 1, 2 and 4.
+        internal CheckBox[] chkLogTo = { Check(), Check(), Check() };
+        internal KryptonTextBox txtOutputLog = new KryptonTextBox();
+        internal KryptonTextBox txtAppFile = new KryptonTextBox();
+        internal NumericUpDown numLessThan = Number(int.MaxValue);
+        internal KryptonComboBox cbLessThanUnit = Combo(false, Enum.GetNames(typeof(OperationRunTimeUnit)));
+        internal NumericUpDown numMoreThan = Number(int.MaxValue);
+        internal KryptonComboBox cbMoreThanUnit = Combo(false, Enum.GetNames(typeof(OperationRunTimeUnit)));
+        internal CheckBox chkTerminate = Check();
+        internal KryptonTextBox txtUserId = new KryptonTextBox();
+        internal KryptonTextBox txtPassword = new KryptonTextBox();
+        internal KryptonTextBox txtConfirmPassword = new KryptonTextBox();
+        internal CheckBox chkInteract = Check();
+        internal KryptonTextBox txtEnv = new KryptonTextBox();
         internal SyntaxEditor edBuild = new SyntaxEditor();
         private KryptonPanel pnlBuild = new KryptonPanel();
 
@@ -86,6 +110,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             Add(page, String.Empty, buttons);
             Add(page, "Working Directory:", txtWorkingDir);
             Add(page, "Computer Group:", cbComputerGroup);
+            Add(page, "Specific Computer:", chkSpecificComputer);
             Add(page, "Parameter Group:", cbParamGroup);
             Add(page, "Schedule:", cbSchedule);
             Add(page, "Enabled:", chkEnabled);
@@ -101,14 +126,44 @@ namespace AlneNo.SmartBatch.SbAdmin
             Add(page, "Match Case:", chkMatchCase);
             Add(page, "On Exit:", cbOnExit);
             Add(page, "Retries:", numRetries);
-            Add(page, "Delay (seconds):", numDelay);
+            Add(page, "Delay (minutes):", numDelay);
             Add(page, "On Error Run Type:", cbErrorType);
             Add(page, "On Error Run Name:", txtErrorName);
 
+            string[] events = { "Start", "Success", "Failure" };
+            page = AddPage("Logging");
+            for (int i = 0; i < events.Length; i++)
+                Add(page, "Log on " + events[i] + ":", chkLogOn[i]);
+            Add(page, "Log to Event Log:", chkLogTo[0]);
+            Add(page, "Log to History:", chkLogTo[1]);
+            Add(page, "Log to Custom Log:", chkLogTo[2]);
+            Add(page, "Output Log File:", txtOutputLog);
+            Add(page, "Application File:", txtAppFile);
+
             page = AddPage("Notification");
-            Add(page, "Alert List on Start:", cbAlertStart);
-            Add(page, "Alert List on Success:", cbAlertSuccess);
-            Add(page, "Alert List on Failure:", cbAlertFailure);
+            KryptonComboBox[] alerts = { cbAlertStart, cbAlertSuccess, cbAlertFailure };
+            for (int i = 0; i < events.Length; i++)
+            {
+                Add(page, "Notify on " + events[i] + ":", chkNotifyOn[i]);
+                Add(page, "Alert List on " + events[i] + ":", alerts[i]);
+                Add(page, "Attach Log File on " + events[i] + ":", chkAttachLog[i]);
+                Add(page, "Attach File on " + events[i] + ":", txtAttachFile[i]);
+                Add(page, "Message on " + events[i] + ":", txtMessage[i]);
+            }
+
+            page = AddPage("Run");
+            Add(page, "Priority:", cbPriority);
+            Add(page, "Run as User:", txtUserId);
+            txtPassword.PasswordChar = txtConfirmPassword.PasswordChar = '*';
+            Add(page, "Password:", txtPassword);
+            Add(page, "Confirm Password:", txtConfirmPassword);
+            Add(page, "Interact with Desktop:", chkInteract);
+            Add(page, "Environment:", txtEnv);
+            Add(page, "Fails When Run Less Than:", numLessThan);
+            Add(page, "Less Than Unit:", cbLessThanUnit);
+            Add(page, "Fails When Run More Than:", numMoreThan);
+            Add(page, "More Than Unit:", cbMoreThanUnit);
+            Add(page, "Terminate After More Than:", chkTerminate);
 
             edBuild.ReadOnly = true;
             edBuild.Dock = DockStyle.Fill;
@@ -161,6 +216,31 @@ namespace AlneNo.SmartBatch.SbAdmin
             FrmMain.GetAlertLists(cbAlertStart, appName, d.AlertNameStart);
             FrmMain.GetAlertLists(cbAlertSuccess, appName, d.AlertNameSuccess);
             FrmMain.GetAlertLists(cbAlertFailure, appName, d.AlertNameFailure);
+            chkSpecificComputer.Checked = d.SpecificComputer;
+            Select(cbPriority, d.Priority);
+            bool[] attachLog = { d.AttachLogFileStart, d.AttachLogFileSuccess, d.AttachLogFileFailure };
+            string[] attachFile = { d.AttachFileStart, d.AttachFileSuccess, d.AttachFileFailure };
+            string[] message = { d.MsgStart, d.MsgSuccess, d.MsgFailure };
+            for (int i = 0; i < 3; i++)
+            {
+                chkLogOn[i].Checked = ((int)d.Logging & (1 << i)) != 0;
+                chkLogTo[i].Checked = ((int)d.LogTo & (1 << i)) != 0;
+                chkNotifyOn[i].Checked = ((int)d.NotifyOn & (1 << i)) != 0;
+                chkAttachLog[i].Checked = attachLog[i];
+                txtAttachFile[i].Text = attachFile[i];
+                txtMessage[i].Text = message[i];
+            }
+            txtOutputLog.Text = d.OutputLogFile;
+            txtAppFile.Text = d.OutputAppFile;
+            numLessThan.Value = d.LessThan;
+            Select(cbLessThanUnit, d.LessThanUnit);
+            numMoreThan.Value = d.MoreThan;
+            Select(cbMoreThanUnit, d.MoreThanUnit);
+            chkTerminate.Checked = d.Terminate;
+            txtUserId.Text = d.UserId;
+            txtPassword.Text = txtConfirmPassword.Text = Crypto.Decrypt(d.Password);
+            chkInteract.Checked = d.Interact;
+            txtEnv.Text = d.Env;
         }
 
         protected override void CollectItem()
@@ -192,6 +272,41 @@ namespace AlneNo.SmartBatch.SbAdmin
             d.AlertNameStart = cbAlertStart.Text;
             d.AlertNameSuccess = cbAlertSuccess.Text;
             d.AlertNameFailure = cbAlertFailure.Text;
+            d.SpecificComputer = chkSpecificComputer.Checked;
+            d.Priority = (ProcessPriorityClass)Enum.Parse(typeof(ProcessPriorityClass), cbPriority.Text);
+            int logging = 0, logTo = 0, notifyOn = 0;
+            for (int i = 0; i < 3; i++)
+            {
+                logging |= chkLogOn[i].Checked ? 1 << i : 0;
+                logTo |= chkLogTo[i].Checked ? 1 << i : 0;
+                notifyOn |= chkNotifyOn[i].Checked ? 1 << i : 0;
+            }
+            d.Logging = (LogOption)logging;
+            d.LogTo = (LogLocation)logTo;
+            d.NotifyOn = (NotifyOption)notifyOn;
+            d.AttachLogFileStart = chkAttachLog[0].Checked;
+            d.AttachLogFileSuccess = chkAttachLog[1].Checked;
+            d.AttachLogFileFailure = chkAttachLog[2].Checked;
+            d.AttachFileStart = txtAttachFile[0].Text;
+            d.AttachFileSuccess = txtAttachFile[1].Text;
+            d.AttachFileFailure = txtAttachFile[2].Text;
+            d.MsgStart = txtMessage[0].Text;
+            d.MsgSuccess = txtMessage[1].Text;
+            d.MsgFailure = txtMessage[2].Text;
+            d.OutputLogFile = txtOutputLog.Text;
+            d.OutputAppFile = txtAppFile.Text;
+            d.LessThan = Value(numLessThan);
+            d.LessThanUnit = (OperationRunTimeUnit)Enum.Parse(typeof(OperationRunTimeUnit), cbLessThanUnit.Text);
+            d.MoreThan = Value(numMoreThan);
+            d.MoreThanUnit = (OperationRunTimeUnit)Enum.Parse(typeof(OperationRunTimeUnit), cbMoreThanUnit.Text);
+            d.Terminate = chkTerminate.Checked;
+            d.UserId = txtUserId.Text;
+            // The server decrypts the password when it starts the process as the user.
+            d.Password = Crypto.Encrypt(txtPassword.Text);
+            d.ConfirmPassword = Crypto.Encrypt(txtConfirmPassword.Text);
+            d.PasswordChange = true;
+            d.Interact = chkInteract.Checked;
+            d.Env = txtEnv.Text;
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace AlneNo.SmartBatch.SbAdmin
     /// </summary>
     public class FrmSecurity : FrmObject
     {
-        internal KryptonComboBox cbRole = Combo(false, Enum.GetNames(typeof(SecurityRoles)));
+        internal KryptonComboBox cbRole = Combo(false, SecurityNode.RoleNames);
         internal KryptonTextBox txtDomain = new KryptonTextBox();
         private string roleName;
         private UserRoleData original;

@@ -104,9 +104,12 @@ namespace AlneNo.SmartBatch.SbAdmin
             get { return (IHistory)Activator.GetObject(typeof(IHistory), Remote.Url(url.ToString())); }
         }
 
+        /// <summary>
+        /// Lists the history of the group selected now; FrmMain keeps one history node.
+        /// </summary>
         public void FillList()
         {
-            FillList(appName, true);
+            FillList(FrmMain.CurrentAppName, true);
         }
 
         public override void FillList(string appName)

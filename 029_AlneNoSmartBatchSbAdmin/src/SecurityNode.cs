@@ -19,6 +19,20 @@ namespace AlneNo.SmartBatch.SbAdmin
         {
         }
 
+        /// <summary>
+        /// The roles, in the order of SecurityRoles, under the names the server's role check
+        /// (UserRoleListManager.IsInRole) looks up: the product's name and the role's words.
+        /// </summary>
+        internal static string[] RoleNames
+        {
+            get
+            {
+                string product = Application.ProductName.Split(' ')[0];
+                string[] words = { "administrator", "operators", "monitor users", "monitor and control users", "end users", "end users view only" };
+                return Array.ConvertAll(words, w => product + " " + w);
+            }
+        }
+
         internal static IUserRoles UserRoles
         {
             get { return (IUserRoles)Activator.GetObject(typeof(IUserRoles), Remote.Url(FacadeUrl.UserRoles.ToString())); }
@@ -33,7 +47,7 @@ namespace AlneNo.SmartBatch.SbAdmin
         {
             SortedList userRoles = UserRoles.Items();
             ArrayList rows = new ArrayList();
-            foreach (string role in Enum.GetNames(typeof(SecurityRoles)))
+            foreach (string role in RoleNames)
             {
                 int users = 0;
                 foreach (UserRoleData urd in userRoles.Values)
@@ -48,7 +62,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 
         public void SecurityNode_BeforeExpand(object sender, TreeViewCancelEventArgs e)
         {
-            Expand(e.Node, Enum.GetNames(typeof(SecurityRoles)), name => new RoleNode(appName, name), false);
+            Expand(e.Node, RoleNames, name => new RoleNode(appName, name), false);
         }
 
         public override void DeleteListNode()

@@ -28,11 +28,17 @@ namespace AlneNo.SmartBatch.SbAdmin
         public StatusControl cntlStatus;
         public Timer statusTimer = new Timer();
 
+        /// <summary>
+        /// The entries listed, by computer, type and name (the row's first three columns).
+        /// </summary>
+        private Hashtable listed = new Hashtable();
+
         public StatusNode(string appName)
             : base(appName, ObjectTypes.ApplicationGroup, FacadeUrl.Status, ToolBarImages.iltbStatus, null)
         {
             cntlStatus = nodeData.FrmMain.cntlStatus;
             cntlStatus.LvStatus.SmallImageList = nodeData.Il;
+            cntlStatus.LvStatus.ContextMenuStrip = nodeData.CmSv;
             statusTimer.Tick += delegate
             {
                 statusTimer.Enabled = false;
@@ -122,6 +128,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             this.appName = appName;
             bool listed = Fill(cntlStatus.LvStatus, Columns, cntlStatus.ColumnWidths);
             SetImages();
+            AddContextMenu();
             if (startTimer)
             {
                 foreach (NodeReference nr in FrmMain.appGroupNodes.Values)
@@ -137,18 +144,61 @@ namespace AlneNo.SmartBatch.SbAdmin
         /// </summary>
         protected override ArrayList Rows()
         {
-            IStatus status = (IStatus)Activator.GetObject(typeof(IStatus), Remote.Url(url.ToString()));
             int filterColumn = Array.IndexOf(Columns, cntlStatus.FilterOn);
             string filter = cntlStatus.TxtFilter.Text;
             ArrayList rows = new ArrayList();
-            foreach (StatusData sd in status.Items(appName).Values)
+            listed.Clear();
+            foreach (StatusData sd in Status.Items(appName).Values)
             {
                 string[] row = { sd.Computer, sd.ObjectName, sd.ObjectType, sd.StatusCode.ToString(),
                                  NextRun(sd.NextDateTime), sd.StatusDateTime.ToString(), sd.StatusDetail };
                 if (filterColumn < 0 || filter.Trim().Length == 0 || Regex.IsMatch(row[filterColumn], filter, RegexOptions.IgnoreCase))
+                {
                     rows.Add(row);
+                    listed[row[0] + "|" + row[1] + "|" + row[2]] = sd;
+                }
             }
             return rows;
+        }
+
+        private IStatus Status
+        {
+            get { return (IStatus)Activator.GetObject(typeof(IStatus), Remote.Url(url.ToString())); }
+        }
+
+        /// <summary>
+        /// The Status list's context menu: the Status facade's actions on the selected entries.
+        /// </summary>
+        private void AddContextMenu()
+        {
+            ContextMenuStrip cm = nodeData.CmSv;
+            cm.Items.Clear();
+            AddMenuItem(cm, "Execute", "Execute", delegate { Act((s, sd) => s.Execute(sd)); });
+            AddMenuItem(cm, "Execute Ignoring Dependencies", "Execute", delegate { Act((s, sd) => s.ExecuteIgnoreDependencies(sd)); });
+            AddMenuItem(cm, "Hold", "StatusHold", delegate { Act((s, sd) => s.Hold(sd)); });
+            AddMenuItem(cm, "Resume", "StatusRun", delegate { Act((s, sd) => s.Resume(sd)); });
+            AddMenuItem(cm, "Remove", "Delete", delegate { Act((s, sd) => s.Remove(sd)); });
+        }
+
+        /// <summary>
+        /// Sends the action for each selected entry to the server, then lists the status again.
+        /// </summary>
+        private void Act(Action<IStatus, StatusData> action)
+        {
+            IStatus status = Status;
+            foreach (ListViewItem item in cntlStatus.LvStatus.SelectedItems)
+            {
+                StatusData sd = (StatusData)listed[item.SubItems[0].Text + "|" + item.SubItems[1].Text + "|" + item.SubItems[2].Text];
+                try
+                {
+                    action(status, sd);
+                }
+                catch (Exception e)
+                {
+                    RemoteRequest.ProcessError(sd.ObjectName, e);
+                }
+            }
+            FillList(appName, false);
         }
 
         private void SetImages()

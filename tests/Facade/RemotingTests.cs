@@ -38,6 +38,16 @@ namespace SmartBatch.Tests.Facade
 			Heard.Add(e.Action + " " + e.JobName);
 		}
 
+		public void OnStepAction(object sender, StepActionEventArgs e)
+		{
+			Heard.Add(e.Action + " " + e.StepName);
+		}
+
+		public void OnOperationAction(object sender, OperationActionEventArgs e)
+		{
+			Heard.Add(e.Action + " " + e.OperationName);
+		}
+
 		public override object InitializeLifetimeService()
 		{
 			return null;

@@ -12,6 +12,8 @@ using AlneNo.SmartBatch.SbAdmin.Properties;
 using AlneNo.SmartBatch.Util;
 using SmartBatch.Tests.DataServices;
 using Xunit;
+using Client = SmartBatch.Tests.Facade.Client;
+using Listener = SmartBatch.Tests.Facade.Listener;
 
 namespace SmartBatch.Tests.Gui
 {
@@ -114,6 +116,78 @@ namespace SmartBatch.Tests.Gui
 			NodeReference nr = (NodeReference)FrmMain.appGroupNodes["Default"];
 			Assert.Same(nr.stepNode, group.Nodes[1].Tag);
 			Assert.Same(window.Form.cntlHistory, nr.historyNode.cntlHistory);
+
+			// Connecting again builds the tree anew; the old groups' status lists stop refreshing.
+			nr.statusNode.statusTimer.Enabled = true;
+			MainWindow.Answering(() => window.Form.SetupNodes());
+			Assert.False(nr.statusNode.statusTimer.Enabled);
+			Assert.NotSame(nr, FrmMain.appGroupNodes["Default"]);
+		}
+
+		static ToolStripItem MenuItem(ContextMenuStrip menu, string text)
+		{
+			return menu.Items.Cast<ToolStripItem>().SingleOrDefault(i => i.Text == text);
+		}
+
+		[Fact]
+		public void NewIsOfferedOnlyWhereAFormMakesTheObject()
+		{
+			FrmMain form = window.Form;
+			ToolStrip tb = (ToolStrip)MainWindow.Field(form, "tbMain");
+			NodeData nodeData = NodeData.GetNodeDataInstance();
+			TreeNode group = form.tvMain.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Default");
+			// Mono's tree raises AfterSelect only once it has a window.
+			Assert.NotEqual(IntPtr.Zero, form.tvMain.Handle);
+			form.tvMain.SelectedNode = group;
+			Assert.False(tb.Items[(int)ToolBarImages.iltbNew].Enabled);
+			Assert.Null(MenuItem(nodeData.CmTv, "New"));
+			Assert.Null(MenuItem(nodeData.CmLv, "New"));
+			group.Expand();
+			form.tvMain.SelectedNode = group.Nodes[0];
+			Assert.True(tb.Items[(int)ToolBarImages.iltbNew].Enabled);
+			Assert.NotNull(MenuItem(nodeData.CmTv, "New"));
+		}
+
+		[Fact]
+		public void ExecuteInTheListsAsksTheServerToRunTheObject()
+		{
+			string appName = Db.Unique("App");
+			Facade(FacadeUrl.Operations).Add(new OperationData { AppName = appName, Name = "Copy", Description = "copies", OperationText = "/bin/echo copy" });
+			Facade(FacadeUrl.Steps).Add(Client.Step(appName, "Load", "Copy"));
+			Facade(FacadeUrl.Jobs).Add(Client.Job(appName, "Nightly", "Load"));
+			IOperations operations = (IOperations)Activator.GetObject(typeof(IOperations), Remote.Url(FacadeUrl.Operations.ToString()));
+			ISteps steps = (ISteps)Activator.GetObject(typeof(ISteps), Remote.Url(FacadeUrl.Steps.ToString()));
+			IJobs jobs = (IJobs)Activator.GetObject(typeof(IJobs), Remote.Url(FacadeUrl.Jobs.ToString()));
+			Listener listener = new Listener();
+			operations.operationAction += listener.OnOperationAction;
+			steps.stepAction += listener.OnStepAction;
+			jobs.jobAction += listener.OnJobAction;
+			try
+			{
+				ContextMenuStrip menu = NodeData.GetNodeDataInstance().CmLv;
+				ListView lv = window.Form.lvMain;
+				Assert.NotEqual(IntPtr.Zero, lv.Handle);
+				TreeNode group = window.Form.tvMain.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Default");
+				group.Expand();
+				window.Form.tvMain.SelectedNode = group.Nodes[0];
+				new OperationNode(appName).FillList(appName);
+				lv.Items[0].Selected = true;
+				MenuItem(menu, "Execute").PerformClick();
+				// A step listed under its job runs itself, as does the job in the Jobs folder.
+				new JobStepNode(appName, "Load").FillList(appName);
+				MenuItem(menu, "Execute").PerformClick();
+				new JobNode(appName).FillList(appName);
+				lv.Items[0].Selected = true;
+				MenuItem(menu, "Execute").PerformClick();
+				Client.WaitFor(listener.Heard, 3);
+				Assert.Equal(new[] { "Execute Copy", "Execute Load", "Execute Nightly" }, listener.Heard.Cast<string>().OrderBy(h => h).ToArray());
+			}
+			finally
+			{
+				operations.operationAction -= listener.OnOperationAction;
+				steps.stepAction -= listener.OnStepAction;
+				jobs.jobAction -= listener.OnJobAction;
+			}
 		}
 
 		[Fact]
@@ -156,6 +230,8 @@ namespace SmartBatch.Tests.Gui
 			FrmMain form = window.Form;
 			ToolStrip tb = (ToolStrip)MainWindow.Field(form, "tbMain");
 			TreeNode group = form.tvMain.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Default");
+			// Once the tree has a window, Mono selects only a node whose parent is expanded.
+			group.Expand();
 			form.tvMain.SelectedNode = group.Nodes[0];
 			Facade(FacadeUrl.Operations).Add(new OperationData { AppName = "Default", Name = name, Description = "deleted", OperationText = "/bin/echo" });
 
@@ -209,6 +285,38 @@ namespace SmartBatch.Tests.Gui
 		}
 
 		[Fact]
+		public void StatusListsMenuSendsTheEntrysActionsToTheServer()
+		{
+			string appName = Db.Unique("App");
+			IStatus status = (IStatus)Activator.GetObject(typeof(IStatus), Remote.Url(FacadeUrl.Status.ToString()));
+			status.Update(new StatusData { AppName = appName, Computer = "vm", ObjectType = "Job", ObjectName = "Nightly", StatusCode = StatusCodeValue.Waiting });
+			IJobs jobs = (IJobs)Activator.GetObject(typeof(IJobs), Remote.Url(FacadeUrl.Jobs.ToString()));
+			Listener listener = new Listener();
+			jobs.jobAction += listener.OnJobAction;
+			try
+			{
+				StatusNode node = new StatusNode(appName);
+				ListView lv = window.Form.cntlStatus.LvStatus;
+				window.Form.cntlStatus.SetFilterOn("None");
+				Assert.NotEqual(IntPtr.Zero, lv.Handle);
+				node.FillList(appName, false);
+				Assert.Same(NodeData.GetNodeDataInstance().CmSv, lv.ContextMenuStrip);
+				foreach (string action in new[] { "Execute", "Execute Ignoring Dependencies", "Hold", "Resume", "Remove" })
+				{
+					lv.Items[0].Selected = true;
+					MenuItem(lv.ContextMenuStrip, action).PerformClick();
+				}
+				Client.WaitFor(listener.Heard, 5);
+				Assert.Equal(new[] { "Execute Nightly", "ExecuteOverrideDependenies Nightly", "Hold Nightly", "Remove Nightly", "ResumeFromHold Nightly" },
+							 listener.Heard.Cast<string>().OrderBy(h => h, StringComparer.Ordinal).ToArray());
+			}
+			finally
+			{
+				jobs.jobAction -= listener.OnJobAction;
+			}
+		}
+
+		[Fact]
 		public void HistoryListsByTypeAndDate()
 		{
 			string appName = Db.Unique("App");
@@ -242,6 +350,18 @@ namespace SmartBatch.Tests.Gui
 			control.TxtFilter.Text = "";
 			control.listType = HistoryListType.Operation;
 			Assert.Equal(new[] { "Load" }, MainWindow.Column(control.LvHistory, 3));
+
+			// FrmMain's one history node lists the group selected now.
+			FrmMain.CurrentAppName = appName;
+			try
+			{
+				((NodeReference)FrmMain.appGroupNodes["Default"]).historyNode.FillList();
+			}
+			finally
+			{
+				FrmMain.CurrentAppName = "Default";
+			}
+			Assert.Equal(new[] { "Copy", "Copy" }, MainWindow.Column(control.LvHistory, 2));
 		}
 
 		[Fact]
@@ -261,6 +381,22 @@ namespace SmartBatch.Tests.Gui
 				panel.DrawToBitmap(bmp, new Rectangle(Point.Empty, panel.Size));
 				int fill = HistoryChartControl.frmChartOptions.btnSelectFillColorX.SelectedColor.ToArgb();
 				Assert.Contains(Enumerable.Range(0, panel.Width), x => bmp.GetPixel(x, panel.Height - 20).ToArgb() == fill);
+			}
+
+			// OK ends the Options dialog (Close ends it too, should OK not).
+			FrmChartOptions options = HistoryChartControl.frmChartOptions;
+			int ticks = 0;
+			using (Timer timer = new Timer { Interval = 300 })
+			{
+				timer.Tick += delegate
+				{
+					if (++ticks == 1)
+						options.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+					else
+						options.Close();
+				};
+				timer.Start();
+				Assert.Equal(DialogResult.OK, options.ShowDialog(window.Form));
 			}
 		}
 
@@ -398,6 +534,7 @@ namespace SmartBatch.Tests.Gui
 			ListView lv = (ListView)typeof(FrmMain).GetField("lvProcess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window.Form);
 			new ProcessNode("Default").FillList("Default");
 			Assert.Contains(System.Diagnostics.Process.GetCurrentProcess().Id.ToString(), MainWindow.Column(lv, 0));
+			Assert.All(MainWindow.Column(lv, 2), time => Assert.Matches("^\\d\\d:\\d\\d:\\d\\d:\\d\\d$", time));
 		}
 	}
 }

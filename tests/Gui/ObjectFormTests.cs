@@ -85,16 +85,37 @@ namespace SmartBatch.Tests.Gui
 			form.txtExitCode.Text = "^0$";
 			form.numExitCount.Text = "1";
 			form.cbExitCondition.Text = ExitCondition.EqualTo.ToString();
+			form.chkLogOn[0].Checked = form.chkLogOn[2].Checked = form.chkLogTo[1].Checked = true;
+			form.chkNotifyOn[2].Checked = form.chkAttachLog[2].Checked = true;
+			form.txtAttachFile[2].Text = "/tmp/copy.err";
+			form.txtMessage[2].Text = "copy failed";
+			form.txtOutputLog.Text = "/tmp/copy.log";
+			form.numMoreThan.Text = "5";
+			form.cbMoreThanUnit.Text = OperationRunTimeUnit.Minutes.ToString();
+			form.chkTerminate.Checked = form.chkSpecificComputer.Checked = true;
+			form.cbPriority.Text = System.Diagnostics.ProcessPriorityClass.BelowNormal.ToString();
+			form.txtUserId.Text = "batch";
+			form.txtPassword.Text = form.txtConfirmPassword.Text = "secret";
+			form.txtEnv.Text = "LANG=C";
 			Assert.True(Save(form));
 
 			OperationData od = (OperationData)Facade(FacadeUrl.Operations).Item(appName, "Copy");
 			Assert.Equal(new object[] { "/bin/echo %Dir%", "Farm", "Files", "^0$", 1 },
 						 new object[] { od.OperationText, od.ComputerGroup, od.ParamList, od.ExitCodeExpression, od.ExitCodeMatchCount });
+			Assert.Equal(new object[] { LogOption.LogOnStart | LogOption.LogOnFailure, LogLocation.SmartBatchLog, NotifyOption.NotifyOnFailure, true, "/tmp/copy.err", "copy failed", "/tmp/copy.log" },
+						 new object[] { od.Logging, od.LogTo, od.NotifyOn, od.AttachLogFileFailure, od.AttachFileFailure, od.MsgFailure, od.OutputLogFile });
+			Assert.Equal(new object[] { 5, OperationRunTimeUnit.Minutes, true, true, System.Diagnostics.ProcessPriorityClass.BelowNormal, "batch", "secret", "LANG=C" },
+						 new object[] { od.MoreThan, od.MoreThanUnit, od.Terminate, od.SpecificComputer, od.Priority, od.UserId, Crypto.Decrypt(od.Password), od.Env });
 			Assert.Equal(new[] { "Copy" }, MainWindow.Column(window.Form.lvMain, 0));
 
 			FrmOperation edit = new FrmOperation(window.Form.tvMain, window.Form.lvMain, "Copy", node);
 			Assert.True(edit.txtName.ReadOnly);
 			Assert.Equal("Files", edit.cbParamGroup.Text);
+			Assert.True(edit.chkLogOn[2].Checked && edit.chkNotifyOn[2].Checked && !edit.chkNotifyOn[0].Checked);
+			Assert.Equal("secret", edit.txtPassword.Text);
+			edit.txtConfirmPassword.Text = "other";
+			Assert.False(Save(edit));
+			edit.txtConfirmPassword.Text = "secret";
 			edit.txtDescription.Text = "copies again";
 			Assert.True(Save(edit));
 			Assert.Equal("copies again", ((OperationData)Facade(FacadeUrl.Operations).Item(appName, "Copy")).Description);
@@ -261,16 +282,19 @@ namespace SmartBatch.Tests.Gui
 		{
 			string user = Db.Unique("user");
 			IUserRoles roles = (IUserRoles)Activator.GetObject(typeof(IUserRoles), Remote.Url(FacadeUrl.UserRoles.ToString()));
-			FrmSecurity form = new FrmSecurity(null, new RoleNode("Default", "Operators"));
+			// Roles are stored and listed under the names the server's role check looks up.
+			RoleNode operators = new RoleNode("Default", "SmartBatch operators");
+			FrmSecurity form = new FrmSecurity(null, operators);
 			form.txtDomain.Text = "vm";
 			form.txtName.Text = user;
 			Assert.True(Save(form));
-			FrmSecurity edit = new FrmSecurity(user, new RoleNode("Default", "Operators"));
+			Assert.Contains(user, MainWindow.Column(window.Form.lvMain, 0));
+			FrmSecurity edit = new FrmSecurity(user, operators);
 			Assert.Equal("vm", edit.txtDomain.Text);
-			edit.cbRole.Text = "MonitorUsers";
+			edit.cbRole.Text = "SmartBatch monitor users";
 			Assert.True(Save(edit));
-			Assert.Null(roles.Item("vm", user, "Operators"));
-			roles.Delete(roles.Item("vm", user, "MonitorUsers"));
+			Assert.Null(roles.Item("vm", user, "SmartBatch operators"));
+			roles.Delete(roles.Item("vm", user, "SmartBatch monitor users"));
 		}
 
 		[Fact]
