@@ -28,8 +28,7 @@ namespace AlneNo.SmartBatch.SbAdmin
         public void InitialNode(FrmMain frmMain)
         {
             // The old groups' status nodes would go on listing at their refresh interval.
-            foreach (NodeReference old in FrmMain.appGroupNodes.Values)
-                old.statusNode.statusTimer.Enabled = false;
+            StatusNode.StopTimers();
             FrmMain.appGroupNodes.Clear();
             frmMain.FirstAppGroupNode = null;
             TreeNode root = AddTreeNode(Tv.Nodes, Application.ProductName, this, false);

@@ -131,12 +131,28 @@ namespace AlneNo.SmartBatch.SbAdmin
             AddContextMenu();
             if (startTimer)
             {
-                foreach (NodeReference nr in FrmMain.appGroupNodes.Values)
-                    nr.statusNode.statusTimer.Enabled = false;
+                StopTimers();
                 if (RefreshInterval > 0)
                     statusTimer.Interval = RefreshInterval * 1000;
                 statusTimer.Enabled = listed && RefreshInterval > 0;
             }
+        }
+
+        /// <summary>
+        /// Stops the refresh timers of every group's status node.
+        /// </summary>
+        internal static void StopTimers()
+        {
+            foreach (NodeReference nr in FrmMain.appGroupNodes.Values)
+                nr.statusNode.statusTimer.Enabled = false;
+        }
+
+        /// <summary>
+        /// The key of an entry in listed: its computer, name and type.
+        /// </summary>
+        private static string Key(string computer, string objectName, string objectType)
+        {
+            return computer + "|" + objectName + "|" + objectType;
         }
 
         /// <summary>
@@ -155,7 +171,7 @@ namespace AlneNo.SmartBatch.SbAdmin
                 if (filterColumn < 0 || filter.Trim().Length == 0 || Regex.IsMatch(row[filterColumn], filter, RegexOptions.IgnoreCase))
                 {
                     rows.Add(row);
-                    listed[row[0] + "|" + row[1] + "|" + row[2]] = sd;
+                    listed[Key(row[0], row[1], row[2])] = sd;
                 }
             }
             return rows;
@@ -188,7 +204,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             IStatus status = Status;
             foreach (ListViewItem item in cntlStatus.LvStatus.SelectedItems)
             {
-                StatusData sd = (StatusData)listed[item.SubItems[0].Text + "|" + item.SubItems[1].Text + "|" + item.SubItems[2].Text];
+                StatusData sd = (StatusData)listed[Key(item.SubItems[0].Text, item.SubItems[1].Text, item.SubItems[2].Text)];
                 try
                 {
                     action(status, sd);
