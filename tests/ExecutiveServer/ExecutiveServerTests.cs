@@ -104,7 +104,7 @@ namespace SmartBatch.Tests.ExecutiveServer
 			Server.WaitUntil(() => History("Echo", HistoryEvents.CompletedOperation) == 1, 20, "the run's end");
 			Assert.Equal(new[] { "Echo" }, Runs());
 			Assert.Equal(0, Convert.ToInt32(Db.Run("Select ExitCode From History Where AppName = @P0 And LogEventCd = @P1", appName, (int)HistoryEvents.CompletedOperation)));
-			Assert.Null(Status("Echo"));
+			Server.WaitUntil(() => Status("Echo") == null, 20, "the run's Status entry to go");
 
 			OperationData wrong = new OperationData { AppName = appName, Name = "Wrong", Description = "no program", Enabled = true, OperationText = "/no/such/program -x",
 				Logging = LogOption.LogOnFailure, LogTo = LogLocation.SmartBatchLog };
