@@ -374,17 +374,16 @@ namespace AlneNo.SmartBatch.SbAdmin
                 names.Add(item.Text);
             if (names.Count == 0 && objectName != null)
                 names.Add(objectName);
-            string url = Remote.Url(this.url.ToString());
             foreach (string name in names)
             {
                 try
                 {
                     if (objectType == ObjectTypes.Operation)
-                        ((IOperations)Activator.GetObject(typeof(IOperations), url)).Execute(new OperationData { AppName = appName, Name = name });
+                        StatusScheduleNode.FacadeClass<IOperations>(url).Execute(new OperationData { AppName = appName, Name = name });
                     else if (objectType == ObjectTypes.Step)
-                        ((ISteps)Activator.GetObject(typeof(ISteps), url)).Execute(new StepData { AppName = appName, Name = name }, null);
+                        StatusScheduleNode.FacadeClass<ISteps>(url).Execute(new StepData { AppName = appName, Name = name }, null);
                     else
-                        ((IJobs)Activator.GetObject(typeof(IJobs), url)).Execute(new JobData { AppName = appName, Name = name }, null);
+                        StatusScheduleNode.FacadeClass<IJobs>(url).Execute(new JobData { AppName = appName, Name = name }, null);
                 }
                 catch (Exception e)
                 {

@@ -68,7 +68,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             nd.DateTime = DateTime.Now;
             try
             {
-                ((INotifications)Activator.GetObject(typeof(INotifications), Remote.Url(FacadeUrl.Notifications.ToString()))).Add(nd);
+                StatusScheduleNode.FacadeClass<INotifications>(FacadeUrl.Notifications).Add(nd);
             }
             catch (Exception e)
             {

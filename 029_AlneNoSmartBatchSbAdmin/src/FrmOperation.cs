@@ -321,7 +321,7 @@ namespace AlneNo.SmartBatch.SbAdmin
             string source = txtOperation.Text;
             try
             {
-                ParameterGroups groups = (ParameterGroups)Activator.GetObject(typeof(ParameterGroups), Remote.Url(FacadeUrl.ParameterGroups.ToString()));
+                ParameterGroups groups = StatusScheduleNode.FacadeClass<ParameterGroups>(FacadeUrl.ParameterGroups);
                 groups.Apply(appName, cbParamGroup.Text, ref source, txtName.Text, String.Empty, String.Empty);
             }
             catch (Exception e)

@@ -24,7 +24,7 @@ namespace AlneNo.SmartBatch.SbAdmin
         public FrmParameters(TreeView tv, ListView lv, ParameterNode node, bool isNew)
             : base("Parameter", FacadeUrl.Parameters, (isNew || lv.SelectedItems.Count == 0) ? null : lv.SelectedItems[0].Text, node)
         {
-            ParameterGroups groups = (ParameterGroups)Activator.GetObject(typeof(ParameterGroups), Remote.Url(FacadeUrl.ParameterGroups.ToString()));
+            ParameterGroups groups = StatusScheduleNode.FacadeClass<ParameterGroups>(FacadeUrl.ParameterGroups);
             cbValidateMethod = Combo(false, Methods(groups.GetValidateMethods()));
             cbFormatMethod = Combo(false, Methods(groups.GetFormatMethods()));
             TableLayoutPanel page = AddGeneralPage();

@@ -101,7 +101,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 
         private IHistory History
         {
-            get { return (IHistory)Activator.GetObject(typeof(IHistory), Remote.Url(url.ToString())); }
+            get { return StatusScheduleNode.FacadeClass<IHistory>(url); }
         }
 
         /// <summary>

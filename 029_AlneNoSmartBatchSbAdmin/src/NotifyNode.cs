@@ -21,7 +21,7 @@ namespace AlneNo.SmartBatch.SbAdmin
         /// </summary>
         public void DeleteAll()
         {
-            ((INotifications)Activator.GetObject(typeof(INotifications), Remote.Url(FacadeUrl.Notifications.ToString()))).DeleteAll(appName);
+            StatusScheduleNode.FacadeClass<INotifications>(FacadeUrl.Notifications).DeleteAll(appName);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 
         protected override ArrayList Rows()
         {
-            IProcessManager pm = (IProcessManager)Activator.GetObject(typeof(IProcessManager), Remote.Url(url.ToString()));
+            IProcessManager pm = StatusScheduleNode.FacadeClass<IProcessManager>(url);
             ArrayList rows = new ArrayList();
             foreach (ProcessInfoData p in pm.GetProcessList())
             {

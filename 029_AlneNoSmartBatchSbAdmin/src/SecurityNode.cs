@@ -35,7 +35,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 
         internal static IUserRoles UserRoles
         {
-            get { return (IUserRoles)Activator.GetObject(typeof(IUserRoles), Remote.Url(FacadeUrl.UserRoles.ToString())); }
+            get { return StatusScheduleNode.FacadeClass<IUserRoles>(FacadeUrl.UserRoles); }
         }
 
         protected override string[] ListColumns()

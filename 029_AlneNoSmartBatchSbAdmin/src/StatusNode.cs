@@ -179,7 +179,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 
         private IStatus Status
         {
-            get { return (IStatus)Activator.GetObject(typeof(IStatus), Remote.Url(url.ToString())); }
+            get { return StatusScheduleNode.FacadeClass<IStatus>(url); }
         }
 
         /// <summary>
