@@ -1111,6 +1111,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			using (Util.LockToken lt = objectSyncLock.Lock())
 			{
 				// curentStepObject could be set to null where job was removed and threads are still running	
+				StepObject completedStepObject = this.currentStepObject;
 				this.currentStepObject = null;
 
 				// A status of -1 is not a real status code; it means the step finished but the job
@@ -1134,15 +1135,15 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					{
 						if (stepData == null)
 						{
-							if (currentStepObject == null)
+							if (completedStepObject == null)
 							{
 								return;
 							}
 							else
 							{
-								if (currentStepObject.StepData != null)
+								if (completedStepObject.StepData != null)
 								{
-									stepData = currentStepObject.StepData;
+									stepData = completedStepObject.StepData;
 								}
 							}
 						}

@@ -972,7 +972,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
             operations.Delete(oo.Operation);
 
             if (!string.IsNullOrEmpty(oo.Operation.SchedName) &&
-                oo.Operation.SchedName == "<none>") {
+                oo.Operation.SchedName != "<none>") {
                 EsManager.DeleteSchedule(oo.sd);
             }
         }

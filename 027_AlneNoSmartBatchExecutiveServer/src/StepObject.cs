@@ -488,7 +488,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             this.stepData.StatusCode = (int)StatusCodeValue.OnDemand;
             LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnInfo, "Executed on demand by user (" + user + ")", HistoryEvents.OperatorAction, 0, objectId);
 
-            SetTimeToRun(new TimeSpan(0, 0, 0, 0, 100), false);
+            SetTimeToRun(new TimeSpan(0, 0, 0, 0, 100), true);
             ignoreDependencies = false;
         }
 

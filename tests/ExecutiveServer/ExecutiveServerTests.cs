@@ -220,6 +220,18 @@ namespace SmartBatch.Tests.ExecutiveServer
 			WaitForStatus("Stop", StatusCodeValue.Error);
 			Thread.Sleep(1000);
 			Assert.Equal("Broken", Runs().Last());
+			// Stopped in Error, the step runs again when executed; a job it stops ends in Error and runs again too.
+			steps.Execute(stop, false);
+			Server.WaitUntil(() => Runs().Count(r => r == "Broken") == 2, 20, "the step's second run");
+			IJobs jobs = server.Facade<IJobs>("Jobs");
+			JobData halts = Facade.Client.Job(appName, "Halts", "Stop");
+			halts.Enabled = true;
+			jobs.Add(halts);
+			jobs.Execute(halts, false);
+			WaitForStatus("Halts", StatusCodeValue.Error);
+			Assert.Contains("Unable to continue processing in current status. ", (string)Db.Run("Select StatusDetail From Status Where AppName = @P0 And ObjectName = @P1", appName, "Halts"));
+			jobs.Execute(halts, false);
+			Server.WaitUntil(() => Runs().Count(r => r == "Broken") == 4, 20, "the job's second run");
 
 			// A step whose last operation fails with Continue ends in Error, and runs again.
 			operations.Add(Failing("Last", 0, OnExit.Continue));
@@ -240,6 +252,22 @@ namespace SmartBatch.Tests.ExecutiveServer
 			WaitForStatus("Later", StatusCodeValue.Retry);
 			Thread.Sleep(5000);
 			Assert.Equal(1, Runs().Count(r => r == "Later"));
+		}
+
+		[Fact]
+		public void ARunOnceOperationIsDeletedWithItsScheduleAfterItsRun()
+		{
+			ISchedules schedules = server.Facade<ISchedules>("Schedules");
+			schedules.Add(new ScheduleData { AppName = appName, SchedName = "Once", Description = "once", FrequencyType = ScheduleTypes.Weekly, FreqInterval = 1, Enabled = true,
+				DayOfWeek = ScheduleOnDayOfWeek.DOWMon, StartTime = DateTime.Today.AddHours(3), RunBetween = ScheduleRecurringOptions.RunUserDefinedOnce, SpecificDates = new SortedList(), SpecificTimes = new SortedList() });
+			OperationData once = Operation("Once", "echo Once >> LOG");
+			once.SchedName = "Once";
+			once.RunOnce = true;
+			operations.Add(once);
+			operations.Execute(once);
+			WaitForRuns(1);
+			Server.WaitUntil(() => Convert.ToInt32(Db.Run("Select count(*) From Schedule Where AppName = @P0", appName)) == 0, 20, "the schedule to go");
+			Assert.Equal(0, Convert.ToInt32(Db.Run("Select count(*) From Operation Where AppName = @P0", appName)));
 		}
 
 		[Fact]
