@@ -63,12 +63,16 @@ namespace AlneNo.SmartBatch.DataServices
 			}
 		}
 
+		/// <summary>
+		/// The submit wizard records the bare user name; the facades pass the object's ModUser,
+		/// domain\user, so the name after the domain is matched.
+		/// </summary>
 		public static void DeleteUserObjectObject(UserObjectAccessData uoa)
 		{
 			lock (typeLockObject)
 			{
 				new UserObjectAccessWriter().Write("Delete From UserObjectObject Where AppName = @AppName And UserName = @UserName And ObjectType = @ObjectType And UserObjectName = @UserObjectName",
-					"@AppName", uoa.AppName, "@UserName", uoa.UserName, "@ObjectType", uoa.ObjectType.ToString(), "@UserObjectName", uoa.ObjectName);
+					"@AppName", uoa.AppName, "@UserName", uoa.UserName.Substring(uoa.UserName.LastIndexOf('\\') + 1), "@ObjectType", uoa.ObjectType.ToString(), "@UserObjectName", uoa.ObjectName);
 			}
 		}
 	}

@@ -516,7 +516,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
 		/// <summary>
 		/// Removes an entry by its plain key under the type lock, deleting a run-once step's
-		/// definition and clearing its parallel list before disposal.
+		/// definition and schedule and clearing its parallel list before disposal.
 		/// </summary>
 		internal static void Remove (string appName, string name)
 		{
@@ -529,6 +529,10 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					{
 						MyTrace.WriteLineInfo(string.Format("Deleting run once Step {0} {1} run once {2}.", so.Step.AppName, so.Step.Name, so.Step.RunOnce.ToString()));
 						DeleteStep(so);
+						if (!string.IsNullOrEmpty(so.Step.SchedName) && so.Step.SchedName != "<none>")
+						{
+							EsManager.DeleteSchedule(so.sd);
+						}
 					}
 					if (so.parallelList != null && so.parallelList.Count > 0)
 					{

@@ -255,19 +255,38 @@ namespace SmartBatch.Tests.ExecutiveServer
 		}
 
 		[Fact]
-		public void ARunOnceOperationIsDeletedWithItsScheduleAfterItsRun()
+		public void RunOnceOperationsAndStepsAreDeletedWithTheirSchedulesAfterTheirRun()
 		{
 			ISchedules schedules = server.Facade<ISchedules>("Schedules");
-			schedules.Add(new ScheduleData { AppName = appName, SchedName = "Once", Description = "once", FrequencyType = ScheduleTypes.Weekly, FreqInterval = 1, Enabled = true,
+			Action<string> schedule = name => schedules.Add(new ScheduleData { AppName = appName, SchedName = name, Description = "once", FrequencyType = ScheduleTypes.Weekly, FreqInterval = 1, Enabled = true,
 				DayOfWeek = ScheduleOnDayOfWeek.DOWMon, StartTime = DateTime.Today.AddHours(3), RunBetween = ScheduleRecurringOptions.RunUserDefinedOnce, SpecificDates = new SortedList(), SpecificTimes = new SortedList() });
+			Func<string, int> count = table => Convert.ToInt32(Db.Run("Select count(*) From " + table + " Where AppName = @P0", appName));
+			schedule("Once");
 			OperationData once = Operation("Once", "echo Once >> LOG");
 			once.SchedName = "Once";
 			once.RunOnce = true;
 			operations.Add(once);
 			operations.Execute(once);
 			WaitForRuns(1);
-			Server.WaitUntil(() => Convert.ToInt32(Db.Run("Select count(*) From Schedule Where AppName = @P0", appName)) == 0, 20, "the schedule to go");
-			Assert.Equal(0, Convert.ToInt32(Db.Run("Select count(*) From Operation Where AppName = @P0", appName)));
+			Server.WaitUntil(() => count("Schedule") == 0, 20, "the schedule to go");
+			Assert.Equal(0, count("Operation"));
+
+			// A run-once step, as the web admin's submit wizard makes, goes with its schedule and
+			// its end user's record too, so that the same step can be submitted again.
+			schedule("Twice");
+			Add("Inner", "echo Inner >> LOG");
+			StepData step = Step("Twice", "Inner");
+			step.SchedName = "Twice";
+			step.RunOnce = true;
+			step.ModUser = "web\\enduser";
+			ISteps steps = server.Facade<ISteps>("Steps");
+			steps.Add(step);
+			server.Facade<IUserObjectAccess>("UserObjectAccess").AddUserObjectObject(new UserObjectAccessData { AppName = appName, UserName = "enduser", ObjectType = ObjectTypes.Step, ObjectName = "Twice" });
+			steps.Execute(step, false);
+			WaitForRuns(2);
+			Server.WaitUntil(() => count("Step") == 0, 20, "the step to go");
+			Server.WaitUntil(() => count("Schedule") == 0, 20, "the step's schedule to go");
+			Assert.Equal(0, count("UserObjectObject"));
 		}
 
 		[Fact]
