@@ -196,13 +196,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				so.Remove(e.User);
 				if(so.Step.RunOnce)
 				{
-					ISteps stepTmp = (ISteps) Activator.GetObject(typeof(ISteps), Remote.Url("Steps"));
 					MyTrace.WriteLineInfo(string.Format("Deleting run once Step {0} {1} run once {2}.", so.Step.AppName, so.Step.Name, so.Step.RunOnce.ToString()));
-					stepTmp.Delete(so.Step);
-					if(so.Step.SchedName != null && so.Step.SchedName.Length > 0 && so.Step.SchedName != "<none>")
-					{
-						EsManager.DeleteSchedule(so.sd);
-					}
+					DeleteStep(so);
 				}
 				currentSteps.Remove(e.AppName + e.StepName);
 				so.Dispose();
@@ -512,6 +507,10 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		{
 			ISteps iStep = (ISteps) Activator.GetObject(typeof(ISteps), Remote.Url("Steps"));
 			iStep.Delete(so.Step);
+			if(so.Step.SchedName != null && so.Step.SchedName.Length > 0 && so.Step.SchedName != "<none>")
+			{
+				EsManager.DeleteSchedule(so.sd);
+			}
 		}
 
 		/// <summary>
@@ -529,10 +528,6 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					{
 						MyTrace.WriteLineInfo(string.Format("Deleting run once Step {0} {1} run once {2}.", so.Step.AppName, so.Step.Name, so.Step.RunOnce.ToString()));
 						DeleteStep(so);
-						if (!string.IsNullOrEmpty(so.Step.SchedName) && so.Step.SchedName != "<none>")
-						{
-							EsManager.DeleteSchedule(so.sd);
-						}
 					}
 					if (so.parallelList != null && so.parallelList.Count > 0)
 					{
