@@ -65,13 +65,13 @@ namespace AlneNo.SmartBatch.DataServices
 
 		/// <summary>
 		/// The submit wizard records the bare user name; the facades pass the object's ModUser,
-		/// domain\user, so the name after the domain is matched.
+		/// domain\user, so the name after the domain is matched. An empty name matches every user.
 		/// </summary>
 		public static void DeleteUserObjectObject(UserObjectAccessData uoa)
 		{
 			lock (typeLockObject)
 			{
-				new UserObjectAccessWriter().Write("Delete From UserObjectObject Where AppName = @AppName And UserName = @UserName And ObjectType = @ObjectType And UserObjectName = @UserObjectName",
+				new UserObjectAccessWriter().Write("Delete From UserObjectObject Where AppName = @AppName And (@UserName = '' Or UserName = @UserName) And ObjectType = @ObjectType And UserObjectName = @UserObjectName",
 					"@AppName", uoa.AppName, "@UserName", uoa.UserName.Substring(uoa.UserName.LastIndexOf('\\') + 1), "@ObjectType", uoa.ObjectType.ToString(), "@UserObjectName", uoa.ObjectName);
 			}
 		}

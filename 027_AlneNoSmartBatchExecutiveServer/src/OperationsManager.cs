@@ -970,6 +970,9 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
             IFacade operations = (IFacade)Activator.GetObject(
                 typeof(IOperations), Remote.Url("Operations"));
             operations.Delete(oo.Operation);
+            // The facade matches the end user's record by the caller; the copy is gone, so every
+            // user's record of it goes.
+            EsManager.DeleteUserObjectObject(oo.Operation.AppName, ObjectTypes.Operation, oo.Operation.Name, "");
 
             if (!string.IsNullOrEmpty(oo.Operation.SchedName) &&
                 oo.Operation.SchedName != "<none>") {

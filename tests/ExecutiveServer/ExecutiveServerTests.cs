@@ -266,10 +266,13 @@ namespace SmartBatch.Tests.ExecutiveServer
 			once.SchedName = "Once";
 			once.RunOnce = true;
 			operations.Add(once);
+			IUserObjectAccess userObjects = server.Facade<IUserObjectAccess>("UserObjectAccess");
+			userObjects.AddUserObjectObject(new UserObjectAccessData { AppName = appName, UserName = "enduser", ObjectType = ObjectTypes.Operation, ObjectName = "Once" });
 			operations.Execute(once);
 			WaitForRuns(1);
 			Server.WaitUntil(() => count("Schedule") == 0, 20, "the schedule to go");
 			Assert.Equal(0, count("Operation"));
+			Assert.Equal(0, count("UserObjectObject"));
 
 			// A run-once step, as the web admin's submit wizard makes, goes with its schedule and
 			// its end user's record too, so that the same step can be submitted again.
@@ -281,7 +284,7 @@ namespace SmartBatch.Tests.ExecutiveServer
 			step.ModUser = "web\\enduser";
 			ISteps steps = server.Facade<ISteps>("Steps");
 			steps.Add(step);
-			server.Facade<IUserObjectAccess>("UserObjectAccess").AddUserObjectObject(new UserObjectAccessData { AppName = appName, UserName = "enduser", ObjectType = ObjectTypes.Step, ObjectName = "Twice" });
+			userObjects.AddUserObjectObject(new UserObjectAccessData { AppName = appName, UserName = "enduser", ObjectType = ObjectTypes.Step, ObjectName = "Twice" });
 			steps.Execute(step, false);
 			WaitForRuns(2);
 			Server.WaitUntil(() => count("Step") == 0, 20, "the step to go");
