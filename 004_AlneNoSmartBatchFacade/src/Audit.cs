@@ -153,7 +153,7 @@ namespace AlneNo.SmartBatch.Facade
 						AlertDataAudit alertDataAudit1 = new AlertDataAudit(alertData1);
 						x = new XmlSerializer(alertDataAudit1.GetType());
 						x.Serialize(m, alertDataAudit1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						AlertDataAudit alertDataAudit2 = new AlertDataAudit((AlertData)before);
 						x = new XmlSerializer(alertDataAudit2.GetType());
@@ -161,7 +161,7 @@ namespace AlneNo.SmartBatch.Facade
 						// already in m.
 						m = new MemoryStream();
 						x.Serialize(m, alertDataAudit2); 
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(alertData1.AppName, alertData1.Name, "Alert", alertData1.ModUser, xml2, xml1);
 						break;
 		          
@@ -170,13 +170,13 @@ namespace AlneNo.SmartBatch.Facade
 						ApplicationData appData1 = (ApplicationData)after;
 						x = new XmlSerializer(appData1.GetType());
 						x.Serialize(m, appData1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						ApplicationData appData2 = (ApplicationData)before;
 						x = new XmlSerializer(appData2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, appData2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(appData1.AppName, appData1.AppName, "Application", appData1.ModUser, xml2, xml1);
 		          
 						break;
@@ -187,13 +187,13 @@ namespace AlneNo.SmartBatch.Facade
 						ComputerGroupDataAudit compGroupDataAudit1 = new ComputerGroupDataAudit(compGroupData1);
 						x = new XmlSerializer(compGroupDataAudit1.GetType());
 						x.Serialize(m, compGroupDataAudit1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						ComputerGroupDataAudit compGroupDataAudit2 = new ComputerGroupDataAudit((ComputerGroupData)before);
 						x = new XmlSerializer(compGroupDataAudit2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, compGroupDataAudit2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(compGroupData1.AppName, compGroupData1.Name, "ComputerGroup", compGroupData1.ModUser, xml2, xml1);
 						
 						break;
@@ -203,13 +203,13 @@ namespace AlneNo.SmartBatch.Facade
 						DependencyData depData1 = (DependencyData)after;
 						x = new XmlSerializer(depData1.GetType());
 						x.Serialize(m, depData1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						DependencyData depData2 = (DependencyData)before;
 						x = new XmlSerializer(depData2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, depData2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(depData1.AppName, depData1.Name, "Dependency", depData1.ModUser, xml2, xml1);
 		          
 						break;
@@ -220,13 +220,13 @@ namespace AlneNo.SmartBatch.Facade
 						JobDataAudit jobDataAudit = new JobDataAudit(jobData1);
 						x = new XmlSerializer(jobDataAudit.GetType());
 						x.Serialize(m, jobDataAudit);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						JobDataAudit jobDataAudit2 = new JobDataAudit((JobData)before);
 						x = new XmlSerializer(jobDataAudit2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, jobDataAudit2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(jobData1.AppName, jobData1.Name, "Job", jobData1.ModUser, xml2, xml1);
 		          
 						break;
@@ -236,13 +236,13 @@ namespace AlneNo.SmartBatch.Facade
 						NotifyConfigData notifyData1 = (NotifyConfigData)after;
 						x = new XmlSerializer(notifyData1.GetType());
 						x.Serialize(m, notifyData1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						NotifyConfigData notifyData2 = (NotifyConfigData)before;
 						x = new XmlSerializer(notifyData2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, notifyData2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						// Notify configs and runbooks have no per-object name, so they are logged
 						// under fixed names.
 						WriteChangeToAudit(notifyData1.AppName, "Notify", "Notify", notifyData1.ModUser, xml2, xml1);
@@ -254,13 +254,13 @@ namespace AlneNo.SmartBatch.Facade
 						OperationData operData1 = (OperationData)after;
 						x = new XmlSerializer(operData1.GetType());
 						x.Serialize(m, operData1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						OperationData operData2 = (OperationData)before;
 						x = new XmlSerializer(operData2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, operData2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(operData1.AppName, operData1.Name, "Operation", operData1.ModUser, xml2, xml1);
 		          
 						break;
@@ -270,13 +270,13 @@ namespace AlneNo.SmartBatch.Facade
 						OperatorData operatorData1 = (OperatorData)after;
 						x = new XmlSerializer(operatorData1.GetType());
 						x.Serialize(m, operatorData1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						OperatorData operatorData2 = (OperatorData)before;
 						x = new XmlSerializer(operatorData2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, operatorData2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(operatorData1.AppName, operatorData1.Name, "Operator", operatorData1.ModUser, xml2, xml1);
 		          
 						break;
@@ -287,13 +287,13 @@ namespace AlneNo.SmartBatch.Facade
 						ParamGroupDataAudit paramGroupDataAudit1 = new ParamGroupDataAudit(paramGroupData1);
 						x = new XmlSerializer(paramGroupDataAudit1.GetType());
 						x.Serialize(m, paramGroupDataAudit1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						
 						ParamGroupDataAudit paramGroupDataAudit2 = new ParamGroupDataAudit((ParamGroupData)before);
 						x = new XmlSerializer(paramGroupDataAudit2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, paramGroupDataAudit2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(paramGroupData1.AppName, paramGroupData1.Name, "ParameterGroup", paramGroupData1.ModUser, xml2, xml1);
 
 						break;
@@ -303,13 +303,13 @@ namespace AlneNo.SmartBatch.Facade
 						ParamData paramData1 = (ParamData)after;
 						x = new XmlSerializer(paramData1.GetType());
 						x.Serialize(m, paramData1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						ParamData paramData2 = (ParamData)before;
 						x = new XmlSerializer(paramData2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, paramData2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(paramData1.AppName, paramData1.Name, "Parameter", paramData1.ModUser, xml2, xml1);
 		          
 						break;
@@ -319,13 +319,13 @@ namespace AlneNo.SmartBatch.Facade
 						RunbookData runbookData1 = (RunbookData)after;
 						x = new XmlSerializer(runbookData1.GetType());
 						x.Serialize(m, runbookData1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						
 						RunbookData runbookData2 = (RunbookData)before;
 						x = new XmlSerializer(runbookData2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, runbookData2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(runbookData1.AppName, "Runbook", "Runbook", runbookData1.ModUser, xml2, xml1);
 
 						break;
@@ -336,13 +336,13 @@ namespace AlneNo.SmartBatch.Facade
 						ScheduleDataAudit schedDataAudit1 = new ScheduleDataAudit(schedData1);
 						x = new XmlSerializer(schedDataAudit1.GetType());
 						x.Serialize(m, schedDataAudit1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						ScheduleDataAudit schedDataAudit2 = new ScheduleDataAudit((ScheduleData)before);
 						x = new XmlSerializer(schedDataAudit2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, schedDataAudit2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(schedData1.AppName, schedData1.SchedName, "Schedule", schedData1.ModUser, xml2, xml1);
 		          
 						break;
@@ -353,13 +353,13 @@ namespace AlneNo.SmartBatch.Facade
 						StepDataAudit stepDataAudit1 = new StepDataAudit(stepData1);
 						x = new XmlSerializer(stepDataAudit1.GetType());
 						x.Serialize(m, stepDataAudit1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						StepDataAudit stepDataAudit2 = new StepDataAudit((StepData)before);
 						x = new XmlSerializer(stepDataAudit2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, stepDataAudit2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(stepData1.AppName, stepData1.Name, "Step", stepData1.ModUser, xml2, xml1);
 		          
 						break;
@@ -369,13 +369,13 @@ namespace AlneNo.SmartBatch.Facade
 						UserProfileData userProfiledata1 = (UserProfileData)after;
 						x = new XmlSerializer(userProfiledata1.GetType());
 						x.Serialize(m, userProfiledata1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						
 						UserProfileData userProfiledata2 = (UserProfileData)before;
 						x = new XmlSerializer(userProfiledata2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, userProfiledata2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						WriteChangeToAudit(userProfiledata1.AppName, userProfiledata1.Account, "UserProfile", userProfiledata1.ModUser, xml2, xml1);
 
 						break;
@@ -385,13 +385,13 @@ namespace AlneNo.SmartBatch.Facade
 						UserRoleData userRoleData1 = (UserRoleData)after;
 						x = new XmlSerializer(userRoleData1.GetType());
 						x.Serialize(m, userRoleData1);
-						xml1 = enc.GetString(m.GetBuffer());
+						xml1 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 
 						UserRoleData userRoleData2 = (UserRoleData)before;
 						x = new XmlSerializer(userRoleData2.GetType());
 						m = new MemoryStream();
 						x.Serialize(m, userRoleData2);
-						xml2 = enc.GetString(m.GetBuffer());
+						xml2 = enc.GetString(m.GetBuffer(), 0, (int)m.Length);
 						// User roles are logged with an empty application name.
 						WriteChangeToAudit("", userRoleData1.UserName, "UserRole", userRoleData1.ModUser, xml2, xml1);
 		          
