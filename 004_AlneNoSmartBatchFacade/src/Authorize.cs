@@ -287,7 +287,8 @@ namespace AlneNo.SmartBatch.Facade
 				{
 					if (roles[i] == role) return;
 				}
-				NotAuthorized(Authorize.AppDomain, gp.Identity.Name);	
+				authorize.Demand(Authorize.AppDomain, gp.Identity.Name, roles);
+				return;
 			}
 			string matchedRole = authorize.Demand(Authorize.AppDomain, gp.Identity.Name, roles);
 			if (!GetUserPermissionCache().Contains(gp.Identity.Name))

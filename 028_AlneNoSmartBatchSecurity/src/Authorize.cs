@@ -227,7 +227,7 @@ namespace AlneNo.SmartBatch.Security
                     }
                 }
 
-                SecurityError(AppDomain, gp.Identity.Name);
+                sec.Demand(AppDomain, gp.Identity.Name, roles);
                 return;
             }
 
