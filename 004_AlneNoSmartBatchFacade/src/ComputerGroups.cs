@@ -206,6 +206,7 @@ namespace AlneNo.SmartBatch.Facade
 		[WebMethod(Description = "None")]
 		public void UpdateComputerStatus(ComputerGroupComputerData computerGroupComputerData)
 		{
+			Authorize.CheckSecurity(Roles.All);
 			ComputerGroupComputerWriter.Update(computerGroupComputerData);
 		}
 
