@@ -97,14 +97,14 @@ namespace AlneNo.SmartBatch.Facade
 			{
 				errors.Add(Msg.GetMsg(156));
 			}
-			else if ((confirmPassword.Trim().Length > 0 && password.Trim().Length == 0) ||
+			else if (password != null && ((confirmPassword.Trim().Length > 0 && password.Trim().Length == 0) ||
 				(password.Trim().Length > 0 && confirmPassword.Trim().Length == 0) || 
-				( password.Trim().Length > 0 && confirmPassword.Trim().Length > 0 && (password.Trim() != confirmPassword.Trim())) ) 
+				( password.Trim().Length > 0 && confirmPassword.Trim().Length > 0 && (password.Trim() != confirmPassword.Trim())) )) 
 			{
 				errors.Add(Msg.GetMsg(156));
 			}
 			// The password may be empty, but it may not be longer than 64 characters.
-			if (ValidateField.CheckSizeNotRequired(password, 64, "Password", ref message) == false) 
+			if (password != null && ValidateField.CheckSizeNotRequired(password, 64, "Password", ref message) == false) 
 			{
 				errors.Add(message);
 			}
@@ -657,6 +657,7 @@ namespace AlneNo.SmartBatch.Facade
 		{
 			Authorize.CheckSecurity(new String[] {Roles.Administrators, Roles.Operators});
 			ParamData param = (ParamData) paramData;
+			this.Validate(param);
 			ParamWriter.Write(param,true);
 			// Flags cached parameter lists for rebuild once the row is written.
 			ParameterGroups.RefreshParameters = true;

@@ -62,6 +62,7 @@ namespace SmartBatch.Tests.Facade
 			Params parameters = new Params();
 			parameters.Add(new ParamData { AppName = appName, Name = "@Amount", Description = "amount", ParamValue = "12.5|0.00", FormatMethod = "Number", ValidateMethod = "IsValidNumber" });
 			parameters.Add(new ParamData { AppName = appName, Name = "@Dir", Description = "folder", ParamValue = "/srv/in", FormatMethod = "" });
+			Assert.NotEmpty(((ParamData)parameters.Item(appName, "@Dir")).ModUser);
 			ParameterGroups groups = new ParameterGroups();
 			Assert.Equal(new[] { Msg.GetMsg(72, "Parameter", "Parameter Group") },
 				Client.Errors(() => groups.Add(new ParamGroupData { AppName = appName, Name = "Night", Description = "night", ParamGroupParams = new SortedList() })));
