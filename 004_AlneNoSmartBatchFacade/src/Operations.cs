@@ -13,15 +13,6 @@ namespace AlneNo.SmartBatch.Facade
 	public class Operations : MarshalByRefObject, IOperations, IFacade, IDisposable
 	{
 
-		#region private
-        
-		/// <summary>
-		/// Shared by Validate and DeleteValidate and passed to OperationValidate by reference. Each
-		/// of them clears it before checking.
-		/// </summary>
-		ArrayList errors = new ArrayList();
-		#endregion
-
 		#region public
         
         /// <summary>
@@ -541,11 +532,9 @@ namespace AlneNo.SmartBatch.Facade
 		/// <param name="operationData"></param>
 		private void DeleteValidate(OperationData operationData)
 		{
-			// Wraps the shared errors field, so clearing it on the next line empties that field
-			// too.
+			// A list per call, so errors from other calls on this instance are never raised here.
+			ArrayList errors = new ArrayList();
 			OperationValidate operationValidate = new OperationValidate(errors);
-
-			operationValidate.errors.Clear();
 
 			operationValidate.CheckAppName(operationData.AppName);
 			operationValidate.CheckExists(operationData);
@@ -564,8 +553,8 @@ namespace AlneNo.SmartBatch.Facade
 		/// <returns></returns>
 		private void Validate(OperationData operationData) 
 		{
-			// Cleared first so errors from an earlier call on this instance are not raised again.
-			errors.Clear();
+			// A list per call, so errors from other calls on this instance are never raised here.
+			ArrayList errors = new ArrayList();
 
 			OperationValidate operationValidate = new OperationValidate(errors);
             
