@@ -98,6 +98,7 @@ namespace AlneNo.SmartBatch.Facade
 			// ModUser is stamped from the thread principal before the write, so the stored row and
 			// the audit entry name the same user.
 			CheckUser(runbookData);
+			this.Validate(runbookData);
 			RunbookWriter.Write(runbookData);
 
 			//
