@@ -99,11 +99,15 @@ namespace AlneNo.SmartBatch.Facade
 
 		public void DeleteESResponseQueue()
 		{
+			Authorize.CheckSecurity(new string[]{Roles.Administrators, Roles.Operators});
+
 			QueueWriter.DeleteESEntriesAll();
 		}
 
 		public void DeleteRAQueue()
 		{
+			Authorize.CheckSecurity(new string[]{Roles.Administrators, Roles.Operators});
+
 			QueueWriter.DeleteRAEntriesAll();
 		}
 
