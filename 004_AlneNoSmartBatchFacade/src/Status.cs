@@ -174,7 +174,7 @@ namespace AlneNo.SmartBatch.Facade
 		/// <returns>A Data object that corresponds to the status type.</returns>
 		private IData SetupAction(StatusData statusData)
 		{
-		    Authorize.CheckSecurity(new string[] {Roles.Administrators, Roles.Operators, Roles.MonitorAndControlUsers});
+		    Authorize.CheckSecurity(new string[] {Roles.Administrators, Roles.Operators, Roles.MonitorAndControlUsers, Roles.EndUser});
             switch (statusData.ObjectType)
 			{
 				case "Operation":  return new OperationData{AppName=statusData.AppName, Name=statusData.ObjectName, ModUser = statusData.ModUser};
@@ -289,6 +289,7 @@ namespace AlneNo.SmartBatch.Facade
 
         public void Clear()
         {
+            Authorize.CheckSecurity(new[] {Roles.Administrators, Roles.Operators});
             StatusWriter.Clear();
         }
 
