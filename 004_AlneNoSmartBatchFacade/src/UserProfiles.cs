@@ -50,6 +50,7 @@ namespace AlneNo.SmartBatch.Facade
         /// <returns>UserProfileData</returns>
         public UserProfileData Item( string appName, string domainName, string userName, AccountTypes accountType )
         {
+            Authorize.CheckSecurity( Roles.All );
             return UserProfileListManager.Instance().Item( appName, domainName, userName, accountType );
         }
         #endregion
@@ -88,7 +89,7 @@ namespace AlneNo.SmartBatch.Facade
         public void Add( IData userProfileData )
         {
             Authorize.CheckSecurity( new string[] { Roles.Administrators, Roles.Operators } );
-            this.CheckUser( (UserProfileData) userProfileData );
+            this.Validate( (UserProfileData) userProfileData );
             UserProfileData up = (UserProfileData)userProfileData;
             UserProfileWriter.Write( up, true );
             Audit.WriteToAudit( HistoryEvents.AuditAdd, up.AppName, up.Account, "UserProfile", up.ModUser );
