@@ -74,7 +74,7 @@ namespace AlneNo.SmartBatch.Facade
         {
             Authorize.CheckSecurity( new string[] { Roles.Administrators, Roles.Operators } );
 			UserRoleData userRole = (UserRoleData) userRoleData;
-            this.CheckUser( userRole );
+            this.Validate( userRole );
             UserRoleWriter.Write( userRole, true );
 			Authorize.RefreshAppUsers();
             Audit.WriteToAudit( HistoryEvents.AuditAdd, "Default", userRole.UserName, "UserRole " + userRole.RoleName, userRole.ModUser );
