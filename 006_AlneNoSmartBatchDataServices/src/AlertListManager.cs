@@ -61,6 +61,8 @@ namespace AlneNo.SmartBatch.DataServices
 			catch(Exception e)
 			{
 				Console.WriteLine(e.ToString());
+				AlertList.Clear();
+				throw;
 			}
 		}
 

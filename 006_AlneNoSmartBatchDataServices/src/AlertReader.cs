@@ -97,7 +97,7 @@ namespace AlneNo.SmartBatch.DataServices
 				}
 
 				// Each row is keyed by AppName+Name in the manager's SortedList, so a duplicate
-				// key from the table makes Add throw and the remaining rows are skipped.
+				// key from the table makes Add throw and the load fails.
 				if(ds.Tables.Count > 0)
 				{
 					foreach(DataRow dr in ds.Tables[0].Rows)
@@ -109,6 +109,7 @@ namespace AlneNo.SmartBatch.DataServices
 			catch(Exception e)
 			{
 				Console.WriteLine(e.ToString());
+				throw;
 			}
 		}
 
