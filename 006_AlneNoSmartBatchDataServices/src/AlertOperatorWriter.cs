@@ -195,7 +195,7 @@ namespace AlneNo.SmartBatch.DataServices
             if (Database.DatabaseProduct == DbmsName.SQLServer) 
             {
 
-                sql = "Select Name From AlertOperList Where " +
+                sql = "Select AlertListName From AlertOperList Where " +
                     "AppName = @AppName and AlertListName = @AlertListName and OperatorName = @OperationName";
                 SqlDataAdapter da = new SqlDataAdapter();
                 da.SelectCommand = new SqlCommand();
@@ -210,7 +210,7 @@ namespace AlneNo.SmartBatch.DataServices
             else if (Database.DatabaseProduct == DbmsName.MySQL) 
             {
 
-                sql = "Select Name From AlertOperList Where " +
+                sql = "Select AlertListName From AlertOperList Where " +
                     "AppName = @AppName and AlertListName = @AlertListName and OperatorName = @OperationName";
                 MySqlDataAdapter da = new MySqlDataAdapter();
                 da.SelectCommand = new MySqlCommand();
@@ -224,7 +224,7 @@ namespace AlneNo.SmartBatch.DataServices
             }
             else
             {
-                sql = "Select Name From AlertOperList Where " +
+                sql = "Select AlertListName From AlertOperList Where " +
                     "AppName = @AppName and AlertListName = @AlertListName and OperatorName = @OperationName";
                 OleDbDataAdapter da = new OleDbDataAdapter();
                 da.SelectCommand = new OleDbCommand();
