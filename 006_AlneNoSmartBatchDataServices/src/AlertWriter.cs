@@ -209,12 +209,11 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			if(Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL)
 			{
-				// The WHERE clause reuses @AppName and @Name from AddParameters, so for named
-				// providers the row matched is the one with the new Name; a renamed alert whose
-				// old row still exists is not matched.
+				// The WHERE clause matches the stored row by @AppName and @OriginalName, so a
+				// renamed alert's old row is the one updated.
 				return "Update Alert set AppName = @AppName, Name = @Name, Description = @Description, " + 
 						"SystemList = @SystemList, ModUser = @ModUser, ModDate = @ModDate " +
-						"Where AppName = @AppName and Name = @Name";				
+						"Where AppName = @AppName and Name = @OriginalName";				
 			}
 			else
 				return "Update Alert set AppName = ?, Name = ?, Description = ?, " + 
@@ -271,22 +270,24 @@ namespace AlneNo.SmartBatch.DataServices
 					{
 						SqlCommand cmd = alertWriter.db.Command(alertWriter.GetUpdateSql());
 						alertWriter.AddParameters(cmd);
+						cmd.Parameters.Add("@OriginalName", SqlDbType.VarChar, 32).Value = alertData.OriginalName;
 						alertWriter.Write(cmd);
 					}
 					else if(Database.DatabaseProduct == DbmsName.MySQL)
 					{
 						MySqlCommand cmd = alertWriter.db.MySql_Command(alertWriter.GetUpdateSql());
 						alertWriter.AddParameters(cmd);
+						cmd.Parameters.Add("@OriginalName", MySqlDbType.VarChar, 32).Value = alertData.OriginalName;
 						alertWriter.Write(cmd);
 					}
 					else
 					{
-						// OLE DB needs AppName and Name added again for the WHERE markers since
+						// OLE DB needs AppName and the original Name added for the WHERE markers since
 						// positional parameters cannot be reused.
 						OleDbCommand cmd = alertWriter.db.OleCommand(alertWriter.GetUpdateSql());
 						alertWriter.AddParameters(cmd);
 						cmd.Parameters.Add("@AppName", OleDbType.VarChar, 32).Value = alertData.AppName;	
-						cmd.Parameters.Add("@Name", OleDbType.VarChar, 32).Value = alertData.Name;	
+						cmd.Parameters.Add("@Name", OleDbType.VarChar, 32).Value = alertData.OriginalName;	
 						alertWriter.Write(cmd);
 					}
 				}
