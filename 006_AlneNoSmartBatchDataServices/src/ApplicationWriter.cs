@@ -116,8 +116,8 @@ namespace AlneNo.SmartBatch.DataServices
             }
             else
             {
-                // For OLE DB each of the many markers binds positionally, so the batch would need
-                // one value per marker, while GetDeleteSql adds only one.
+                // For OLE DB each of the many markers binds positionally, so the batch needs
+                // one value per marker, which GetDeleteSql adds.
                 return sql.ToString().Replace("@AppName", "?");
             }
         }
@@ -137,8 +137,15 @@ namespace AlneNo.SmartBatch.DataServices
         
         private string GetDeleteSql(OleDbCommand cmd)
         {
-            cmd.Parameters.Add("@AppName",OleDbType.VarChar, 32).Value = appData.AppName;
-            return DeleteSql();
+            string sql = DeleteSql();
+            foreach (char c in sql)
+            {
+                if (c == '?')
+                {
+                    cmd.Parameters.Add("@AppName",OleDbType.VarChar, 32).Value = appData.AppName;
+                }
+            }
+            return sql;
         }
 
         /// <summary>
