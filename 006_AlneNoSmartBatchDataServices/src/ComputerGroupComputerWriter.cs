@@ -242,6 +242,9 @@ namespace AlneNo.SmartBatch.DataServices
 				OleDbCommand cmd = null;
 				cmd = tw.db.OleCommand(tw.GetUpdateSql());
 				tw.AddParameters(cmd);
+				cmd.Parameters.Add("@AppName",OleDbType.VarChar,32).Value = computerGroupComputerData.AppName;
+				cmd.Parameters.Add("@GroupName",OleDbType.VarChar,32).Value = computerGroupComputerData.GroupName;
+				cmd.Parameters.Add("@ComputerName",OleDbType.VarChar,32).Value = computerGroupComputerData.ComputerName;
 				tw.Write(cmd);
 			}
 		}
@@ -356,17 +359,20 @@ namespace AlneNo.SmartBatch.DataServices
 				if(Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					SqlCommand cmd = tw.db.Command();
-					tw.Write(tw.GetRenameSql(cmd,cgd.NewName));
+					cmd.CommandText = tw.GetRenameSql(cmd,cgd.NewName);
+					tw.Write(cmd);
 				}
 				else if(Database.DatabaseProduct == DbmsName.MySQL)
 				{
 					MySql.Data.MySqlClient.MySqlCommand cmd = tw.db.MySql_Command();
-					tw.Write(tw.GetRenameSql(cmd,cgd.NewName));
+					cmd.CommandText = tw.GetRenameSql(cmd,cgd.NewName);
+					tw.Write(cmd);
 				}
 				else
 				{
 					OleDbCommand cmd = tw.db.OleCommand();
-					tw.Write(tw.GetRenameSql(cmd,cgd.NewName));
+					cmd.CommandText = tw.GetRenameSql(cmd,cgd.NewName);
+					tw.Write(cmd);
 				}
 			}
 		}
