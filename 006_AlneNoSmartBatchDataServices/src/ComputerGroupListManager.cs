@@ -34,8 +34,9 @@ namespace AlneNo.SmartBatch.DataServices
             {
                 if (cglm == null)
                 {
-                    cglm = new ComputerGroupListManager();
-                    cglm.LoadComputerGroupsFromDb(appName);
+                    ComputerGroupListManager loaded = new ComputerGroupListManager();
+                    loaded.LoadComputerGroupsFromDb(appName);
+                    cglm = loaded;
                     return cglm;
                 }
                 else
@@ -47,8 +48,8 @@ namespace AlneNo.SmartBatch.DataServices
 
         private void LoadComputerGroupsFromDb(string appName)
         {
-            // Clear and reload happen under the named lock, so readers do not see a half-filled
-            // list.
+            // Clear and reload happen while Instance holds the type lock, which readers also take,
+            // so readers do not see a half-filled list.
             using (LockToken lh = new SyncLock("ComputerGroupReader", Database.DefaultLockObjectTimeout).Lock())
             {
                 ComputerGroupList.Clear();
@@ -97,23 +98,32 @@ namespace AlneNo.SmartBatch.DataServices
         }
         public bool ComputerGroupExists(string appName, string name)
         {
-            if (!ComputerGroupList.ContainsKey(appName + name))
-                return false;
-            else
-                return true;
+            lock (typeLockObject)
+            {
+                if (!ComputerGroupList.ContainsKey(appName + name))
+                    return false;
+                else
+                    return true;
+            }
         }
         /// <summary>
         /// Silently skips a group whose AppName+Name key is already present.
         /// </summary>
         public void AddToList(ComputerGroupData computerGroup)
         {
-            if (!ComputerGroupExists(computerGroup.AppName, computerGroup.Name))
-                ComputerGroupList.Add(computerGroup.AppName + computerGroup.Name, computerGroup);
+            lock (typeLockObject)
+            {
+                if (!ComputerGroupExists(computerGroup.AppName, computerGroup.Name))
+                    ComputerGroupList.Add(computerGroup.AppName + computerGroup.Name, computerGroup);
+            }
         }
         public void RemoveFromList(ComputerGroupData computerGroup)
         {
-            if (ComputerGroupExists(computerGroup.AppName, computerGroup.Name))
-                ComputerGroupList.Remove(computerGroup.AppName + computerGroup.Name);
+            lock (typeLockObject)
+            {
+                if (ComputerGroupExists(computerGroup.AppName, computerGroup.Name))
+                    ComputerGroupList.Remove(computerGroup.AppName + computerGroup.Name);
+            }
         }
     }
 }
