@@ -232,12 +232,12 @@ namespace AlneNo.SmartBatch.DataServices {
 
         /// <summary>
         /// The options prefix is written into the caller's command text before it runs. The
-        /// caller's command must already have its own connection, because conn opened here is not
-        /// attached to it.
+        /// caller's command is run on conn, which is opened here and attached to it.
         /// </summary>
         public void Write(SqlCommand command) {
             using (SqlConnection conn = new SqlConnection(GetConnectionString())) {
                 conn.Open();
+                command.Connection = conn;
                 command.CommandText = GetDatabaseOptions() + command.CommandText;
                 command.ExecuteNonQuery();
             }
@@ -246,6 +246,7 @@ namespace AlneNo.SmartBatch.DataServices {
         public void Write(MySqlCommand command) {
             using (MySqlConnection conn = new MySqlConnection(GetConnectionString())) {
                 conn.Open();
+                command.Connection = conn;
                 command.CommandText = GetDatabaseOptions() + command.CommandText;
                 command.ExecuteNonQuery();
             }
@@ -257,6 +258,7 @@ namespace AlneNo.SmartBatch.DataServices {
             }
             using (OleDbConnection conn = new OleDbConnection(GetConnectionString())) {
                 conn.Open();
+                command.Connection = conn;
                 command.CommandText = GetDatabaseOptions() + command.CommandText;
                 command.ExecuteNonQuery();
             }
