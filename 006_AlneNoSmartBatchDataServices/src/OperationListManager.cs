@@ -12,7 +12,6 @@ namespace AlneNo.SmartBatch.DataServices
 	/// </summary>
 	public class OperationListManager
 	{
-		private static object typeLockObject = new object();
 
 		protected static OperationListManager olm = null;
 		private SortedList operationList;
@@ -91,9 +90,8 @@ namespace AlneNo.SmartBatch.DataServices
 
 		private void LoadOperationsFromDb(string appName)
 		{
-			// This load locks on the static typeLockObject, while the other loads lock on the
-			// list's SyncRoot.
-			using (new SyncLockOn(typeLockObject, "OperationReader", Database.DefaultLockObjectTimeout).Lock())
+			// This load locks on the list's SyncRoot, as the other loads do.
+			using (new SyncLockOn(OperationList.SyncRoot, "OperationReader", Database.DefaultLockObjectTimeout).Lock())
 			{
 				OperationList.Clear();
 				OperationReader.ReadAllOperations(this, appName);
@@ -111,10 +109,9 @@ namespace AlneNo.SmartBatch.DataServices
 
 		private void LoadOperationsFromDb(SortedList schedList, DateTime dateTime)
 		{
-			// The cached list is emptied, but the rows read for dateTime go only into schedList.
+			// The rows read for dateTime go only into schedList; the cached list is left as it is.
 			using (new SyncLockOn(OperationList.SyncRoot, "OperationReader", Database.DefaultCollObjectTimeout).Lock())
 			{
-				OperationList.Clear();
 				OperationReader.ReadScheduledByDate(schedList, dateTime);
 			}
 		}
@@ -123,7 +120,6 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			using (new SyncLockOn(OperationList.SyncRoot, "OperationReader", Database.DefaultCollObjectTimeout).Lock())
 			{
-				OperationList.Clear();
 				OperationReader.ReadAllSpecificComputers(computerList, appName);
 			}
 		}
