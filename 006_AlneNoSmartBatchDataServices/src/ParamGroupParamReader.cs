@@ -45,8 +45,7 @@ namespace AlneNo.SmartBatch.DataServices
 		}
 
 		/// <summary>
-		/// Every failure is caught and traced, and an empty or partly filled list is returned, so
-		/// callers cannot tell a failed read from a group with no parameters.
+		/// Every failure is traced and then rethrown to the caller.
 		/// </summary>
 		public static SortedList ReadAllParamGroupParams(string appName, string paramGroupName)
 		{
@@ -78,18 +77,19 @@ namespace AlneNo.SmartBatch.DataServices
 			catch (SqlException sqle)
 			{
 				MyTrace.WriteLineError("Unable to obtain parameters.  " + sqle.Message);
+				throw;
 			}
 			catch (Exception e)
 			{
 				MyTrace.WriteLineError("Unabled to obtain parameters. " + e.Message);
+				throw;
 			}
 			return paramGroupParams;
 		}
 
 		/// <summary>
 		/// The key is AppName+group name+parameter name, so two rows whose concatenations match
-		/// collide; Add then throws, and the catch above ends the load with the entries read so
-		/// far.
+		/// collide; Add then throws, and the catch above traces and rethrows the error.
 		/// </summary>
 		private static string GetKey(ParamGroupParamData paramGroupParamData)
 		{
