@@ -89,9 +89,9 @@ namespace AlneNo.SmartBatch.DataServices {
 		/// </summary>
 		private string GetRenameSql() { 
 			if (Database.DatabaseProduct == DbmsName.SQLServer || Database.DatabaseProduct == DbmsName.MySQL) {
-				return "Update ParamGroupParam set ParamGroupName = @NewName, ModUser = @ModUser, ModDate = @ModDate Where AppName = @AppName And Name = @Name";
+				return "Update ParamGroupParam set ParamGroupName = @NewName, ModUser = @ModUser, ModDate = @ModDate Where AppName = @AppName And ParamGroupName = @Name";
 			} else {
-				return "Update ParamGroupParam set ParamGroupName = ?, ModUser = ?, ModDate = ? Where AppName = ? And Name = ?";
+				return "Update ParamGroupParam set ParamGroupName = ?, ModUser = ?, ModDate = ? Where AppName = ? And ParamGroupName = ?";
 			}
 		}
 		/// <summary>
