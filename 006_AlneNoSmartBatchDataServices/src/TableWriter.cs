@@ -31,7 +31,7 @@ namespace AlneNo.SmartBatch.DataServices
 		}
 
 		/// <summary>
-		/// Retries up to 20 times on error numbers 17 and 11, sleeping 15 seconds each time. A
+		/// Retries up to 20 times on error numbers 1205, 17 and 11, sleeping 15 seconds each time. A
 		/// write can therefore wait about 300 seconds before giving up.
 		/// </summary>
 		private void WriteItSqlClient( string sql )
@@ -57,7 +57,8 @@ namespace AlneNo.SmartBatch.DataServices
 				}
 				catch ( SqlException se )
 				{
-					if ( se.Number == 17 /* deadlock */     ||
+					if ( se.Number == 1205 /* deadlock */   ||
+						 se.Number == 17 /* deadlock */     ||
 						 se.Number == 11 /* access denied */    )
 					{
 						numberOfTries++;
@@ -72,9 +73,8 @@ namespace AlneNo.SmartBatch.DataServices
 					else
 					{
 						MyTrace.WriteLineError( se.Message );
-                        // Any other SQL error ends the loop at 20. That path only logs; no
-                        // exception reaches the caller.
-                        numberOfTries = 20;
+                        // Any other SQL error is logged and rethrown to the caller.
+                        throw se;
 					}
 				}
 				catch ( ApplicationException ae )
@@ -111,6 +111,7 @@ namespace AlneNo.SmartBatch.DataServices
 			if ( numberOfTries == 20 )
             {
                 MyTrace.WriteLineError( "Failed to establish connection with database. " );
+                throw new Exception( "Failed to establish connection with database. " );
 			}
 		}
 
@@ -135,7 +136,9 @@ namespace AlneNo.SmartBatch.DataServices
 				}
 				catch ( MySqlException me )
 				{
-					if ( me.Number == 17 /* deadlock */     ||
+					if ( me.Number == 1213 /* deadlock */   ||
+						 me.Number == 1205 /* lock wait timeout */ ||
+						 me.Number == 17 /* deadlock */     ||
 						 me.Number == 11 /* access denied */    )
 					{
 						numberOfTries++;
@@ -150,7 +153,7 @@ namespace AlneNo.SmartBatch.DataServices
 					else
 					{
 						MyTrace.WriteLineError( me.Message );
-                        numberOfTries = 20;
+                        throw me;
 					}
 				}
 				catch ( ApplicationException ae )
@@ -183,6 +186,7 @@ namespace AlneNo.SmartBatch.DataServices
 			if ( numberOfTries == 20 )
             {
                 MyTrace.WriteLineError( "Failed to establish connection with database. " );
+                throw new Exception( "Failed to establish connection with database. " );
 			}
 		}
 
