@@ -35,7 +35,7 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			adapter.SelectCommand = new SqlCommand();
 			adapter.SelectCommand.Parameters.Add("@UserName", SqlDbType.VarChar,32).Value = user; 
-			adapter.SelectCommand.Parameters.Add("@RoleName", SqlDbType.VarChar,32).Value = role; 
+			adapter.SelectCommand.Parameters.Add("@RoleName", SqlDbType.VarChar).Value = role; 
 			return "Select * from UserRole where UserName = @UserName And RoleName = @RoleName order by UserName, RoleName";
 		}
 
@@ -43,7 +43,7 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			adapter.SelectCommand = new MySqlCommand();
 			adapter.SelectCommand.Parameters.Add("@UserName", MySqlDbType.VarChar,32).Value = user; 
-			adapter.SelectCommand.Parameters.Add("@RoleName", MySqlDbType.VarChar,32).Value = role; 
+			adapter.SelectCommand.Parameters.Add("@RoleName", MySqlDbType.VarChar).Value = role; 
 			return "Select * from UserRole where UserName = @UserName And RoleName = @RoleName order by UserName, RoleName";
 		}
 
@@ -51,7 +51,7 @@ namespace AlneNo.SmartBatch.DataServices
 		{
 			adapter.SelectCommand = new OleDbCommand();
 			adapter.SelectCommand.Parameters.Add("@UserName", OleDbType.VarChar,32).Value = user; 
-			adapter.SelectCommand.Parameters.Add("@RoleName", OleDbType.VarChar,32).Value = role; 
+			adapter.SelectCommand.Parameters.Add("@RoleName", OleDbType.VarChar).Value = role; 
 			return "Select * from UserRole where UserName = ? And RoleName = ? order by UserName, RoleName";
 		}
 
