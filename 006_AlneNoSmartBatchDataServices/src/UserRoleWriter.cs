@@ -91,7 +91,7 @@ namespace AlneNo.SmartBatch.DataServices
                 da.SelectCommand = new SqlCommand();
                 da.SelectCommand.Parameters.Add( "@DomainName",    SqlDbType.VarChar,  32  ).Value = userRoleData.DomainName;
                 da.SelectCommand.Parameters.Add( "@UserName",      SqlDbType.VarChar,  32  ).Value = userRoleData.UserName;
-                da.SelectCommand.Parameters.Add( "@RoleName",      SqlDbType.VarChar,  32  ).Value = userRoleData.RoleName;
+                da.SelectCommand.Parameters.Add( "@RoleName",      SqlDbType.VarChar,  40  ).Value = userRoleData.RoleName;
                 ds = db.GetDataSet( da, sql );
             }
             else if ( Database.DatabaseProduct == DbmsName.MySQL )
@@ -101,7 +101,7 @@ namespace AlneNo.SmartBatch.DataServices
                 da.SelectCommand = new MySqlCommand();
                 da.SelectCommand.Parameters.Add( "@DomainName",    MySqlDbType.VarChar,  32  ).Value = userRoleData.DomainName;
                 da.SelectCommand.Parameters.Add( "@UserName",      MySqlDbType.VarChar,  32  ).Value = userRoleData.UserName;
-                da.SelectCommand.Parameters.Add( "@RoleName",      MySqlDbType.VarChar,  32  ).Value = userRoleData.RoleName;
+                da.SelectCommand.Parameters.Add( "@RoleName",      MySqlDbType.VarChar,  40  ).Value = userRoleData.RoleName;
                 ds = db.GetDataSet( da, sql );
             }
             else
@@ -113,7 +113,7 @@ namespace AlneNo.SmartBatch.DataServices
                 da.SelectCommand = new OleDbCommand();
                 da.SelectCommand.Parameters.Add( "@DomainName",    OleDbType.VarChar,  32  ).Value = userRoleData.DomainName;
                 da.SelectCommand.Parameters.Add( "@UserName",      OleDbType.VarChar,  32  ).Value = userRoleData.UserName;
-                da.SelectCommand.Parameters.Add( "@RoleName",      OleDbType.VarChar,  32  ).Value = userRoleData.RoleName;
+                da.SelectCommand.Parameters.Add( "@RoleName",      OleDbType.VarChar,  40  ).Value = userRoleData.RoleName;
                 ds = db.GetDataSet( da, sql );
             }
 
