@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 
@@ -42,10 +43,31 @@ namespace AlneNo.SmartBatch.DataServices
 					MyTrace.WriteLineError( string.Format( "Writer.Writer({0}), failed and threw exception {1}",
 															sql, e.Message ) );
 				}
-				catch (Exception ep)
+				catch (Exception)
 				{
-					WriteFailure( sql, ep );
+					// The trace sink itself failed; nothing more can be reported.
 				}
+		}
+
+		private static string[] SplitStatements( string text )
+		{
+			var pieces = new List<string>();
+			var inQuote = false;
+			var start = 0;
+			for ( var i = 0; i < text.Length; i++ )
+			{
+				if ( text[i] == '\'' )
+				{
+					inQuote = !inQuote;
+				}
+				else if ( text[i] == ';' && !inQuote )
+				{
+					pieces.Add( text.Substring( start, i - start ) );
+					start = i + 1;
+				}
+			}
+			pieces.Add( text.Substring( start ) );
+			return pieces.ToArray();
 		}
 
 		/// <summary>
@@ -221,7 +243,7 @@ namespace AlneNo.SmartBatch.DataServices
 				command.Transaction = transaction;
 				command.Connection  = connection;
 
-                // Text containing ";" is split and each piece runs on the same command and
+                // Text containing ";" is split at each ";" outside quoted literals and each piece runs on the same command and
                 // transaction. Pieces that are blank, such as the tail after a trailing ";", are
                 // skipped. For example, "A;B;" runs A then B.
                 if(!command.CommandText.Contains(";"))
@@ -233,7 +255,7 @@ namespace AlneNo.SmartBatch.DataServices
                 else
                 {
                     // multiple commands
-                    string[] commands = command.CommandText.Split(';');
+                    string[] commands = SplitStatements( command.CommandText );
                     for ( var i = 0; i < commands.Length; i++ )
                     {
                         // From here on, CommandText holds only the current piece, so the failure
