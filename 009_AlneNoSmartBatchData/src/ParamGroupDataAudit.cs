@@ -27,12 +27,12 @@ namespace AlneNo.SmartBatch.Data
 		}
 
 		/// <summary>
-		/// Name is not copied from pgd, so an audit built here keeps an empty Name unless a caller
-		/// sets it afterwards.
+		/// Name is copied from pgd along with the other group fields.
 		/// </summary>
 		public ParamGroupDataAudit(ParamGroupData pgd)
 		{
 			this.AppName = pgd.AppName;
+			this.Name = pgd.Name;
 			this.Description = pgd.Description;
 			this.ModDate = pgd.ModDate;
 			this.ModUser = pgd.ModUser;
@@ -44,8 +44,8 @@ namespace AlneNo.SmartBatch.Data
 			foreach(DictionaryEntry de in pgd.ParamGroupParams)
 			{
 				ParamGroupParamData pgpd = (ParamGroupParamData) de.Value;
-				// This records the group Name held on each entry, not its ParamName.
-				this.ParamGroupParams.Add(pgpd.Name);
+				// This records the ParamName held on each entry.
+				this.ParamGroupParams.Add(pgpd.ParamName);
 			}
 		}
 
