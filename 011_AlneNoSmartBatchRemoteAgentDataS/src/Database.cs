@@ -50,7 +50,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
 
         /// <summary>
         /// Loads and returns the SQLOptions configuration value.  If the configuration entry
-        /// is blank the date format is derived from the current culture.
+        /// is blank, SQL Server gets a date format derived from the current culture.
         /// </summary>
         /// <returns>SQL Options required to run process successfully.</returns>
         internal static string GetDatabaseOptions()
@@ -66,6 +66,10 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                 sqlOptions = Configuration.GetStringAppSetting("SQLOptions", string.Empty);
                 if (sqlOptions.Trim().Length > 0)
                     return sqlOptions; // User Defined.
+
+                // With no setting, only SQL Server gets a derived Set DateFormat.
+                if (dbmsName != DbmsName.SQLServer)
+                    return sqlOptions;
 
                 // Attempt to get the culture information.
                 string currentShortDatePattern = System.Globalization.DateTimeFormatInfo.CurrentInfo.ShortDatePattern;
@@ -88,7 +92,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                  DMY 01/01/98 ;
                  YMD 98/01/01 ;
                  */
-                string[] dateParts = System.Globalization.DateTimeFormatInfo.CurrentInfo.ShortDatePattern.Split('/');
+                string[] dateParts = System.Globalization.DateTimeFormatInfo.CurrentInfo.ShortDatePattern.Split('/', '-');
                 currentShortDatePattern = dateParts[0].Substring(0,1).ToLower();
                 currentShortDatePattern += dateParts[1].Substring(0, 1).ToLower();
                 currentShortDatePattern += dateParts[2].Substring(0, 1).ToLower();
@@ -255,6 +259,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                 cnn.Open();
                 try
                 {
+                    command.Connection = cnn;
                     command.CommandText = GetDatabaseOptions() + command.CommandText;
                     command.ExecuteNonQuery();
                 }
@@ -275,6 +280,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
             using (MySqlConnection cnn = new MySqlConnection(GetConnectionString()))
             {
                 cnn.Open();
+                command.Connection = cnn;
                 command.CommandText = GetDatabaseOptions() + command.CommandText;
                 command.ExecuteNonQuery();
             }
@@ -296,6 +302,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
             using (OleDbConnection cnn = new OleDbConnection(GetConnectionString()))
             {
                 cnn.Open();
+                command.Connection = cnn;
                 // Get the database dependent options. .Eample: Date Format.
                 command.CommandText = GetDatabaseOptions() + command.CommandText;
                 command.ExecuteNonQuery();
