@@ -76,10 +76,11 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
 		{
 			try
 			{
+				bool enabled = Log.Logging;
 				eventLog = Log.GetEventLog;
 				if (eventLog != null)
 				{
-					if (Log.Logging)
+					if (enabled)
 						Log.GetEventLog.WriteEntry(message, type);
 				}
 			}
