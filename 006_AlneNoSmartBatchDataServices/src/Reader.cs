@@ -59,9 +59,8 @@ public abstract class Reader {
    protected static TimeSpan SetField(TimeSpan field, object dbField) {
 
       // The stored integer is read as ticks (100 ns each); for example, 10000000 gives one second.
-      // Values outside the int range throw.
       if (dbField != DBNull.Value) {
-         return new TimeSpan(Convert.ToInt32(dbField)); }
+         return new TimeSpan(Convert.ToInt64(dbField)); }
       return new TimeSpan(0);
    }
 

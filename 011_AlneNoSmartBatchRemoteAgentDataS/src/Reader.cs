@@ -40,7 +40,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
         protected static TimeSpan SetField(TimeSpan field, object dbField)
         {
             // The number is read as ticks, so a stored 10000000 gives one second.
-            return dbField != System.DBNull.Value ? new TimeSpan(Convert.ToInt32(dbField)) : new TimeSpan(0);
+            return dbField != System.DBNull.Value ? new TimeSpan(Convert.ToInt64(dbField)) : new TimeSpan(0);
         }
         /// <summary>
         /// A null Guid yields a new random Guid on every read, so two reads of the same row never
