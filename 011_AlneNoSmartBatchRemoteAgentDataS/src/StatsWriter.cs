@@ -251,18 +251,21 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
             if (Database.DatabaseProduct == DbmsName.SQLServer)
             {
                 SqlCommand cmd = new SqlCommand(sql);
+                AddParameters(cmd);
                 base.Write(cmd);
 
             }
             else if (Database.DatabaseProduct == DbmsName.MySQL)
             {
                 MySqlCommand cmd = new MySqlCommand(sql);
+                AddParameters(cmd);
                 base.Write(cmd);
 
             }
             else
             {
                 OleDbCommand cmd = new OleDbCommand(sql);
+                AddParameters(cmd, add);
                 base.Write(cmd);
 
             }
