@@ -44,20 +44,18 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                  }
                  catch (SqlException e)
                  {
-                     // Only these numbers count as connection failures worth retrying; 170 is
-                     // rethrown, and any other number sets retrycount to 20, which ends the loop
-                     // without rethrowing.
+                     // Only these numbers count as connection failures worth retrying; any other
+                     // number is rethrown.
                      if (e.Number == 17 || e.Number == 11)
                      {
                          retrycount++;
+                         if (retrycount >= 20) throw e;
                          // Twenty attempts with 15 seconds between them can block the caller for
                          // about five minutes.
                          System.Threading.Thread.Sleep(15000);
                      }
-                     else if (e.Number == 170)
-                         throw e;
                      else
-                         retrycount = 20;
+                         throw e;
                  }
                  catch (ApplicationException ae)
                  {
@@ -104,12 +102,11 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                     if (e.Number == 17 || e.Number == 11 || e.Number == 233)
                     {
                         retrycount++;
+                        if (retrycount >= 20) throw e;
                         System.Threading.Thread.Sleep(15000);
                     }
-                    else if (e.Number == 170)
-                        throw e;
                     else
-                        retrycount = 20;
+                        throw e;
                 }
                 catch (Exception e)
                 {
