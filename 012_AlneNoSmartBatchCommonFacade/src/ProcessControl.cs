@@ -8,18 +8,20 @@ namespace AlneNo.SmartBatch.CommonFacade
   {
     public string Terminate(int pid)
     {
+      Process process = null;
       try
       {
+        process = Process.GetProcessById(pid);
         // Asks the process to close through its main window first; one without a window ignores
         // this and is killed after the wait.
-        Process.GetProcessById(pid).CloseMainWindow();
+        process.CloseMainWindow();
         // give the application about 20 seconds to respond.
-        for(int i = 0; !Process.GetProcessById(pid).HasExited && i < 20; i++)
+        for(int i = 0; !process.HasExited && i < 20; i++)
         {
           System.Threading.Thread.Sleep(1000);
         }
-        if(!Process.GetProcessById(pid).HasExited)
-          Process.GetProcessById(pid).Kill();
+        if(!process.HasExited)
+          process.Kill();
       }
       catch(Exception ex)
       {
@@ -27,7 +29,7 @@ namespace AlneNo.SmartBatch.CommonFacade
         MyTrace.WriteLineErrorEx("Unable to terminate process (" + pid.ToString() + "). " + ex.Message, ex);
         return ex.Message;
       }
-      if(!Process.GetProcessById(pid).HasExited)
+      if(process.HasExited)
         return "";
       else
         return "Could not terminate process (" + pid.ToString() + ").";
