@@ -85,15 +85,15 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			}
 			else if (c.DataType == typeof(System.Int16))
 			{
-				cmd.Parameters.Add(c.ColumnName, OleDbType.SmallInt).Value = dataValue;
+				cmd.Parameters.Add(c.ColumnName, OleDbType.SmallInt).Value = dataValue.Length == 0 ? (object)DBNull.Value : dataValue;
 			}
 			else if (c.DataType == typeof(System.Int32))
 			{
-				cmd.Parameters.Add(c.ColumnName, OleDbType.Integer).Value = dataValue;
+				cmd.Parameters.Add(c.ColumnName, OleDbType.Integer).Value = dataValue.Length == 0 ? (object)DBNull.Value : dataValue;
 			}
 			else if (c.DataType == typeof(System.DateTime))
 			{
-				cmd.Parameters.Add(c.ColumnName, OleDbType.Date).Value = dataValue;
+				cmd.Parameters.Add(c.ColumnName, OleDbType.Date).Value = dataValue.Length == 0 ? (object)DBNull.Value : dataValue;
 			}
 			else
 			{
@@ -113,16 +113,16 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			}
 			else if (c.DataType == typeof(System.Int16))
 			{
-				cmd.Parameters.Add(c.ColumnName, SqlDbType.SmallInt).Value = dataValue;
+				cmd.Parameters.Add(c.ColumnName, SqlDbType.SmallInt).Value = dataValue.Length == 0 ? (object)DBNull.Value : dataValue;
 			}
 			else if ((c.DataType == typeof(System.Int32)) ||
 				(c.DataType == typeof(System.Byte)))
 			{
-				cmd.Parameters.Add(c.ColumnName, SqlDbType.Int).Value = dataValue;
+				cmd.Parameters.Add(c.ColumnName, SqlDbType.Int).Value = dataValue.Length == 0 ? (object)DBNull.Value : dataValue;
 			}
 			else if (c.DataType == typeof(System.DateTime))
 			{
-				cmd.Parameters.Add(c.ColumnName, SqlDbType.DateTime).Value = dataValue;
+				cmd.Parameters.Add(c.ColumnName, SqlDbType.DateTime).Value = dataValue.Length == 0 ? (object)DBNull.Value : dataValue;
 			}
 			else
 			{
