@@ -399,6 +399,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			this.cbDbSource.Name = "cbDbSource";
 			this.cbDbSource.Size = new System.Drawing.Size(192, 20);
 			this.cbDbSource.TabIndex = 3;
+			this.cbDbSource.Enter += new System.EventHandler(this.cbDbSource_Enter);
 			// 
 			// btnDeleteSource
 			// 
@@ -489,6 +490,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			this.cbDbDest.Name = "cbDbDest";
 			this.cbDbDest.Size = new System.Drawing.Size(192, 20);
 			this.cbDbDest.TabIndex = 5;
+			this.cbDbDest.Enter += new System.EventHandler(this.cbDbDest_Enter);
 			// 
 			// txtPwdDest
 			// 
@@ -705,10 +707,14 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 		}
 		/// <summary>
 		/// Unlike the source helper, this builds a new SqlUtil from the current destination fields
-		/// on every call. DbName set on an earlier instance is not carried over.
+		/// on every call outside a migration. During a migration one instance is reused, so its DbName is kept.
 		/// </summary>
 		private SqlUtil GetSqlUtilDest()
 		{
+			if (processingMigration && scDest!=null)
+			{
+				return scDest;
+			}
 
 			string connect=String.Format(FrmSelection.SqlServerTmpl, 
 										txtUserIdDest.Text, 
@@ -796,7 +802,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 				}
 				else
 				{
-					dbName=this.cbDbDest.SelectedItem.ToString();
+					dbName=this.cbDbDest.Text;
 				}
 				if (dbName==null)
 				{
@@ -888,7 +894,10 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
 							MyTrace.WriteLineInfo("Processing schema file (" + dbScript + ").");
 
-							su.Execute("Run SQL Migration Script Build Schema (" + dbScript + " batch " + i + ").", batch[i]);
+							if (batch[i].Trim().Length!=0)
+							{
+								su.Execute("Run SQL Migration Script Build Schema (" + dbScript + " batch " + i + ").", batch[i]);
+							}
 
 							//Clean out the string builder for the next group.
 							fileBuild.Remove(0, fileBuild.ToString().Length);
@@ -898,6 +907,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 						{
 							MessageBox.Show("Error occurred attempting to create the database.  " + ex.Message, System.Configuration.ConfigurationSettings.AppSettings["ProductName"], MessageBoxButtons.OK, MessageBoxIcon.Error);
 							MyTrace.WriteLineErrorEx(ex.Message, ex);
+							return false;
 						}
 					}
 				}
@@ -1172,6 +1182,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			try
 			{
 				//Disable the buttons since we cannot cancel this intentionally.
+				scDest=null;
 				PreventUserExit(true);
 				//Clear the list box.
 				frmStatus.lbStatus.Items.Clear();
