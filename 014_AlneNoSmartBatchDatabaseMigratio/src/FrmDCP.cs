@@ -307,6 +307,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			this.btnShowStatus.Size = new System.Drawing.Size(80, 24);
 			this.btnShowStatus.TabIndex = 4;
 			this.btnShowStatus.Text = "Show Status";
+			this.btnShowStatus.Click += new System.EventHandler(this.btnShowStatus_Click);
 			// 
 			// gbSourceDb
 			// 

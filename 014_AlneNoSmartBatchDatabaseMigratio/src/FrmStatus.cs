@@ -118,6 +118,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			this.btnOk.Size = new System.Drawing.Size(80, 24);
 			this.btnOk.TabIndex = 88;
 			this.btnOk.Text = "Close Status";
+			this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
 			// 
 			// pbMain
 			// 
