@@ -78,13 +78,15 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			}
 			catch (Exception ex) // Cope with both Sql and MySql etc errors 
 			{
-                return false;
+				SqlException sqlEx = ex.InnerException as SqlException;
+				if (sqlEx == null || sqlEx.Errors.Count == 0 || sqlEx.Errors[0].Number != 208)
+					return false;
 			}
 				
 
 
-			// Reached only after a SqlException numbered 208 from the first probe. The Version
-			// table then decides the result.
+			// Reached only after a SqlException numbered 208 (direct or wrapped) from the first
+			// probe. The Version table then decides the result.
 			sql = "Select count(*) from Version";
 			
 			try
@@ -202,7 +204,9 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 		public void Execute(string action, string sql) 
 		{
 			// A new connection is opened for each call, and finally always closes and disposes it.
-			SqlConnection conn = new SqlConnection(connect);
+			SqlConnectionStringBuilder csb = new SqlConnectionStringBuilder(connect);
+			if (dbName != null) csb.InitialCatalog = dbName;
+			SqlConnection conn = new SqlConnection(csb.ConnectionString);
 			
 			SqlCommand   cmd;
 
@@ -243,8 +247,8 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
         public void OleDbExecute(string action, string sql, bool AccessDb)
         {
-            OleDbConnection conn = new OleDbConnection();
-            OleDbCommand cmd = new OleDbCommand();
+            OleDbConnection conn = new OleDbConnection(connect);
+            OleDbCommand cmd = new OleDbCommand(sql);
             conn.Open();
             OleDbTransaction trans = conn.BeginTransaction();
 
@@ -272,8 +276,8 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
         public void MySQLExecute(string action, string sql)
         {
-            MySqlConnection conn = new MySqlConnection();
-            MySqlCommand cmd = new MySqlCommand();
+            MySqlConnection conn = new MySqlConnection(connect);
+            MySqlCommand cmd = new MySqlCommand(sql);
             conn.Open();
             MySqlTransaction trans = conn.BeginTransaction();
 
@@ -300,7 +304,9 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 		{
 			// The connection is not closed here because the returned reader needs it while it is
 			// read.
-			SqlConnection conn = new SqlConnection(connect);
+			SqlConnectionStringBuilder csb = new SqlConnectionStringBuilder(connect);
+			if (dbName != null) csb.InitialCatalog = dbName;
+			SqlConnection conn = new SqlConnection(csb.ConnectionString);
 			SqlCommand   cmd;
 
 			try
@@ -311,7 +317,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 				cmd.Connection = conn;
 				cmd.CommandText = sql;
 			
-				return cmd.ExecuteReader();
+				return cmd.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			catch (SqlException ex)
 			{
