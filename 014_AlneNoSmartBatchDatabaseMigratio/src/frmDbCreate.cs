@@ -1131,6 +1131,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
             {
                 MessageBox.Show("Error occurred attempting to install database instance. " + excep.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.continueProcessing = false;
+                return false;
             }
             finally
             {
@@ -1334,10 +1335,10 @@ namespace AlneNo.SmartBatch.DatabaseMigration
                     msgToDisplay = registerMsg;
                 }
 
-                // CreateDbms returns false only when the installer process could not be started.
-                // Every other path returns true, including one where its catch block ran, and then
-                // the form shows the success message and closes. So SetSqlServer and the update
-                // script below run only after a failed CreateProcess.
+                // CreateDbms returns false when the installer process could not be started or its
+                // catch block ran. Every other path returns true, and then the form shows the
+                // success message and closes. So SetSqlServer and the update script below run only
+                // after a failed CreateProcess.
                 if (this.CreateDbms())
                 {
                     this.Cursor = System.Windows.Forms.Cursors.Default;
@@ -1345,7 +1346,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
                     this.Close();
                     return;
                 }
-                if (this.SetSqlServer() && this.continueProcessing)
+                if (this.continueProcessing && this.SetSqlServer() && this.continueProcessing)
                 {
                     // run script to update the database schema
                     this.RunUpdateDbScript();
