@@ -119,7 +119,7 @@ namespace AlneNo.Application.Parameters
 
 		public virtual SortedList Methods()
 		{
-			MethodInfo[] methods = Assembly.GetExecutingAssembly().GetTypes()[0].GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public |
+			MethodInfo[] methods = this.GetType().GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public |
                                                                BindingFlags.NonPublic | BindingFlags.Instance);
 			// Keyed by method name so the list comes back sorted alphabetically.
 			SortedList methodList = new SortedList(methods.Length);
