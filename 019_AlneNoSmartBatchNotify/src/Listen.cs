@@ -122,10 +122,7 @@ namespace AlneNo.SmartBatch.Notify
 				{
 					handler.Close();
 
-					frmNotify.trayIcon.Visible = false;
-
-					frmNotify.ExitApp();
-					frmNotify.Close();
+					frmNotify.Invoke(new MethodInvoker(StopApp));
 					return;
 				}
 				else
@@ -133,6 +130,16 @@ namespace AlneNo.SmartBatch.Notify
 					frmNotify.pe.ProcessSocketReceived();
 				}
 			}
+
+			handler.Close();
+		}
+
+		private static void StopApp()
+		{
+			frmNotify.trayIcon.Visible = false;
+
+			frmNotify.ExitApp();
+			frmNotify.Close();
 		}
 
 		private static void Send(Socket handler, String data)
