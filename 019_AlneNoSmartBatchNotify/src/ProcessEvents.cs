@@ -348,6 +348,7 @@ namespace AlneNo.SmartBatch.Notify
             SortedList messages = null;
             NotifyData nd = null;
             OperatorData od = null;
+            int failedPasses = 0;
 
             // Event reads and deletes go through this remoting proxy, which replaces the locally
             // created instance.
@@ -528,7 +529,11 @@ namespace AlneNo.SmartBatch.Notify
                         MyTrace.WriteLineErrorEx(ex.Message, ex);
                         // If a send or delete throws partway through a batch, the current event
                         // has not been deleted. messages still holds the batch, so the loop runs
-                        // again and that event is handled from the start.
+                        // again, up to maxIterations failed passes, and that event is handled from the start.
+                        if (++failedPasses >= maxIterations)
+                        {
+                            messages = null;
+                        }
                         System.Threading.Thread.Sleep(5000);
                     }
                     // Relinquish the processor and notify GUI.
