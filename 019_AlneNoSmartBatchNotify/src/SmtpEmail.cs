@@ -466,9 +466,13 @@ namespace AlneNo.SmartBatch.Notify
 			if (mailMessage.IsBodyHtml)
 			{
 				mailMessage.Body = GetBodyHtml();
-				// When no template was found, the HTML body falls back to bodyText.
+				// When no template was found, the body falls back to bodyText as plain text.
 				if (mailMessage.Body.Length == 0)
+				{
+					bodyText = nd.MessageAlpha + " " + nd.Additional;
+					mailMessage.IsBodyHtml = false;
 					mailMessage.Body = bodyText;
+				}
 			}
 			else
 			{

@@ -70,5 +70,15 @@ namespace SmartBatch.Tests.Notify
 			Assert.Contains("Subject: NS MSG: disk almost full", mail.To(Mail.Address(appName, "ann")));
 			Listed("-> E-mail sent to " + Mail.Address(appName, "bob"));
 		}
+
+		[Fact]
+		public void AMessageWithNoHtmlTemplateReachesHtmlReadersAsText()
+		{
+			server.Facade<INotifications>("Notifications").Add(new NotifyData { AppName = appName, AlertListName = "oncall", MessageAlpha = "test text", Type = NotificationType.Test, DateTime = DateTime.Now });
+
+			string html = mail.To(Mail.Address(appName, "bob"));
+			Assert.Contains("test text", html);
+			Assert.DoesNotContain("content-type: text/html", html);
+		}
 	}
 }
