@@ -210,9 +210,9 @@ namespace AlneNo.SmartBatch.RemoteAgent
                     this.myTimer.Elapsed += new System.Timers.ElapsedEventHandler(myTimer_Elapsed);
                 }
 
-                // A negative interval, such as a time to run already in the past, is raised to 50
-                // ms, so the timer fires almost at once instead of throwing.
-                if (interval < 0)
+                // A zero or negative interval, such as a time to run already in the past, is raised
+                // to 50 ms, so the timer fires almost at once instead of throwing.
+                if (interval <= 0)
                     interval = 50;  // use a minumum interval to keep the myTimer thread from bogging down the system
 
                 this.myTimer.Interval = interval;
@@ -426,6 +426,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
                                 , commandLine, IntPtr.Zero, IntPtr.Zero
                                 , 0, Convert.ToInt32(od.Priority), IntPtr.Zero, workingDir
                                 , ref si, out pi);
+                            WinProcess.CloseHandle(token);
                         }
                     }
 
@@ -682,6 +683,12 @@ namespace AlneNo.SmartBatch.RemoteAgent
         {
             if (!runThresholdExceeded)
                 processHasExited();
+            else
+            {
+                RAManager.Remove(rd);
+                WinProcess.CloseHandle(this.hProcess);
+                WinProcess.CloseHandle(this.hThread);
+            }
         }
 
         private void SetThresholdTimer(long interval)
