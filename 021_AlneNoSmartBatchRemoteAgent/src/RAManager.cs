@@ -349,6 +349,7 @@ namespace AlneNo.SmartBatch.RemoteAgent
       catch (System.Exception ex)
       {
         MyTrace.WriteLineErrorEx(ex.Message, ex);
+        throw;
       }
     }
 
