@@ -23,10 +23,9 @@ public struct AppSettings {
 	/// </summary>
 	public const int DefaultStatusRefreshInterval = 2*1000;
 	/// <summary>
-	/// This key is the same one used by NumThreads, so reading the refresh interval through it
-	/// returns the thread pool size setting.
+	/// Key for the status refresh interval; it falls back to DefaultStatusRefreshInterval when absent.
 	/// </summary>
-	public const string StatusRefreshInterval = "ThreadPoolSize";
+	public const string StatusRefreshInterval = "StatusRefreshInterval";
 
 	public const string NumThreads = "ThreadPoolSize";
 	public const string EsLogFile = "EsLogFile";
