@@ -9,7 +9,7 @@ public struct IBM {
 	/// </summary>
 	public static string ToTimeStamp (DateTime Value) {
 		return String.Format("{0}-{1:0#}-{2:0#}-{3:0#}.{4:0#}.{5:0#}.{6:000000}",
-			Value.Year, Value.Month,   Value.Day,  Value.Hour, Value.Minute, Value.Second, Value.Millisecond);
+			Value.Year, Value.Month,   Value.Day,  Value.Hour, Value.Minute, Value.Second, Value.Millisecond * 1000);
 	}
 } // end struct.
 } // namespace
