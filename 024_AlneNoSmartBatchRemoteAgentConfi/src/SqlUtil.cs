@@ -101,7 +101,7 @@ namespace AlneNo.SmartBatch.RemoteAgentConfig
 				cmd.CommandTimeout = dbTimeout;
 				cmd.Connection = conn;				
 				cmd.CommandText = sql; 
-				return cmd.ExecuteReader();
+				return cmd.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			catch (SqlException sqlEx)
 			{
