@@ -188,18 +188,14 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		internal new void EnableTimers()
 		{
 
-			// Both references are set to null after the timers are enabled. After this call the
-			// object can no longer disable or dispose these timers.
 			if (fileWatchTimer != null)
 			{
 				fileWatchTimer.Enabled = true;
-				fileWatchTimer = null;
 			}
 
 			if (myTimer != null)
 			{
 				myTimer.Enabled = true;
-				myTimer = null;
 			}
 		}
 
@@ -310,6 +306,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		internal void ExecuteOnDemand(int restartStepSeqNbr, int restartOperationSeqNbr, String user)
 		{
 
+			// A request is rejected while the job is running, before any state is changed.
+			if (statusData.StatusCode == Data.StatusCodeValue.Running)
+			{
+				throw new InvalidOperationException("The job (" + jobData.Name + ") in app group (" + jobData.AppName + ") cannot be executed on demand. It is currently in the running status."); 
+			}
+
 			this.onDemand = true;
 			if (myTimer != null)
 			{
@@ -318,13 +320,6 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 
 			jobData.RestartOperationSeqNbr = restartOperationSeqNbr;
 			jobData.RestartStepSeqNbr      = restartStepSeqNbr;
-
-			// The restart indexes and onDemand are already set and the timer is already disabled
-			// before this check throws, so a rejected request still leaves those changes in place.
-			if (statusData.StatusCode == Data.StatusCodeValue.Running)
-			{
-				throw new InvalidOperationException("The job (" + jobData.Name + ") in app group (" + jobData.AppName + ") cannot be executed on demand. It is currently in the running status."); 
-			}
 
 			this.onHold = false;
 			this.dependsContinue = true;
@@ -447,7 +442,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				if (processNextStep)
 				{
 					processNextStep = false;
-					ProcessNextStep();
+					ExecuteNextStep(Data.StatusCodeValue.Warning, "");
 					updateStatus = false;
 				}
 				else if (currentStepObject != null)

@@ -132,7 +132,12 @@ namespace SmartBatch.Tests.ExecutiveServer
 			jobs.Add(jd);
 
 			jobs.Execute(jd, false);
+			WaitForRuns(4);
+			// A second request while the job runs is refused and changes nothing, so no step runs
+			// again.
+			jobs.Execute(jd, false);
 			WaitForRuns(6);
+			System.Threading.Thread.Sleep(3000);
 			string[] runs = Runs();
 			Assert.Equal(new[] { "A", "B" }, runs.Take(2));
 			Assert.Equal(new[] { "C1", "D1" }, runs.Skip(2).Take(2).OrderBy(s => s));
