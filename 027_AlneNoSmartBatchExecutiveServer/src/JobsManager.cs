@@ -397,16 +397,17 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		{
 
 			JobObject jo=null;
+			ArrayList removedJobs = new ArrayList();
 			using (new SyncLockOn(currentJobs.SyncRoot,"JobsManager",EsManager.DefaultLockCollObjectTimeout).Lock())
 			{
 				// enumrate through list of current Jobs in the table created in mem
 				foreach(DictionaryEntry de in currentJobs)
 				{
 					jo = de.Value as JobObject;
-					// Every job on the changed schedule is reset, but the return below ends the
-					// loop at the first job whose schedule no longer runs today, so later jobs on
-					// that schedule are not visited.
-					if (jo.Job.SchedName == e.ScheduleData.SchedName)
+					// Every job on the changed schedule is reset; jobs whose schedule no longer
+					// runs today are collected and removed after the loop.
+					if (jo.Job.SchedName == e.ScheduleData.SchedName &&
+						jo.Job.AppName == e.ScheduleData.AppName)
 					{
 						// if changed schedule starts after current time
 						if (e.ScheduleData.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay)>=0 &&
@@ -424,15 +425,17 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 						{
 							if (jo.Job.Enabled)
 							{
-								Remove(jo.Job.AppName,jo.Job.Name);
-								RemoveJob(jo.Job.AppName,jo.Job.Name);
+								removedJobs.Add(jo);
 							}
-							// This return also skips ProcessScheduledJobs at the end of the
-							// method.
-							return;
+							continue;
 						}
 						jo.sd = e.ScheduleData;
 					}
+				}
+				foreach (JobObject removedJob in removedJobs)
+				{
+					Remove(removedJob.Job.AppName,removedJob.Job.Name);
+					RemoveJob(removedJob.Job.AppName,removedJob.Job.Name);
 				}
 			}
 			// This last step was put in here to pick up new jobs that
@@ -463,13 +466,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					currentJobs.Remove(GetKeyDepends(dtData));
 					return;
 				}
-				// jo is still null at this point, so this block is entered only if jo was set
-				// above, and that path has already returned.
-				if (jo != null)
+				// jo is still null at this point, so the listed job is looked up by the
+				// dependency's application and object name.
+				if (dtData.DependencyType != DependencyTypes.FileWatch)
 				{
-					if (currentJobs.ContainsKey(GetKey(jo.Job)))
+					if (currentJobs.ContainsKey(GetKey(e)))
 					{
-						jo = currentJobs[GetKey(jo.Job)] as JobObject;
+						jo = currentJobs[GetKey(e)] as JobObject;
 						jo.DependencyData = null;
 						return;
 					}
@@ -1055,9 +1058,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					foreach (DictionaryEntry de in currentJobs)
 					{
 						jo = de.Value as JobObject;
-						// SchedName is trimmed with no null check; a null name throws and the
-						// catch below ends the reset for every remaining job.
-						if (jo.Job.SchedName.Trim().Length != 0)
+						// Jobs without a schedule name are skipped.
+						if (jo.Job.SchedName != null && jo.Job.SchedName.Trim().Length != 0)
 						{
 							jo.ScheduleReset((ScheduleData)ISchedules.Item(jo.Job.AppName,jo.Job.SchedName),true);
 						}
