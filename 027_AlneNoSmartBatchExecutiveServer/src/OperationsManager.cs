@@ -307,13 +307,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                     }
                 }
                 if (rd != null) {
-                    if (appGrid != null && appGrid.Contains(rd.AppName +
-                        rd.ComputerGroupName)) {
-                        UpdateStats((ComputerGroup)appGrid[rd.AppName +
-                            rd.ComputerGroupName], rd);
+                    if (appGrid != null && appGrid.Contains(rd.AppName.ToLower() +
+                        rd.ComputerGroupName.ToLower())) {
+                        UpdateStats((ComputerGroup)appGrid[rd.AppName.ToLower() +
+                            rd.ComputerGroupName.ToLower()], rd);
                     } else {
-                        // Round robin keys are lower-case while appGrid keys are not, matching how
-                        // each table was filled.
+                        // Both tables are keyed lower-case, as LoadComputerGroup fills them.
                         if (roundRobin != null && roundRobin.Contains(rd.AppName.ToLower() +
                             rd.ComputerGroupName.ToLower())) {
                             // A result other than Running means a run has ended on that computer.
@@ -665,118 +664,123 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
         /// file-watch entry here.
         /// </summary>
         public void operation_changedOperation(object sender, OperationChangedEventArgs e) {
-            OperationData od = e.OperationData;
-            OperationObject oo = null;
-            if (e.EventChangedType == EventChangedTypes.Delete) {
-                // Dispose comes before Remove, then the entry leaves the table, so the timers stop
-                // before the status row is removed.
-                if (currentOps.ContainsKey(GetKey(od))) {
-                    oo = (OperationObject)currentOps[GetKey(od)];
-                    if (oo != null) {
-                        oo.Dispose();
-                        oo.Remove(e.OperationData.ModUser);
-                        currentOps.Remove(GetKey(od));
-                    }
-                }
-                return;
-            }
-            if (e.EventChangedType == EventChangedTypes.Add) {
-                // A new operation may belong to a group not yet listed, so all three managers
-                // refresh their app group lists on next use.
-                reloadAppGroups = true;
-                JobsManager.Instance.reloadAppGroups = true;
-                StepsManager.Instance.reloadAppGroups = true;
-            }
-            if (!od.Enabled || od.SchedName == null ||
-                od.SchedName.Length == 0 || od.SchedName == "<none>") {
-                DependencyData dd = CheckFileWatchDependency(od.AppName, od.Name);
-                if (dd != null &&
-                    dd.DependencyType == DependencyTypes.FileWatch) {
-                    oo = (OperationObject)currentOps[GetKeyDepends(dd)];
-                    if (oo != null) {
-                        oo.Dispose();
-                        oo.Remove();
-                        currentOps.Remove(GetKeyDepends(dd));
-                    }
-                }
-                return;
-            }
-            ScheduleData sd = (ScheduleData)(
-                new Schedules()).Item(od.AppName, od.SchedName);
-            DateTime newDate = sd.NextRunDate;
-            newDate = newDate.Date;
-            DateTime sysDate = System.DateTime.Now;
-            // A schedule whose next run date is not today is ignored. That operation is picked up
-            // by the daily scheduling pass instead.
-            if (newDate.CompareTo(sysDate.Date) != 0) {
-                return;
-            }
-            newDate = sd.NextRunDate;
-            newDate = newDate.Date;
-            sysDate = System.DateTime.Now;
-            // True when today's start time has not yet passed, so the normal insert or update path
-            // below can schedule the operation.
-            bool startsLaterToday = newDate.CompareTo(sysDate.Date) == 0 &&
-                sd.StartTime.TimeOfDay.CompareTo(System.DateTime.Now.TimeOfDay) >= 0;
-            if (!startsLaterToday) {
-                newDate = sd.NextRunDate;
-                newDate = newDate.Date;
-                if (newDate.CompareTo(System.DateTime.Now.Date) == 0 &&
-                    sd.RunBetween != ScheduleRecurringOptions.RunAllTime) {
+            using (LockToken lt = new SyncLock("OperationObject",
+                EsManager.DefaultLockObjectTimeout).Lock())
+            using (LockTokenOn lot = new SyncLockOn(currentOps.SyncRoot,
+                "OperationsManager", EsManager.DefaultLockObjectTimeout).Lock()) {
+                OperationData od = e.OperationData;
+                OperationObject oo = null;
+                if (e.EventChangedType == EventChangedTypes.Delete) {
+                    // Dispose comes before Remove, then the entry leaves the table, so the timers stop
+                    // before the status row is removed.
                     if (currentOps.ContainsKey(GetKey(od))) {
                         oo = (OperationObject)currentOps[GetKey(od)];
-                        oo.Operation = od;
+                        if (oo != null) {
+                            oo.Dispose();
+                            oo.Remove(e.OperationData.ModUser);
+                            currentOps.Remove(GetKey(od));
+                        }
+                    }
+                    return;
+                }
+                if (e.EventChangedType == EventChangedTypes.Add) {
+                    // A new operation may belong to a group not yet listed, so all three managers
+                    // refresh their app group lists on next use.
+                    reloadAppGroups = true;
+                    JobsManager.Instance.reloadAppGroups = true;
+                    StepsManager.Instance.reloadAppGroups = true;
+                }
+                if (!od.Enabled || od.SchedName == null ||
+                    od.SchedName.Length == 0 || od.SchedName == "<none>") {
+                    DependencyData dd = CheckFileWatchDependency(od.AppName, od.Name);
+                    if (dd != null &&
+                        dd.DependencyType == DependencyTypes.FileWatch) {
+                        oo = (OperationObject)currentOps[GetKeyDepends(dd)];
+                        if (oo != null) {
+                            oo.Dispose();
+                            oo.Remove();
+                            currentOps.Remove(GetKeyDepends(dd));
+                        }
+                    }
+                    return;
+                }
+                ScheduleData sd = (ScheduleData)(
+                    new Schedules()).Item(od.AppName, od.SchedName);
+                DateTime newDate = sd.NextRunDate;
+                newDate = newDate.Date;
+                DateTime sysDate = System.DateTime.Now;
+                // A schedule whose next run date is not today is ignored. That operation is picked up
+                // by the daily scheduling pass instead.
+                if (newDate.CompareTo(sysDate.Date) != 0) {
+                    return;
+                }
+                newDate = sd.NextRunDate;
+                newDate = newDate.Date;
+                sysDate = System.DateTime.Now;
+                // True when today's start time has not yet passed, so the normal insert or update path
+                // below can schedule the operation.
+                bool startsLaterToday = newDate.CompareTo(sysDate.Date) == 0 &&
+                    sd.StartTime.TimeOfDay.CompareTo(System.DateTime.Now.TimeOfDay) >= 0;
+                if (!startsLaterToday) {
+                    newDate = sd.NextRunDate;
+                    newDate = newDate.Date;
+                    if (newDate.CompareTo(System.DateTime.Now.Date) == 0 &&
+                        sd.RunBetween != ScheduleRecurringOptions.RunAllTime) {
+                        if (currentOps.ContainsKey(GetKey(od))) {
+                            oo = (OperationObject)currentOps[GetKey(od)];
+                            oo.Operation = od;
+                            return;
+                        }
+                        // Once the start time has passed, only a start-to-end window schedule still
+                        // gets a new entry, and only if its end time is still ahead.
+                        if (sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes) {
+                            if (sd.EndTime.TimeOfDay.CompareTo(System.DateTime.Now.TimeOfDay) > 0) {
+                                bool addToList = true;
+                                // The constructor can clear addToList to refuse the entry, so the add
+                                // happens only when it leaves the flag true.
+                                oo = new OperationObject(null, od, true, ref addToList);
+                                if (addToList) {
+                                    currentOps.Add(GetKey(od), oo);
+                                }
+                            }
+                        }
                         return;
                     }
-                    // Once the start time has passed, only a start-to-end window schedule still
-                    // gets a new entry, and only if its end time is still ahead.
-                    if (sd.RunBetween == ScheduleRecurringOptions.RunBetweenTimes) {
-                        if (sd.EndTime.TimeOfDay.CompareTo(System.DateTime.Now.TimeOfDay) > 0) {
-                            bool addToList = true;
-                            // The constructor can clear addToList to refuse the entry, so the add
-                            // happens only when it leaves the flag true.
+                }
+                if (e.EventChangedType == EventChangedTypes.Add) {
+                    try {
+                        bool addToList = true;
+                        if (!currentOps.Contains(GetKey(od))) {
                             oo = new OperationObject(null, od, true, ref addToList);
                             if (addToList) {
                                 currentOps.Add(GetKey(od), oo);
                             }
                         }
+                    } catch (Exception ex) {
+                        MyTrace.WriteLineErrorEx(String.Format(
+                         "Unable to add operation to current list.  AppGroup {0}, Operation Name {1}.  ",
+                             od.AppName, od.Name) + ex.Message, ex);
                     }
                     return;
                 }
-            }
-            if (e.EventChangedType == EventChangedTypes.Add) {
-                try {
+                if (e.EventChangedType == EventChangedTypes.Update) {
                     bool addToList = true;
-                    if (!currentOps.Contains(GetKey(od))) {
+                    // An update rebuilds the entry from scratch, so the new schedule and settings take
+                    // effect. The old timers are disposed first.
+                    if (currentOps.ContainsKey(GetKey(od))) {
+                        oo = (OperationObject)currentOps[GetKey(od)];
+                        oo.Dispose();
+                        currentOps.Remove(GetKey(od));
+                        oo = null;
                         oo = new OperationObject(null, od, true, ref addToList);
-                        if (addToList) {
-                            currentOps.Add(GetKey(od), oo);
-                        }
+                    } else {
+                        oo = new OperationObject(null, od, true, ref addToList);
                     }
-                } catch (Exception ex) {
-                    MyTrace.WriteLineErrorEx(String.Format(
-                     "Unable to add operation to current list.  AppGroup {0}, Operation Name {1}.  ",
-                         od.AppName, od.Name) + ex.Message, ex);
+                    if (addToList) {
+                        currentOps.Add(GetKey(od), oo);
+                    }
+                    return;
                 }
-                return;
-            }
-            if (e.EventChangedType == EventChangedTypes.Update) {
-                bool addToList = true;
-                // An update rebuilds the entry from scratch, so the new schedule and settings take
-                // effect. The old timers are disposed first.
-                if (currentOps.ContainsKey(GetKey(od))) {
-                    oo = (OperationObject)currentOps[GetKey(od)];
-                    oo.Dispose();
-                    currentOps.Remove(GetKey(od));
-                    oo = null;
-                    oo = new OperationObject(null, od, true, ref addToList);
-                } else {
-                    oo = new OperationObject(null, od, true, ref addToList);
-                }
-                if (addToList) {
-                    currentOps.Add(GetKey(od), oo);
-                }
-                return;
             }
         }
 
@@ -786,13 +790,15 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
         /// </summary>
         public void schedule_changedSchedule(object sender, ScheduleChangedEventArgs e) {
             OperationObject oo = null;
+            ArrayList toRemove = new ArrayList();
             using (LockTokenOn lot = new SyncLockOn(
                 currentOps.SyncRoot, "OperationsManager",
                 EsManager.DefaultLockObjectTimeout).Lock()) {
                 foreach (DictionaryEntry de in currentOps) {
                     try {
                         oo = (OperationObject)de.Value;
-                        if (oo.Operation.SchedName == e.ScheduleData.SchedName) {
+                        if (oo.Operation.SchedName == e.ScheduleData.SchedName &&
+                            oo.Operation.AppName == e.ScheduleData.AppName) {
                             // A future start time, or a list of specific times, lets a non-running
                             // operation be rescheduled. A running operation is left as it is.
                             if (e.ScheduleData.StartTime.TimeOfDay.CompareTo(
@@ -804,14 +810,11 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                             } else {
                                 if (EsManager.ScheduleRunsLaterToday(e.ScheduleData) == false) {
                                     if (oo.Operation.Enabled == true) {
-                                        // Remove changes currentOps while this loop is enumerating
-                                        // it, so the method returns at once rather than continuing
-                                        // with an invalid enumerator. The final
-                                        // ProcessScheduledOperations call is skipped as well.
-                                        Remove(oo.Operation.AppName, oo.Operation.Name);
-                                        RemoveOperation(oo.Operation.AppName, oo.Operation.Name);
+                                        // Remove changes currentOps, so matching operations are
+                                        // collected here and removed after the loop finishes.
+                                        toRemove.Add(oo.Operation);
                                     }
-                                    return;
+                                    continue;
                                 }
                             }
                             oo.sd = e.ScheduleData;
@@ -821,6 +824,10 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                             ex.Message, ex);
                     }
                 } 
+            }
+            foreach (OperationData rod in toRemove) {
+                Remove(rod.AppName, rod.Name);
+                RemoveOperation(rod.AppName, rod.Name);
             }
             ProcessScheduledOperations();
         }
@@ -846,8 +853,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                     currentOps.Remove(GetKeyDepends(dd));
                     return;
                 } else {
-                    if (currentOps.ContainsKey(GetKeyDepends(dd))) {
-                        oo = (OperationObject)currentOps[GetKeyDepends(dd)];
+                    if (currentOps.ContainsKey(GetKey(e))) {
+                        oo = (OperationObject)currentOps[GetKey(e)];
                         oo.DependencyData = null;
                         return;
                     }
@@ -914,6 +921,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                     oo = (OperationObject)currentOps[GetKeyDepends(dd)];
                     oo.Remove(e.User);
                     oo.Dispose();
+                    currentOps.Remove(GetKeyDepends(dd));
                 }
                 od = (OperationData)GetOperations().Item(dd.AppName, dd.ObjectName);
                 oo = new OperationObject(null, od, dd);
@@ -1046,8 +1054,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                     typeof(IFacade), Remote.Url(
                     FacadeUrl.ApplicationGroups.ToString()));
             }
-            // This result is not stored in appGroupList. ResetRoundRobinMaxCounter therefore
-            // iterates whatever list an earlier pass left there.
+            // This result is not stored in appGroupList.
             int attempts = 0;
             SortedList appGroups = null;
             do {
@@ -1279,7 +1286,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                     try {
                         foreach (DictionaryEntry de in currentOps) {
                             oo = (OperationObject)de.Value;
-                            if (oo.Operation.SchedName.Trim().Length != 0) {
+                            if (oo.Operation.SchedName != null && oo.Operation.SchedName.Trim().Length != 0) {
                                 oo.ScheduleReset((ScheduleData)((IFacade)schedules).Item(
                                     oo.Operation.AppName, oo.Operation.SchedName),
                                     true);
@@ -1306,42 +1313,42 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 ComputerGroupData cgd = e.ComputerGroupData;
                 if (e.EventChangedType == EventChangedTypes.Delete) {
                     if (cgd.Type == ComputerGroupType.ApplicationGrid) {
-                        if (appGrid != null && appGrid.Contains(cgd.AppName + cgd.Name)) {
-                            appGrid.Remove(cgd.AppName + cgd.Name);
+                        if (appGrid != null && appGrid.Contains(GetKeyComputerGroup(cgd))) {
+                            appGrid.Remove(GetKeyComputerGroup(cgd));
                         }
                     }
                     if (cgd.Type == ComputerGroupType.RoundRobin) {
-                        if (roundRobin != null && roundRobin.Contains(cgd.AppName + cgd.Name)) {
-                            roundRobin.Remove(cgd.AppName + cgd.Name);
+                        if (roundRobin != null && roundRobin.Contains(GetKeyComputerGroup(cgd))) {
+                            roundRobin.Remove(GetKeyComputerGroup(cgd));
                         }
                     }
                 } else {
                     if (e.EventChangedType == EventChangedTypes.Add) {
                         if (cgd.Type == ComputerGroupType.ApplicationGrid) {
-                            if (appGrid != null && !appGrid.Contains(cgd.AppName + cgd.Name)) {
-                                // Here the key is the lower-cased group key and the value is a
-                                // name string. Groups already loaded hold ComputerGroup objects.
-                                appGrid.Add(GetKeyComputerGroup(cgd), cgd.AppName + cgd.Name);
+                            if (appGrid != null && !appGrid.Contains(GetKeyComputerGroup(cgd))) {
+                                // The group is loaded under the lower-cased group key, the same
+                                // way groups loaded on first use are stored.
+                                LoadComputerGroup(GetComputerGroupData(cgd.AppName, cgd.Name), appGrid);
                             }
                         }
                         if (cgd.Type == ComputerGroupType.RoundRobin) {
-                            if (roundRobin != null && !roundRobin.Contains(cgd.AppName + cgd.Name)) {
-                                roundRobin.Add(GetKeyComputerGroup(cgd), cgd.AppName + cgd.Name);
+                            if (roundRobin != null && !roundRobin.Contains(GetKeyComputerGroup(cgd))) {
+                                LoadComputerGroup(GetComputerGroupData(cgd.AppName, cgd.Name), roundRobin);
                             }
                         }
                     } else {
                         if (e.EventChangedType == EventChangedTypes.Update) {
                             if (cgd.Type == ComputerGroupType.ApplicationGrid) {
-                                if (appGrid != null && !appGrid.Contains(cgd.AppName + cgd.Name)) {
-                                    appGrid.Remove(cgd.AppName + cgd.Name);
+                                if (appGrid != null && appGrid.Contains(GetKeyComputerGroup(cgd))) {
+                                    appGrid.Remove(GetKeyComputerGroup(cgd));
                                     cgd = (ComputerGroupData)GetComputerGroups().Item(
                                         cgd.AppName, cgd.Name);
                                     LoadComputerGroup(cgd, appGrid);
                                 }
                             }
                             if (cgd.Type == ComputerGroupType.RoundRobin) {
-                                if (roundRobin != null && !roundRobin.Contains(cgd.AppName + cgd.Name)) {
-                                    roundRobin.Remove(cgd.AppName + cgd.Name);
+                                if (roundRobin != null && roundRobin.Contains(GetKeyComputerGroup(cgd))) {
+                                    roundRobin.Remove(GetKeyComputerGroup(cgd));
                                     cgd = (ComputerGroupData)GetComputerGroups().Item(
                                         cgd.AppName, cgd.Name);
                                     LoadComputerGroup(cgd, roundRobin);
@@ -1560,14 +1567,13 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
             if (appGrid == null) {
                 appGrid = new Hashtable();
             }
-            // appGrid is checked with the key as given, while LoadComputerGroup stores it
-            // lower-cased. Names in mixed case are therefore looked up under a different key from
-            // the one stored.
-            if (!appGrid.Contains(appName + name)) {
+            // appGrid is checked with the key lower-cased, matching how LoadComputerGroup
+            // stores it.
+            if (!appGrid.Contains(appName.ToLower() + name.ToLower())) {
                 LoadComputerGroup(GetComputerGroupData(appName, name), appGrid);
             }
             ComputerGroup cg;
-            cg = (ComputerGroup)appGrid[appName + name];
+            cg = (ComputerGroup)appGrid[appName.ToLower() + name.ToLower()];
             double cpu = 0;
             double compare = 0;
             double topAdjusted = 0;
@@ -1672,8 +1678,8 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
         }
 
         /// <summary>
-        /// Clears the in-flight count when an agent goes online or offline. The count reset belongs
-        /// to the group's lastSelection computer, which need not be the computer named.
+        /// Clears the in-flight count when an agent goes online or offline. The count is reset on
+        /// the named computer in each round robin group of each app group.
         /// </summary>
         internal void ResetRoundRobinMaxCounter(string computer) {
             if (roundRobin == null || computer == null || 
@@ -1681,15 +1687,17 @@ namespace AlneNo.SmartBatch.ExecutiveServer {
                 return;
             }
 
-            GetAppGroups();
-            foreach (DictionaryEntry de in appGroupList) {
+            SortedList appGroups = GetAppGroups();
+            foreach (DictionaryEntry de in appGroups) {
                 ApplicationData ap = (ApplicationData)de.Value;
-                if (roundRobin.Contains(ap.AppName + computer)) {
-                    ComputerGroup cg;
-                    cg = (ComputerGroup)roundRobin[
-                        ap.AppName.ToLower() + computer.ToLower()];
-                    ((ComputerInfo)cg.computerInfo[
-                        cg.lastSelection]).currentOperations = 0;
+                foreach (ComputerGroup cg in roundRobin.Values) {
+                    if (cg.appName.ToLower() == ap.AppName.ToLower()) {
+                        foreach (ComputerInfo ci in cg.computerInfo) {
+                            if (ci.name.ToLower() == computer.ToLower()) {
+                                ci.currentOperations = 0;
+                            }
+                        }
+                    }
                 }
             }
         }
