@@ -280,6 +280,14 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 						currentSteps.Remove (GetKeyDepends (dd));
 					}
 				}
+				if (currentSteps.ContainsKey (GetKey (sd))
+					&& ((StepObject) currentSteps[GetKey (sd)]).statusData.StatusCode == StatusCodeValue.Waiting)
+				{
+					so = (StepObject) currentSteps[GetKey (sd)];
+					so.Dispose ();
+					so.Remove ();
+					currentSteps.Remove (GetKey (sd));
+				}
 				return;
 			}
 // Determine if the step has expired based on the schedule date/time
@@ -362,10 +370,10 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			StepObject so = null;
 			// The whole list stays locked while steps using the changed schedule are reset.
 			using (LockTokenOn token = new SyncLockOn(currentSteps.SyncRoot, "StepsManager", EsManager.DefaultLockObjectTimeout).Lock())
-				foreach (DictionaryEntry de in currentSteps)
+				foreach (DictionaryEntry de in new Hashtable(currentSteps))
 				{
 					so = (StepObject)de.Value;
-					if (so.Step.SchedName == e.ScheduleData.SchedName)
+					if (so.Step.SchedName == e.ScheduleData.SchedName && so.Step.AppName == e.ScheduleData.AppName)
 					{
 						// A start time still ahead resets the step unless the schedule recurs
 						// always; an always-recurring one is reset only while it still runs later
@@ -386,7 +394,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 								Remove(so.StepData.AppName, so.StepData.Name);
 								RemoveStep(so.StepData.AppName, so.StepData.Name);
 							}
-							return;
+							continue;
 						}
 						so.sd = e.ScheduleData;
 					}
@@ -413,9 +421,9 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					currentSteps.Remove (GetKeyDepends (dd));
 					return;
 				}
-				else if(so != null && currentSteps.ContainsKey (GetKey (so.StepData)))
+				else if(currentSteps.ContainsKey (GetKey (e)))
 				{
-					so = (StepObject) currentSteps[GetKey (so.StepData)];
+					so = (StepObject) currentSteps[GetKey (e)];
 					so.DependencyData = null;
 					return;
 				}
@@ -837,7 +845,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					so = (StepObject) de.Value;
 					// The schedule is looked up again so each step resets against its stored
 					// schedule after a clock change.
-					if(so.Step.SchedName.Trim().Length != 0) {	// Ignoring schedules
+					if(so.Step.SchedName != null && so.Step.SchedName.Trim().Length != 0) {	// Ignoring schedules
 						so.ScheduleReset ((ScheduleData) schedules.Item(so.Step.AppName,so.Step.SchedName), true);
 					}
 				}
