@@ -1602,14 +1602,17 @@ namespace AlneNo.SmartBatch.SbAdmin
             // Server Status Form
             try
             {
-                statusServerNode.GetHdrPingSize =
-                    Convert.ToInt32(cfmLocal.GetConfigValue("AdminConfiguration", "RAStatusPingTimeColumnWidth", statusServerNode.GetHdrPingSize.ToString()).ToString());
-                statusServerNode.GetHdrComputerNameSize =
-                    Convert.ToInt32(cfmLocal.GetConfigValue("AdminConfiguration", "RAStatusComputerColumnWidth", statusServerNode.GetHdrComputerNameSize.ToString()).ToString());
-                statusServerNode.GetHdrStatusPingSize =
-                    Convert.ToInt32(cfmLocal.GetConfigValue("AdminConfiguration", "RAStatusPingStatusColumnWidth", statusServerNode.GetHdrStatusPingSize.ToString()).ToString());
-                statusServerNode.GetHdrStatusSize =
-                    Convert.ToInt32(cfmLocal.GetConfigValue("AdminConfiguration", "RAStatusScmStatusColumnWidth", statusServerNode.GetHdrStatusSize.ToString()).ToString());
+                if (statusServerNode != null)
+                {
+                    statusServerNode.GetHdrPingSize =
+                        Convert.ToInt32(cfmLocal.GetConfigValue("AdminConfiguration", "RAStatusPingTimeColumnWidth", statusServerNode.GetHdrPingSize.ToString()).ToString());
+                    statusServerNode.GetHdrComputerNameSize =
+                        Convert.ToInt32(cfmLocal.GetConfigValue("AdminConfiguration", "RAStatusComputerColumnWidth", statusServerNode.GetHdrComputerNameSize.ToString()).ToString());
+                    statusServerNode.GetHdrStatusPingSize =
+                        Convert.ToInt32(cfmLocal.GetConfigValue("AdminConfiguration", "RAStatusPingStatusColumnWidth", statusServerNode.GetHdrStatusPingSize.ToString()).ToString());
+                    statusServerNode.GetHdrStatusSize =
+                        Convert.ToInt32(cfmLocal.GetConfigValue("AdminConfiguration", "RAStatusScmStatusColumnWidth", statusServerNode.GetHdrStatusSize.ToString()).ToString());
+                }
 
                 statusServer.mnuCheckService.Checked = Convert.ToBoolean(cfmLocal.GetConfigValue("AdminConfiguration",
                                                                                                  "RAStatusCheckScm", "false").ToString());
@@ -1854,14 +1857,17 @@ namespace AlneNo.SmartBatch.SbAdmin
                                         ColorTranslator.ToHtml(DiagramViewControl.frmColors.btnDependsLinkX.SelectedColor).ToString());
 
             // Server Status
-            cfmLocal.SetConfigValue("AdminConfiguration", "RAStatusComputerColumnWidth",
-                                                                                statusServerNode.GetHdrComputerNameSize.ToString());
-            cfmLocal.SetConfigValue("AdminConfiguration", "RAStatusPingTimeColumnWidth",
-                                                                                statusServerNode.GetHdrPingSize.ToString());
-            cfmLocal.SetConfigValue("AdminConfiguration", "RAStatusPingStatusColumnWidth",
-                                                                                statusServerNode.GetHdrStatusPingSize.ToString());
-            cfmLocal.SetConfigValue("AdminConfiguration", "RAStatusScmStatusColumnWidth",
-                                                                                statusServerNode.GetHdrStatusSize.ToString());
+            if (statusServerNode != null)
+            {
+                cfmLocal.SetConfigValue("AdminConfiguration", "RAStatusComputerColumnWidth",
+                                                                                    statusServerNode.GetHdrComputerNameSize.ToString());
+                cfmLocal.SetConfigValue("AdminConfiguration", "RAStatusPingTimeColumnWidth",
+                                                                                    statusServerNode.GetHdrPingSize.ToString());
+                cfmLocal.SetConfigValue("AdminConfiguration", "RAStatusPingStatusColumnWidth",
+                                                                                    statusServerNode.GetHdrStatusPingSize.ToString());
+                cfmLocal.SetConfigValue("AdminConfiguration", "RAStatusScmStatusColumnWidth",
+                                                                                    statusServerNode.GetHdrStatusSize.ToString());
+            }
 
             cfmLocal.SetConfigValue("AdminConfiguration", "RAStatusCheckPing",
                                                                                  statusServer.mnuCheckPing.Checked.ToString());
