@@ -556,9 +556,9 @@ namespace AlneNo.SmartBatch.SbAdmin
 		/// </summary>
 		private void btnApply_Click( object sender, EventArgs e )
 		{
-			// The boolean result is not used here.
-			this.UpdateNotifyConfig();
-            FrmMain.EnableOkApply( btnOk, btnApply, btnCancel, false );
+			// The buttons are reset only after a successful save.
+			if ( this.UpdateNotifyConfig() )
+                FrmMain.EnableOkApply( btnOk, btnApply, btnCancel, false );
 		}
 
         /// <summary>
