@@ -518,7 +518,7 @@ namespace AlneNo.SmartBatch.SbAdmin
 
                 if (bAddMode)
                 {
-                    AddRunbook();
+                    return AddRunbook();
                 }
                 else
                 {
