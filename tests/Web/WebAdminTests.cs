@@ -136,6 +136,9 @@ namespace SmartBatch.Tests.Web
 			Assert.Equal("0 records in list.", browser.Text("b_Message"));
 			browser.Post("txtStartWith", "not a date", "rbDateSelect", "Starting with", "btnRefresh", "Refresh");
 			Assert.Equal("The filter date is not valid.  Please reenter or leave blank.", browser.Text("b_Message"));
+			browser.Get("WFrmHistory.aspx");
+			browser.Post("rbListObjects", "Operations", "txtFilter", "(", "btnRefresh", "Refresh");
+			Assert.Equal("0 records in list.", browser.Text("b_Message"));
 
 			// Each choice lists its own type, with and without a date; Jobs name the job.
 			f.Facade<IHistory>("History").Add(new HistoryData { AppName = f.App, Computer = "<local>", ObjectName = "jb1", ObjectType = "Job", StepName = "st1", OperationName = "op1", LogEventCd = (int)HistoryEvents.CompletedJob, LogEvent = "job done", EntryDate = DateTime.Now });

@@ -285,7 +285,8 @@ namespace AlneNo.SmartBatch.WebAdmin
 		private bool Match(string name)
 		{
 			if (this.txtFilter.Text == null || this.txtFilter.Text.Trim().Length == 0) return true;
-			else return Regex.Match(name, txtFilter.Text, RegexOptions.IgnoreCase).Success;
+			try { return Regex.Match(name, txtFilter.Text, RegexOptions.IgnoreCase).Success; }
+			catch (ArgumentException) { return false; }
 		}
 		
 		//
