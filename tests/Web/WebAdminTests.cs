@@ -255,6 +255,12 @@ namespace SmartBatch.Tests.Web
 			browser.Post("@ReportUserId", "operator", "@AppName", f.App, "btnPrint", "Print");
 			Assert.EndsWith("/WFrmDisplayReport.aspx", browser.Url);
 			Assert.Contains("<td>@AppName</td><td>" + f.App + "</td>", browser.Html);
+
+			// A range takes its end from the second field.
+			browser.Get("WFrmReportList.aspx");
+			browser.Post("lstReports", "HistoryReport.rpt", "btnSelect", "Select");
+			browser.Post("@ReportUserId", "operator", "@AppName", f.App, "@StartDate", "2024-01-01", "@StartDate-1", "2024-01-31", "btnPrint", "Print");
+			Assert.Contains("<td>@StartDate</td><td>2024-01-01 - 2024-01-31</td>", browser.Html);
 		}
 	}
 }

@@ -251,7 +251,7 @@ namespace AlneNo.SmartBatch.WebAdmin
                 {
                     webPath = webPath.Substring(0, webPath.LastIndexOf("\\"));
                     webPath = webPath.Substring(0, webPath.LastIndexOf("\\"));
-                    reportPath = Path.Combine(webPath, REPORT_PATH+"\\" + reportName);
+                    reportPath = Path.Combine(webPath, REPORT_PATH+"\\" + reportFile);
                     if (!File.Exists(reportPath))
                     {
                         b.Message.Text = "The report ("+reportName+") file ("+reportPath+") could not be found.";
@@ -329,7 +329,18 @@ namespace AlneNo.SmartBatch.WebAdmin
         private void SetReportValues(ReportDocument crReport)
         {
             foreach(ParameterFieldDefinition pField in crReport.DataDefinition.ParameterFields)
-                crReport.SetParameterValue(pField.ParameterFieldName, Request.Form[pField.ParameterFieldName]);
+            {
+                string value = pField.ParameterFieldName.Trim().ToUpper() == "@REPORTUSERID" ? this.Page.User.Identity.Name.ToString() : Request.Form[pField.ParameterFieldName];
+                if (pField.DiscreteOrRangeKind != DiscreteOrRangeKind.DiscreteValue)
+                {
+                    ParameterRangeValue range = new ParameterRangeValue();
+                    range.StartValue = value;
+                    range.EndValue = Request.Form[pField.ParameterFieldName + "-1"];
+                    crReport.SetParameterValue(pField.ParameterFieldName, range);
+                }
+                else
+                    crReport.SetParameterValue(pField.ParameterFieldName, value);
+            }
         }
 
         protected void btnPrint_Click(object sender, System.EventArgs e)

@@ -26,6 +26,18 @@ namespace CrystalDecisions.Shared
     {
     }
 
+    /// <summary>A range parameter's value: its start and its end.</summary>
+    public class ParameterRangeValue
+    {
+        public object StartValue { get; set; }
+        public object EndValue { get; set; }
+
+        public override string ToString()
+        {
+            return StartValue + " - " + EndValue;
+        }
+    }
+
     public class ExportOptions
     {
     }
