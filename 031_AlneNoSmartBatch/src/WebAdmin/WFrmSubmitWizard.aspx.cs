@@ -182,7 +182,7 @@ namespace AlneNo.SmartBatch.WebAdmin
 
                 //all gone OK, insert the UserObjectAccess record
                 this.InsertUserObjectObject();
-                this.Response.Redirect("WFrmStatus.aspx"); //whoo-hoooo
+                this.Response.Redirect("WFrmStatus.aspx", false); //whoo-hoooo
             }
             catch (Exception ex)
             {
