@@ -42,7 +42,7 @@ namespace ReflectionIT.Common.Windows.Forms
 		{
 			base.OnPaint (e);
 
-			Graphics g = CreateGraphics();
+			Graphics g = e.Graphics;
 
 			Pen p = new Pen(SystemColors.ControlDark);
 			p.Width = 1;
@@ -66,6 +66,9 @@ namespace ReflectionIT.Common.Windows.Forms
 					(Height - bmp.Height) / 2
 					);
 			}
+			p.Dispose();
+			f.Dispose();
+			b.Dispose();
 		}
 		/// <summary>
 		/// Gets or sets the text of the description.
