@@ -216,7 +216,7 @@ namespace AlneNo.SmartBatch.Facade
         public void Add( IData userObjectAccessData )
         {
             Authorize.CheckSecurity( new string[] { Roles.Administrators, Roles.Operators } );
-            this.CheckUser( (UserObjectAccessData) userObjectAccessData );
+            this.Validate( (UserObjectAccessData) userObjectAccessData );
             UserObjectAccessWriter.Write( (UserObjectAccessData)userObjectAccessData, true );
         }
         public void Delete( IData userObjectAccessData )
