@@ -366,21 +366,15 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             }
         }
 
-        /// <summary>
-        /// Each reference is cleared after enabling, so once this has been called DisableTimers and
-        /// Dispose can no longer reach those timers.
-        /// </summary>
         internal void EnabledTimers()
         {
             if (fileWatchTimer != null)
             {
                 fileWatchTimer.Enabled = true;
-                fileWatchTimer = null;
             }
             if (myTimer != null)
             {
                 myTimer.Enabled = true;
-                myTimer = null;
             }
         }
 
@@ -464,6 +458,12 @@ namespace AlneNo.SmartBatch.ExecutiveServer
         /// <param name="user">Logged in user who executes the command.</param>
         internal void ExecuteOnDemand(string user)
         {
+            // A request is rejected while the step is running, before any state is changed.
+            if (statusData.StatusCode == StatusCodeValue.Running)
+            {
+                throw new InvalidOperationException("The step " + stepData.Name + " in app group " + sd.AppName + " cannot be executed on demand. It is currently in the running status.");
+            }
+
             //If OnDemmand is true, always go to setTimer and don't wait for the schedule to run through
             //the countdown process like a step that is part of a job.
             onDemand = true;
@@ -472,12 +472,6 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             {
                 //Stop the timer until operation is complete
                 myTimer.Enabled = false;
-            }
-
-            // Checked after the timer is disabled, so a rejected request leaves the timer off.
-            if (statusData.StatusCode == StatusCodeValue.Running)
-            {
-                throw new InvalidOperationException("The step " + stepData.Name + " in app group " + sd.AppName + " cannot be executed on demand. It is currently in the running status.");
             }
 
             onHold = false;
