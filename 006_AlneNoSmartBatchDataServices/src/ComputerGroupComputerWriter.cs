@@ -307,33 +307,33 @@ namespace AlneNo.SmartBatch.DataServices
 			{
 				// A throwaway record carries just the key, because the delete statement reads only
 				// AppName and GroupName.
-				ComputerGroupComputerData tullyData = new ComputerGroupComputerData();
-				tullyData.AppName = cgd.AppName;
-				tullyData.GroupName = cgd.Name;
+				ComputerGroupComputerData keyData = new ComputerGroupComputerData();
+				keyData.AppName = cgd.AppName;
+				keyData.GroupName = cgd.Name;
 				ComputerGroupComputerWriter tw =
-					new ComputerGroupComputerWriter(tullyData);
+					new ComputerGroupComputerWriter(keyData);
 				if(Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					SqlCommand cmd = tw.db.Command();
 					cmd.CommandText = tw.GetDeleteSql();
-					cmd.Parameters.Add("@AppName",SqlDbType.VarChar,32).Value = tullyData.AppName;
-					cmd.Parameters.Add("@GroupName",SqlDbType.VarChar,32).Value = tullyData.GroupName;
+					cmd.Parameters.Add("@AppName",SqlDbType.VarChar,32).Value = keyData.AppName;
+					cmd.Parameters.Add("@GroupName",SqlDbType.VarChar,32).Value = keyData.GroupName;
 					tw.Write(cmd);
 				}
 				else if(Database.DatabaseProduct == DbmsName.MySQL)
 				{
 					MySql.Data.MySqlClient.MySqlCommand cmd = tw.db.MySql_Command();
 					cmd.CommandText = tw.GetDeleteSql();
-					cmd.Parameters.Add("@AppName",MySql.Data.MySqlClient.MySqlDbType.VarChar,32).Value = tullyData.AppName;
-					cmd.Parameters.Add("@GroupName",MySql.Data.MySqlClient.MySqlDbType.VarChar,32).Value = tullyData.GroupName;
+					cmd.Parameters.Add("@AppName",MySql.Data.MySqlClient.MySqlDbType.VarChar,32).Value = keyData.AppName;
+					cmd.Parameters.Add("@GroupName",MySql.Data.MySqlClient.MySqlDbType.VarChar,32).Value = keyData.GroupName;
 					tw.Write(cmd);
 				}
 				else
 				{
 					OleDbCommand cmd = tw.db.OleCommand();
 					cmd.CommandText = tw.GetDeleteSql();
-					cmd.Parameters.Add("@AppName",OleDbType.VarChar,32).Value = tullyData.AppName;
-					cmd.Parameters.Add("@GroupName",OleDbType.VarChar,32).Value = tullyData.GroupName;
+					cmd.Parameters.Add("@AppName",OleDbType.VarChar,32).Value = keyData.AppName;
+					cmd.Parameters.Add("@GroupName",OleDbType.VarChar,32).Value = keyData.GroupName;
 					tw.Write(cmd);
 				}
 			}
@@ -350,12 +350,12 @@ namespace AlneNo.SmartBatch.DataServices
 			{
 				// Only AppName, GroupName and ModUser are filled in, because the rename statement
 				// reads no other fields.
-				ComputerGroupComputerData tullyData = new ComputerGroupComputerData();
-				tullyData.AppName = cgd.AppName;
-				tullyData.GroupName = cgd.Name;
-				tullyData.ModUser = cgd.ModUser;
+				ComputerGroupComputerData keyData = new ComputerGroupComputerData();
+				keyData.AppName = cgd.AppName;
+				keyData.GroupName = cgd.Name;
+				keyData.ModUser = cgd.ModUser;
 				ComputerGroupComputerWriter tw =
-					new ComputerGroupComputerWriter(tullyData);
+					new ComputerGroupComputerWriter(keyData);
 				if(Database.DatabaseProduct == DbmsName.SQLServer)
 				{
 					SqlCommand cmd = tw.db.Command();

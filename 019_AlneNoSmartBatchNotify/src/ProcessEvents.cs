@@ -513,12 +513,12 @@ namespace AlneNo.SmartBatch.Notify
                         }
 
                     }
-                    catch (SocketException sexx)
+                    catch (SocketException socketEx)
                     {
                         // For this error code the process is ended outright, so no finally block
                         // runs. Other socket errors wait 3 seconds and the do loop reads the queue
                         // again.
-                        if (sexx.ErrorCode == 10061)
+                        if (socketEx.ErrorCode == 10061)
                         {
                             System.Diagnostics.Process.GetCurrentProcess().Kill();
                         }
