@@ -201,12 +201,20 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			return null;
 		}
 
+		/// <summary>
+		/// A connection on connect, to the database DbName names when it is set.
+		/// </summary>
+		private SqlConnection NewConnection()
+		{
+			SqlConnectionStringBuilder csb = new SqlConnectionStringBuilder(connect);
+			if (dbName != null) csb.InitialCatalog = dbName;
+			return new SqlConnection(csb.ConnectionString);
+		}
+
 		public void Execute(string action, string sql) 
 		{
 			// A new connection is opened for each call, and finally always closes and disposes it.
-			SqlConnectionStringBuilder csb = new SqlConnectionStringBuilder(connect);
-			if (dbName != null) csb.InitialCatalog = dbName;
-			SqlConnection conn = new SqlConnection(csb.ConnectionString);
+			SqlConnection conn = NewConnection();
 			
 			SqlCommand   cmd;
 
@@ -304,9 +312,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 		{
 			// The connection is not closed here because the returned reader needs it while it is
 			// read.
-			SqlConnectionStringBuilder csb = new SqlConnectionStringBuilder(connect);
-			if (dbName != null) csb.InitialCatalog = dbName;
-			SqlConnection conn = new SqlConnection(csb.ConnectionString);
+			SqlConnection conn = NewConnection();
 			SqlCommand   cmd;
 
 			try
