@@ -118,6 +118,12 @@ namespace AlneNo.SmartBatch.Facade
 		public FileInfoData GetApplicationLogFile(HistoryData historyData)
 		{
 			Authorize.CheckSecurity(Roles.All);
+			// Only a file that the group's history names as an output file is read.
+			bool logged = false;
+			foreach (HistoryData hd in HistoryListManager.Instance(historyData.AppName, null).HistoryList.Values)
+				logged = logged || (hd.OutputFile != null && hd.OutputFile.Length > 0 && hd.OutputFile == historyData.OutputFile);
+			if (!logged)
+				throw new Validation(new ArrayList(new string[] { "The file (" + historyData.OutputFile + ") is not an output file in the history of (" + historyData.AppName + ")." }));
 			FileInfoData fileInfoData = new FileInfoData();
 			Util.FileUtil fileUtil = new AlneNo.SmartBatch.Util.FileUtil();
 			string fileContents = fileUtil.GetFileContents(historyData.OutputFile);

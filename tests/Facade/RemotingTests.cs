@@ -160,6 +160,13 @@ namespace SmartBatch.Tests.Facade
 			SortedList left = history.Items(appName, HistoryListType.Job, "", "", "22");
 			Assert.Equal(day.AddDays(2), ((HistoryData)left.GetByIndex(0)).EntryDate);
 			Assert.Single(left);
+
+			// Only an output file that the group's history names is read.
+			string log = Path.GetTempFileName(), other = Path.GetTempFileName();
+			File.WriteAllText(log, "run output");
+			history.Add(new HistoryData { AppName = appName, ObjectType = "Operation", ObjectName = "Copy", LogEventCd = (int)HistoryEvents.CompletedOperation, EntryDate = day, OutputFile = log });
+			Assert.Equal("run output", history.GetApplicationLogFile(new HistoryData { AppName = appName, OutputFile = log }).Contents);
+			Assert.Throws<Validation>(() => history.GetApplicationLogFile(new HistoryData { AppName = appName, OutputFile = other }));
 		}
 
 		static object[] Sorted(ArrayList list)
