@@ -1620,7 +1620,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             }
             else
             {
-                UpdateStatus(currentComputer, od, stepData, jobData, (StatusCodeValue)StatusCodeValue.WaitingOnDependency, msg, statusData);
+                UpdateStatus(currentComputer, od, stepData, jobData, statusCode, msg, statusData);
             }
         }
 

@@ -204,6 +204,22 @@ namespace SmartBatch.Tests.ExecutiveServer
 		}
 
 		[Fact]
+		public void AStepWhoseDependencyTimesOutWithoutContinueEndsInError()
+		{
+			Add("Never", "echo Never >> LOG");
+			Add("W", "echo W >> LOG");
+			ISteps steps = server.Facade<ISteps>("Steps");
+			StepData wait = Step("Wait", "W");
+			steps.Add(wait);
+			server.Facade<IDependency>("Dependency").Add(new DependencyData { AppName = appName, Name = "AfterNever", Description = "after Never", ObjectName = "Wait", ObjectType = "Step", DependencyType = DependencyTypes.ObjectToObject,
+				CompObjectName = "Never", CompObjectType = "Operation", ObjectToObjectCompMinutes = 10, TimeoutMinutes = 1, Enabled = true });
+			steps.Execute(wait, false);
+			WaitForStatus("Wait", StatusCodeValue.WaitingOnDependency);
+			Server.WaitUntil(() => Equals(Status("Wait"), (int)StatusCodeValue.Error), 200, "Wait Error");
+			Assert.Empty(Runs());
+		}
+
+		[Fact]
 		public void FailuresAreRetriedAndTheOnExitActionDecidesWhatFollows()
 		{
 			operations.Add(Failing("Flaky", 1, OnExit.NextStep));
