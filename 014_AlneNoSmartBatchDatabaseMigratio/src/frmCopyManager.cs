@@ -573,8 +573,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			// If there is not a reference to the Runbook remote object, create one
 			if(null == this.runbook)
 			{
-				// The runbook facade is fetched once and kept for the life of the form, bound to
-				// the source computer named at the first call.
+				// The runbook facade is fetched once per copy run, bound to the source computer.
 				runbook = (IRunbooks) RemoteRequest.Instance().GetFacadeObject(FacadeUrl.Runbooks.ToString(), txtComputerFrom.Text);
 
 			}
@@ -582,8 +581,8 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 			// Get list of categories
 			if(null == categories)
 			{
-				// Categories are read on the first call and reused for every later object, for the
-				// source app group selected at that time.
+				// Categories are read on the first call of a copy run and reused for every later
+				// object of that run.
 				categories = runbook.Categories(cbAppGroupFrom.Text);
 			}
 			
@@ -1781,11 +1780,18 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					// Change the appGroup to the app they selected
 					sd.AppName = cbAppGroupTo.Text;
 
+					// Change the appGroup for the options as well
+					for(int j = 0; j < sd.SpecificTimes.Count; j++)
+					{
+						((SpecificTimeData) sd.SpecificTimes.GetByIndex(j)).AppName = cbAppGroupTo.Text;
+					}
+					for(int j = 0; j < sd.SpecificDates.Count; j++)
+					{
+						((SpecificDateData) sd.SpecificDates.GetByIndex(j)).AppName = cbAppGroupTo.Text;
+					}
+
 					// If the schedule already exists, update it
 					ScheduleData sdExists = (ScheduleData) localTarget.Item(cbAppGroupTo.Text, sd.SchedName);
-					// On the Update branch the schedule is saved with its specific times and dates
-					// as read from the source. Only the Add branch below gives them the
-					// destination app group.
 					if(null != sdExists && null != sdExists.AppName && sdExists.AppName.Length > 0)
 					{
 						// Save the copied object to the database
@@ -1796,16 +1802,6 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					}
 					else
 					{
-						// Change the appGroup for the options as well
-						for(int j = 0; j < sd.SpecificTimes.Count; j++)
-						{
-							((SpecificTimeData) sd.SpecificTimes.GetByIndex(j)).AppName = cbAppGroupTo.Text;
-						}
-						for(int j = 0; j < sd.SpecificDates.Count; j++)
-						{
-							((SpecificDateData) sd.SpecificDates.GetByIndex(j)).AppName = cbAppGroupTo.Text;
-						}
-
 						// Save the copied object to the database
 						localTarget.Add(sd);
 
@@ -2497,6 +2493,8 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
 			// Default to zero
 			this.count = 0;
+			this.runbook = null;
+			this.categories = null;
 
 			// Source and destination may share a computer or an app group, but not both.
 			if(txtComputerFrom.Text == txtComputerTo.Text && cbAppGroupFrom.Text == cbAppGroupTo.Text)
@@ -2691,6 +2689,8 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 
 			// Default to zero
 			this.count = 0;
+			this.runbook = null;
+			this.categories = null;
 
 			if(txtComputerFrom.Text == txtComputerTo.Text && cbAppGroupFrom.Text == cbAppGroupTo.Text)
 			{

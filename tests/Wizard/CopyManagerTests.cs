@@ -48,7 +48,9 @@ namespace SmartBatch.Tests.Wizard
 			AlertData night = new AlertData { AppName = from, Name = "night", Description = "night shift", AlertOperators = new SortedList() };
 			night.AlertOperators.Add("ann", new AlertOperatorData { AppName = from, AlertListName = "night", OperatorName = "ann" });
 			Facade(FacadeUrl.Alerts).Add(night);
-			Facade(FacadeUrl.Schedules).Add(new ScheduleData { AppName = from, SchedName = "Weekly", Description = "weekly", FrequencyType = ScheduleTypes.Weekly, DayOfWeek = ScheduleOnDayOfWeek.DOWDay, Enabled = true, StartTime = DateTime.Today.AddHours(23), SpecificDates = new SortedList(), SpecificTimes = new SortedList() });
+			ScheduleData weekly = new ScheduleData { AppName = from, SchedName = "Weekly", Description = "weekly", FrequencyType = ScheduleTypes.Weekly, DayOfWeek = ScheduleOnDayOfWeek.DOWDay, Enabled = true, StartTime = DateTime.Today.AddHours(23), SpecificDates = new SortedList(), SpecificTimes = new SortedList() };
+			weekly.SpecificTimes.Add("1", new SpecificTimeData { AppName = from, SchedName = "Weekly", DayOfWeek = 1, SpecificTime = DateTime.Today.AddHours(8) });
+			Facade(FacadeUrl.Schedules).Add(weekly);
 			Facade(FacadeUrl.Parameters).Add(new ParamData { AppName = from, Name = "@Dir", Description = "folder", ParamValue = "/srv/in", FormatMethod = "" });
 			ParamGroupData group = new ParamGroupData { AppName = from, Name = "Night", Description = "night", ParamGroupParams = new SortedList() };
 			group.ParamGroupParams.Add("@Dir", new ParamGroupParamData { AppName = from, Name = "Night", ParamName = "@Dir" });
@@ -137,13 +139,16 @@ namespace SmartBatch.Tests.Wizard
 				{
 					RadListControl types = Ui.Field<RadListControl>(form, "lbObjects");
 					RadCheckedListBox objects = Ui.Field<RadCheckedListBox>(form, "lbCopy");
-					string[] order = { "Steps", "Operations", "Parameters", "Schedules", "Operations", "Steps" };
+					string[] order = { "Steps", "Operations", "Parameters", "Schedules", "Operations", "Steps", "Schedules" };
 					foreach (string type in order)
 					{
 						types.SelectedIndex = types.FindStringExact(type);
 						Ui.Click(Ui.Field<Button>(form, "btnSelectAll"));
 						Ui.Click(Ui.Field<Button>(form, "btnCopy"));
 						dialogs.Texts.Add(type + ": " + Ui.Field<RadLabel>(form, "lblObjectCount").Text);
+						// A runbook category added between two copies is read by the next one.
+						if (type == "Parameters")
+							Facade<IRunbooks>("Runbooks").Add(new RunbookData { AppName = groups[0], ObjectName = "Copy", ObjectType = ObjectTypes.Operation.ToString(), Category = "Escalate", UserText = "call ann" });
 					}
 					// The form takes local as this computer's name, and upper-cases the name at the next copy.
 					Assert.Equal(new[]
@@ -154,12 +159,16 @@ namespace SmartBatch.Tests.Wizard
 						"Operations: 0",
 						"Parameters: 1",
 						"Schedules: 1",
-						"Operations: 2",
+						"Operations: 3",
 						"Steps: 1",
+						"Schedules: 1",
 					}, dialogs.Texts);
 				}
 			});
 			Assert.Equal(1, Facade(FacadeUrl.Steps).Items(to).Count);
+			Assert.Equal("call ann", Facade<IRunbooks>("Runbooks").Item(to, "Copy", ObjectTypes.Operation.ToString(), "Escalate").UserText);
+			// Copied again onto the existing schedule, its time is the destination group's.
+			Assert.Equal(1, ((ScheduleData)Facade(FacadeUrl.Schedules).Item(to, "Weekly")).SpecificTimes.Count);
 		}
 	}
 }
