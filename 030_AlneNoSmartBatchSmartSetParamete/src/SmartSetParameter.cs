@@ -142,17 +142,17 @@ namespace AlneNo.SmartBatch.SmartSetParameter
 
    
 
-        internal void DoProcess(String [] args) 
+        internal bool DoProcess(String [] args) 
 		{
             try 
 			{
-                ProcessSetParameter(args);
+                return ProcessSetParameter(args);
             } 
 			catch(Exception e) 
 			{
-                // Failures are logged, not rethrown, so the process exit code stays the same on
-                // error.
+                // Failures are logged and reported through the exit code.
                 MyTrace.WriteLineErrorEx("Completed in error.",e);
+                return false;
             }
             finally 
 			{
@@ -164,10 +164,10 @@ namespace AlneNo.SmartBatch.SmartSetParameter
 
 
         [STAThread]
-        static void Main(string[] args) 
+        static int Main(string[] args) 
         {
             SmartSetParameter main = new SmartSetParameter();
-            main.DoProcess(args);
+            return main.DoProcess(args) ? 0 : 1;
         }
    
 

@@ -79,7 +79,7 @@ namespace SmartBatch.Tests.Tools
 			IFacade parameters = server.Facade<IFacade>("Parameters");
 			parameters.Add(new ParamData { AppName = appName, Name = "Target", Description = "target", ParamValue = "/old" });
 			string output;
-			Tool.Run("SmartSetParameter.exe", "AppName=" + appName + " Name=Target Value=/srv/new", out output);
+			Assert.Equal(0, Tool.Run("SmartSetParameter.exe", "AppName=" + appName + " Name=Target Value=/srv/new", out output));
 			Assert.Equal("/srv/new", ((ParamData)parameters.Item(appName, "Target")).ParamValue);
 			string file = Path.Combine(Tool.TempDir(), "value.txt");
 			File.WriteAllText(file, "from a file");
