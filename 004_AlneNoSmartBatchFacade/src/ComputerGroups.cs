@@ -256,6 +256,8 @@ namespace AlneNo.SmartBatch.Facade
 
 			validate.CheckAppName(computerGroup.AppName);
 
+			validate.CheckName(computerGroup.Name);
+
 			validate.CheckDescription(computerGroup.Description);
 
 			validate.CheckComputers(computerGroup.Computers);

@@ -46,6 +46,7 @@ namespace SmartBatch.Tests.Facade
 
 			ComputerGroups groups = new ComputerGroups();
 			Assert.Equal(new[] { Msg.GetMsg(72, "Computer Group", "Computer") }, Client.Errors(() => groups.Add(new ComputerGroupData { AppName = appName, Name = "Farm", Description = "farm", Computers = new ArrayList() })));
+			Assert.Equal(new[] { Msg.GetMsg(1001, "Computer Group Name", "32"), Msg.GetMsg(72, "Computer Group", "Computer") }, Client.Errors(() => groups.Add(new ComputerGroupData { AppName = appName, Name = "", Description = "farm", Computers = new ArrayList() })));
 			ComputerGroupData farm = new ComputerGroupData { AppName = appName, Name = "Farm", Description = "farm", Type = ComputerGroupType.RoundRobin, Computers = new ArrayList() };
 			farm.Computers.Add(new ComputerGroupComputerData { AppName = appName, GroupName = "Farm", ComputerName = "alpha", Enabled = true, MaxOperations = 2 });
 			groups.Add(farm);
