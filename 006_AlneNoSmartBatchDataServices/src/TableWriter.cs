@@ -47,7 +47,7 @@ namespace AlneNo.SmartBatch.DataServices
 					connection.Open();
 
 					transaction = connection.BeginTransaction();
-					Writer.ExecuteQuery( Database.GetDatabaseOptions() + sql, connection, transaction );
+					Writer.ExecuteQuery( sql, connection, transaction );
 					transaction.Commit();
 
 					// int.MaxValue ends the loop and marks success, which keeps it distinct from
@@ -128,7 +128,7 @@ namespace AlneNo.SmartBatch.DataServices
 					MySqlConnection.Open();
 
 					MySqlTransaction = MySqlConnection.BeginTransaction();
-					Writer.ExecuteQuery( Database.GetDatabaseOptions() + sql, MySqlConnection, MySqlTransaction);
+					Writer.ExecuteQuery( sql, MySqlConnection, MySqlTransaction);
 					MySqlTransaction.Commit();
 
 					numberOfTries = int.MaxValue;
@@ -213,7 +213,7 @@ namespace AlneNo.SmartBatch.DataServices
 					oleConnection = db.OleConnection();
 					oleConnection.Open();
 					oleTransaction = oleConnection.BeginTransaction();
-					Writer.ExecuteQuery( Database.GetDatabaseOptions() + sql, oleConnection, oleTransaction);
+					Writer.ExecuteQuery( sql, oleConnection, oleTransaction);
 					oleTransaction.Commit();
 
 					numberOfTries = int.MaxValue;
@@ -221,8 +221,8 @@ namespace AlneNo.SmartBatch.DataServices
 				}
 				catch ( OleDbException oe )
 				{
-					if ( oe.ErrorCode == 17 /* deadlock */     ||
-						 oe.ErrorCode == 11 /* access denied */    )
+					if ( oe.Errors[0].NativeError == 17 /* deadlock */     ||
+						 oe.Errors[0].NativeError == 11 /* access denied */    )
 					{
 						numberOfTries++;
 						MyTrace.WriteLineError( oe.Message );
@@ -233,14 +233,14 @@ namespace AlneNo.SmartBatch.DataServices
 						System.Threading.Thread.Sleep( 15000 );
 					}
 					else
-						if ( oe.ErrorCode == 170 /* close provider before releasing object */    )
+						if ( oe.Errors[0].NativeError == 170 /* close provider before releasing object */    )
 					{
 						throw oe;
 					}
 					else
 					{
 						MyTrace.WriteLineError( oe.Message );
-                        numberOfTries = 20;
+                        throw oe;
 					}
 				}
 				catch ( ApplicationException ae )
@@ -273,6 +273,7 @@ namespace AlneNo.SmartBatch.DataServices
 			if ( numberOfTries == 20 )
             {
                 MyTrace.WriteLineError( "Failed to establish connection with database. " );
+                throw new Exception( "Failed to establish connection with database. " );
 			}
 		}
 
@@ -333,7 +334,6 @@ namespace AlneNo.SmartBatch.DataServices
 			transaction = connection.BeginTransaction();
 			try
 			{
-				command.CommandText = Database.GetDatabaseOptions() + command.CommandText;
 				Writer.ExecuteQuery( command, connection, transaction );
 
 				transaction.Commit();
@@ -357,8 +357,6 @@ namespace AlneNo.SmartBatch.DataServices
 			MySqlTransaction = MySqlConnection.BeginTransaction();
 			try
 			{
-				command.CommandText = Database.GetDatabaseOptions() + command.CommandText;
-
 				Writer.ExecuteQuery( command, MySqlConnection, MySqlTransaction);
 				MySqlTransaction.Commit();
 
@@ -390,8 +388,6 @@ namespace AlneNo.SmartBatch.DataServices
                 {
                     command.CommandText = command.CommandText.Replace( "[", String.Empty ).Replace( "]", String.Empty );
                 }
-
-				command.CommandText = Database.GetDatabaseOptions() + command.CommandText;
 
 				Writer.ExecuteQuery( command, oleConnection, oleTransaction);
 				oleTransaction.Commit();

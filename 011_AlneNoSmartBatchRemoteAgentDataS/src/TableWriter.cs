@@ -131,9 +131,6 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
             
             try
             {
-                // Database options are prepended to the command text each time, so reusing a
-                // command repeats them.
-                command.CommandText = Database.GetDatabaseOptions() + command.CommandText;
                 Writer.ExecuteQuery(command, MySqlConnection, MySqlTransaction);
                 MySqlTransaction.Commit();
             }
@@ -159,7 +156,6 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
                 // Square brackets are removed from the SQL for every product but MySQL, so literal
                 // brackets in values are lost too.
                 if (Database.DatabaseProduct != DbmsName.MySQL) command.CommandText = command.CommandText.Replace("[", string.Empty).Replace("]", string.Empty);
-                command.CommandText = Database.GetDatabaseOptions() + command.CommandText;
                 Writer.ExecuteQuery(command, oleConnection, oleTransaction);
                 oleTransaction.Commit();
             }
