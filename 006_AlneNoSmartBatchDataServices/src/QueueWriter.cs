@@ -217,12 +217,7 @@ public class QueueWriter : TableWriter {
     /**************************************************************/
     private void AddParameters(OleDbCommand cmd) {
 
-       // Only non-Oracle OLE DB gets an ID parameter. Because binding is positional, this ID takes
-       // the first marker and every later value shifts by one slot against the Access insert's six
-       // markers.
-       if (Database.DatabaseProduct != DbmsName.Oracle) { 
-          cmd.Parameters.Add("@ID", OleDbType.Integer).Value = queueData.Id;
-       }
+       // The ID is automatic (Oracle's from the sequence), so no marker takes it.
        cmd.Parameters.Add("@CreateDate", OleDbType.Date).Value = DateTime.Now;
        cmd.Parameters.Add("@AppName", OleDbType.VarChar, 32).Value = queueData.AppName;
        cmd.Parameters.Add("@ComputerName", OleDbType.VarChar, 32).Value = queueData.ComputerName;

@@ -121,10 +121,7 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
 		/// </summary>
 		private void AddParameters(OleDbCommand cmd )
 		{
-            // Oracle Ignore QT is automatic ID, parameters are passed in to the seqence
-            if (Database.DatabaseProduct != DbmsName.Oracle)
-                cmd.Parameters.Add("@ID", OleDbType.Integer).Value = queueData.Id;
-
+            // The ID is automatic (Oracle's from the sequence), so no marker takes it.
 			cmd.Parameters.Add("@CreateDate", OleDbType.Date).Value = DateTime.Now;			
 			cmd.Parameters.Add("@AppName", OleDbType.VarChar, 32).Value =  queueData.AppName;
 			cmd.Parameters.Add("@ComputerName", OleDbType.VarChar, 32).Value =  queueData.ComputerName;
