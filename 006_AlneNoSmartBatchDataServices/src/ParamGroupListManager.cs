@@ -37,8 +37,9 @@ namespace AlneNo.SmartBatch.DataServices
 			if (refreshParams || !optimizeParams || pglm == null)
 			{
 				MyTrace.WriteInfo("Loading parameter groups and parameters in each group.");
-				pglm = new ParamGroupListManager();
-				pglm.LoadParamGroupsFromDb(appName);
+				ParamGroupListManager loaded = new ParamGroupListManager();
+				loaded.LoadParamGroupsFromDb(appName);
+				pglm = loaded;
 				MyTrace.WriteInfo("Loaded parameter groups and parameters in each group.");
 				refreshParams = false;
 			}
@@ -56,16 +57,19 @@ namespace AlneNo.SmartBatch.DataServices
 		}
 
 		/// <summary>
-		/// This overload loads just one group, yet replaces the same shared instance that the
-		/// all-groups overload fills; whichever ran last decides what the list holds.
+		/// With caching on, the group is taken from the all-groups list, so the cached list always
+		/// holds every group; otherwise just the one group is loaded.
 		/// </summary>
 		public static ParamGroupListManager Instance(string appName, string name)
 		{
+			if (optimizeParams)
+				return Instance(appName);
 			if (refreshParams || !optimizeParams || pglm == null)
 			{
 				MyTrace.WriteInfo("Loading parameter groups and parameters in each group.");
-				pglm = new ParamGroupListManager();
-				pglm.LoadParamGroupsFromDb(appName, name);
+				ParamGroupListManager loaded = new ParamGroupListManager();
+				loaded.LoadParamGroupsFromDb(appName, name);
+				pglm = loaded;
 				refreshParams = false;
 				MyTrace.WriteInfo("Loaded parameter groups and parameters in each group.");
 			}
@@ -85,12 +89,11 @@ namespace AlneNo.SmartBatch.DataServices
 
 		private void LoadParamGroupsFromDb(string appName) 
 		{
-			// The lock is taken on the list of the shared pglm, which the Instance overloads set
-			// to this object just before the call.
-			using (LockTokenOn lockToken = new SyncLockOn(pglm.ParamGroupList.SyncRoot, typeof(ParamGroupReader).Name, Database.DefaultLockObjectTimeout).Lock()) 
+			// Each load fills its own new list, which the Instance overloads share once it is full.
+			using (LockTokenOn lockToken = new SyncLockOn(ParamGroupList.SyncRoot, typeof(ParamGroupReader).Name, Database.DefaultLockObjectTimeout).Lock()) 
 			{
 				// clear out any param groups that are there
-				pglm.ParamGroupList.Clear();
+				ParamGroupList.Clear();
 				ParamGroupReader.ReadAllParamGroups(this,appName);
 				foreach (DictionaryEntry de in ParamGroupList) 
 				{
@@ -105,17 +108,17 @@ namespace AlneNo.SmartBatch.DataServices
 		// Load a specific ParamGroup and all its parameters.
 		private void LoadParamGroupsFromDb(string appName, string name) 
 		{
-			using (LockTokenOn lockToken = new SyncLockOn(pglm.ParamGroupList.SyncRoot, typeof(ParamGroupReader).Name, Database.DefaultLockObjectTimeout).Lock()) 
+			using (LockTokenOn lockToken = new SyncLockOn(ParamGroupList.SyncRoot, typeof(ParamGroupReader).Name, Database.DefaultLockObjectTimeout).Lock()) 
 			{
 				// clear out any param groups that are there
-				pglm.ParamGroupList.Clear();
+				ParamGroupList.Clear();
 				ParamGroupData pgd = ParamGroupReader.ReadRow(appName, name);
 				// ReadRow never returns null, so a group that was not found is still added under
 				// its AppName+Name with empty fields.
 				if (pgd != null) 
 
 				{
-					pglm.AddToList(pgd);
+					AddToList(pgd);
 					pgd.ParamGroupParams = ParamGroupParamReader.ReadAllParamGroupParams(pgd.AppName, pgd.Name);
 				}
 			}
