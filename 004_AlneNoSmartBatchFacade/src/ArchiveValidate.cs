@@ -71,7 +71,7 @@ namespace AlneNo.SmartBatch.Facade
 		
 		internal void CheckLocation(string location)
 		{
-			if (ValidateField.CheckSizeAndName(location, 1, "Location", ref message) == false)
+			if (ValidateField.CheckSizeAndName(location, 255, "Location", ref message) == false)
 			{
 				errors.Add(message);
 			}

@@ -22,6 +22,7 @@ namespace AlneNo.SmartBatch.DataServices
         public AlertOperatorWriter()
         {
             db = Database.SB32Database();
+            alertOperatorData = new AlertOperatorData();
         }
 
         /// <summary>
