@@ -210,7 +210,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				LogIt(ref od, ref stepData, jobData, currentComputer, LogOption.LogOnFailure, message, HistoryEvents.Error, 0, objectId);
 			}
 
-			NotifySystemLists(message, od, stepData, jobData, (stepData != null), (jobData != null));
+			NotifySystemLists(message, od, stepData, jobData, (jobData != null), (stepData != null));
 		}
 		#endregion --------------------------------------
 
@@ -430,7 +430,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                     return true;
                 }
 
-                if (sd.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) < 0 && myTimer.Enabled == true)
+                if (sd.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) < 0 && myTimer != null && myTimer.Enabled == true)
                 {
                     return false;
                 }
@@ -1539,7 +1539,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
             {
                 MyTrace.WriteLineErrorEx(ex.Message, ex);
             }
-            return false;
+            return true;
         }
 
         private bool IsFileDependent(DependencyData dd)
@@ -1690,7 +1690,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         {
                             StepOperationData stepOp = (StepOperationData)stepData.StepOperations.GetByIndex(0);
                             Operations ops = new Operations();
-                            od = (OperationData)ops.Item(jobData.AppName, stepOp.OperationName);
+                            od = (OperationData)ops.Item(stepData.AppName, stepOp.OperationName);
                         }
                     }
 
@@ -1744,7 +1744,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
         internal static void NotifySystemLists(string msg, OperationData od, StepData sd, JobData jd, bool runInJob, bool runInStep)
         {
             Alerts alerts = new Alerts();
-            SortedList al = alerts.Items(od.AppName);
+            SortedList al = alerts.Items(od != null ? od.AppName : (sd != null ? sd.AppName : jd.AppName));
             if (al == null || al.Count == 0)
             {
                 MyTrace.WriteLineInfo("No System Alert List is configured.");
@@ -1770,7 +1770,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                         }
                         nd.DateTime = System.DateTime.Now;
                         nd.AlertListName = ad.Name;
-                        if (runInStep || runInJob)
+                        if (sd != null && (runInStep || runInJob))
                         {
                             nd.StepName = sd.Name;
                         }
@@ -1984,7 +1984,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
                 _nd.AttachFileName = od.AttachFileFailure;
                 _nd.ComputerName = computer;
  
-                if (od.AlertNameFailure != null && od.AlertNameFailure.Length != 0 && od.AlertName != "<none>" && (od.NotifyOn & NotifyOption.NotifyOnFailure) == NotifyOption.NotifyOnFailure)
+                if (od.AlertNameFailure != null && od.AlertNameFailure.Length != 0 && od.AlertNameFailure != "<none>" && (od.NotifyOn & NotifyOption.NotifyOnFailure) == NotifyOption.NotifyOnFailure)
                 {
                     _nd.MessageAlpha = Msg.GetMsg(78, System.DateTime.Now.ToString("G"), failureReason, CurrentObject.GetComputer(od, computer));
                     if (od.MsgFailure != null)

@@ -193,6 +193,13 @@ namespace SmartBatch.Tests.ExecutiveServer
 			WaitForRuns(2);
 			Assert.Equal(new[] { "First", "Then" }, Runs());
 
+			// A job that is not there never completes, so what depends on it waits.
+			OperationData orphan = Add("Orphan", "echo Orphan >> LOG");
+			dependency.Add(new DependencyData { AppName = appName, Name = "AfterGone", Description = "after a gone job", ObjectName = "Orphan", ObjectType = "Operation", DependencyType = DependencyTypes.ObjectToObject,
+				CompObjectName = "Gone", CompObjectType = "Job", ObjectToObjectCompMinutes = 10, Enabled = true });
+			operations.Execute(orphan);
+			WaitForStatus("Orphan", StatusCodeValue.WaitingOnDependency);
+
 			Add("Load", "echo Load >> LOG");
 			string drop = Tool.TempDir();
 			dependency.Add(new DependencyData { AppName = appName, Name = "Drop", Description = "orders dropped", ObjectName = "Load", ObjectType = "Operation", DependencyType = DependencyTypes.FileWatch,
@@ -394,6 +401,7 @@ namespace SmartBatch.Tests.ExecutiveServer
 				OperationData od = Failing("Alerting", 0, OnExit.Stop);
 				od.NotifyOn = NotifyOption.NotifyOnFailure;
 				od.AlertNameFailure = "Operators";
+				od.AlertName = "<none>";
 				operations.Add(od);
 				operations.Execute(od);
 				string received = string.Empty;
@@ -409,6 +417,33 @@ namespace SmartBatch.Tests.ExecutiveServer
 					return received.Contains("SBNT");
 				}, 30, "the notification server's wake-up");
 				Assert.Equal(1, Db.Count("Notification", appName));
+
+				// An unexpected error in a step or a job goes to the group's system lists.
+				server.Facade<IFacade>("Alerts").Add(new AlertData { AppName = appName, Name = "System", Description = "system", SystemList = true, AlertOperators = new SortedList() });
+				string sized = Path.Combine(dir, "sized.txt");
+				File.WriteAllText(sized, "1");
+				Add("S", "echo S >> LOG");
+				ISteps steps = server.Facade<ISteps>("Steps");
+				StepData step = Step("Alone", "S");
+				steps.Add(step);
+				steps.Add(Step("InJob", "S"));
+				IJobs jobs = server.Facade<IJobs>("Jobs");
+				JobData job = Facade.Client.Job(appName, "Nightly", "InJob");
+				job.Enabled = true;
+				jobs.Add(job);
+				// A size that is not a number fails the check. One at a time, as each error reloads the lists.
+				Func<int> alerted = () => Convert.ToInt32(Db.Run("Select count(distinct coalesce(JobName, StepName)) From Notification Where AppName = @P0 And AlertListName = 'System'", appName));
+				foreach (string[] o in new[] { new[] { "Alone", "Step" }, new[] { "Nightly", "Job" } })
+				{
+					server.Facade<IDependency>("Dependency").Add(new DependencyData { AppName = appName, Name = "Size" + o[0], Description = "size", ObjectName = o[0], ObjectType = o[1], DependencyType = DependencyTypes.FileExistence,
+						FileName = sized, FileAttribute = FileSetting.SizeEof, ParamName = "many", Enabled = true });
+					if (o[1] == "Step")
+						steps.Execute(step, false);
+					else
+						jobs.Execute(job, false);
+					WaitForStatus(o[0], StatusCodeValue.WaitingOnDependency);
+					Server.WaitUntil(() => alerted() == (o[1] == "Step" ? 1 : 2), 20, o[0] + "'s system alert");
+				}
 			}
 			finally
 			{
