@@ -273,6 +273,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			JobObject jo = null;
 			
 			// If the job has been Deleted, remove it from the current list
+			using (new SyncLockOn(currentJobs.SyncRoot,"JobsManager",EsManager.DefaultLockCollObjectTimeout).Lock())
 			if (e.EventChangedType == EventChangedTypes.Delete)
 			{
 				if (currentJobs.ContainsKey(GetKey(jd)))
@@ -286,6 +287,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 				}
 				return;
 			}
+			using (new SyncLockOn(currentJobs.SyncRoot,"JobsManager",EsManager.DefaultLockCollObjectTimeout).Lock())
 			if (!jd.Enabled
 				|| jd.SchedName == null
 				|| jd.SchedName.Length == 0
@@ -315,6 +317,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			if (sd.NextRunDate.Date.CompareTo(DateTime.Now.Date)!=0) return;
 
 			// If the Schedule is for today but after the current time
+			using (new SyncLockOn(currentJobs.SyncRoot,"JobsManager",EsManager.DefaultLockCollObjectTimeout).Lock())
 			if (sd.NextRunDate.Date.CompareTo(DateTime.Now.Date)==0 &&
 				sd.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay)>=0) {}
 			// else it is not for today
@@ -346,6 +349,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			// JobObject
 
 			// Put the object on hold to wait
+			using (new SyncLockOn(currentJobs.SyncRoot,"JobsManager",EsManager.DefaultLockCollObjectTimeout).Lock())
 			if (e.EventChangedType == EventChangedTypes.Add)
 			{
 				// Insert never replaces an existing entry; a job already listed keeps its current
@@ -368,6 +372,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			}
 
 			// Put the object on hold to wait
+			using (new SyncLockOn(currentJobs.SyncRoot,"JobsManager",EsManager.DefaultLockCollObjectTimeout).Lock())
 			if (e.EventChangedType == EventChangedTypes.Update)
 			{
 				if (currentJobs.ContainsKey(GetKey(jd)))

@@ -248,6 +248,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 		{
 			StepData sd = e.StepData;
 			StepObject so = null;
+			using (LockTokenOn token = new SyncLockOn(currentSteps.SyncRoot, "StepsManager", EsManager.DefaultLockObjectTimeout).Lock())
 			if (e.EventChangedType == EventChangedTypes.Delete)
 			{
 				// A deleted step is dropped from the list only if it is there; an unknown step is
@@ -263,6 +264,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			}
 // If we are processing a change we are always 
 // dealing with a real step not a step with dependencies.
+			using (LockTokenOn token = new SyncLockOn(currentSteps.SyncRoot, "StepsManager", EsManager.DefaultLockObjectTimeout).Lock())
 			if(sd.Enabled == false
 				|| sd.SchedName == null
 				|| sd.SchedName.Length == 0
@@ -301,6 +303,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 			}
 			// A start time still ahead today needs no special handling and falls through to the
 			// insert or update handling below.
+			using (LockTokenOn token = new SyncLockOn(currentSteps.SyncRoot, "StepsManager", EsManager.DefaultLockObjectTimeout).Lock())
 			if(scd.NextRunDate.Date.CompareTo(DateTime.Now.Date) == 0 && scd.StartTime.TimeOfDay.CompareTo(DateTime.Now.TimeOfDay) >= 0)
 			{
 			}
@@ -323,6 +326,7 @@ namespace AlneNo.SmartBatch.ExecutiveServer
 					return;
 				}
 			}
+			using (LockTokenOn token = new SyncLockOn(currentSteps.SyncRoot, "StepsManager", EsManager.DefaultLockObjectTimeout).Lock())
 			if(e.EventChangedType == EventChangedTypes.Add)
 			{
 				// A duplicate insert is skipped rather than letting Hashtable.Add throw.
