@@ -1356,7 +1356,7 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					count++;
 
 					// Attempt to copy the runbook
-					CopyRunbook("Jobs", jd.Name);
+					CopyRunbook(AlneNo.SmartBatch.Data.ObjectTypes.Job.ToString(), jd.Name);
 				}
 				catch(Exception ex)
 				{
@@ -1655,15 +1655,27 @@ namespace AlneNo.SmartBatch.DatabaseMigration
 					// Change the appGroup to the app they selected
 					OperatorData od = (OperatorData) list.GetByIndex(i);
 
-					// Selective operator copy always calls Add with no existence check.
-					// CopyAllOperators instead updates an operator already present.
+					// Change the appGroup to the app they selected
 					od.AppName = cbAppGroupTo.Text;
 
-					// Save the copied object to the database
-					localTarget.Add(od);
+					// If the operator already exists, update it
+					OperatorData odExists = (OperatorData) localTarget.Item(cbAppGroupTo.Text, od.Name);
+					if(null != odExists && null != odExists.AppName && odExists.AppName.Length > 0)
+					{
+						// Save the copied object to the database
+						localTarget.Update(od);
 
-					// add object name to list
-					this.lbStatus.Items.Add("Copied object " + this.lbCopy.Items[i].Text.ToString());
+						// add object name to list
+						this.lbStatus.Items.Add("Updated object " + this.lbCopy.Items[i].Text.ToString());
+					}
+					else
+					{
+						// Save the copied object to the database
+						localTarget.Add(od);
+
+						// add object name to list
+						this.lbStatus.Items.Add("Copied object " + this.lbCopy.Items[i].Text.ToString());
+					}
 
 					count++;
 

@@ -66,6 +66,7 @@ namespace SmartBatch.Tests.Wizard
 			Facade(FacadeUrl.Jobs).Add(Client.Job(from, "Nightly", "Load"));
 			Facade(FacadeUrl.Dependency).Add(new DependencyData { AppName = from, Name = "after", Description = "after copy", ObjectType = "Job", ObjectName = "Nightly", DependencyType = DependencyTypes.ObjectToObject, CompObjectType = "Operation", CompObjectName = "Copy", Enabled = true });
 			Facade<IRunbooks>("Runbooks").Add(new RunbookData { AppName = from, ObjectName = "Copy", ObjectType = ObjectTypes.Operation.ToString(), Category = "Restart", UserText = "run it again" });
+			Facade<IRunbooks>("Runbooks").Add(new RunbookData { AppName = from, ObjectName = "Nightly", ObjectType = ObjectTypes.Job.ToString(), Category = "Restart", UserText = "run the night again" });
 			return new[] { from, to };
 		}
 
@@ -124,6 +125,7 @@ namespace SmartBatch.Tests.Wizard
 			Assert.Equal("Load", ((JobStepData)((JobData)Facade(FacadeUrl.Jobs).Item(to, "Nightly")).JobSteps.GetByIndex(0)).StepName);
 			Assert.Equal("Copy", ((DependencyData)Facade(FacadeUrl.Dependency).Item(to, "after")).CompObjectName);
 			Assert.Equal("run it again", Facade<IRunbooks>("Runbooks").Item(to, "Copy", ObjectTypes.Operation.ToString(), "Restart").UserText);
+			Assert.Equal("run the night again", Facade<IRunbooks>("Runbooks").Item(to, "Nightly", ObjectTypes.Job.ToString(), "Restart").UserText);
 		}
 
 		[Fact]
@@ -139,7 +141,7 @@ namespace SmartBatch.Tests.Wizard
 				{
 					RadListControl types = Ui.Field<RadListControl>(form, "lbObjects");
 					RadCheckedListBox objects = Ui.Field<RadCheckedListBox>(form, "lbCopy");
-					string[] order = { "Steps", "Operations", "Parameters", "Schedules", "Operations", "Steps", "Schedules" };
+					string[] order = { "Operators", "Operators", "Steps", "Operations", "Parameters", "Schedules", "Operations", "Steps", "Schedules" };
 					foreach (string type in order)
 					{
 						types.SelectedIndex = types.FindStringExact(type);
@@ -153,7 +155,9 @@ namespace SmartBatch.Tests.Wizard
 					// The form takes local as this computer's name, and upper-cases the name at the next copy.
 					Assert.Equal(new[]
 					{
-						"The Operation (Copy) does not exist on the destination computer (" + Environment.MachineName + ").  You must copy the required Operation(s) before the Step can be copied.",
+						"Operators: 1",
+						"Operators: 1",
+						"The Operation (Copy) does not exist on the destination computer (" + Environment.MachineName.ToUpper() + ").  You must copy the required Operation(s) before the Step can be copied.",
 						"Steps: 0",
 						"The Parameter (@Dir) does not exist on the destination computer (" + Environment.MachineName.ToUpper() + ").  You must copy the required Parameter(s) before the Parameter Group can be copied.",
 						"Operations: 0",
