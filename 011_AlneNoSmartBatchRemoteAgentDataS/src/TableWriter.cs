@@ -153,9 +153,9 @@ namespace AlneNo.SmartBatch.RemoteAgentDataServices
 
             try
             {
-                // Square brackets are removed from the SQL for every product but MySQL, so literal
-                // brackets in values are lost too.
-                if (Database.DatabaseProduct != DbmsName.MySQL) command.CommandText = command.CommandText.Replace("[", string.Empty).Replace("]", string.Empty);
+                // Square brackets are removed from the SQL for every product but Access, as
+                // Writer.ExecuteQuery does; values are parameters and keep theirs.
+                if (Database.DatabaseProduct != DbmsName.Access) command.CommandText = command.CommandText.Replace("[", string.Empty).Replace("]", string.Empty);
                 Writer.ExecuteQuery(command, oleConnection, oleTransaction);
                 oleTransaction.Commit();
             }
